@@ -1,0 +1,8 @@
+using System.Windows.Controls;
+
+namespace ZenreVex.Common
+{
+	public partial class BaseStatsRangeView : UserControl
+	{
+	}
+}

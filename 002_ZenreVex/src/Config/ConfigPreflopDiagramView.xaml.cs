@@ -1,0 +1,7 @@
+using System.Windows.Controls;
+namespace ZenreVex.Config
+{
+    public partial class ConfigPreflopDiagramView : UserControl
+    {
+    }
+}

@@ -1,0 +1,63 @@
+using System.Runtime.CompilerServices;
+using ZenreVex.ParseAndProcess;
+using ZenreVex.Poker;
+using ProtoBuf;
+namespace ZenreVex.DataModel;
+
+[ProtoContract]
+public class PlayerWinningsSummary
+{
+  private PlayerStatisticsWinData cwd;
+  private TournamentsWinData twd;
+
+  [ProtoMember(1)]
+  public PlayerStatisticsWinData CashWinData
+  {
+    [MethodImpl(MethodImplOptions.NoInlining)] get { return this.cwd; }
+    [MethodImpl(MethodImplOptions.NoInlining)] set { this.cwd = value; }
+  }
+
+  [ProtoMember(2)]
+  public TournamentsWinData TournamentsWinData
+  {
+    [MethodImpl(MethodImplOptions.NoInlining)] get { return this.twd; }
+    [MethodImpl(MethodImplOptions.NoInlining)] set { this.twd = value; }
+  }
+
+  public int TotalHandsCount
+  {
+    [MethodImpl(MethodImplOptions.NoInlining)] get
+    {
+      // Both parts are read directly, so this needs CashWinData and TournamentsWinData to be
+      // non-null.
+      return this.CashWinData.HandsCount + this.TournamentsWinData.HandsCount;
+    }
+  }
+
+  [MethodImpl(MethodImplOptions.NoInlining)]
+  public static PlayerWinningsSummary FromPlayerInHand(PlayerInHand player, Hand hand)
+  {
+    PlayerWinningsSummary winningsSummary = new PlayerWinningsSummary();
+    if (hand.IsTourney)
+    {
+      // A tourney hand writes to TournamentsWinData, which has to exist already for this to work.
+      // A cash hand replaces CashWinData.
+      winningsSummary.TournamentsWinData.HandsCount = 1;
+      if (player.TournamentInfo.LeftTournament)
+        winningsSummary.TournamentsWinData.OnFinishedTournament(hand.TournamentInfo.Currency ==
+            Currencies.Points
+            ? 0.0
+            : player.TournamentInfo.Prize,
+          hand.TournamentInfo.Currency == Currencies.Points ? 0.0 : hand.TournamentInfo.BuyInWithRake);
+      if (player.TournamentInfo.RebuyAmount > 0.0)
+        winningsSummary.TournamentsWinData.OnDidRebuy(player.TournamentInfo.RebuyAmount);
+      if (player.TournamentInfo.Bounty > 0.0)
+        winningsSummary.TournamentsWinData.AddBounty(player.TournamentInfo.Bounty, hand.TournamentInfo.BuyInWithRake);
+    }
+    else
+    {
+      winningsSummary.CashWinData = PlayerStatisticsWinData.FromPlayerInHand(player, hand);
+    }
+    return winningsSummary;
+  }
+}

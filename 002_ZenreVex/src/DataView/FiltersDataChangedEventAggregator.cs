@@ -1,0 +1,10 @@
+namespace ZenreVex.DataView {
+    public class FiltersDataChangedEventAggregator : PlayerDataEventAggregator {
+        /// <summary>
+        /// Raises one change notification per changed filter Id for the player and game type.
+        /// </summary>
+        private void StatsProvider_PlayerStatsChanged(PsdChangedEventArgs e) {
+            e.ChangedFiltersIds.ForEach(x => OnDataChanged(e.Player, x, e.GameType));
+        }
+    }
+}

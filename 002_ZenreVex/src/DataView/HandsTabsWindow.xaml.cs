@@ -1,0 +1,11 @@
+using MaterialDalronexDesign;
+
+namespace ZenreVex.DataView
+{
+    /// <summary>
+    /// Interaction logic for HandsTabsWindow.xaml
+    /// </summary>
+    public partial class HandsTabsWindow : MaterialWindow
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using ZenreVex.Database;
+
+namespace ZenreVex.DataView
+{
+    public class PlayerBadgeActivatedEventAggregator : PlayerDataEventAggregator
+    {
+        /// <summary>
+        /// Passes the activated badge on as a data change for that player and game type.
+        /// </summary>
+        private void OnDatabasePlayerBadgeActivated(PlayersBadgeEventArgs e)
+        {
+            OnDataChanged(e.Player, e.BadgeId, e.GameTypeOption.GameType);
+        }
+    }
+}

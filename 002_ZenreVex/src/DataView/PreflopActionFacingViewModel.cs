@@ -1,0 +1,19 @@
+using System;
+using ZenreVex.Poker;
+using EquityCalculator;
+using ZenreVex.Settings;
+using System.Windows.Controls;
+
+namespace ZenreVex.DataView
+{
+    /// <summary>
+    /// Pairs a facing situation with its chart grid position and selection state for binding.
+    /// </summary>
+    public class PreflopActionFacingViewModel
+    {
+        public PreflopActionFacing Action { get; set; }
+        public bool IsSelected { get; set; }
+        public int GridRow { get; set; }
+        public int GridColumn { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+using ZenreVex.Poker;
+using EquityCalculator;
+using ZenreVex.Settings;
+
+namespace ZenreVex.DataView
+{
+}

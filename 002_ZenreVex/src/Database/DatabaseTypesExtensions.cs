@@ -1,0 +1,14 @@
+namespace ZenreVex.Database
+{
+    public static class DatabaseTypesExtensions
+    {
+        static DatabaseTypesExtensions()
+        {
+            // Combined flags for every supported database type; assumes DatabaseTypes is a flags
+            // enum.
+            AllDatabaseTypes = DatabaseTypes.HM1 | DatabaseTypes.HM2 | DatabaseTypes.PT4 | DatabaseTypes.H2N2 | DatabaseTypes.H2N3;
+        }
+
+        public static DatabaseTypes AllDatabaseTypes;
+    }
+}

@@ -1,0 +1,9 @@
+namespace ZenreVex.Import
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    public class GraphDataHelper
+    {
+    }
+}

@@ -1,0 +1,129 @@
+using Common;
+using ZenreVex.Common;
+using MaterialDalronexDesign;
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+
+namespace ZenreVex.PopupHudEditor
+{
+	/// <summary>
+	/// Interaction logic for EditorWindow.xaml
+	/// </summary>
+	public partial class EditorWindow : MaterialWindow
+	{
+		private const double MIN_WIDTH = 325;
+
+		private void PreviewButton_Click(object sender, RoutedEventArgs e)
+		{
+		}
+
+		private void newTableButton_Click( object sender, RoutedEventArgs e )
+		{
+			newTablePopup.IsOpen = true;
+		}
+
+		private void EditorViewRoot_PreviewKeyDown( object sender, RoutedEventArgs e )
+		{
+			// Typing in an ordinary text box keeps its own undo and clipboard keys; only text
+			// boxes bound to a TextCellContentViewModel fall through to the table shortcuts below.
+			if ( e.OriginalSource is TextBox && !( ( ( FrameworkElement ) e.OriginalSource ).DataContext is TextCellContentViewModel ) )
+				return;
+
+			EditorViewModel model = ( DataContext as EditorViewModel );
+
+			KeyEventArgs keyArgs = e as KeyEventArgs;
+
+			Key key = keyArgs.Key;
+
+			// The modifier test uses equality, so Ctrl+Shift+Z and similar combinations do nothing
+			// here.
+			if ( Keyboard.Modifiers == ModifierKeys.Control && key == Key.Z )
+			{
+				if ( model.UndoCommand.CanExecute( null ) )
+					model.UndoCommand.Execute( null );
+			}
+			else if ( Keyboard.Modifiers == ModifierKeys.Control && key == Key.Y )
+			{
+				if ( model.RedoCommand.CanExecute( null ) )
+					model.RedoCommand.Execute( null );
+			}
+
+			if ( model.SelectedPopup?.SelectedStatPage?.FocusedStatsTable != null )
+			{
+				if ( Keyboard.Modifiers == ModifierKeys.Control && key == Key.C && model.SelectedPopup.SelectedStatPage.FocusedStatsTable.CopyCommand.CanExecute( null ) )
+				{
+					model.SelectedPopup.SelectedStatPage.FocusedStatsTable.CopyCommand.Execute( null );
+				}
+				else if ( Keyboard.Modifiers == ModifierKeys.Control && key == Key.X && model.SelectedPopup.SelectedStatPage.FocusedStatsTable.CutCommand.CanExecute( null ) )
+				{
+					model.SelectedPopup.SelectedStatPage.FocusedStatsTable.CutCommand.Execute( null );
+				}
+				else if ( Keyboard.Modifiers == ModifierKeys.Control && key == Key.V && model.SelectedPopup.SelectedStatPage.FocusedStatsTable.PasteCommand.CanExecute( null ) )
+				{
+					model.SelectedPopup.SelectedStatPage.FocusedStatsTable.PasteCommand.Execute( null );
+				}
+				else if ( key == Key.Delete && model.SelectedPopup.SelectedStatPage.FocusedStatsTable.ClearCommand.CanExecute( null ) )
+				{
+					model.SelectedPopup.SelectedStatPage.FocusedStatsTable.ClearCommand.Execute( null );
+				}
+			}
+
+			// Delete runs here even after the focused table has cleared its cells, and it acts on
+			// the root popup's page rather than the selected popup's.
+			if (key == Key.Delete)
+			{
+				model.RootPopup?.SelectedStatPage?.DeleleSelectedItemsCommand.Execute(null);
+			}
+		}
+
+		/// <summary>
+		/// Adjust size of the properties panel.
+		/// </summary>
+		private void PropertiesView_PreviewDrag( object sender, System.Windows.Controls.Primitives.DragDeltaEventArgs e )
+		{
+			// The properties panel sits right of its thumb, so dragging left (negative change)
+			// widens it. MaxWidth moves with the drag so it never caps the new width, and neither
+			// value goes below MIN_WIDTH; from 400 wide, a change of -50 gives 450.
+			PropertiesView.MaxWidth = Math.Max( MIN_WIDTH, PropertiesView.MaxWidth - e.HorizontalChange );
+
+			if ( !double.IsNaN( PropertiesView.Width ) )
+				PropertiesView.Width = Math.Max( MIN_WIDTH, Math.Min(PropertiesView.MaxWidth, PropertiesView.Width - e.HorizontalChange) );
+		}
+
+		/// <summary>
+		/// Adjust size of the filters panel
+		/// </summary>
+		private void FiltersTreeView_PreviewDrag( object sender, System.Windows.Controls.Primitives.DragDeltaEventArgs e )
+		{
+			// The filters panel sits left of its thumb, so a positive change widens it, with the
+			// same MIN_WIDTH floor.
+			FiltersTreeView.MaxWidth = Math.Max( MIN_WIDTH, FiltersTreeView.MaxWidth + e.HorizontalChange );
+
+			// A NaN Width means the panel is auto-sized; only an explicit width is changed here.
+			if ( !double.IsNaN( FiltersTreeView.Width ) )
+				FiltersTreeView.Width = Math.Max( MIN_WIDTH, Math.Min(FiltersTreeView.MaxWidth, FiltersTreeView.Width + e.HorizontalChange) );
+		}
+
+		/// <summary>
+		/// Save the width of the properties panel.
+		/// </summary>
+		private void PropertiesView_DragCompleted( object sender, System.Windows.Controls.Primitives.DragCompletedEventArgs e )
+		{
+			// This stores Width as it stands, which is NaN when the panel was never given an
+			// explicit width.
+			ConfigPopupHudEditor.I.PropertiesPanelWidth = PropertiesView.Width;
+			ConfigPopupHudEditor.I.Save();
+		}
+
+		/// <summary>
+		/// Save the width of the filters panel.
+		/// </summary>
+		private void FiltersTreeView_DragCompleted( object sender, System.Windows.Controls.Primitives.DragCompletedEventArgs e )
+		{
+			ConfigPopupHudEditor.I.FiltersTreeWidth = FiltersTreeView.Width;
+			ConfigPopupHudEditor.I.Save();
+		}
+	}
+}

@@ -1,0 +1,8 @@
+using System.Windows.Controls;
+
+namespace ZenreVex.PopupHudEditor
+{
+    public partial class ExpressionStatCellPropertiesView : UserControl
+    {
+    }
+}

@@ -1,0 +1,12 @@
+namespace ZenreVex.PopupHudEditor
+{
+	/// <summary>
+	/// Holds no state or behaviour yet.
+	/// </summary>
+	public class StatsTableSelectionController
+	{
+		public StatsTableSelectionController()
+		{
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace ZenreVex.PopupHudEditor
+{
+    /// <summary>
+    /// Markup-backed view for the mass clone dialog; its code-behind is empty.
+    /// </summary>
+    public class MassCloneDialogView : UserControl
+    {
+    }
+}

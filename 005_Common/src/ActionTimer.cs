@@ -1,0 +1,33 @@
+using System;
+using System.Timers;
+
+namespace Common
+{
+    /// <summary>
+    /// A System.Timers.Timer whose Elapsed work is Action(). Subclasses can override Action, and
+    /// elapsed callbacks run on thread-pool threads.
+    /// </summary>
+    public class ActionTimer: Timer
+    {
+        readonly Action _updAction;
+
+        /// <summary>
+        /// Starts the timer and returns it so creation and start can be chained.
+        /// </summary>
+        public ActionTimer Launch()
+        {
+            Start();
+            return this;
+        }
+
+        public virtual void Action()
+        {
+            _updAction?.Invoke();
+        }
+
+        private void OnElapsed(object sender, ElapsedEventArgs e)
+        {
+            Action();
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using Ionic.Zip;
+
+namespace Common
+{
+    public class ZipHelper
+    {
+        public static void Extract(string file, string destinationDirectory)
+        {
+            // The ZipFile is not disposed here. Existing files in the destination are overwritten
+            // without prompting.
+            var zip = ZipFile.Read(file);
+            DirectoryHelper.CreateIfNotExists(destinationDirectory);
+            zip.ExtractAll(destinationDirectory, ExtractExistingFileAction.OverwriteSilently);
+        }
+    }
+}
