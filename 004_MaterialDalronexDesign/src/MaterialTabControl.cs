@@ -333,7 +333,7 @@ namespace MaterialDalronexDesign {
 
         public void MoveItem(int fromIndex, int toIndex, Rect finalSlotBounds) {
             isReordered = true;
-            MoveItem(fromIndex, toIndex, finalSlotBounds);
+            ItemsControlExentensions.MoveItem(this, fromIndex, toIndex, finalSlotBounds);
             isReordered = false;
         }
 

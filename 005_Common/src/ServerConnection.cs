@@ -185,6 +185,12 @@ $@"
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
+        public static void AnimateOpacity(this UIElement el, int durationMs, double from, double to, IEasingFunction easingFunction, FillBehavior fillBehavior)
+        {
+            el.AnimateDouble(UIElement.OpacityProperty, from, to, durationMs, null, easingFunction, fillBehavior);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void AnimateOpacity(this UIElement el, double to, int durationMs, IEasingFunction easingFunction = null, FillBehavior fillBehavior = FillBehavior.HoldEnd, Action onCompleted = null, int delayMs = 0)
         {
             // Only a target value is given, so the fade starts from the element's current opacity

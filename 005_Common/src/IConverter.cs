@@ -1,0 +1,7 @@
+namespace Common
+{
+    public interface IConverter<in TIn, out TOut>
+    {
+        TOut Convert(TIn obj);
+    }
+}

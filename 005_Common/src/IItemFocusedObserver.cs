@@ -1,0 +1,7 @@
+namespace Common
+{
+    public interface IItemFocusedObserver
+    {
+        void OnItemFocused(object item);
+    }
+}

@@ -1,0 +1,131 @@
+// Stand-in for Gurock SmartInspect (Gurock.SmartInspect): written for this project, only the members ZenreVex calls.
+// Entries are written as text lines to a file or a TextWriter instead of the SmartInspect protocols.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.RegularExpressions;
+
+namespace Gurock.SmartInspect
+{
+    public enum Level
+    {
+        Debug,
+        Verbose,
+        Message,
+        Warning,
+        Error,
+        Fatal,
+        Control
+    }
+
+    /// <summary>
+    /// The logger: holds the sessions and the sink their entries go to. Nothing is written until
+    /// Enabled is true and either Connections names a file or Writer is set.
+    /// </summary>
+    public class SmartInspect
+    {
+        private static readonly Regex FileNamePattern = new Regex("^\\s*file\\s*\\(.*?filename\\s*=\\s*\"([^\"]*)\"", RegexOptions.IgnoreCase);
+
+        private readonly Dictionary<string, Session> sessions = new Dictionary<string, Session>(StringComparer.OrdinalIgnoreCase);
+        private readonly object sinkLock = new object();
+        private string connections;
+        private string filePath;
+        private TextWriter fileWriter;
+
+        public SmartInspect(string appName)
+        {
+            AppName = appName;
+        }
+
+        public string AppName { get; set; }
+
+        public bool Enabled { get; set; }
+
+        /// <summary>Entries below this level are dropped for every session.</summary>
+        public Level Level { get; set; } = Level.Debug;
+
+        /// <summary>The level of the session methods that take no level (EnterMethod, Watch..., IncCounter).</summary>
+        public Level DefaultLevel { get; set; } = Level.Message;
+
+        /// <summary>Used when Connections names no file; null drops the entries.</summary>
+        public TextWriter Writer { get; set; }
+
+        /// <summary>
+        /// Only the file protocol is understood, e.g. file(filename="log.txt"); anything else leaves
+        /// the entries to Writer.
+        /// </summary>
+        public string Connections
+        {
+            get => connections;
+            set
+            {
+                lock (sinkLock)
+                {
+                    connections = value;
+                    var match = value == null ? null : FileNamePattern.Match(value);
+                    fileWriter?.Dispose();
+                    fileWriter = null;
+                    filePath = match != null && match.Success ? match.Groups[1].Value : null;
+                }
+            }
+        }
+
+        public Session AddSession(string sessionName)
+        {
+            return AddSession(sessionName, false);
+        }
+
+        /// <summary>With store true the session can later be found with GetSession.</summary>
+        public Session AddSession(string sessionName, bool store)
+        {
+            var session = new Session(this, sessionName);
+            if (store)
+            {
+                lock (sessions)
+                {
+                    sessions[sessionName] = session;
+                }
+            }
+            return session;
+        }
+
+        public Session GetSession(string sessionName)
+        {
+            lock (sessions)
+            {
+                return sessionName != null && sessions.TryGetValue(sessionName, out var session) ? session : null;
+            }
+        }
+
+        public void DeleteSession(Session session)
+        {
+            if (session == null)
+            {
+                return;
+            }
+            lock (sessions)
+            {
+                if (session.Name != null && sessions.TryGetValue(session.Name, out var stored) && stored == session)
+                {
+                    sessions.Remove(session.Name);
+                }
+            }
+        }
+
+        internal void Write(string line)
+        {
+            lock (sinkLock)
+            {
+                if (filePath != null && fileWriter == null)
+                {
+                    var directory = Path.GetDirectoryName(Path.GetFullPath(filePath));
+                    Directory.CreateDirectory(directory);
+                    var stream = new FileStream(filePath, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
+                    fileWriter = new StreamWriter(stream) { AutoFlush = true };
+                }
+                var writer = fileWriter ?? Writer;
+                writer?.WriteLine(line);
+            }
+        }
+    }
+}
