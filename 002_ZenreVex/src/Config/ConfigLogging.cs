@@ -11,7 +11,7 @@ namespace ZenreVex.Config
     [Serializable]
     [ProtoContract]
     [AutoView]
-    [ViewModel(typeof(ConfigViewModel))]
+    [ViewModel(typeof(ConfigLogginViewModel))]
     [Config]
     public class ConfigLogging : SingleFileObject<ConfigLogging>
     {
