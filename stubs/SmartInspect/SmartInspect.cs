@@ -26,7 +26,6 @@ namespace Gurock.SmartInspect
     {
         private static readonly Regex FileNamePattern = new Regex("^\\s*file\\s*\\(.*?filename\\s*=\\s*\"([^\"]*)\"", RegexOptions.IgnoreCase);
 
-        private readonly Dictionary<string, Session> sessions = new Dictionary<string, Session>(StringComparer.OrdinalIgnoreCase);
         private readonly object sinkLock = new object();
         private string connections;
         private string filePath;
@@ -66,48 +65,6 @@ namespace Gurock.SmartInspect
                     fileWriter?.Dispose();
                     fileWriter = null;
                     filePath = match != null && match.Success ? match.Groups[1].Value : null;
-                }
-            }
-        }
-
-        public Session AddSession(string sessionName)
-        {
-            return AddSession(sessionName, false);
-        }
-
-        /// <summary>With store true the session can later be found with GetSession.</summary>
-        public Session AddSession(string sessionName, bool store)
-        {
-            var session = new Session(this, sessionName);
-            if (store)
-            {
-                lock (sessions)
-                {
-                    sessions[sessionName] = session;
-                }
-            }
-            return session;
-        }
-
-        public Session GetSession(string sessionName)
-        {
-            lock (sessions)
-            {
-                return sessionName != null && sessions.TryGetValue(sessionName, out var session) ? session : null;
-            }
-        }
-
-        public void DeleteSession(Session session)
-        {
-            if (session == null)
-            {
-                return;
-            }
-            lock (sessions)
-            {
-                if (session.Name != null && sessions.TryGetValue(session.Name, out var stored) && stored == session)
-                {
-                    sessions.Remove(session.Name);
                 }
             }
         }
