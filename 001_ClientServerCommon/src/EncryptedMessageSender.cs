@@ -22,6 +22,14 @@ namespace ClientServerCommon
         private Guid sessionId;
         private byte[] symmetricCryptKey;
 
+        public EncryptedMessageSender(MessageSenderClient client, Session session, TelemetryClient telemetryClient)
+        {
+            this.client = client;
+            this.session = session;
+            this.telemetryClient = telemetryClient;
+            header = new ClientPacketHeader();
+        }
+
         public ClientPacketHeader Header
         {
             [MethodImpl(MethodImplOptions.NoInlining)]

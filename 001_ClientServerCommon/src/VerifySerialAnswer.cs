@@ -1,0 +1,11 @@
+using ProtoBuf;
+
+namespace ClientServerCommon
+{
+    [ProtoContract]
+    public class VerifySerialAnswer
+    {
+        [ProtoMember(1)]
+        public bool IsSerialVerified;
+    }
+}
