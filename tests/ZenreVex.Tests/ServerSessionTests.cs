@@ -108,7 +108,7 @@ namespace ZenreVex.Tests
         {
             var client = new MessageSenderClient(IPAddress.Loopback.ToString(), port) { Timeout = TimeSpan.FromSeconds(10) };
             clients.Add(client);
-            return new EncryptedMessageSender(client, new SmartInspect("ServerSessionTests").AddSession("Server"), null);
+            return new EncryptedMessageSender(client, new Session(new SmartInspect("ServerSessionTests"), "Server"), null);
         }
 
         private EncryptedMessageSender CreateConnectedSender()
