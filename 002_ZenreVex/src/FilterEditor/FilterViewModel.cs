@@ -193,9 +193,8 @@ namespace ZenreVex.FilterEditor
 
         public void UndoExecute()
         {
-            // Undo runs only when the selected tab's manager reports redo operations.
             if (this.SelectedTab is IUndoRedoScope &&
-                ((IUndoRedoScope)this.SelectedTab).UndoRedoManager.HasRedoOperations)
+                ((IUndoRedoScope)this.SelectedTab).UndoRedoManager.HasUndoOperations)
             {
                 ((IUndoRedoScope)this.SelectedTab).UndoRedoManager.Undo();
             }
