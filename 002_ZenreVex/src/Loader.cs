@@ -99,7 +99,7 @@ namespace ZenreVex
             if (versionInfo.IsRequired && versionInfo.CurrentVersion != VersionProvider.CurrentVersion)
             {
                 observer.OnStatusChanged(Properties.MainWindow.DownloadingRequiredUpdate);
-                await UpdateHelper.DownloadAndUpdate(new DownloadProgressObserver());
+                await UpdateHelper.DownloadAndUpdate(new DownloadProgressViewModel());
             }
 
             VersionProvider.VersionInfo = versionInfo;

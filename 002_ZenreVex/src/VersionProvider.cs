@@ -9,7 +9,7 @@ namespace ZenreVex
     {
         public static string CurrentVersion
         {
-            get { return FileVersionInfo.GetVersionInfo(Directory.GetCurrentDirectory() + @"\hand2note.exe").ProductVersion; }
+            get { return FileVersionInfo.GetVersionInfo(Directory.GetCurrentDirectory() + @"\ZenreVex.exe").ProductVersion; }
         }
 
         public static string NewestVersion = null;
