@@ -14,6 +14,15 @@ namespace Common
         private readonly NpgsqlCommand _cmd;
         public readonly NpgsqlDataReader Dr;
 
+        /// <summary>
+        /// Runs the command and keeps its reader open until Dispose.
+        /// </summary>
+        public CancelableDataReaderProxy(NpgsqlCommand cmd)
+        {
+            _cmd = cmd;
+            Dr = cmd.ExecuteReader();
+        }
+
         public void Dispose()
         {
             // This Read consumes one row. If more rows remain, the server query is cancelled

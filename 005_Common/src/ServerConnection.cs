@@ -30,7 +30,9 @@ namespace Common
         [ProtoMember(4)] public string Password;
         public string Timeout;
         public string CommandTimeout;
-        public int PoolSize;
+        // Npgsql opens no connection with a pool of 0, so a connection made without a size (or
+        // read back from protobuf) gets Npgsql's own default size.
+        public int PoolSize = 100;
 
         #region Equals    
         [MethodImpl(MethodImplOptions.NoInlining)]
