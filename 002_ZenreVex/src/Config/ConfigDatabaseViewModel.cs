@@ -14,6 +14,12 @@ namespace ZenreVex.Config
 		private string _databaseName;
 		private readonly ImportStateProvider _importStateProvider;
 
+		public ConfigDatabaseViewModel()
+		{
+			_importStateProvider = Workflow.Get<ImportStateProvider>();
+			_databaseName = ConfigDbServer.I.DatabaseName;
+		}
+
 		public string DatabaseName
 		{
 			get { return _databaseName; }
@@ -33,10 +39,10 @@ namespace ZenreVex.Config
 			{
 				return new RelayCommand(delegate
 				{
-					DatabaseDialogResult result = Workflow.Get<IDatabaseDialogService>().ShowDialog(ConfigDatabaseConnection.I.ServerConnection, DatabaseTypes.TELVAREL3, DatabaseName, false, true, null);
+					DatabaseDialogResult result = Workflow.Get<IDatabaseDialogService>().ShowDialog(ConfigDbServer.I.ServerConnection, DatabaseTypes.TELVAREL3, DatabaseName, false, true, null);
 					// Only switches when name, host or port differ; a change of user or password
 					// alone is ignored.
-					if (result != null && (result.DatabaseName != DatabaseName || result.ServerConnection.Host != ConfigDatabaseConnection.I.ServerConnection.Host || result.ServerConnection.Port != ConfigDatabaseConnection.I.ServerConnection.Port))
+					if (result != null && (result.DatabaseName != DatabaseName || result.ServerConnection.Host != ConfigDbServer.I.ServerConnection.Host || result.ServerConnection.Port != ConfigDbServer.I.ServerConnection.Port))
 					{
 						// The helper gets host, port, user, password and database name as five
 						// quoted arguments, and the program then shuts down.

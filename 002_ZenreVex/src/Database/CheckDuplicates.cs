@@ -17,6 +17,15 @@ namespace ZenreVex.Database
         private readonly object locker;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
+        public CheckDuplicates()
+        {
+            gdp = new GamenumbersDatabaseProvider();
+            gamenumbers = new Dictionary<Rooms, HashNumbers>();
+            locker = new object();
+            Init();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
         private void Init()
         {
             // A set is created for every integer from the lowest to the highest Rooms value, so

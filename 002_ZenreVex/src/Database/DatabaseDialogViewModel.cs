@@ -32,6 +32,29 @@ namespace ZenreVex.Database {
 
         #region ctor
 
+        /// <summary>
+        /// Starts connecting to the given server at once; once connected, its databases of the
+        /// allowed type are listed, with initialDatabase suggested.
+        /// </summary>
+        public DatabaseDialogViewModel(ServerConnection serverConnection, string initialDatabase, DatabaseTypes databaseType, bool allowCreateDatabase, bool isStartUpDialog, IDatabaseFilter databaseFilter) {
+            defaultDatabaseName = initialDatabase;
+            this.databaseType = databaseType;
+            this.allowCreateDatabase = allowCreateDatabase;
+            this.isStartUpDialog = isStartUpDialog;
+            this.databaseFilter = databaseFilter;
+            Databases = new ObservableCollection<string>();
+
+            ServerConnection = new ServerConnectionViewModel(serverConnection ?? new ServerConnection());
+            // Every successful connect, also to another server later, lists that server's
+            // databases.
+            ServerConnection.Connected += LoadDatabases;
+
+            ICommand connect = ServerConnection.ConnectCommand;
+            if (connect.CanExecute(null)) {
+                connect.Execute(null);
+            }
+        }
+
         #endregion
 
         #region interface members

@@ -6,7 +6,7 @@ namespace ZenreVex.Database
         {
             // Combined flags for every supported database type; assumes DatabaseTypes is a flags
             // enum.
-            AllDatabaseTypes = DatabaseTypes.HM1 | DatabaseTypes.HM2 | DatabaseTypes.PT4 | DatabaseTypes.H2N2 | DatabaseTypes.H2N3;
+            AllDatabaseTypes = DatabaseTypes.HM1 | DatabaseTypes.HM2 | DatabaseTypes.PT4 | DatabaseTypes.TELVAREL2 | DatabaseTypes.TELVAREL3;
         }
 
         public static DatabaseTypes AllDatabaseTypes;

@@ -30,14 +30,14 @@ namespace ZenreVex.Database
 		}
 
 		/// <summary>
-		/// H2N3 is checked directly; every other type goes through its side-tracker service. Any
+		/// TELVAREL3 is checked directly; every other type goes through its side-tracker service. Any
 		/// exception is logged and treated as a mismatch.
 		/// </summary>
 		public static bool VerifyDatabaseType(ServerConnection sc, string databaseName, DatabaseTypes dbTypes)
 		{
 			try
 			{
-				if(dbTypes == DatabaseTypes.H2N3)
+				if(dbTypes == DatabaseTypes.TELVAREL3)
 				{
 					using (NpgsqlConnection conn = sc.Open(databaseName))
 					{
@@ -63,9 +63,9 @@ namespace ZenreVex.Database
 
 		static DatabaseTypesHelper()
 		{
-			// SideTrackers excludes the H2N2 and H2N3 types, which AllDatabaseTypes adds.
+			// SideTrackers excludes the TELVAREL2 and TELVAREL3 types, which AllDatabaseTypes adds.
 			SideTrackers = DatabaseTypes.HM1 | DatabaseTypes.HM2 | DatabaseTypes.PT4;
-			AllDatabaseTypes = DatabaseTypes.HM1 | DatabaseTypes.HM2 | DatabaseTypes.PT4 | DatabaseTypes.H2N2 | DatabaseTypes.H2N3;
+			AllDatabaseTypes = DatabaseTypes.HM1 | DatabaseTypes.HM2 | DatabaseTypes.PT4 | DatabaseTypes.TELVAREL2 | DatabaseTypes.TELVAREL3;
 		}
 	}
 }

@@ -401,10 +401,10 @@ namespace ZenreVex.Import
             ZenreVex.Database.DatabaseDialogResult dialogResult = global::Common.Workflow.Get<IDatabaseDialogService>().ShowDialog(
             ConfigAutoImport.I.SideServerConnection ?? new ServerConnection(),
             DatabaseTypesHelper.AllDatabaseTypes,
-            specificConnectionString: null,
-            lookForAnotherDatabases: false,
-            lookForTables: false,
-            defaultFilter: new DatabaseFilterImport());
+            initialDatabase: null,
+            isStartupDialog: false,
+            allowCreateDatabse: false,
+            iDatabaseFilter: new DatabaseFilterImport());
 
             // The import runs only when the dialog returned a connection and a non-blank database
             // name.
