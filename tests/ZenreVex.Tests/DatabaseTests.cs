@@ -1,0 +1,287 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using Common;
+using Npgsql;
+using Xunit;
+using ZenreVex.Common;
+using ZenreVex.DataModel;
+using ZenreVex.Database;
+
+namespace ZenreVex.Tests
+{
+    /// <summary>
+    /// Against the PostgreSQL server that ConfigDbServer's defaults name (.ci/postgres.sh makes it
+    /// ready). Each test works in a database of its own and drops it.
+    /// </summary>
+    public class DatabaseTests
+    {
+        private static ServerConnection Server => ConfigDbServer.I.ServerConnection;
+
+        private static string NewDatabaseName(string test) => $"zenrevex_test_{test}_{Guid.NewGuid():N}".Substring(0, 50);
+
+        private class StatusObserver : ILoadStatusObserver
+        {
+            public readonly List<string> Statuses = new List<string>();
+            public void OnStatusChanged(string status) => Statuses.Add(status);
+            public void OnConnectionLost() => Statuses.Add("lost");
+            public void OnReconnected() => Statuses.Add("reconnected");
+        }
+
+        /// <summary>
+        /// The database steps of Loader.LoadAsync (the rest of it needs WPF and the vendor's server),
+        /// run on ConfigDbServer with the given database name.
+        /// </summary>
+        private static async Task<StatusObserver> RunStartPathAsync(string databaseName)
+        {
+            var observer = new StatusObserver();
+            ConfigDbServer config = ConfigDbServer.I;
+            config.DatabaseName = databaseName;
+
+            await DatabaseLoader.LoadAsync(observer);
+            if (!config.IsUsingCustomServer)
+            {
+                if (PgDatabaseHelper.DatabaseExists(config.DatabaseName, config.ServerConnection)
+                    && !DatabaseService.IsBuilt(config.ServerConnection, config.DatabaseName))
+                {
+                    PgDatabaseHelper.DropDatabase(config.ServerConnection, config.DatabaseName);
+                }
+                await DatabaseLoader.CreateDatabaseIfNotExists(config.DatabaseName, config.ServerConnection, observer);
+            }
+            ConnectionProvider.IConnectionProvider = config;
+            DatabaseService.UpdateDatabase();
+            return observer;
+        }
+
+        /// <summary>
+        /// A built database of the test's own, the main database while it lives.
+        /// </summary>
+        private sealed class TestDatabase : IConnectionProvider, IDisposable
+        {
+            public TestDatabase(string test)
+            {
+                DatabaseName = NewDatabaseName(test);
+                DatabaseService.CreateDatabase(ServerConnection, DatabaseName);
+                ConnectionProvider.IConnectionProvider = this;
+            }
+
+            public ServerConnection ServerConnection => Server;
+            public string DatabaseName { get; }
+
+            public void Dispose() => PgDatabaseHelper.DropDatabase(ServerConnection, DatabaseName);
+        }
+
+        [Fact]
+        public async Task StartPath_OnAFreshServer_CreatesTheDatabaseWithItsSchema()
+        {
+            string name = NewDatabaseName("start");
+            try
+            {
+                StatusObserver observer = await RunStartPathAsync(name);
+
+                Assert.True(DatabaseService.IsBuilt(Server, name));
+                Assert.Contains("Creating database...", observer.Statuses);
+                Assert.True(PgDatabaseHelper.TableExists("reports"));
+                Assert.True(DatabaseService.IsDatabaseEmpty());
+
+                // A second start finds it built and keeps it.
+                observer = await RunStartPathAsync(name);
+                Assert.DoesNotContain("Creating database...", observer.Statuses);
+                Assert.True(DatabaseService.IsBuilt(Server, name));
+            }
+            finally
+            {
+                PgDatabaseHelper.DropDatabase(Server, name);
+            }
+        }
+
+        [Fact]
+        public async Task StartPath_DropsAHalfBuiltDatabaseAndCreatesItAgain()
+        {
+            string name = NewDatabaseName("halfbuilt");
+            try
+            {
+                PgDatabaseHelper.CreateDatabase(Server, name);
+                using (NpgsqlConnection conn = Server.Open(name))
+                    conn.ExecuteNonQuery("CREATE TABLE handhistory (hh_id integer); CREATE TABLE leftover (id integer)");
+                Assert.False(DatabaseService.IsBuilt(Server, name));
+
+                await RunStartPathAsync(name);
+
+                Assert.True(DatabaseService.IsBuilt(Server, name));
+                Assert.False(PgDatabaseHelper.TableExists("leftover"));
+            }
+            finally
+            {
+                PgDatabaseHelper.DropDatabase(Server, name);
+            }
+        }
+
+        [Fact]
+        public void DatabaseValues_CountBuiltHandsAndKeepTheConsistencyFlags()
+        {
+            using (new TestDatabase("values"))
+            {
+                Assert.Equal(0, DatabaseService.GetBuiltHandsCount());
+                DatabaseService.IncrementValue(DatabaseService.BuiltHandsCountKey, 120);
+                DatabaseService.IncrementValue(DatabaseService.BuiltHandsCountKey, 30);
+                Assert.Equal(150, DatabaseService.GetBuiltHandsCount());
+
+                Assert.True(DatabaseService.IsHandHistoryConstistent);
+                DatabaseService.IsHandHistoryConstistent = false;
+                Assert.False(DatabaseService.IsHandHistoryConstistent);
+                Assert.True(DatabaseService.IsPlayersPdiConsistent);
+            }
+        }
+
+        [Fact]
+        public void ImportedFilesService_MarksAFileImportedUntilItChanges()
+        {
+            string file = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllText(file, "PokerStars Hand #1: it's a hand");
+                using (new TestDatabase("imported"))
+                {
+                    Assert.False(ImportedFilesService.IsFileImported(file));
+
+                    ImportedFilesService.MarkFileAsImported(file);
+                    Assert.True(ImportedFilesService.IsFileImported(file));
+
+                    File.AppendAllText(file, "\nPokerStars Hand #2");
+                    Assert.False(ImportedFilesService.IsFileImported(file));
+                    ImportedFilesService.MarkFileAsImported(file);
+                    Assert.True(ImportedFilesService.IsFileImported(file));
+                }
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void HandsSet_QuerySelectsTheSetsHands()
+        {
+            using (new TestDatabase("handsset"))
+            {
+                var ids = new List<int>();
+                for (int i = 1; i <= 3; i++)
+                {
+                    ids.Add((int)"INSERT INTO handhistory (room_id, gamenumber, date_played, hh) VALUES (@room, @gn, now(), @hh) RETURNING hh_id"
+                        .ExecuteScalar(new NpgsqlParameter("room", i), new NpgsqlParameter("gn", 1000L + i), new NpgsqlParameter("hh", "hand " + i)));
+                }
+                var set = new HandsSet { HandsIds = new List<int> { ids[0], ids[2] } };
+
+                var rows = set.GetHandsQuery().ExecuteQuery(dr => (Id: dr.GetInt32(0), Room: dr.GetInt32(1), Hh: dr.GetString(2)));
+
+                Assert.Equal(new[] { (ids[0], 1, "hand 1"), (ids[2], 3, "hand 3") }, rows.OrderBy(x => x.Id));
+            }
+        }
+
+        [Fact]
+        public void ServerConnectionViewModel_TryConnect_OpensWithTheRightPasswordOnly()
+        {
+            Assert.True(new ServerConnectionViewModel(Copy(Server)).TryConnect());
+
+            var wrong = new ServerConnectionViewModel(Copy(Server)) { Password = "not the password" };
+            Assert.ThrowsAny<PostgresException>(() => wrong.TryConnect());
+        }
+
+        /// <summary>
+        /// The dialog lists what DatabaseTypesHelper accepts (its LoadDatabases itself ends in WPF's
+        /// CommandManager, which cannot load here), and OK creates a new database but refuses the
+        /// name of a database of another kind.
+        /// </summary>
+        [Fact]
+        public async Task DatabaseDialog_ListsDatabasesOfTheAskedTypeAndCreatesOne()
+        {
+            string own = NewDatabaseName("dialog_own");
+            string other = NewDatabaseName("dialog_other");
+            string created = NewDatabaseName("dialog_new");
+            try
+            {
+                DatabaseService.CreateDatabase(Server, own);
+                PgDatabaseHelper.CreateDatabase(Server, other);
+
+                List<string> listed = PgDatabaseHelper.GetAllDatabases(Server)
+                    .Where(x => DatabaseTypesHelper.VerifyAnyOfType(Server, x, DatabaseTypes.TELVAREL3)).ToList();
+                Assert.Contains(own, listed);
+                Assert.DoesNotContain(other, listed);
+
+                var vm = new DatabaseDialogViewModel(null, created, DatabaseTypes.TELVAREL3, true, false, null);
+                vm.ServerConnection.SetModel(Copy(Server));
+                var result = new TaskCompletionSource<bool>();
+                vm.DialogSuccess += () => result.TrySetResult(true);
+                vm.DialogCanceled += () => result.TrySetResult(false);
+
+                vm.DatabaseName = other;
+                vm.OkCommand.Execute(null);
+                await WaitUntil(() => vm.ErrorMessage != null);
+                Assert.Contains("already exists", vm.ErrorMessage);
+                Assert.False(result.Task.IsCompleted);
+
+                vm.DatabaseName = created;
+                vm.OkCommand.Execute(null);
+                Assert.True(await result.Task.WaitAsync(TimeSpan.FromSeconds(30)));
+                Assert.True(DatabaseService.IsBuilt(Server, created));
+                Assert.Equal(created, vm.DialogResult.DatabaseName);
+            }
+            finally
+            {
+                foreach (string name in new[] { own, other, created })
+                    PgDatabaseHelper.DropDatabase(Server, name);
+            }
+        }
+
+        [Fact]
+        public void PgBundledServerHelper_StartsAndStopsAServerOnItsDataDirectory()
+        {
+            string dataDirectory = Path.Combine(Path.GetTempPath(), "zenrevex_test_pgdata_" + Guid.NewGuid().ToString("N"), "data");
+            int port = FreePort();
+            try
+            {
+                Assert.False(PgBundledServerHelper.IsServerActive(dataDirectory, null));
+
+                PgBundledServerHelper.StartServer(dataDirectory, port, null);
+                Assert.True(PgBundledServerHelper.IsServerActive(dataDirectory, null));
+
+                ServerConnection own = Copy(ConfigDbServer.I.BundledServerConnection);
+                own.Port = port;
+                Assert.True(new ServerConnectionViewModel(own).TryConnect());
+
+                PgBundledServerHelper.StopServer(dataDirectory, null);
+                Assert.False(PgBundledServerHelper.IsServerActive(dataDirectory, null));
+            }
+            finally
+            {
+                if (PgBundledServerHelper.IsServerActive(dataDirectory, null))
+                    PgBundledServerHelper.StopServer(dataDirectory, null);
+                Directory.Delete(Path.GetDirectoryName(dataDirectory), true);
+            }
+        }
+
+        private static ServerConnection Copy(ServerConnection sc) =>
+            new ServerConnection { Host = sc.Host, Port = sc.Port, User = sc.User, Password = sc.Password };
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        private static async Task WaitUntil(Func<bool> condition)
+        {
+            for (int i = 0; i < 300 && !condition(); i++)
+                await Task.Delay(100);
+            Assert.True(condition());
+        }
+    }
+}
