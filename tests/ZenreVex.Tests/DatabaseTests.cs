@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using Common;
 using Npgsql;
 using Xunit;
-using ZenreVex.Common;
 using ZenreVex.DataModel;
 using ZenreVex.Database;
 
@@ -26,10 +25,11 @@ namespace ZenreVex.Tests
 
         private class StatusObserver : ILoadStatusObserver
         {
-            public readonly List<string> Statuses = new List<string>();
-            public void OnStatusChanged(string status) => Statuses.Add(status);
-            public void OnConnectionLost() => Statuses.Add("lost");
-            public void OnReconnected() => Statuses.Add("reconnected");
+            private readonly List<string> statuses = new List<string>();
+            public List<string> Statuses { get { lock (statuses) return statuses.ToList(); } }
+            public void OnStatusChanged(string status) { lock (statuses) statuses.Add(status); }
+            public void OnConnectionLost() => OnStatusChanged("lost");
+            public void OnReconnected() => OnStatusChanged("reconnected");
         }
 
         /// <summary>
@@ -238,22 +238,47 @@ namespace ZenreVex.Tests
             }
         }
 
+        /// <summary>
+        /// Start-up waits for a custom server that does not answer (telling the observer) and goes
+        /// on once it does; with nothing answering on the own server's address it starts that
+        /// server from its data directory (set up afresh when empty). Shutdown stops it.
+        /// </summary>
         [Fact]
-        public void PgBundledServerHelper_StartsAndStopsAServerOnItsDataDirectory()
+        public async Task DatabaseLoader_WaitsForACustomServerAndStartsTheOwnOne()
         {
+            ConfigDbServer config = ConfigDbServer.I;
+            string savedDataDirectory = config.DataDirectory;
+            int savedPort = config.BundledServerConnection.Port;
+            TimeSpan savedDelay = DatabaseLoader.RetryDelay;
             string dataDirectory = Path.Combine(Path.GetTempPath(), "zenrevex_test_pgdata_" + Guid.NewGuid().ToString("N"), "data");
             int port = FreePort();
             try
             {
-                Assert.False(PgBundledServerHelper.IsServerActive(dataDirectory, null));
+                DatabaseLoader.RetryDelay = TimeSpan.FromMilliseconds(100);
+                config.CustomServerConnection = Copy(config.BundledServerConnection);
+                config.CustomServerConnection.Port = port;
+                config.IsUsingCustomServer = true;
+                var observer = new StatusObserver();
 
+                Task loading = DatabaseLoader.LoadAsync(observer);
+                await WaitUntil(() => observer.Statuses.Contains("lost"));
+                Assert.False(loading.IsCompleted);
                 PgBundledServerHelper.StartServer(dataDirectory, port, null);
+                await loading.WaitAsync(TimeSpan.FromSeconds(30));
+                Assert.Equal(new[] { "lost", "reconnected" }, observer.Statuses);
+
+                PgBundledServerHelper.StopServer(dataDirectory, null);
+                Assert.False(PgBundledServerHelper.IsServerActive(dataDirectory, null));
+                config.IsUsingCustomServer = false;
+                config.DataDirectory = dataDirectory;
+                config.BundledServerConnection.Port = port;
+                observer = new StatusObserver();
+
+                await DatabaseLoader.LoadAsync(observer);
+
+                Assert.Equal(new[] { "Starting database server..." }, observer.Statuses);
                 Assert.True(PgBundledServerHelper.IsServerActive(dataDirectory, null));
-
-                ServerConnection own = Copy(ConfigDbServer.I.BundledServerConnection);
-                own.Port = port;
-                Assert.True(new ServerConnectionViewModel(own).TryConnect());
-
+                Assert.True(new ServerConnectionViewModel(Copy(config.ServerConnection)).TryConnect());
                 PgBundledServerHelper.StopServer(dataDirectory, null);
                 Assert.False(PgBundledServerHelper.IsServerActive(dataDirectory, null));
             }
@@ -262,6 +287,11 @@ namespace ZenreVex.Tests
                 if (PgBundledServerHelper.IsServerActive(dataDirectory, null))
                     PgBundledServerHelper.StopServer(dataDirectory, null);
                 Directory.Delete(Path.GetDirectoryName(dataDirectory), true);
+                DatabaseLoader.RetryDelay = savedDelay;
+                config.IsUsingCustomServer = false;
+                config.CustomServerConnection = null;
+                config.DataDirectory = savedDataDirectory;
+                config.BundledServerConnection.Port = savedPort;
             }
         }
 

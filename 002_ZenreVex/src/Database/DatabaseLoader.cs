@@ -40,13 +40,14 @@ namespace ZenreVex.Database
             {
                 try
                 {
-                    await Task.Run(() => { using (sc.Open()) { } });
+                    await Task.Run(() => Probe(sc));
                     if (isLost)
                         observer.OnReconnected();
                     return;
                 }
-                catch (PostgresException)
+                catch (PostgresException e) when (e.SqlState != PostgresErrorCodes.CannotConnectNow)
                 {
+                    // The server answered and refused; only one still starting up is waited for.
                     throw;
                 }
                 catch (Exception e) when (e is NpgsqlException || e is TimeoutException)
@@ -75,14 +76,25 @@ namespace ZenreVex.Database
         }
 
         /// <summary>
+        /// Opens and closes a connection of its own: a pooled one may be left from a server that
+        /// has stopped since.
+        /// </summary>
+        private static void Probe(ServerConnection sc)
+        {
+            var builder = new NpgsqlConnectionStringBuilder(sc + "Database=postgres") { Pooling = false };
+            using (var conn = new NpgsqlConnection(builder.ConnectionString))
+                conn.Open();
+        }
+
+        /// <summary>
         /// Whether a server listens at the address, even if it refuses the login.
         /// </summary>
         private static bool ServerAnswers(ServerConnection sc)
         {
             try
             {
-                using (sc.Open())
-                    return true;
+                Probe(sc);
+                return true;
             }
             catch (PostgresException)
             {
