@@ -18,7 +18,8 @@ fi
 PG_VERSION=$(ls /usr/lib/postgresql | sort -V | tail -n 1)
 
 # Debian's package makes a cluster "main" on 5432; make it if the machine has none.
-if ! pg_lsclusters -h | awk '{print $1" "$2}' | grep -qx "$PG_VERSION main"; then
+CLUSTERS=$(pg_lsclusters -h | awk '{print $1" "$2}')
+if ! grep -qx "$PG_VERSION main" <<<"$CLUSTERS"; then
     pg_createcluster "$PG_VERSION" main --port "$PG_PORT" </dev/null
 fi
 

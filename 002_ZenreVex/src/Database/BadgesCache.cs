@@ -20,6 +20,10 @@ namespace ZenreVex.Database
 		static PlayerBadgeActivated badgeActivated;
 		static PlayerBadgeDeactivated badgeDeactivated;
 
+		public BadgesCache() : base(new BadgesLoader())
+		{
+		}
+
 		static BadgesCache()
 		{
 			badgeRepository = Workflow.Get<Repository<Badge>>();

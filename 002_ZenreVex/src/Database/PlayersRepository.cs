@@ -30,6 +30,11 @@ namespace ZenreVex.Database
 		public bool CashHandsMoreThanTournaments => CashHandsCount >= TourneyHandsCount;
 
 		public int PlayersCount => playersDict.Values.Count;
+
+		public PlayersRepository()
+		{
+			Players = new List<PlayerHandsData>();
+		}
 		
 		public void Load()
 		{
