@@ -1,17 +1,13 @@
+using ClientServerCommon;
+
 namespace ZenreVex
 {
     /// <summary>
-    /// Follows start-up: the status line to show, and whether a server is out of reach while the
-    /// loader waits for it.
+    /// Told of the start's progress, and of the connection to the server lost and regained while
+    /// loading.
     /// </summary>
-    // ClientServerCommon.IConnectionObserver declares the two connection methods as well; once it
-    // is written this interface extends it, so the observer can be handed to the message sender.
-    public interface ILoadStatusObserver
+    public interface ILoadStatusObserver : IConnectionObserver
     {
         void OnStatusChanged(string status);
-
-        void OnConnectionLost();
-
-        void OnReconnected();
     }
 }
