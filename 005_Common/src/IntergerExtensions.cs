@@ -13,5 +13,13 @@ namespace Common
         {
             return value.ToString("#,0");
         }
+
+        /// <summary>
+        /// Whether the value lies between min and max, both included.
+        /// </summary>
+        public static bool IsInRange(this int value, int min, int max)
+        {
+            return value >= min && value <= max;
+        }
     }
 }

@@ -513,5 +513,11 @@ namespace Common
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string RemoveSpaces(this string str) =>
             str.Replace(" ", string.Empty);
+
+        /// <summary>
+        /// string.Format with the string as the format, e.g. "a={0}".FormatWith(1) gives "a=1".
+        /// </summary>
+        public static string FormatWith(this string format, params object[] args) =>
+            string.Format(format, args);
     }
 }

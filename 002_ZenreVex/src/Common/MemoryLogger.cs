@@ -10,6 +10,11 @@ namespace ZenreVex.Common
 		private System.Timers.Timer timer;
 		private MemoryProvider memoryProvider;
 
+		public MemoryLogger()
+		{
+			memoryProvider = new MemoryProvider();
+		}
+
 		public MemoryLogger Start()
 		{
 			// Interval is in milliseconds: 10000 gives one memory sample every 10 seconds.

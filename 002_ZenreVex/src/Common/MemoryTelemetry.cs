@@ -14,6 +14,11 @@ namespace ZenreVex.Common
 		private MemoryProvider memoryProvider;
 		private bool isImporting;
 
+		public MemoryTelemetry()
+		{
+			memoryProvider = new MemoryProvider();
+		}
+
 		public MemoryTelemetry Start()
 		{
 			// 600000 ms is one metric every 10 minutes.
