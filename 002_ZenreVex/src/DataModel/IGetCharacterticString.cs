@@ -1,5 +1,13 @@
 namespace ZenreVex.DataModel
 {
+    /// <summary>
+    /// Gives the string that characterizes an object (e.g. in a report row).
+    /// </summary>
+    public interface IGetCharacterticString
+    {
+        string GetCharString(object obj);
+    }
+
     public partial class GetCharStrByName : IGetCharacterticString
     {
     }

@@ -7,6 +7,7 @@ namespace ZenreVex.DataModel
 	/// Cumulative point on a winnings graph: each field is a running total up to Date, so
 	/// subtracting two points gives the change between them.
 	/// </summary>
+	[ProtoBuf.ProtoContract]
 	public class WinGraphPoint
 	{
 		[ProtoBuf.ProtoMember(1)]
