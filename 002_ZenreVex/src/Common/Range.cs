@@ -33,6 +33,12 @@ namespace ZenreVex.Common
         {
         }
 
+        public Range(double left, double right)
+        {
+            Left = left;
+            Right = right;
+        }
+
         /// <summary>
         /// Infinite when either bound is infinite, e.g. ZeroToInf gives positive infinity.
         /// </summary>
@@ -165,6 +171,16 @@ namespace ZenreVex.Common
                 return string.Format("{0} ≤ {1} ≤ {2}", Left.ToStringOrInfinityChar(pointNumbers), valueName, Right.ToStringOrInfinityChar(pointNumbers));
             else
                 return string.Format("{0} ≥ {1}", valueName, Left.Rounded(pointNumbers));
+        }
+
+        /// <summary>
+        /// The description with the value named by the text that the resource class (e.g.
+        /// Properties.DisplayOptions) holds under the name; the name itself when it has none.
+        /// </summary>
+        public string GetRangeDescription(string name, Type resourcesType)
+        {
+            var property = resourcesType.GetProperty(name, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            return GetDescription(property?.GetValue(null, null) as string ?? name);
         }
 
         /// <summary>
