@@ -1,7 +1,7 @@
 namespace ZenreVex
 {
     /// <summary>
-    /// Gives the identifier of this machine that goes with every packet and telemetry item.
+    /// Gives the identifier of this machine that goes into the header of every packet.
     /// </summary>
     public interface IFingerPrintProvider
     {

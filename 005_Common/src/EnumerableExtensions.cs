@@ -118,11 +118,6 @@ namespace Common
             return false;
         }
 
-        public static ObservableCollection<T> ToObservableCollection<T>(this IEnumerable<T> items)
-        {
-            return new ObservableCollection<T>(items);
-        }
-
         public static ObservableCollection<TResult> ToObservableCollection<TSource, TResult>(this IEnumerable<TSource> items, Func<TSource, TResult> selector)
         {
             return new ObservableCollection<TResult>(items.Select(selector));

@@ -4,37 +4,43 @@ using System.IO;
 namespace Common
 {
     /// <summary>
-    /// A block framed by its length as a 4-byte little-endian int (as BitConverter writes it on
-    /// x86/x64), the framing of the update file request and its answer.
+    /// Blocks framed by their length as a 4-byte little-endian int: the framing of the update file
+    /// request and its answer on the file port.
     /// </summary>
     public static class StreamExtensions
     {
         public static void WriteWithLengthPrefix(this Stream stream, byte[] data)
         {
-            stream.Write(BitConverter.GetBytes(data.Length), 0, sizeof(int));
+            var prefix = new byte[sizeof(int)];
+            WriteInt32LittleEndian(prefix, data.Length);
+            stream.Write(prefix, 0, prefix.Length);
             stream.Write(data, 0, data.Length);
             stream.Flush();
         }
 
         /// <summary>
-        /// Reads the 4-byte length prefix; throws EndOfStreamException when the stream ends first.
+        /// Reads the 4-byte length prefix; EndOfStreamException when the stream ends inside it.
         /// </summary>
         public static int ReadLengthPrefix(this Stream stream)
         {
-            var buffer = new byte[sizeof(int)];
+            var prefix = new byte[sizeof(int)];
             var read = 0;
-
-            while (read < buffer.Length)
+            while (read < prefix.Length)
             {
-                var n = stream.Read(buffer, read, buffer.Length - read);
-
+                var n = stream.Read(prefix, read, prefix.Length - read);
                 if (n == 0)
-                    throw new EndOfStreamException("The stream ended inside a length prefix.");
-
+                    throw new EndOfStreamException("The stream ended inside a length prefix");
                 read += n;
             }
+            return prefix[0] | prefix[1] << 8 | prefix[2] << 16 | prefix[3] << 24;
+        }
 
-            return BitConverter.ToInt32(buffer, 0);
+        private static void WriteInt32LittleEndian(byte[] buffer, int value)
+        {
+            buffer[0] = (byte)value;
+            buffer[1] = (byte)(value >> 8);
+            buffer[2] = (byte)(value >> 16);
+            buffer[3] = (byte)(value >> 24);
         }
     }
 }

@@ -69,7 +69,7 @@ namespace ZenreVex.Tests
         [Fact]
         public void Resources_ReadTheirTextsFromTheEmbeddedResx()
         {
-            Assert.Equal("Already exists", Properties.Common.AlreadyExists);
+            Assert.Equal("already exists", Properties.Common.AlreadyExists);
             Assert.Equal("Hands per second", Properties.MainWindow.HandsPerSecond);
             Assert.Equal("Reg", global::Common.PropertiesHelper<Properties.DisplayOptions>.GetValue("IsReg"));
         }

@@ -1,7 +1,8 @@
 namespace ZenreVex.Common
 {
     /// <summary>
-    /// Follows the download of an update file from its start to its end.
+    /// Told how a download goes: it starts, its size becomes known, each chunk arrives (the count
+    /// of that chunk, not a running total), and it ends.
     /// </summary>
     public interface IDownloadProgressObserver
     {
@@ -9,9 +10,6 @@ namespace ZenreVex.Common
 
         void OnDownloadSizeKnown(int bytesToDownloadCount);
 
-        /// <summary>
-        /// Called after each received block with the block's size.
-        /// </summary>
         void OnBytesReceived(int bytesCount);
 
         void OnDownloadCompleted();
