@@ -10,6 +10,15 @@ namespace ZenreVex.Common
 	{
 		private Type converterType;
 
+		public ConverterAttribute()
+		{
+		}
+
+		public ConverterAttribute(Type converterType)
+		{
+			this.converterType = converterType;
+		}
+
 		public Type ConverterType
 		{
 			get

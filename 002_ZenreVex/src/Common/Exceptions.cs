@@ -80,6 +80,13 @@ namespace ZenreVex.Common
             : base(message, inner)
         {
         }
+
+        public HandProcessingException(ParseAndProcess.Hand hand, Exception inner)
+            : base("Exception in hand processing", inner)
+        {
+            Hand = hand;
+            Hh = hand?.HHString;
+        }
         
         public override string ToString()
         {

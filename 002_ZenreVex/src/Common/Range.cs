@@ -33,6 +33,12 @@ namespace ZenreVex.Common
         {
         }
 
+        public Range(double left, double right)
+        {
+            Left = left;
+            Right = right;
+        }
+
         /// <summary>
         /// Infinite when either bound is infinite, e.g. ZeroToInf gives positive infinity.
         /// </summary>

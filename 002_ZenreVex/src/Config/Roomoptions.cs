@@ -4,10 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 using System.Windows;
-using Common.SmartInspectNS;
 using Common;
 using ZenreVex.Common;
-using ZenreVex.Config.Binders;
 using ProtoBuf;
 
 namespace ZenreVex.Config

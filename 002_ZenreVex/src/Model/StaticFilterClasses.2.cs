@@ -104,7 +104,21 @@ namespace ZenreVex.Model
         IsRaiseNotAllinPossible, //Возможен рейз не олл-ин
         IsOutOfPositionToEveryone,
         BetSizeToEffStackLeft,
-        BetSizeToEffStackRight
+        BetSizeToEffStackRight,
+
+        /// <summary>
+        /// Bounds of the player's effective stack at his first action (PlayerInHand
+        /// EffStackOnFirstAction / EffStackAmongVpipedOnFirstAction), in chips or in BB; the
+        /// names without "Right" are the left bounds.
+        /// </summary>
+        EffStackOnFirstAction,
+        EffStackOnFirstActionRight,
+        EffStackBbOnFirstAction,
+        EffStackBbOnFirstActionRight,
+        EffStackOnFirstActionAmongVpiped,
+        EffStackOnFirstActionAmongVpipedRight,
+        EffStackBbOnFirstActionAmongVpiped,
+        EffStackBbOnFirstActionAmongVpipedRight
     }
 
     public enum HandStrengthOperators

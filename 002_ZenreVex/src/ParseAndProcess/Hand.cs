@@ -249,6 +249,24 @@ namespace ZenreVex.ParseAndProcess
         public List<PlayerInHand> FoldedPlayers;
 
         #region Parsing
+
+        /// <summary>
+        /// An unprocessed hand from a parse result; its game type is the first configured one it
+        /// belongs to (ConfigGameTypes). Process completes it.
+        /// </summary>
+        public Hand(HandParseResult parseResult, bool isDynamic, bool isPartial)
+        {
+            if (parseResult == null)
+                throw new ArgumentNullException(nameof(parseResult));
+
+            ParseResult = parseResult;
+            IsDynamic = isDynamic;
+            IsPartial = isPartial;
+            DicNickname_IsReg = new Dictionary<string, bool>();
+            FoldedPlayers = new List<PlayerInHand>();
+            InitFromParseResult(parseResult);
+            GameTypeOption = ConfigGameTypes.I.GetGameTypeOption(this);
+        }
         
         private void InitFromParseResult(HandParseResult parseResult)
         {

@@ -1,6 +1,7 @@
 using ZenreVex.Poker;
 using System.Linq;
 using Common;
+using ZenreVex.Common;
 using ZenreVex.Database;
 using JetBrains.Annotations;
 

@@ -9,6 +9,15 @@ namespace ZenreVex.ParseAndProcess
         public readonly PlayerParsedData Player;
         readonly StringReader reader;
 
+        /// <summary>
+        /// Reads the rest of a line about the player, from the reader's cursor.
+        /// </summary>
+        public PlayerStrokeReader(PlayerParsedData player, StringReader reader)
+        {
+            Player = player;
+            this.reader = reader;
+        }
+
         public StringReader Reader
         {
             get { return reader; }

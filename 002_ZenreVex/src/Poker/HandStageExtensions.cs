@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using Hand2Note;
 
 namespace ZenreVex.Poker {
     /// <summary>

@@ -28,7 +28,14 @@ namespace ZenreVex.Poker
         PlayMoney = 4,
         Points = 5,
         Chips = 6,
-        Undefined = 0
+        Undefined = 0,
+
+        /// <summary>
+        /// Other names the code uses: USD for Dollar, Unset and None for Undefined (0).
+        /// </summary>
+        USD = Dollar,
+        Unset = Undefined,
+        None = Undefined
     }
 
     /// <summary>
@@ -101,11 +108,22 @@ namespace ZenreVex.Poker
 
     /// <summary>
     /// One bit per seat, UTG highest and BB lowest, so position sets combine with OR, e.g. CO | BTN
-    /// = 0xC. No member is 0, so an empty set has no name.
+    /// = 0xC. The empty set is None.
     /// </summary>
     [Flags]
     public enum Positions
     {
+        /// <summary>
+        /// Full-ring names of the same seats: the three early positions are UTG, UTG1 and UTG2,
+        /// and MP3 is MP, the middle seat counted together with MP1 and MP2. They are declared
+        /// before the seat names on purpose: ToString of a value with two names returns the one
+        /// declared later, so UTG stays "UTG".
+        /// </summary>
+        EP1 = UTG,
+        EP2 = UTG1,
+        EP3 = UTG2,
+        MP3 = MP,
+
         UTG = 0x200,
         UTG1 = 0x100,
         UTG2 = 0x80,
@@ -115,7 +133,13 @@ namespace ZenreVex.Poker
         CO = 0x8,
         BTN = 0x4,
         SB = 0x2,
-        BB = 0x1
+        BB = 0x1,
+
+        /// <summary>
+        /// The empty set; NotSet is the same value under the name the replayer uses.
+        /// </summary>
+        None = 0,
+        NotSet = None
     }
 
     /// <summary>
@@ -480,5 +504,11 @@ namespace ZenreVex.Poker
         [Abbreviation("WWIN")]
         [HhConverters(new HhConverters[] { HhConverters.PlanetConverter })]
         WWin = 48,
+
+        /// <summary>
+        /// Stands for "every room" where a single room is chosen (range research); it is no room
+        /// of its own, so RoomsHelper.AllRooms leaves it out.
+        /// </summary>
+        All = -1,
     }
 }

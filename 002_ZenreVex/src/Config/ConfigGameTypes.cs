@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using System.Linq;
+using Common;
+using ZenreVex.Model;
+using ZenreVex.ParseAndProcess;
+using ZenreVex.Poker;
+using ProtoBuf;
+
+namespace ZenreVex.Config
+{
+    /// <summary>
+    /// The game types statistics are kept for. Without a settings file there are two: cash
+    /// (id 1) and tournaments (id 2).
+    /// </summary>
+    [ProtoContract]
+    public class ConfigGameTypes : SingleFileObject<ConfigGameTypes>
+    {
+        private static ConfigGameTypes _i;
+
+        [ProtoMember(1, OverwriteList = true)]
+        public List<GameTypeOption> GameTypes = new List<GameTypeOption>
+        {
+            new GameTypeOption { Id = 1, GameType = new GameType { IsCash = true } },
+            new GameTypeOption { Id = 2, GameType = new GameType { IsTourney = true } }
+        };
+
+        public static ConfigGameTypes I => _i ?? (_i = new ConfigGameTypes().Load());
+
+        public GameTypeOption FirstGameType => GameTypes.FirstOrDefault();
+
+        public GameTypeOption GetGameType(int id) => GameTypes.FirstOrDefault(x => x.Id == id);
+
+        /// <summary>
+        /// The first game type the hand belongs to; FirstGameType when it belongs to none, so
+        /// every hand has one.
+        /// </summary>
+        public GameTypeOption GetGameTypeOption(Hand hand)
+        {
+            return GameTypes.FirstOrDefault(x => x.GameType != null && x.GameType.Hits(hand)) ?? FirstGameType;
+        }
+    }
+}

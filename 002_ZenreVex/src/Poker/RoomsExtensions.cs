@@ -1,0 +1,46 @@
+using System;
+using System.Reflection;
+using ZenreVex.Common;
+using ZenreVex.Hud;
+
+namespace ZenreVex.Poker
+{
+    /// <summary>
+    /// What the attributes on each Rooms member say: name, abbreviation, window class, support,
+    /// companion programs and hand-history converters.
+    /// </summary>
+    public static class RoomsExtensions
+    {
+        private static T GetAttribute<T>(Rooms room) where T : Attribute
+        {
+            var field = typeof(Rooms).GetField(Enum.GetName(typeof(Rooms), room) ?? string.Empty);
+            return field?.GetCustomAttribute<T>();
+        }
+
+        /// <summary>
+        /// The room's short code, e.g. "PS"; null for a value without one.
+        /// </summary>
+        public static string ToAbbreviation(this Rooms room) => GetAttribute<AbbreviationAttribute>(room)?.Abbreviation;
+
+        /// <summary>
+        /// Display name, e.g. "GG Network"; the member name when there is no Name attribute.
+        /// </summary>
+        public static string ToName(this Rooms room) => GetAttribute<NameAttribute>(room)?.Name ?? room.ToString();
+
+        /// <summary>
+        /// Window class of the room's tables; null when the room names none.
+        /// </summary>
+        public static string GetClassName(this Rooms room) => GetAttribute<ClassNameAttribute>(room)?.ClassName;
+
+        /// <summary>
+        /// Whether the program reads the room's own hand histories.
+        /// </summary>
+        public static bool IsSupported(this Rooms room) => GetAttribute<SupportedAttribute>(room) != null;
+
+        public static SideSoftware[] GetSideSoftware(this Rooms room) =>
+            GetAttribute<SideSoftwareAttribute>(room)?.SideSoftware ?? new SideSoftware[0];
+
+        public static HhConverters[] GetHhConverters(this Rooms room) =>
+            GetAttribute<HhConvertersAttribute>(room)?.Converters ?? new HhConverters[0];
+    }
+}
