@@ -145,13 +145,15 @@ namespace ZenreVex.Tests
 
         /// <summary>
         /// PokerStars-format text a converter wrote for another room names the room in the table
-        /// name: the hand belongs to that room, in PokerStars format.
+        /// name: the hand belongs to that room, in PokerStars format. Read back from the database
+        /// under that room, it is found again.
         /// </summary>
         [Fact]
         public void ConvertedHistory_TakesTheRoomFromTheTableName()
         {
-            var hand = Process(PokerStarsCash().Replace("Table 'Alpha II'", "Table 'GG_Alpha II'"));
+            var hand = Hand.FromDatabaseHh(7, Rooms.GGNet, PokerStarsCash().Replace("Table 'Alpha II'", "Table 'GG_Alpha II'"), new NoRegs());
 
+            Assert.Equal(7, hand.IdInDatabase);
             Assert.Equal(Rooms.GGNet, hand.Room);
             Assert.Equal(Rooms.PokerStars, hand.HhFormatRoom);
             Assert.Equal(HhConverters.PlanetConverter, hand.Converter);

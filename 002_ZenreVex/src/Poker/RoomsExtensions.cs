@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using ZenreVex.Common;
 using ZenreVex.Hud;
@@ -11,10 +13,16 @@ namespace ZenreVex.Poker
     /// </summary>
     public static class RoomsExtensions
     {
+        /// <summary>
+        /// The attributes of every room, read once.
+        /// </summary>
+        private static readonly Dictionary<Rooms, Attribute[]> Attributes = typeof(Rooms)
+            .GetFields(BindingFlags.Public | BindingFlags.Static)
+            .ToDictionary(f => (Rooms)f.GetValue(null), f => f.GetCustomAttributes().ToArray());
+
         private static T GetAttribute<T>(Rooms room) where T : Attribute
         {
-            var field = typeof(Rooms).GetField(Enum.GetName(typeof(Rooms), room) ?? string.Empty);
-            return field?.GetCustomAttribute<T>();
+            return Attributes.TryGetValue(room, out var attributes) ? attributes.OfType<T>().FirstOrDefault() : null;
         }
 
         /// <summary>

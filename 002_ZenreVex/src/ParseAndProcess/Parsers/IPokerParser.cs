@@ -15,7 +15,7 @@ namespace ZenreVex.ParseAndProcess.Parsers
     /// actions (round 0 blinds and antes, 1 preflop, 2 flop, 3 turn, 4 river). Cards are written
     /// suit first ("HA", "D10"). An action's sum is the chips it adds; raises are stored as totals,
     /// all-ins (type 7) are left for Hand.Process to classify. A player's win includes a returned
-    /// uncalled bet.
+    /// uncalled bet. The start time carries no zone and is taken as UTC.
     /// </summary>
     public class IPokerParser : IHHParser
     {

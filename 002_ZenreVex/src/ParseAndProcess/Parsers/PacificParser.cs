@@ -9,7 +9,8 @@ namespace ZenreVex.ParseAndProcess.Parsers
 {
     /// <summary>
     /// Reads Pacific (888poker) hand histories. Bets and raises are written as the chips the
-    /// player adds ("raises [$0.06]"); Hand.Process turns raises into totals.
+    /// player adds ("raises [$0.06]"); Hand.Process turns raises into totals. The time carries no
+    /// zone and is taken as UTC.
     /// <code>
     /// #Game No : 3001
     /// ***** 888poker Hand History for Game 3001 *****

@@ -148,6 +148,8 @@ namespace ZenreVex.ParseAndProcess.Parsers
             if (line.IndexOf("-max", close, StringComparison.Ordinal) != -1)
                 result.TableSize = (int?)HhReadHelper.ReadLong(line, close);
             result.ButtonSeatNmb = (int?)HhReadHelper.ReadLongAfter(line, "Seat #");
+            if (line.Contains("(Play Money)") && result.IsTourney != true)
+                result.Currency = Currencies.PlayMoney;
             if (result.IsTourney == true)
             {
                 int space = result.TableName.LastIndexOf(' ');

@@ -10,7 +10,8 @@ namespace ZenreVex.ParseAndProcess.Parsers
     /// <summary>
     /// Reads Winning Poker Network hand histories. Player lines start with "Player "; bets and
     /// raises are the chips added; an all-in ("allin") is left for Hand.Process to classify. The
-    /// summary gives each player's net result. The text names no table size.
+    /// summary gives each player's net result. The text names no table size; its time carries no
+    /// zone and is taken as UTC.
     /// <code>
     /// Game started at: 2020/6/1 12:0:0
     /// Game ID: 4001 0.01/0.02 (PRR) Aberdeen (Hold'em)
