@@ -11,7 +11,7 @@ namespace ZenreVex.Hud
     public class DealMessageData : IDynamicMessageData
     {
         public Streets Street;
-        public List<Card> NewBoardCards;
+        public List<Card> NewBoardCards = new List<Card>();
 
         public DynamicMessageTypes Type { get; set; }
         public long GameNumber { get; set; }

@@ -5,8 +5,7 @@ using Common;
 namespace ZenreVex.Hud
 {
     /// <summary>
-    /// Hand start with blinds, ante, seats and players; Players must be assigned before the parser
-    /// adds to it.
+    /// Hand start with blinds, ante, seats and players.
     /// </summary>
     public class StartHandMessageData : IDynamicMessageData
     {
@@ -15,7 +14,7 @@ namespace ZenreVex.Hud
         public double Ante;
         public int TableSize;
         public string Heroname;
-        public List<PlayerMessageData> Players;
+        public List<PlayerMessageData> Players = new List<PlayerMessageData>();
 
         public DynamicMessageTypes Type { get; set; }
         public long GameNumber { get; set; }

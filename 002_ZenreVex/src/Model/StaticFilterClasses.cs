@@ -140,6 +140,40 @@ namespace ZenreVex.Model
         BackdoorFlushDraw = 0x10000000UL,
         Trips = 0x400000000UL,
         Set = 0x800000000UL,
+
+        /// <summary>
+        /// No flag set.
+        /// </summary>
+        NoValues = 0UL,
+
+        /// <summary>
+        /// The names HandValueEvaluator builds the mask with; each is the same bit as the category
+        /// above that it stands for, so stored masks keep their meaning.
+        /// </summary>
+        HighCard_a = Air,
+        HighCard_K = Ahigh,
+        HighCard_Q = Khigh,
+        HighCard_J = Qhigh,
+        HighCard_low = J2High,
+        HighCard_2over = AirWithTwoOvercards,
+        HighCard_1over = AirWithOneOvercard,
+        HighCard_noover = AirWithNoOvercards,
+        Pair_top = TopPair,
+        Pair_middle = MiddlePair,
+        Pair_low = LowPair,
+        Top1Kick = TopPairTopKicker,
+        Top2Kick = TopPairSecondKicker,
+        Top3Kick = TopPairThirdOrLessKicker,
+        Middle1Kick = MiddlePairTopKicker,
+        PocketMidPair = PocketMiddlePair,
+        Pair_two_overStrength = TwoPairs,
+        Set_over = Trips,
+        SetMid = Set,
+        StrongSpot = FullHouseOrQuads,
+        StrongDraw = ComboDrawWithPair,
+        Draw_2over = ComboDrawWithoutPair,
+        AhighInFDro = AhighFlushDraw,
+        BackdoorFD = BackdoorFlushDraw,
     }
 
     /// <summary>

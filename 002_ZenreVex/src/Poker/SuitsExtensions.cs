@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.CompilerServices;
-using Hand2Note;
 
 namespace ZenreVex.Poker {
     /// <summary>

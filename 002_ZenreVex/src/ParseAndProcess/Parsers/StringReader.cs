@@ -15,6 +15,23 @@ namespace ZenreVex.ParseAndProcess.Parsers
         public readonly HandParseResult HandParseResult;
 
         /// <summary>
+        /// A reader of the text with the cursor at its start.
+        /// </summary>
+        public StringReader(string stroke) : this(stroke, null)
+        {
+        }
+
+        /// <summary>
+        /// A reader of one line of a hand history; the Read... methods that store what they read
+        /// store it in the given parse result.
+        /// </summary>
+        public StringReader(string stroke, HandParseResult handParseResult)
+        {
+            Stroke = stroke ?? string.Empty;
+            HandParseResult = handParseResult;
+        }
+
+        /// <summary>
         /// The char accessors index without checks. Guard them with the matching Has property.
         /// </summary>
         public char Current
