@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ClientServerCommon;
+using ZenreVex.DataModel;
 using ZenreVex.ParseAndProcess;
 using ZenreVex.Poker;
 using ZenreVex.Model;
@@ -13,10 +14,36 @@ namespace ZenreVex
     {
         private readonly Dictionary<string, HandHsMask> handMasks;
 
+        /// <summary>
+        /// Works out every player's hand values on each street of the hand and the board masks.
+        /// </summary>
+        public HandAnylizerHs(Hand hand)
+        {
+            handMasks = new Dictionary<string, HandHsMask>();
+
+            var board = new Board(string.IsNullOrEmpty(hand.Board) ? new List<Card>() : hand.Board.GetCards());
+            var flopBoardMask = BoardToMaskConverter.GetFlopMask(board);
+            var turnBoardMask = BoardToMaskConverter.GetTurnMask(board);
+            var riverBoardMask = BoardToMaskConverter.GetRiverMask(board);
+
+            foreach (var player in hand.Players)
+            {
+                handMasks[player.Nickname] = new HandHsMask
+                {
+                    FlopHandValueMask = GetHandValues(Streets.Flop, player, board),
+                    TurnHandValueMask = GetHandValues(Streets.Turn, player, board),
+                    RiverHandValueMask = GetHandValues(Streets.River, player, board),
+                    FlopBoardMask = flopBoardMask,
+                    TurnBoardMask = turnBoardMask,
+                    RiverBoardMask = riverBoardMask
+                };
+            }
+        }
+
         #region Check in filter cell
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public CaseOpp CheckHandForFilter(HandStrengthProxy hsProxy, string nickname)
+        public HitCaseOpp CheckHandForFilter(HandStrengthProxy hsProxy, string nickname)
         {
             // Throws KeyNotFoundException when no mask is stored for the nickname, unlike
             // HitsCase.
@@ -49,7 +76,7 @@ namespace ZenreVex
         #region CompareWith
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static CaseOpp Compare(HandStrengthProxy hsProxy, HandHsMask handMask)
+        public static HitCaseOpp Compare(HandStrengthProxy hsProxy, HandHsMask handMask)
         {
             var path = hsProxy.Exression;
             var single = hsProxy.Exression;
@@ -75,7 +102,7 @@ namespace ZenreVex
             single = single.Replace("!True", true.ToString());
 
             var Case = HandStrengthExpressionHelper.Evaluate(path);
-            CaseOpp InCase = new CaseOpp();
+            HitCaseOpp InCase = new HitCaseOpp();
             InCase.Case = Case;
             // Opp is always true when Case is true; the relaxed expression only widens the match.
             InCase.Opp = Case || HandStrengthExpressionHelper.Evaluate(single);
@@ -123,10 +150,10 @@ namespace ZenreVex
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        public static CaseOpp Compare(HandStrengthCardCell filterCellMask, HandHsMask handMask)
+        public static HitCaseOpp Compare(HandStrengthCardCell filterCellMask, HandHsMask handMask)
         {
             bool result;
-            CaseOpp outc = new CaseOpp();
+            HitCaseOpp outc = new HitCaseOpp();
             if ((filterCellMask.FlopHandValueMask != HandValues.NoValues &&
                  (handMask.FlopHandValueMask & filterCellMask.FlopHandValueMask) <= 0)
                 || (filterCellMask.TurnHandValueMask != HandValues.NoValues &&
@@ -175,5 +202,31 @@ namespace ZenreVex
         #endregion Check on filter
 
         #endregion Check on filter
+    }
+
+    /// <summary>
+    /// A hand-strength filter ready for checking: a boolean expression over cell keys (e.g.
+    /// "c1 and !c2") and the cell behind each key. Checking puts True or False in place of each
+    /// key and evaluates the expression.
+    /// </summary>
+    public class HandStrengthProxy
+    {
+        public HandStrengthProxy(string expression, Dictionary<string, HandStrengthCardCell> cells)
+        {
+            Exression = expression ?? string.Empty;
+            Cells = cells ?? new Dictionary<string, HandStrengthCardCell>();
+        }
+
+        /// <summary>
+        /// The expression; empty for a filter without hand-strength conditions.
+        /// </summary>
+        public string Exression { get; }
+
+        public Dictionary<string, HandStrengthCardCell> Cells { get; }
+
+        /// <summary>
+        /// The expression is one cell's key alone, so the cell's result is the expression's.
+        /// </summary>
+        public bool IsSingleCellExpression => Cells.Count == 1 && Exression.Trim() == Cells.Keys.First();
     }
 }

@@ -22,6 +22,16 @@ namespace ZenreVex.Hud
         private object _lock;
         private ExpirableHashSet<long> _handsReceived;
 
+        /// <summary>
+        /// Game numbers are remembered for an hour, longer than any hand lasts.
+        /// </summary>
+        public DynamicHandHelperPartyCaption(IHeronameProvider heronameProvider)
+        {
+            _heronameProvider = heronameProvider;
+            _lock = new object();
+            _handsReceived = new ExpirableHashSet<long>(TimeSpan.FromHours(1));
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Hand OnReceived(string msg)
         {
