@@ -152,4 +152,20 @@ namespace ZenreVex.Hud
             return msg.GetStrokes()[0];
         }
     }
+
+    /// <summary>
+    /// Builds live hands from the messages a side software sends as hand-history text.
+    /// </summary>
+    public interface IDynamicHandHelper
+    {
+        /// <summary>
+        /// The hand the message describes, or null when it holds none.
+        /// </summary>
+        Hand OnReceived(string msg);
+
+        /// <summary>
+        /// What tells the messages of one live hand apart from another's.
+        /// </summary>
+        string GetHandDynamicId(string msg);
+    }
 }
