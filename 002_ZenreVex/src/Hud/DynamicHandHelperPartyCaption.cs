@@ -22,6 +22,16 @@ namespace ZenreVex.Hud
         private object _lock;
         private ExpirableHashSet<long> _handsReceived;
 
+        /// <summary>
+        /// Game numbers are remembered for an hour, longer than any hand lasts.
+        /// </summary>
+        public DynamicHandHelperPartyCaption(IHeronameProvider heronameProvider)
+        {
+            _heronameProvider = heronameProvider;
+            _lock = new object();
+            _handsReceived = new ExpirableHashSet<long>(TimeSpan.FromHours(1));
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Hand OnReceived(string msg)
         {
@@ -141,5 +151,21 @@ namespace ZenreVex.Hud
             // The dynamic id is the first line of the message.
             return msg.GetStrokes()[0];
         }
+    }
+
+    /// <summary>
+    /// Builds live hands from the messages a side software sends as hand-history text.
+    /// </summary>
+    public interface IDynamicHandHelper
+    {
+        /// <summary>
+        /// The hand the message describes, or null when it holds none.
+        /// </summary>
+        Hand OnReceived(string msg);
+
+        /// <summary>
+        /// What tells the messages of one live hand apart from another's.
+        /// </summary>
+        string GetHandDynamicId(string msg);
     }
 }
