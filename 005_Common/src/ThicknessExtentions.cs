@@ -81,5 +81,14 @@ namespace Common
                                  thick.Right  * value,
                                  thick.Bottom * value);
         }
+
+        /// <summary>
+        /// True when every side is exactly 0, as a new Thickness().
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static bool IsDefault(this Thickness thick)
+        {
+            return thick.Left == 0 && thick.Top == 0 && thick.Right == 0 && thick.Bottom == 0;
+        }
     }
 }

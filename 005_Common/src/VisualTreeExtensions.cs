@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
 
@@ -31,6 +32,42 @@ namespace Common
         public static bool ContainsLogicalParentUntil(this UIElement el, UIElement until, Func<DependencyObject, bool> check)
         {
             return ContainsParentUntil(el, until, check, LogicalTreeHelper.GetParent);
+        }
+
+        /// <summary>
+        /// The window that holds the element, or null when it is not in a window (a HUD drawn on
+        /// a table, an element not shown yet). Visual parents are followed, and logical parents
+        /// where there is no visual one (text elements, popups).
+        /// </summary>
+        public static Window FindParentWindow(this DependencyObject el)
+        {
+            for (var parent = el; parent != null; parent = GetParentObject(parent))
+            {
+                if (parent is Window window)
+                    return window;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The element's visual ancestors whose DataContext is a T, nearest first. Inherited data
+        /// contexts count, so several ancestors may share one.
+        /// </summary>
+        public static IEnumerable<FrameworkElement> FindParentsWithDataContext<T>(this DependencyObject el)
+        {
+            for (var parent = GetParentObject(el); parent != null; parent = GetParentObject(parent))
+            {
+                if (parent is FrameworkElement element && element.DataContext is T)
+                    yield return element;
+            }
+        }
+
+        private static DependencyObject GetParentObject(DependencyObject el)
+        {
+            DependencyObject parent = el is Visual || el is System.Windows.Media.Media3D.Visual3D
+                ? VisualTreeHelper.GetParent(el)
+                : null;
+            return parent ?? LogicalTreeHelper.GetParent(el);
         }
 
         private static bool ContainsParentUntil(DependencyObject el, DependencyObject until, Func<DependencyObject, bool> check,

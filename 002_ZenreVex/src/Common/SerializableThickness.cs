@@ -34,6 +34,15 @@ namespace ZenreVex.Common
         public SerializableThickness ( double edge ) : this(edge, edge, edge, edge) {}
 
         [MethodImpl(MethodImplOptions.NoInlining)]
+        public SerializableThickness ( double left, double top, double right, double bottom )
+        {
+            Left = left;
+            Top = top;
+            Right = right;
+            Bottom = bottom;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public double MaxEdgeValue ()
         {
             // Returns the largest signed edge, so all-negative edges give a negative result.
