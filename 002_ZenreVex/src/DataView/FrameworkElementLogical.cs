@@ -185,6 +185,11 @@ namespace ZenreVex.DataView
 		/// </summary>
 		public static ImageCache ImageCache = Workflow.Get<ImageCache>();
 
+		public BadgeViewLogical(Badge logicalBadge)
+		{
+			this.logicalBadge = logicalBadge;
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)] // Do not remove, it's important
 		public override FrameworkElement GetRootView()
 		{

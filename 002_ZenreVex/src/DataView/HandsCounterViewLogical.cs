@@ -11,6 +11,13 @@ namespace ZenreVex.DataView
         private readonly NicknameRoom nickname;
         private readonly StatisticsViewContext context;
 
+        public HandsCounterViewLogical(HandsCounterCellContent cellContent, NicknameRoom nickname, StatisticsViewContext context)
+        {
+            this.cellContent = cellContent;
+            this.nickname = nickname;
+            this.context = context;
+        }
+
         /// <summary>
         /// MinWidth 15 keeps the counter cell from collapsing when it holds little or no content.
         /// </summary>
