@@ -1,7 +1,7 @@
 namespace ZenreVex.Common
 {
     /// <summary>
-    /// View model that is told the rendered size of its element (see ActualSizeHelper).
+    /// Receives an element's actual size each time it changes (see ActualSizeHelper).
     /// </summary>
     public interface IActualSizeObserver
     {
