@@ -9,7 +9,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using ZenreVex.Model;
 using ZenreVex.Common.Providers;
-using ZenreVex.Update;
 using ZenreVex.Properties;
 using Microsoft.ApplicationInsights;
 using Microsoft.ApplicationInsights.DataContracts;

@@ -5,5 +5,13 @@ namespace ZenreVex.Common
     /// </summary>
     public class OkCancelDialogView : DialogView
     {
+        public OkCancelDialogView()
+        {
+        }
+
+        public OkCancelDialogView(System.Windows.FrameworkElement dialogContent)
+        {
+            DialogContent = dialogContent;
+        }
     }
 }

@@ -1,6 +1,5 @@
 using ZenreVex.Database;
 using ZenreVex.Model;
-using ZenreVex.Model.Rankings;
 using ZenreVex.Poker;
 
 namespace ZenreVex.DataView
