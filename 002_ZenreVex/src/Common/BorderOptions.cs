@@ -20,8 +20,10 @@ namespace ZenreVex.Common
         public double EdgeValue { get; set; }
 
         /// <summary>
-        /// All four edges at EdgeValue.
+        /// All four edges at EdgeValue. Not stored; ProtoIgnore keeps protobuf from looking at the
+        /// WPF type, so entities load where WPF is missing.
         /// </summary>
+        [ProtoIgnore]
         public Thickness BorderThickness => new Thickness(EdgeValue);
     }
 }

@@ -3,6 +3,7 @@ using Common;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using ZenreVex.Common.UndoRedo.Zenmenia;
 using ZenreVex.Model;
 
 namespace ZenreVex.Common
@@ -18,6 +19,60 @@ namespace ZenreVex.Common
 
         [CompareIgnore]
         public ITreeObserver Observer { get; set; }
+
+        /// <summary>
+        /// The tree of the entities of T kept under rootDirectory: one folder per subdirectory and
+        /// one item per entity of the repository, in the folder of its file.
+        /// </summary>
+        public MultiEntityRootFolder(string folderName, string rootDirectory, UndoRedoManager undoRedoManager, ITreeObserver observer)
+            : base(folderName, rootDirectory, undoRedoManager, observer)
+        {
+            Observer = observer;
+            InitCreateSubRangeListCommand();
+            SelectedItemChanged += OnSelectedItemChanged;
+            Workflow.EventAggregator.GetEvent<MultiEntitySaved<T>>().Subscribe(UpdateTreeItemName, true);
+            Load();
+        }
+
+        private void Load()
+        {
+            if (RootDirectory != null && Directory.Exists(RootDirectory))
+            {
+                foreach (var dir in Directory.GetDirectories(RootDirectory, "*", SearchOption.AllDirectories).OrderBy(x => x))
+                    GetOrCreateFolder(dir);
+            }
+
+            foreach (var entity in Workflow.Get<Repository<T>>()?.ListObjects ?? new List<T>())
+            {
+                var folder = GetOrCreateFolder(entity.PathDirectory);
+                folder.AddItem(new MultiEntityTreeItem<T>(entity, folder, UndoRedoManager), false);
+            }
+        }
+
+        /// <summary>
+        /// The folder standing for the directory, made with the folders above it when missing; the
+        /// root for a directory outside the tree.
+        /// </summary>
+        private FolderTreeItem GetOrCreateFolder(string directory)
+        {
+            if (string.IsNullOrEmpty(directory) || RootDirectory == null ||
+                !directory.StartsWith(RootDirectory, StringComparison.OrdinalIgnoreCase))
+                return this;
+
+            FolderTreeItem folder = this;
+            var relative = directory.Substring(RootDirectory.Length);
+            foreach (var name in relative.Split(new[] { Path.DirectorySeparatorChar, '\\' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                var child = folder.GetChildFolders().FirstOrDefault(x => string.Equals(x.FolderName, name, StringComparison.OrdinalIgnoreCase));
+                if (child == null)
+                {
+                    child = new FolderTreeItem(name, folder, UndoRedoManager, Observer);
+                    folder.AddItem(child, false);
+                }
+                folder = child;
+            }
+            return folder;
+        }
 
         /// <summary>
         /// Открывать для созданного элемента редактор в отдельном окне

@@ -13,6 +13,14 @@ namespace ZenreVex.Common
   {
     public string RootDirectory;
 
+    /// <summary>
+    /// An entity created by a tree's create command is moved into the folder it was created in.
+    /// </summary>
+    public TreesFilesSyncManager()
+    {
+      Workflow.EventAggregator.GetEvent<MultiEntityCreated<T>>().Subscribe(OnEntityCreated, true);
+    }
+
     public void OnItemMoved(ITreeItem treeItem, FolderTreeItem origin, FolderTreeItem destination)
     {
       var entity = treeItem as MultiEntityTreeItem<T>;

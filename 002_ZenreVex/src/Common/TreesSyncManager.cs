@@ -14,6 +14,16 @@ namespace ZenreVex.Common
   {
     public List<MultiEntityRootFolder<T>> Trees = new List<MultiEntityRootFolder<T>>();
 
+    /// <summary>
+    /// Entities deleted, cloned or created anywhere in the program are shown in every tree.
+    /// </summary>
+    public TreesSyncManager()
+    {
+      Workflow.EventAggregator.GetEvent<MultiEntityDeleted<T>>().Subscribe(OnEntityDeleted, true);
+      Workflow.EventAggregator.GetEvent<MultiEntityCloned<T>>().Subscribe(OnEntityCloned, true);
+      Workflow.EventAggregator.GetEvent<MultiEntityCreated<T>>().Subscribe(OnEntityCreated, true);
+    }
+
     public void Add(MultiEntityRootFolder<T> tree)
     {
       Trees.Add(tree);

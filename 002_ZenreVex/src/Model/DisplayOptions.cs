@@ -27,7 +27,7 @@ namespace ZenreVex.Model
     /// renumbered or reused.
     /// </summary>
     [ProtoContract]
-    public class DisplayOptions : IHasDisplayFilters, IHasFiltersToImport
+    public partial class DisplayOptions : IHasDisplayFilters, IHasFiltersToImport
     {
         [Initial]
         [ProtoMember(1)]
@@ -81,11 +81,11 @@ namespace ZenreVex.Model
         /// A mask of 0 has no position flags set, so it is shown as NONE instead of an empty flag
         /// string.
         /// </summary>
-        public string PositionDescription => $"{PopupHudEditor.PlayerPosition}: {(Position == 0 ? "NONE" : Position.ToStringRepresentation())}";
+        public string PositionDescription => $"{Properties.PopupHudEditor.PlayerPosition}: {(Position == 0 ? "NONE" : Position.ToStringRepresentation())}";
 
-        public string HerosPositionDescription => $"{PopupHudEditor.HerosPosition}: {(HerosPosition == 0 ? "NONE" : HerosPosition.ToStringRepresentation())}";
+        public string HerosPositionDescription => $"{Properties.PopupHudEditor.HerosPosition}: {(HerosPosition == 0 ? "NONE" : HerosPosition.ToStringRepresentation())}";
 
-        public string IsIgnoredDescription => PopupHudEditor.DoNotShow;
+        public string IsIgnoredDescription => Properties.PopupHudEditor.DoNotShow;
 
         [Initial]
         [ProtoMember(12)]
@@ -254,11 +254,11 @@ namespace ZenreVex.Model
         /// Null entries returned by GetFilters are dropped, so a deleted filter id adds no line.
         /// </summary>
         public string FiltersToHitDescription =>
-            $"\n{PopupHudEditor.ShowWhenPlayerHits} {(IsIncludingFiltersOR ? Properties.Common.AtLeastOne : Properties.Common.All)} {PopupHudEditor.OfTheFollowingFilters}\n" +
+            $"\n{Properties.PopupHudEditor.ShowWhenPlayerHits} {(IsIncludingFiltersOR ? Properties.Common.AtLeastOne : Properties.Common.All)} {Properties.PopupHudEditor.OfTheFollowingFilters}\n" +
             FiltersToHit.GetFilters().NotNull().AggregateToStr(x => ConfigFilterDescription.I.Indent + x.Name, "\n");
 
         public string ExcludingFiltersDescription =>
-            $"\n{PopupHudEditor.DontShowWhenPlayerHits} {(IsExcludingFiltersOR ? Properties.Common.AtLeastOne : Properties.Common.All)} {PopupHudEditor.OfTheFollowingFilters}\n" +
+            $"\n{Properties.PopupHudEditor.DontShowWhenPlayerHits} {(IsExcludingFiltersOR ? Properties.Common.AtLeastOne : Properties.Common.All)} {Properties.PopupHudEditor.OfTheFollowingFilters}\n" +
             ExcludingFilters.GetFilters().NotNull().AggregateToStr(x => ConfigFilterDescription.I.Indent + x.Name, "\n");
 
         [ProtoMember(52)]
@@ -525,46 +525,52 @@ namespace ZenreVex.Model
         [MethodImpl(MethodImplOptions.NoInlining)]
         public IEnumerable<Inline> GetDescriptionInlines()
         {
+            // Built as a list rather than yielded: an iterator would be a nested class implementing
+            // IEnumerable<Inline>, and loading it (protobuf reads this contract's members, nested
+            // classes included) needs WPF even where only the options are stored.
+            var inlines = new List<Inline>();
             var config = ConfigFilterDescription.I;
             bool isFirstVisible = false;
 
             var customDescriptions = GetCustomDescriptions().ToList();
-            // The initial header is yielded once, just before the first initial line. If no
+            // The initial header is added once, just before the first initial line. If no
             // initial field differs from the default, neither the header nor the separating break
             // is produced.
             foreach (string stroke in GetInitialDescriptionStrokes(customDescriptions))
             {
                 if (isFirstVisible == false)
                 {
-                    yield return new Run(Properties.Common.Initial.ToUpper()).WithFontOptions(config.Header1);
+                    inlines.Add(new Run(Properties.Common.Initial.ToUpper()).WithFontOptions(config.Header1));
                 }
                 isFirstVisible = true;
-                yield return new Run(stroke).WithFontOptions(config.DisplayOptionsFont);
+                inlines.Add(new Run(stroke).WithFontOptions(config.DisplayOptionsFont));
             }
 
             if (isFirstVisible)
             {
-                yield return new LineBreak();
+                inlines.Add(new LineBreak());
             }
 
             // With every street enabled and no dynamic field changed, the dynamic section
             // including its header is skipped entirely.
             if (ShowOnAllStreets && !GetDynamicDecriptionStrokes(customDescriptions).Any())
             {
-                yield break;
+                return inlines;
             }
 
-            yield return new Run(Properties.Common.Dynamic.ToUpper()).WithFontOptions(config.Header1);
+            inlines.Add(new Run(Properties.Common.Dynamic.ToUpper()).WithFontOptions(config.Header1));
 
             if (!ShowOnAllStreets)
             {
-                yield return new Run(GetStreetsOptionsDecstiption()).WithFontOptions(config.DisplayOptionsFont);
+                inlines.Add(new Run(GetStreetsOptionsDecstiption()).WithFontOptions(config.DisplayOptionsFont));
             }
 
             foreach (string stroke in GetDynamicDecriptionStrokes(customDescriptions))
             {
-                yield return new Run(stroke).WithFontOptions(config.DisplayOptionsFont);
+                inlines.Add(new Run(stroke).WithFontOptions(config.DisplayOptionsFont));
             }
+
+            return inlines;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -572,7 +578,7 @@ namespace ZenreVex.Model
         {
             if (ShowOnAllStreets)
                 return null;
-            string res = PopupHudEditor.ShowOn;
+            string res = Properties.PopupHudEditor.ShowOn;
             if (ShowOnPreflop)
                 res += " Preflop,";
             if (ShowOnFlop)

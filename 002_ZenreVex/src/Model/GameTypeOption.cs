@@ -4,8 +4,9 @@ using ProtoBuf;
 namespace ZenreVex.Model
 {
     /// <summary>
-    /// A configured game type (ConfigGameTypes): its id, under which statistics are kept, and the
-    /// condition a hand must meet to belong to it.
+    /// A configured game type (ConfigGameTypes): its id, under which statistics are kept, the
+    /// condition a hand must meet to belong to it, the HUD and popup profiles used for it and the
+    /// rule that tells regulars from fish.
     /// </summary>
     [ProtoContract]
     public class GameTypeOption
@@ -15,5 +16,21 @@ namespace ZenreVex.Model
 
         [ProtoMember(2)]
         public GameType GameType;
+
+        [ProtoMember(3)]
+        public int HudProfileId;
+
+        [ProtoMember(4)]
+        public int PopupProfileId;
+
+        [ProtoMember(5)]
+        public FishRegOption FishRegOption = new FishRegOption();
+
+        /// <summary>
+        /// The popup profile of PopupProfileId; null when there is none.
+        /// </summary>
+        public PopupProfile PopupProfile => PopupProfileId.GetEntity<PopupProfile>();
+
+        public HudProfile HudProfile => HudProfileId.GetEntity<HudProfile>();
     }
 }

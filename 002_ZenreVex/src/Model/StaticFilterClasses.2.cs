@@ -154,7 +154,14 @@ namespace ZenreVex.Model
         SomebodyPostedBlindsOutOfQueue,
         PlayersPosition,
         BBHiddenRight,
-        BuyInHiddenRight
+        BuyInHiddenRight,
+
+        /// <summary>
+        /// The names the pack locker writes its limits under: a pack's maximum big blind and
+        /// buy-in are the hidden right bounds above (same values), kept out of the editor.
+        /// </summary>
+        MaxBb = BBHiddenRight,
+        MaxBuyIn = BuyInHiddenRight
     }
 
     /// <summary>

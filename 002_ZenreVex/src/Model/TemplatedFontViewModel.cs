@@ -18,6 +18,17 @@ namespace ZenreVex.Model
         private ICommand enableEditModeCommand;
         private ICommand disableEditModeCommand;
 
+        /// <summary>
+        /// Changes made after loading (name, font) are saved at once.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public TemplatedFontViewModel(TemplatedFont model, bool setModel = true, object parent = null)
+            : base(model, setModel, parent)
+        {
+            InitEditModeCommands();
+            PropertyChanged += ModelPropertyChanged;
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void SetModel(TemplatedFont model)
         {

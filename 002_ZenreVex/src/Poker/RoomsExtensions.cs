@@ -36,6 +36,11 @@ namespace ZenreVex.Poker
         public static string ToName(this Rooms room) => GetAttribute<NameAttribute>(room)?.Name ?? room.ToString();
 
         /// <summary>
+        /// The room's full name as shown in descriptions, e.g. "PokerStars"; the same as ToName.
+        /// </summary>
+        public static string FullName(this Rooms room) => room.ToName();
+
+        /// <summary>
         /// Window class of the room's tables; null when the room names none.
         /// </summary>
         public static string GetClassName(this Rooms room) => GetAttribute<ClassNameAttribute>(room)?.ClassName;

@@ -1,0 +1,10 @@
+namespace ZenreVex.Common
+{
+    /// <summary>
+    /// An object known by an integer id.
+    /// </summary>
+    public interface IHasId
+    {
+        int Id { get; }
+    }
+}

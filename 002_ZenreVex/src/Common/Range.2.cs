@@ -1,0 +1,10 @@
+namespace ZenreVex.Common
+{
+    public partial class Range
+    {
+        /// <summary>
+        /// A new range from 0 to infinity on every read, like ZeroToInf.
+        /// </summary>
+        public static Range ZeroToInfinity => ZeroToInf;
+    }
+}
