@@ -16,24 +16,21 @@ namespace ZenreVex.Model
         [ProtoMember(2)]
         public Templatable<FontOptions> TemplatableFontOptions;
 
-        [ProtoMember(3, IsRequired = true)]
-        public int HorizontalAlignmentValue = (int)HorizontalAlignment.Center;
-
-        [ProtoMember(4, IsRequired = true)]
-        public int VerticalAlignmentValue = (int)VerticalAlignment.Center;
+        [ProtoMember(3)]
+        public CellAlignment Alignment = new CellAlignment();
 
         [ProtoIgnore]
         public HorizontalAlignment HorizontalAlignment
         {
-            get { return (HorizontalAlignment)HorizontalAlignmentValue; }
-            set { HorizontalAlignmentValue = (int)value; }
+            get { return Alignment.Horizontal; }
+            set { Alignment.Horizontal = value; }
         }
 
         [ProtoIgnore]
         public VerticalAlignment VerticalAlignment
         {
-            get { return (VerticalAlignment)VerticalAlignmentValue; }
-            set { VerticalAlignmentValue = (int)value; }
+            get { return Alignment.Vertical; }
+            set { Alignment.Vertical = value; }
         }
     }
 }

@@ -7,8 +7,7 @@ namespace ZenreVex.Model
 {
     /// <summary>
     /// A table cell that shows the value of a statistic: a filter's (StatCellContent of Filter) or
-    /// an expression stat's (StatCellContent of ExpressionStat). Alignment is stored as its number
-    /// so the model loads without WPF.
+    /// an expression stat's (StatCellContent of ExpressionStat).
     /// </summary>
     [ProtoContract]
     [ProtoInclude(100, typeof(StatCellContent<Filter>))]
@@ -48,24 +47,21 @@ namespace ZenreVex.Model
         [ProtoMember(8)]
         public bool DoNotSubstituteByVsHeroStat;
 
-        [ProtoMember(9, IsRequired = true)]
-        public int HorizontalAlignmentValue = (int)HorizontalAlignment.Center;
-
-        [ProtoMember(10, IsRequired = true)]
-        public int VerticalAlignmentValue = (int)VerticalAlignment.Center;
+        [ProtoMember(9)]
+        public CellAlignment Alignment = new CellAlignment();
 
         [ProtoIgnore]
         public HorizontalAlignment HorizontalAlignment
         {
-            get { return (HorizontalAlignment)HorizontalAlignmentValue; }
-            set { HorizontalAlignmentValue = (int)value; }
+            get { return Alignment.Horizontal; }
+            set { Alignment.Horizontal = value; }
         }
 
         [ProtoIgnore]
         public VerticalAlignment VerticalAlignment
         {
-            get { return (VerticalAlignment)VerticalAlignmentValue; }
-            set { VerticalAlignmentValue = (int)value; }
+            get { return Alignment.Vertical; }
+            set { Alignment.Vertical = value; }
         }
 
         public StatCellContent()

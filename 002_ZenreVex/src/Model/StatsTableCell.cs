@@ -6,7 +6,7 @@ namespace ZenreVex.Model
 {
     /// <summary>
     /// One cell of a stats table: where it sits (column, row and spans), how it looks and what it
-    /// shows. Alignment is stored as its number so the model loads without WPF.
+    /// shows.
     /// </summary>
     [ProtoContract]
     public class StatsTableCell
@@ -53,24 +53,21 @@ namespace ZenreVex.Model
         [ProtoMember(11)]
         public bool IsDisplayOptionsHidden;
 
-        [ProtoMember(12, IsRequired = true)]
-        public int HorizontalAlignmentValue = (int)HorizontalAlignment.Center;
-
-        [ProtoMember(13, IsRequired = true)]
-        public int VerticalAlignmentValue = (int)VerticalAlignment.Center;
+        [ProtoMember(12)]
+        public CellAlignment Alignment = new CellAlignment();
 
         [ProtoIgnore]
         public HorizontalAlignment HorizontalAlignment
         {
-            get { return (HorizontalAlignment)HorizontalAlignmentValue; }
-            set { HorizontalAlignmentValue = (int)value; }
+            get { return Alignment.Horizontal; }
+            set { Alignment.Horizontal = value; }
         }
 
         [ProtoIgnore]
         public VerticalAlignment VerticalAlignment
         {
-            get { return (VerticalAlignment)VerticalAlignmentValue; }
-            set { VerticalAlignmentValue = (int)value; }
+            get { return Alignment.Vertical; }
+            set { Alignment.Vertical = value; }
         }
 
         public StatsTableCell()

@@ -26,24 +26,21 @@ namespace ZenreVex.Model
         [ProtoMember(4)]
         public int ColorRangesDependancyId;
 
-        [ProtoMember(5, IsRequired = true)]
-        public int HorizontalAlignmentValue = (int)HorizontalAlignment.Center;
-
-        [ProtoMember(6, IsRequired = true)]
-        public int VerticalAlignmentValue = (int)VerticalAlignment.Center;
+        [ProtoMember(5)]
+        public CellAlignment Alignment = new CellAlignment();
 
         [ProtoIgnore]
         public HorizontalAlignment HorizontalAlignment
         {
-            get { return (HorizontalAlignment)HorizontalAlignmentValue; }
-            set { HorizontalAlignmentValue = (int)value; }
+            get { return Alignment.Horizontal; }
+            set { Alignment.Horizontal = value; }
         }
 
         [ProtoIgnore]
         public VerticalAlignment VerticalAlignment
         {
-            get { return (VerticalAlignment)VerticalAlignmentValue; }
-            set { VerticalAlignmentValue = (int)value; }
+            get { return Alignment.Vertical; }
+            set { Alignment.Vertical = value; }
         }
 
         public TextCellContent()
