@@ -5,8 +5,8 @@ namespace ZenreVex.Common
 {
     /// <summary>
     /// Makes new entities of type T and clones of existing ones: each gets a fresh id, is added to
-    /// the repository and saved, and the program is told through MultiEntityCreated (and
-    /// MultiEntityCloned for clones).
+    /// the repository and saved, and the program is told through MultiEntityCreated or, for a
+    /// clone, MultiEntityCloned (which places it next to its source).
     /// </summary>
     public class Factory<T> where T : MultiEntity
     {
@@ -53,7 +53,6 @@ namespace ZenreVex.Common
             if (save)
                 repository.SaveObject(clon);
 
-            Workflow.EventAggregator.GetEvent<MultiEntityCreated<T>>().Publish(clon);
             Workflow.EventAggregator.GetEvent<MultiEntityCloned<T>>().Publish(new MultiEntityClonedEventArgs<T>(original, clon));
             return clon;
         }

@@ -3,7 +3,6 @@ using Common;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using ZenreVex.Common.UndoRedo.Zenmenia;
 using ZenreVex.Model;
 
 namespace ZenreVex.Common
