@@ -24,6 +24,11 @@ namespace ZenreVex.Database
 	    private object _lock = new object();
 	    private HashSet<long> markedHandsIDs;
 
+	    public MarkedHandsProvider()
+	    {
+		    markedHandsIDs = new HashSet<long>();
+	    }
+
 	    [MethodImpl( MethodImplOptions.NoInlining )]
 		public MarkedHandsProvider Load()
 	    {
