@@ -1,3 +1,5 @@
+using System;
+using System.Globalization;
 using ProtoBuf;
 
 namespace Common
@@ -10,6 +12,15 @@ namespace Common
         public static T Cast<T>(this object obj)
         {
             return (T)obj;
+        }
+
+        /// <summary>
+        /// The value as an int, e.g. a database column read as object; throws when it is null or
+        /// not a number.
+        /// </summary>
+        public static int ToInt(this object obj)
+        {
+            return Convert.ToInt32(obj, CultureInfo.InvariantCulture);
         }
 
         /// <summary>

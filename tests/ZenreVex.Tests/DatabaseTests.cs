@@ -10,6 +10,7 @@ using Npgsql;
 using Xunit;
 using ZenreVex.DataModel;
 using ZenreVex.Database;
+using ZenreVex.Poker;
 
 namespace ZenreVex.Tests
 {
@@ -292,6 +293,117 @@ namespace ZenreVex.Tests
                 config.CustomServerConnection = null;
                 config.DataDirectory = savedDataDirectory;
                 config.BundledServerConnection.Port = savedPort;
+            }
+        }
+
+        private static void InsertPlayerPdi(string nickname, Rooms room, int cashHands, int tournamentHands)
+        {
+            var summary = new PlayerWinningsSummary();
+            summary.CashWinData.HandsCount = cashHands;
+            summary.TournamentsWinData.HandsCount = tournamentHands;
+            "INSERT INTO player_pdi (room_id, nickname, winnings_summary) VALUES (@room, @nickname, @summary)".ExecuteNonQuery(
+                new NpgsqlParameter("room", (int)room), new NpgsqlParameter("nickname", nickname),
+                new NpgsqlParameter("summary", ProtoHelper.SerializeToBytes(summary)));
+        }
+
+        /// <summary>
+        /// Rows of the same player (statistics saved in parts) are merged into one player; the
+        /// repository ranks players by hands and forgets them when the statistics are cleared.
+        /// </summary>
+        [Fact]
+        public void PlayersRepository_LoadsThePlayersOfPlayerPdiMergingTheirRows()
+        {
+            using (new TestDatabase("players"))
+            {
+                InsertPlayerPdi("alice", Rooms.PokerStars, 100, 0);
+                InsertPlayerPdi("alice", Rooms.PokerStars, 50, 20);
+                InsertPlayerPdi("alice", Rooms.PartyPoker, 10, 0);
+                InsertPlayerPdi("bob", Rooms.PokerStars, 30, 0);
+
+                // Load is Reload followed by telemetry (WPF); Reload is the reading.
+                var repository = new PlayersRepository();
+                Assert.Equal(3, repository.Reload());
+                Assert.True(repository.ContainsPlayer("alice".ToNicknameRoom(Rooms.PartyPoker)));
+                Assert.False(repository.ContainsPlayer("carol".ToNicknameRoom(Rooms.PokerStars)));
+                PlayerHandsData alice = repository.GetMostActivePlayer();
+                Assert.Equal("alice".ToNicknameRoom(Rooms.PokerStars), alice.Player);
+                Assert.Equal(170, alice.HandsCount);
+                Assert.Equal(new[] { 170, 30 }, repository.GetMostActivePlayers(2).Select(x => x.HandsCount));
+                Assert.Equal("bob", repository.GetMostActivePlayer(new[] { "bob".ToNicknameRoom(Rooms.PokerStars), "carol".ToNicknameRoom(Rooms.PokerStars) }).Nickname);
+                Assert.Equal(190, repository.CashHandsCount);
+                Assert.Equal(20, repository.TourneyHandsCount);
+
+                global::Common.Workflow.EventAggregator.GetEvent<StatisticsCleared>().Publish(null);
+                Assert.Equal(0, repository.GetPlayersCount());
+                Assert.Equal(3, repository.Reload());
+            }
+        }
+
+        /// <summary>
+        /// InsertPlayersCash adds new players only; UpdatePlayersCash's statement rewrites the
+        /// base stats of stored players (a quote in a nickname included) and skips unknown ones.
+        /// </summary>
+        [Fact]
+        public void UpdatePlayersCash_RewritesTheStoredPlayersBaseStats()
+        {
+            using (new TestDatabase("playerscash"))
+            {
+                Player Make(string nickname, int vpipCases, int hands) => new Player
+                {
+                    Room = Rooms.PokerStars,
+                    Nickname = nickname,
+                    BaseStats = new BaseStats { VpipCases = vpipCases, PfrCases = 2, VpipOpps = 10, LimpCases = 1, LimpOpps = 4, Hands = hands }
+                };
+
+                var insert = new InsertPlayersCash();
+                insert.Add(Make("o'neil", 3, 10));
+                insert.Add(Make("bob", 5, 10));
+                insert.Execute();
+                insert.Add(Make("bob", 9, 99));
+                insert.Execute();
+
+                var update = new UpdatePlayersCash();
+                update.Add(Make("o'neil", 6, 20));
+                update.Add(Make("carol", 7, 30));
+                update.Execute();
+
+                var repository = new PlayersBaseStatsRepository();
+                repository.WaitLoadingPlayers();
+                BaseStats oneil = repository.Get("o'neil", Rooms.PokerStars);
+                Assert.Equal((6, 20, 60.0, 20.0, 25.0), (oneil.VpipCases, oneil.Hands, oneil.Vpip, oneil.Pfr, oneil.Limp));
+                Assert.Equal((5, 10), (repository.Get("bob", Rooms.PokerStars).VpipCases, repository.Get("bob", Rooms.PokerStars).Hands));
+                Assert.Null(repository.Get("carol", Rooms.PokerStars));
+                Assert.Null(repository.Get("bob", Rooms.PartyPoker));
+            }
+        }
+
+        /// <summary>
+        /// A tournament's record is made from its first hand (buy-in with rake, starting stack in
+        /// chips and big blinds) and kept once; ClearAndSave writes all records as one blob that
+        /// another repository reads back.
+        /// </summary>
+        [Fact]
+        public async Task TournamentInfoRepository_KeepsEachTournamentFromItsHandsInOneBlob()
+        {
+            using (new TestDatabase("tournaments"))
+            {
+                ParseAndProcess.Hand hand = HandParsingTests.Process(HandParsingTests.PokerStarsTournament());
+                var repository = new TournamentInfoRepository();
+                repository.OnHandImported(hand);
+                repository.OnHandImported(hand);
+                repository.ClearAndSave();
+
+                var reread = new TournamentInfoRepository();
+                await reread.LoadAsync();
+                Assert.False(reread.IsLoading);
+                TournamentInfo info = reread.Get(90001);
+                Assert.Equal(11f, info.BuyIn);
+                Assert.Equal(1f, info.Rake);
+                Assert.Equal(4000, info.InitialStacksize);
+                Assert.Equal(20, info.InitialStacksizeInBb);
+                Assert.Equal(9, info.TableSize);
+                Assert.Null(reread.Get(90002));
+                Assert.Equal(1, Convert.ToInt32("SELECT count(*) FROM entities_blobs".ExecuteScalar()));
             }
         }
 

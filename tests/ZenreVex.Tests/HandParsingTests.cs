@@ -22,7 +22,7 @@ namespace ZenreVex.Tests
             public bool IsReg(string nickname, Rooms room, GameTypeOption gameTypeOption) => false;
         }
 
-        private static Hand Process(string hh) => Hand.FromHandHistoryOrThrow(hh, null, new NoRegs());
+        internal static Hand Process(string hh) => Hand.FromHandHistoryOrThrow(hh, null, new NoRegs());
 
         #region Cash hands
 
@@ -245,7 +245,7 @@ namespace ZenreVex.Tests
             "Seat 1: Ann showed [Qc Qs] and lost with a pair of Aces",
             "Seat 4: Hero (big blind) showed [Ah Kd] and won ($3.30) with two pair, Aces and Kings");
 
-        private static string PokerStarsTournament() => Lines(
+        internal static string PokerStarsTournament() => Lines(
             "PokerStars Hand #200000000002: Tournament #90001, $10+$1 USD Hold'em No Limit - Level III (100/200) - 2020/06/01 07:30:00 ET",
             "Table '90001 2' 9-max Seat #1 is the button",
             "Seat 1: Ann (5000 in chips)",

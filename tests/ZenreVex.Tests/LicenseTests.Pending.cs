@@ -1,6 +1,5 @@
 // Not yet in the build (the test project's "Not yet in the build" group removes it): it needs
-// LicenseProvider (waits for the Hand model) and UpdateHelper (waits for ApplicationHelper and
-// IMessageDialogService). Take the line out once they compile.
+// UpdateHelper (waits for ApplicationHelper). Take the line out once it compiles.
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -10,76 +9,11 @@ using ClientServerCommon;
 using VendorServerStub;
 using Xunit;
 using ZenreVex.Common;
-using ZenreVex.ParseAndProcess;
-using ZenreVex.Poker;
 
 namespace ZenreVex.Tests
 {
     public partial class LicenseTests
     {
-        [Fact]
-        public async Task LicenseProvider_TakesTheStandInsAnswersAsRefusals()
-        {
-            var sender = ConnectProgramSender(StartServer(new VendorServerOptions()));
-
-            LicenseProvider.TrialInfoAnswer = await sender.RequestUntilConnectedAsync(new TrialInfoRequest(), null);
-            LicenseProvider.LicenseInfoAnswer = await sender.RequestUntilConnectedAsync(new LicenseInfoRequest(), null);
-            LicenseProvider.Decryptor = sender.Decryptor;
-            try
-            {
-                Assert.False(LicenseProvider.TrialInfoAnswer.TrialInfo(LicenseProvider.Decryptor).IsActive);
-                Assert.False(LicenseProvider.LicenseInfoAnswer.SubscriptionInfo(LicenseProvider.Decryptor).IsActive);
-                Assert.False(LicenseProvider.IsPackPurchased("any-pack"));
-                // Hits(Hand) has no free tier: without a trial or subscription even the smallest stake fails.
-                Assert.False(LicenseProvider.Hits(Cash(0.02, false)));
-            }
-            finally
-            {
-                LicenseProvider.TrialInfoAnswer = null;
-                LicenseProvider.LicenseInfoAnswer = null;
-            }
-        }
-
-        [Fact]
-        public void Hits_WithoutTrialOrSubscription_TakesOnlyTheFreeTier()
-        {
-            Assert.True(LicenseProvider.Hits(Cash(0.25, false), null, null));
-            Assert.False(LicenseProvider.Hits(Cash(0.5, false), null, null));
-            Assert.True(LicenseProvider.Hits(Cash(1, true), null, null));
-            Assert.False(LicenseProvider.Hits(Cash(2, true), null, null));
-            Assert.True(LicenseProvider.Hits(Tourney(9), null, null));
-            Assert.False(LicenseProvider.Hits(Tourney(10), null, null));
-
-            // An inactive trial and an expired subscription count as none.
-            var inactiveTrial = new TrialInfo { IsActive = false, DateEnds = DateTime.Now.AddDays(10) };
-            var expired = new SubscriptionInfo { IsActive = true, DateEnds = DateTime.Now.AddDays(-1), NlCashMaxBb = 10000 };
-            Assert.False(LicenseProvider.Hits(Cash(0.5, false), inactiveTrial, expired));
-        }
-
-        [Fact]
-        public void Hits_WithAnActiveSubscription_TakesStakesUpToItsLimits()
-        {
-            var subscription = new SubscriptionInfo
-            {
-                IsActive = true,
-                DateEnds = DateTime.Now.AddDays(30),
-                NlCashMaxBb = 100,
-                LimCashMaxBb = 400,
-                MaxBuyIn = 2200
-            };
-
-            Assert.True(LicenseProvider.Hits(Cash(1, false), null, subscription));
-            Assert.False(LicenseProvider.Hits(Cash(2, false), null, subscription));
-            Assert.True(LicenseProvider.Hits(Cash(4, true), null, subscription));
-            Assert.False(LicenseProvider.Hits(Cash(6, true), null, subscription));
-            Assert.True(LicenseProvider.Hits(Tourney(22), null, subscription));
-            Assert.False(LicenseProvider.Hits(Tourney(33), null, subscription));
-
-            // The subscription's limits replace the free tier.
-            subscription.NlCashMaxBb = 10;
-            Assert.False(LicenseProvider.Hits(Cash(0.25, false), null, subscription));
-        }
-
         [Fact]
         public async Task RequiredUpdate_IsDownloadedIntoUpdateZip()
         {
@@ -109,16 +43,6 @@ namespace ZenreVex.Tests
                 File.Delete(zipPath);
                 File.Delete("update.zip");
             }
-        }
-
-        private static Hand Cash(double bigBlind, bool isLimit)
-        {
-            return new Hand { BBAmount = bigBlind, IsLimit = isLimit };
-        }
-
-        private static Hand Tourney(double buyIn)
-        {
-            return new Hand { IsTourney = true, TournamentInfo = new HandTournamentInfo { BuyIn = buyIn } };
         }
 
         private class RecordingDownloadObserver : IDownloadProgressObserver

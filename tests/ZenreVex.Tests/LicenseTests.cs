@@ -6,6 +6,8 @@ using ClientServerCommon;
 using VendorServerStub;
 using Xunit;
 using ZenreVex.Common;
+using ZenreVex.ParseAndProcess;
+using ZenreVex.Poker;
 
 namespace ZenreVex.Tests
 {
@@ -32,6 +34,69 @@ namespace ZenreVex.Tests
             Assert.False(answer.IsSerialVerified);
         }
 
+        [Fact]
+        public async Task LicenseProvider_TakesTheStandInsAnswersAsRefusals()
+        {
+            var sender = ConnectProgramSender(StartServer(new VendorServerOptions()));
+
+            LicenseProvider.TrialInfoAnswer = await sender.RequestUntilConnectedAsync(new TrialInfoRequest(), null);
+            LicenseProvider.LicenseInfoAnswer = await sender.RequestUntilConnectedAsync(new LicenseInfoRequest(), null);
+            LicenseProvider.Decryptor = sender.Decryptor;
+            try
+            {
+                Assert.False(LicenseProvider.TrialInfoAnswer.TrialInfo(LicenseProvider.Decryptor).IsActive);
+                Assert.False(LicenseProvider.LicenseInfoAnswer.SubscriptionInfo(LicenseProvider.Decryptor).IsActive);
+                Assert.False(LicenseProvider.IsPackPurchased("any-pack"));
+                // Hits(Hand) has no free tier: without a trial or subscription even the smallest stake fails.
+                Assert.False(LicenseProvider.Hits(Cash(0.02, false)));
+            }
+            finally
+            {
+                LicenseProvider.TrialInfoAnswer = null;
+                LicenseProvider.LicenseInfoAnswer = null;
+            }
+        }
+
+        [Fact]
+        public void Hits_WithoutTrialOrSubscription_TakesOnlyTheFreeTier()
+        {
+            Assert.True(LicenseProvider.Hits(Cash(0.25, false), null, null));
+            Assert.False(LicenseProvider.Hits(Cash(0.5, false), null, null));
+            Assert.True(LicenseProvider.Hits(Cash(1, true), null, null));
+            Assert.False(LicenseProvider.Hits(Cash(2, true), null, null));
+            Assert.True(LicenseProvider.Hits(Tourney(9), null, null));
+            Assert.False(LicenseProvider.Hits(Tourney(10), null, null));
+
+            // An inactive trial and an expired subscription count as none.
+            var inactiveTrial = new TrialInfo { IsActive = false, DateEnds = DateTime.Now.AddDays(10) };
+            var expired = new SubscriptionInfo { IsActive = true, DateEnds = DateTime.Now.AddDays(-1), NlCashMaxBb = 10000 };
+            Assert.False(LicenseProvider.Hits(Cash(0.5, false), inactiveTrial, expired));
+        }
+
+        [Fact]
+        public void Hits_WithAnActiveSubscription_TakesStakesUpToItsLimits()
+        {
+            var subscription = new SubscriptionInfo
+            {
+                IsActive = true,
+                DateEnds = DateTime.Now.AddDays(30),
+                NlCashMaxBb = 100,
+                LimCashMaxBb = 400,
+                MaxBuyIn = 2200
+            };
+
+            Assert.True(LicenseProvider.Hits(Cash(1, false), null, subscription));
+            Assert.False(LicenseProvider.Hits(Cash(2, false), null, subscription));
+            Assert.True(LicenseProvider.Hits(Cash(4, true), null, subscription));
+            Assert.False(LicenseProvider.Hits(Cash(6, true), null, subscription));
+            Assert.True(LicenseProvider.Hits(Tourney(22), null, subscription));
+            Assert.False(LicenseProvider.Hits(Tourney(33), null, subscription));
+
+            // The subscription's limits replace the free tier.
+            subscription.NlCashMaxBb = 10;
+            Assert.False(LicenseProvider.Hits(Cash(0.25, false), null, subscription));
+        }
+
         private VendorServer StartServer(VendorServerOptions options)
         {
             var server = new VendorServer(options);
@@ -51,6 +116,37 @@ namespace ZenreVex.Tests
             var sender = Workflow.Get<EncryptedMessageSender>();
             Assert.True(sender.RequestKey());
             return sender;
+        }
+
+        private static Hand Cash(double bigBlind, bool isLimit)
+        {
+            return PokerStarsHand($"Hold'em {(isLimit ? "Limit" : "No Limit")} (${bigBlind / 2}/${bigBlind} USD)", "$", bigBlind);
+        }
+
+        private static Hand Tourney(double buyIn)
+        {
+            return PokerStarsHand($"Tournament #90001, ${buyIn}+$0 USD Hold'em No Limit - Level I (10/20)", "", 20);
+        }
+
+        /// <summary>A two-player hand the small blind folds, read by the program's own parser.</summary>
+        private static Hand PokerStarsHand(string game, string currency, double bigBlind)
+        {
+            var culture = System.Globalization.CultureInfo.InvariantCulture;
+            string Amount(double value) => currency + value.ToString(culture);
+            return Hand.FromHandHistoryOrThrow(string.Join("\r\n",
+                $"PokerStars Hand #200000000003: {game} - 2020/06/01 07:00:00 ET",
+                "Table 'Alpha II' 6-max Seat #1 is the button",
+                $"Seat 1: Ann ({Amount(bigBlind * 100)} in chips)",
+                $"Seat 2: Hero ({Amount(bigBlind * 100)} in chips)",
+                $"Ann: posts small blind {Amount(bigBlind / 2)}",
+                $"Hero: posts big blind {Amount(bigBlind)}",
+                "*** HOLE CARDS ***",
+                "Dealt to Hero [Ah Kd]",
+                "Ann: folds ",
+                $"Uncalled bet ({Amount(bigBlind / 2)}) returned to Hero",
+                $"Hero collected {Amount(bigBlind)} from pot",
+                "*** SUMMARY ***",
+                $"Total pot {Amount(bigBlind)} | Rake {Amount(0)}") + "\r\n", null, new DataView.RegHelper_EveryoneFish());
         }
     }
 }

@@ -7,8 +7,10 @@ namespace ZenreVex.DataModel;
 [ProtoContract]
 public class PlayerWinningsSummary
 {
-  private PlayerStatisticsWinData cwd;
-  private TournamentsWinData twd;
+  // Both parts exist from the start, so a summary of a single cash or tournament hand (or one
+  // read back without one of them) can be added to and read.
+  private PlayerStatisticsWinData cwd = new PlayerStatisticsWinData();
+  private TournamentsWinData twd = new TournamentsWinData();
 
   [ProtoMember(1)]
   public PlayerStatisticsWinData CashWinData
@@ -28,8 +30,6 @@ public class PlayerWinningsSummary
   {
     [MethodImpl(MethodImplOptions.NoInlining)] get
     {
-      // Both parts are read directly, so this needs CashWinData and TournamentsWinData to be
-      // non-null.
       return this.CashWinData.HandsCount + this.TournamentsWinData.HandsCount;
     }
   }
@@ -40,8 +40,7 @@ public class PlayerWinningsSummary
     PlayerWinningsSummary winningsSummary = new PlayerWinningsSummary();
     if (hand.IsTourney)
     {
-      // A tourney hand writes to TournamentsWinData, which has to exist already for this to work.
-      // A cash hand replaces CashWinData.
+      // A tourney hand writes to TournamentsWinData; a cash hand replaces CashWinData.
       winningsSummary.TournamentsWinData.HandsCount = 1;
       if (player.TournamentInfo.LeftTournament)
         winningsSummary.TournamentsWinData.OnFinishedTournament(hand.TournamentInfo.Currency ==

@@ -9,10 +9,11 @@ namespace ZenreVex.Database
         /// <summary>
         /// Raised when the statements below change; UpdateDatabase records it in database_info.
         /// </summary>
-        public const int Version = 1;
+        public const int Version = 2;
 
         /// <summary>
-        /// Tables a built database has.
+        /// Tables a built database has. Tables added later (entities_blobs) are left out, so an
+        /// older database is not taken for a half-built one: UpdateDatabase adds them.
         /// </summary>
         public static readonly string[] Tables = { "database_info", "handhistory", "players", "player_pdi", "imported_files" };
 
@@ -57,6 +58,13 @@ CREATE TABLE IF NOT EXISTS player_pdi
     winnings_summary bytea NOT NULL
 );
 CREATE INDEX IF NOT EXISTS player_pdi_player ON player_pdi (room_id, nickname);
+
+-- Entities of one type stored together in one blob (EntitiesToSingleBlob), e.g. tournaments.
+CREATE TABLE IF NOT EXISTS entities_blobs
+(
+    name text PRIMARY KEY,
+    data bytea NOT NULL
+);
 
 CREATE TABLE IF NOT EXISTS imported_files
 (

@@ -34,6 +34,10 @@ namespace ZenreVex.Database
 		public PlayersRepository()
 		{
 			Players = new List<PlayerHandsData>();
+
+			// Auto-imported hands add to the players kept here; cleared statistics empty them.
+			EventAggregator.GetEvent<Import.HandAutoImported>().Subscribe(LoadChunk);
+			EventAggregator.GetEvent<StatisticsCleared>().Subscribe(OnStatisticsCleared);
 		}
 		
 		public void Load()
