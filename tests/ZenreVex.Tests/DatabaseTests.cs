@@ -407,6 +407,66 @@ namespace ZenreVex.Tests
             }
         }
 
+        private static void AddHands(PlayersStatisticsData psd, int hands, int cases)
+        {
+            GameTypeStatData gameType = psd.GetGameTypeDateOrCreate(1);
+            gameType.HandsCount += hands;
+            if (!gameType.FiltersData.ContainsKey(7))
+                gameType.FiltersData.Add(7, new StatData());
+            gameType.FiltersData[7].Cases += cases;
+            gameType.FiltersData[7].Opportunities += hands;
+            psd.TotalHandsCount += hands;
+            psd.WinnningsSummary.CashWinData.HandsCount += hands;
+            psd.Add(new ReportHandData { HandId = hands, Date = new DateTime(2024, 1, hands) });
+        }
+
+        /// <summary>
+        /// A partial cache's flush adds each player's new statistics as another part; a full
+        /// cache reads all parts merged and its flush leaves them as the player's only part.
+        /// Either flush empties the cache, and what the automatic import changed counts as unsaved
+        /// until then.
+        /// </summary>
+        [Fact]
+        public void PsdCache_FlushAddsPartsOrReplacesThemWithTheMergedStatistics()
+        {
+            using (new TestDatabase("psd"))
+            {
+                NicknameRoom alice = "alice".ToNicknameRoom(Rooms.PokerStars);
+                int Parts() => Convert.ToInt32("SELECT count(*) FROM player_pdi".ExecuteScalar());
+
+                var partial = new PsdPartialCache();
+                PlayersStatisticsData psd = partial.GetItem(alice);
+                AddHands(psd, 3, 1);
+                psd.IsChangedByAutoImport = true;
+                Assert.True(partial.HasChangedAfterAutoImport());
+                partial.FlushAllItems();
+                Assert.True(partial.IsEmpty);
+                Assert.False(partial.HasChangedAfterAutoImport());
+
+                psd = partial.GetItem(alice);
+                Assert.True(psd.IsPartial);
+                AddHands(psd, 2, 2);
+                Assert.Equal((5, 3), (psd.GetHandsCount(1), psd.GetGameTypeDataFull(1).FiltersData[7].Cases));
+                partial.FlushAllItems();
+                Assert.Equal(2, Parts());
+
+                var repository = new PlayersRepository();
+                repository.Reload();
+                Assert.Equal(5, repository.GetPlayer(alice).HandsCount);
+
+                var cache = new PsdCache();
+                psd = cache.GetItem(alice);
+                Assert.Equal((5, 3, 5), (psd.GetHandsCount(1), psd.GetGameTypeDataFull(1).FiltersData[7].Cases, psd.TotalHandsCount));
+                AddHands(psd, 1, 1);
+                cache.FlushAllItems();
+                Assert.Equal(1, Parts());
+                psd = PsdCache.LoadFromDatabase(alice);
+                Assert.Equal((6, 4, 6), (psd.GetHandsCount(1), psd.GetGameTypeDataFull(1).FiltersData[7].Cases, psd.WinnningsSummary.TotalHandsCount));
+                Assert.Equal(new[] { 1, 2, 3 }, psd.ReportData.CashDatas.Select(x => x.HandId));
+                Assert.Null(PsdCache.LoadFromDatabase("bob".ToNicknameRoom(Rooms.PokerStars)));
+            }
+        }
+
         private static ServerConnection Copy(ServerConnection sc) =>
             new ServerConnection { Host = sc.Host, Port = sc.Port, User = sc.User, Password = sc.Password };
 
