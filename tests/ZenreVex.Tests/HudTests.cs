@@ -1,4 +1,8 @@
+using System;
+using System.Linq;
+using ZenreVex.Database;
 using ZenreVex.Hud;
+using ZenreVex.Model;
 using ZenreVex.Poker;
 using Xunit;
 
@@ -50,6 +54,53 @@ namespace ZenreVex.Tests
 
             var limit = Read(Rooms.IPoker, "Manchester - €0.10/€0.20 - FL Omaha");
             Assert.Equal((true, true, false), (limit.IsLimit, limit.IsOmaha, limit.IsHoldem));
+        }
+
+        private class NoRegs : IRegHelper
+        {
+            public bool IsReg(string nickname, Rooms room, GameTypeOption gameTypeOption) => false;
+        }
+
+        private class Heroname : IHeronameProvider
+        {
+            public string GetHeroname() => "Hero";
+        }
+
+        /// <summary>
+        /// Live messages of a side software (fields split by 0x1F, seats by 0x1E, a seat's data by
+        /// 0x1D; positions 0 BB, 1 SB, 2 BTN, 3 CO) become the table's hand: seats, blinds and
+        /// actions from the messages, table name and game from the window title, the hero from the
+        /// room's hero name. A sequence may repeat the messages already read.
+        /// </summary>
+        [Fact]
+        public void LiveMessages_BuildTheHandBeingPlayed()
+        {
+            long gameNumber = 700000000 + Environment.TickCount % 1000000;
+            const string f = "\x1F", p = "\x1E", d = "\x1D";
+            string start = string.Join(f, "StartHand", gameNumber, 4242, "0.05", "0.10", "0", "6",
+                string.Join(p, $"0{d}Ann{d}10{d}3{d}1", $"1{d}Bob{d}12.5{d}2{d}1", $"2{d}Cid{d}9{d}1{d}1", $"3{d}Hero{d}10{d}0{d}1"));
+            string raise = string.Join(f, "Action", gameNumber, "Ann", "4", "0.30");
+            string fold = string.Join(f, "Action", gameNumber, "Bob", "1", "");
+
+            var manager = new HandFromMessageManager(Rooms.PokerStars, SideSoftware.StarsHelper, new Heroname(),
+                TableTitleDataHelperFactory.GeTableTitleDataHelper(Rooms.PokerStars), VerifyTableTitleFactory.GetVerifyTableTitle(Rooms.PokerStars));
+            manager.GetWindowTitle = hwnd => "Alpha II - $0.05/$0.10 USD - No Limit Hold'em - Logged In as Hero";
+
+            DynamicMessagesSequence Sequence(int index, params string[] messages) => new DynamicMessagesSequence
+            {
+                DynamicMessage = string.Join("\n", messages), GameNumber = gameNumber, IndexOnTable = index,
+                Room = Rooms.PokerStars, SideSoftware = SideSoftware.StarsHelper, TableHwnd = new IntPtr(4242)
+            };
+
+            var initial = manager.GetHand(Sequence(1, start)).Process(new NoRegs());
+            Assert.True(initial.IsInInitialState);
+            Assert.Equal(("Alpha II", "Hero", Positions.BB, 0.10), (initial.TableName, initial.Heroname, initial.HeroPosition, initial.BBAmount));
+
+            var hand = manager.GetHand(Sequence(2, start, raise, fold)).Process(new NoRegs());
+            Assert.False(hand.IsInInitialState);
+            Assert.True(hand.IsDynamic);
+            Assert.Equal(new[] { ("Ann", ActionTypes.Raise), ("Bob", ActionTypes.Fold) },
+                hand.GetAllActions().Select(a => (a.Nickname, a.Type)));
         }
     }
 }
