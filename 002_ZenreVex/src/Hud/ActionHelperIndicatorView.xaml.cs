@@ -9,5 +9,9 @@ namespace ZenreVex.Hud
     /// </summary>
     public partial class ActionHelperIndicatorView : UserControl
     {
+        public ActionHelperIndicatorView()
+        {
+            InitializeComponent();
+        }
 	}
 }

@@ -38,6 +38,23 @@ namespace ZenreVex.Hud
         /// </summary>
         private object _handLocker;
 
+        /// <summary>
+        /// The indicator of one side software at its room; it starts inactive and follows the
+        /// hands auto-imported and the live hands received.
+        /// </summary>
+        public ActionHelperIndicatorViewModel(SideSoftware sideSoftware, AutoImportWorker autoImportWorker)
+        {
+            _handLocker = new object();
+            ReceivedGameNumbers = new HashSet<long>();
+            this.autoImportWorker = autoImportWorker;
+            room = sideSoftware.ToRoom();
+            programAbbreviation = sideSoftware.ToAbbr();
+            programName = sideSoftware.ToString();
+
+            global::Common.Workflow.EventAggregator.GetEvent<HandAutoImported>().Subscribe(OnHandAutoImported, Microsoft.Practices.Prism.Events.ThreadOption.BackgroundThread, true);
+            global::Common.Workflow.EventAggregator.GetEvent<DynamicNewHandReceived>().Subscribe(OnDynamicMessagesSequenceProcessed, Microsoft.Practices.Prism.Events.ThreadOption.BackgroundThread, true);
+        }
+
         public bool IsActive
         {
             [MethodImpl(MethodImplOptions.NoInlining)]

@@ -30,6 +30,21 @@ namespace ZenreVex.Hud
     private readonly HashSet<long> auxSetGameNumber;
 
     /// <summary>
+    /// Auto-imported hands reach OnHandAutoImported on a background thread; moves of HUD items and
+    /// menus made by the user are saved as deltas.
+    /// </summary>
+    public HudManager(IFindTable findTable)
+    {
+      this.findTable = findTable;
+      auxSetGameNumber = new HashSet<long>();
+      regHelper = RegHelperProvider.Current;
+
+      EventAggregator.GetEvent<HandAutoImported>().Subscribe(OnHandAutoImported, Microsoft.Practices.Prism.Events.ThreadOption.BackgroundThread, true);
+      EventAggregator.GetEvent<StatPageItemMovedInHud>().Subscribe(OnStatPageItemMovedInHud, true);
+      EventAggregator.GetEvent<HudMenuMoved>().Subscribe(OnHudMenuMovedInHud, true);
+    }
+
+    /// <summary>
     /// Publishes DynamicNewHandReceived only the first time a game number is seen, then hands the
     /// message to the table's manager on a background task. Null messages or a zero handle are
     /// logged, not thrown to the caller.

@@ -23,6 +23,10 @@ namespace ZenreVex.Hud
     /// </summary>
     public partial class HudMenuView : UserControl
     {
+        public HudMenuView()
+        {
+            InitializeComponent();
+        }
     }
 
     public class HudMenuViewModel : ObservableObject
@@ -32,6 +36,18 @@ namespace ZenreVex.Hud
         private SwitchGametypeProfileDialogViewModel<HudProfile> switchDialog;
 
         public IntPtr TableHwnd { get; set; }
+
+        /// <summary>
+        /// Starts from the global popups switch and the saved HUD lock; the switch dialog offers
+        /// the table's game type and HUD profile.
+        /// </summary>
+        public HudMenuViewModel(GameTypeOption gameType, int hudProfileId, ISwitchProfileDialogObserver observer, IntPtr tableHwnd)
+        {
+            TableHwnd = tableHwnd;
+            isPopupsDisabled = HudManager.IsPopupsDisabled;
+            isHudLocked = ConfigHudGeneral.I.IsHudLocked;
+            switchDialog = new SwitchGametypeProfileDialogViewModel<HudProfile>(gameType, hudProfileId, observer);
+        }
 
         public bool IsPopupsDisabled
         {

@@ -48,6 +48,21 @@ namespace ZenreVex.Hud
         private readonly Dictionary<SideSoftware, HandFromMessageManager> _handMessagesManagers;
         public SessionAdvanced Log;
 
+        /// <summary>
+        /// One manager per table window; its log session is named after the table once a hand
+        /// names it.
+        /// </summary>
+        public TableHudManager(IntPtr tableHwnd, Rooms room, bool isReplayer)
+        {
+            TableHwnd = tableHwnd;
+            Room = room;
+            IsReplayer = isReplayer;
+            _regHelper = RegHelperProvider.Current;
+            _tableDynamicHandsFlow = new TableDynamicHandsFlow();
+            _handMessagesManagers = new Dictionary<SideSoftware, HandFromMessageManager>();
+            Log = LogSessions.GetSession(isReplayer ? $"Replayer {tableHwnd}" : $"{room} {tableHwnd}");
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void HandleDynamicMsg(DynamicMessagesSequence msg)
         {
