@@ -118,7 +118,7 @@ namespace ZenreVex.Hud
 
                 // A hand counts once there is a second action that is not a bet; the first such
                 // action only sets the flag.
-                if (action.Type != ActionType.Bet)
+                if (action.Type != Poker.ActionTypes.Bet)
                 {
                     if (didPlay)
                     {
