@@ -1,11 +1,8 @@
 using Common;
 using ZenreVex.Common;
-using ZenreVex.DataModel.Filters;
-using ZenreVex.HandEvaluator;
 using ZenreVex.Import;
 using ZenreVex.ParseAndProcess;
 using ZenreVex.Poker;
-using ZenreVex.Stats.Analytic;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;

@@ -6,7 +6,6 @@ using ZenreVex.DataModel;
 using ZenreVex.Poker;
 using ZenreVex.ParseAndProcess;
 using Common;
-using ZenreVex.DataModel.BadStats;
 
 namespace ZenreVex.Hud
 {
