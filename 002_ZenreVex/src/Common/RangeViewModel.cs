@@ -1,6 +1,5 @@
 using Common;
 using ZenreVex.Common.UndoRedo.Zenmenia;
-using ZenreVex.Model.Highlight;
 using System;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
@@ -19,6 +18,51 @@ namespace ZenreVex.Common
         private Range defaultValue;
         private double left;
         private double right;
+
+        public RangeViewModel(Range model)
+            : this(model, Range.ZeroToInf, null, null)
+        {
+        }
+
+        public RangeViewModel(Range model, Range defaultValue)
+            : this(model, defaultValue, null, null)
+        {
+        }
+
+        public RangeViewModel(Range model, IRangeChangedObserver rangeChangedObserver)
+            : this(model, Range.ZeroToInf, rangeChangedObserver, null)
+        {
+        }
+
+        public RangeViewModel(Range model, IRangeChangedObserver rangeChangedObserver, UndoRedoManager undoRedoManager)
+            : this(model, Range.ZeroToInf, rangeChangedObserver, undoRedoManager)
+        {
+        }
+
+        public RangeViewModel(Range model, Range defaultValue, IRangeChangedObserver rangeChangedObserver)
+            : this(model, defaultValue, rangeChangedObserver, null)
+        {
+        }
+
+        /// <summary>
+        /// A null model edits a fresh copy of the default; the right end may be set to infinity
+        /// unless a caller turns that off.
+        /// </summary>
+        public RangeViewModel(Range model, Range defaultValue, IRangeChangedObserver rangeChangedObserver, UndoRedoManager undoRedoManager)
+        {
+            this.rangeChangedObserver = rangeChangedObserver;
+            this.undoRedoManager = undoRedoManager;
+            this.defaultValue = defaultValue ?? Range.ZeroToInf;
+            this.Model = model ?? this.defaultValue.Clone();
+            this.SetModel(this.Model);
+
+            this.isRightInfinityPossible = true;
+            this.SetRightInfinityCommand = new RelayCommand(this.setRightInfinity, this.isRightInfinityPossiblFunc);
+            this.SetLeftInfinityCommand = new RelayCommand(this.setLeftInfinity, this.isLeftInfinityPossiblFunc);
+
+            this.isDefault = this.Equals(this.defaultValue);
+            this.PropertyChanged += this.rangeChanged;
+        }
 
         /// <summary>
         /// Copies into the backing fields directly, so loading a model neither records undo steps

@@ -8,6 +8,13 @@ namespace ZenreVex.DataView
 {
     public partial class PreflopDiagramCardsMarkers : Adorner
     {
+        public PreflopDiagramCardsMarkers(UIElement adornedElement)
+            : base(adornedElement)
+        {
+            // Drawn over the chart without taking the mouse from it.
+            IsHitTestVisible = false;
+        }
+
         private Brush textBrush = Brushes.White;
 
         /// <summary>

@@ -6,6 +6,13 @@ namespace ZenreVex.DataView
 {
     public partial class PreflopDiagramT5Lines : Adorner
     {
+        public PreflopDiagramT5Lines(UIElement adornedElement)
+            : base(adornedElement)
+        {
+            // Drawn over the chart without taking the mouse from it.
+            IsHitTestVisible = false;
+        }
+
         /// <summary>
         /// Draws heavier dividers after the fifth and tenth rows and columns, splitting the 13x13
         /// chart into 5, 5 and 3 cells each way.

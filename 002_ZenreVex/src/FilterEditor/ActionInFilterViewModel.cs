@@ -16,6 +16,11 @@ namespace ZenreVex.FilterEditor
     /// </summary>
     public class ActionInFilterViewModel : ViewModelBase<ActionInFilter>, ISelectable
     {
+        public ActionInFilterViewModel(ActionInFilter model, bool setModel = true, object parent = null)
+            : base(model, setModel, parent)
+        {
+        }
+
         /// <summary>
         /// Loads all editor state from the saved action. The ranges are created fresh on each load,
         /// each wired to recompute IsDefault.

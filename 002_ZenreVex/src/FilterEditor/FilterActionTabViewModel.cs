@@ -4,7 +4,6 @@ using Common;
 using ZenreVex.Common;
 using ZenreVex.Common.UndoRedo.Zenmenia;
 using ZenreVex.Model;
-using ZenreVex.Model.EventSystem;
 using ZenreVex.Poker;
 
 namespace ZenreVex.FilterEditor
@@ -19,6 +18,22 @@ namespace ZenreVex.FilterEditor
         }
 
         public event Action<FilterActionTabViewModel> Selected = x => { };
+
+        public FilterActionTabViewModel(Filter model, UndoRedoManager undoRedoManager, bool setModel = true, object parent = null)
+            : base(model, false, parent)
+        {
+            // The manager is set before SetModel, which hands it to the four streets.
+            UndoRedoManager = undoRedoManager;
+
+            global::Common.Workflow.EventAggregator.GetEvent<ActionAdded>().Subscribe(OnActionAdded);
+            global::Common.Workflow.EventAggregator.GetEvent<ActionRemoved>().Subscribe(OnActionRemoved);
+            global::Common.Workflow.EventAggregator.GetEvent<ActionRemoved>().Subscribe(OnSelectedActionRemoved);
+            global::Common.Workflow.EventAggregator.GetEvent<ActionRowRemoved>().Subscribe(OnSelectedActionRowRemoved);
+            global::Common.Workflow.EventAggregator.GetEvent<ActionRowSelected>().Subscribe(OnActionSelected);
+
+            if (setModel)
+                SetModel(model);
+        }
 
         private bool _isModelSetting;
 

@@ -12,6 +12,15 @@ namespace ZenreVex.FilterEditor
     {
         public double SidePanelsDefaultWidth;
 
+        public FilterView()
+        {
+            this.InitializeComponent();
+
+            // The panel starts at the width it had when the last drag ended.
+            this.SidePanelsDefaultWidth = this.ActionDetailsView.MinWidth;
+            this.ActionDetailsView.Width = ConfigFilterEditorWindow.I.ActionDetailsPanelWidth;
+        }
+
         /// <summary>
         /// Dragging the thumb right gives a positive HorizontalChange and narrows the details
         /// panel; dragging left widens it.

@@ -13,6 +13,12 @@ namespace ZenreVex.FilterEditor
     {
         public UndoRedoManager UndoRedoManager;
 
+        public FilterViewModel(Filter model, object parent = null)
+            : base(model, true, parent)
+        {
+            this.GetSaveCommand();
+        }
+
         /// <summary>
         /// Each tab gets its own UndoRedoManager except the preflop tab, so undo and redo stay
         /// within one tab.

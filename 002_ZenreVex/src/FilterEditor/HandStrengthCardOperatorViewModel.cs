@@ -17,6 +17,15 @@ namespace ZenreVex.FilterEditor
 
         HandStrengthOperators selectedOperator;
 
+        public HandStrengthCardOperatorViewModel(HandStrengthCardOperator model, UndoRedoManager undoRedoManager, bool setModel = true, object parent = null)
+            : base(model, false, parent)
+        {
+            this.undoRedoManager = undoRedoManager;
+            AvailableOperators = new List<HandStrengthOperators>((HandStrengthOperators[])System.Enum.GetValues(typeof(HandStrengthOperators)));
+            if (setModel)
+                SetModel(model);
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void SetModel(HandStrengthCardOperator model)
         {

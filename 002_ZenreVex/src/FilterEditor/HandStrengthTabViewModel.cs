@@ -18,6 +18,15 @@ namespace ZenreVex.FilterEditor
 
         public event Action<HandStrengthTabViewModel> Selected;
 
+        public HandStrengthTabViewModel(Filter model, UndoRedoManager undoRedoManager, bool setModel = true, object parent = null)
+            : base(model, false, parent)
+        {
+            // The manager is set before SetModel, which hands it to the expression panel.
+            this.UndoRedoManager = undoRedoManager;
+            if (setModel)
+                this.SetModel(model);
+        }
+
         public override void SetModel(Filter model)
         {
             // A filter without a card still gets a panel over a fresh HandStrengthCard, so

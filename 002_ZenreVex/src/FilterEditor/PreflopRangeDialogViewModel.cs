@@ -25,6 +25,23 @@ namespace ZenreVex.FilterEditor
 
         #endregion
 
+        #region Constructors
+
+        /// <summary>
+        /// Edits a range of 169 flags, one per starting hand.
+        /// </summary>
+        public PreflopRangeDialogViewModel(bool[] model)
+            : base(model, false, null)
+        {
+            // A no-op handler lets IsFullPreflopRange raise the event without a null check.
+            isFullChanged = () => { };
+            Cells = new ObservableCollection<PreflopRangeCellViewModel>();
+            Initialization();
+            SetModel(model);
+        }
+
+        #endregion
+
         #region Events
 
         public event Action IsFullChanged

@@ -16,6 +16,17 @@ namespace ZenreVex.FilterEditor
 
         public event Action IsDefaultChanged = delegate { };
 
+        public StreetDetailsViewModel(StreetDetails model, Streets street, bool setModel = true, object parent = null)
+            : base(model, false, parent)
+        {
+            Street = street;
+            if (setModel)
+            {
+                SetModel(model);
+                UpdateIsDefault();
+            }
+        }
+
         /// <summary>
         /// Replaces both range view models, so handlers attached to the previous instances stay on
         /// the old objects.

@@ -24,6 +24,17 @@ namespace ZenreVex.FilterEditor {
     ObservableCollection<ActionRowViewModel> actionRows;
     RelayCommand<ActionRowViewModel> removeActionRowCommand;
 
+    public StreetFilterOptionsViewModel(StreetFilterOptions model, Streets street, UndoRedoManager undoRedo)
+      : base(model, false, null) {
+      this.undoRedo = undoRedo;
+      Street = street;
+      IsPreflopStreet = street == Streets.Preflop;
+      ActionRows = new ObservableCollection<ActionRowViewModel>();
+      ActionRows.CollectionChanged += ActionRows_CollectionChanged;
+      RemoveActionRowCommand = new RelayCommand<ActionRowViewModel>(RemoveActionRow);
+      SetModel(model);
+    }
+
     public override void SetModel(StreetFilterOptions model) {
       StreetDetails = new StreetDetailsViewModel(model.StreetDetails ?? new StreetDetails(), Street, true, null);
 

@@ -7,5 +7,13 @@ namespace ZenreVex.Poker
         public PocketCards(Card[] cards) : this(cards?.ToList())
         {
         }
+
+        /// <summary>
+        /// Two cards written one after the other, for example "AhKd".
+        /// </summary>
+        public PocketCards(string cards)
+            : this(new[] { new Card(cards.Substring(0, 2)), new Card(cards.Substring(2, 2)) })
+        {
+        }
     }
 }

@@ -1,0 +1,27 @@
+using System;
+using Common;
+using ProtoBuf;
+
+namespace ZenreVex.FilterEditor
+{
+    /// <summary>
+    /// Layout of the filter editor window kept between runs: the width of the action details panel.
+    /// </summary>
+    [Serializable]
+    [ProtoContract]
+    public class ConfigFilterEditorWindow : SingleFileObject<ConfigFilterEditorWindow>
+    {
+        private static ConfigFilterEditorWindow _i;
+
+        /// <summary>
+        /// NaN (not stored yet) lets the panel size itself.
+        /// </summary>
+        [ProtoMember(1, IsRequired = true)]
+        public double ActionDetailsPanelWidth = double.NaN;
+
+        public static ConfigFilterEditorWindow I
+        {
+            get { return _i ?? (_i = new ConfigFilterEditorWindow().Load()); }
+        }
+    }
+}
