@@ -163,6 +163,18 @@ namespace ZenreVex.Tests
             Assert.Equal(2, changes);
         }
 
+        [Fact]
+        public void AStatisticalExpressionIsCheckedWithEveryFilterAtTheTestValue()
+        {
+            var expression = new StatisticalExpression { Value = "12 > 40 && 0.125 < 1", FiltersIds = new List<int> { 12 } };
+            Assert.Equal(true, ExpressionHelper.TestEvaluate(expression));
+
+            expression = new StatisticalExpression { Value = "12 * 2 + 120", FiltersIds = new List<int> { 12 } };
+            Assert.Equal(220.0, System.Convert.ToDouble(ExpressionHelper.TestEvaluate(expression)));
+
+            Assert.ThrowsAny<System.Exception>(() => ExpressionHelper.TestEvaluate(new StatisticalExpression { Value = "12 >", FiltersIds = new List<int> { 12 } }));
+        }
+
         private class RangeObserver : IRangeChangedObserver
         {
             public Range Last;

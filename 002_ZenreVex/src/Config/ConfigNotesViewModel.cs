@@ -1,12 +1,9 @@
 using System.Collections.Generic;
 using System.Windows;
 using Common;
-using ZenreVex.Action;
 using ZenreVex.Common;
 using ZenreVex.DataView;
-using ZenreVex.Note;
 using ZenreVex.Poker;
-using ZenreVex.Sizing;
 
 namespace ZenreVex.Config
 {

@@ -1,3 +1,5 @@
+using Common;
+
 namespace ZenreVex.Config
 {
 	/// <summary>

@@ -1,9 +1,7 @@
 using Common;
-using ZenreVex.Action;
 using ZenreVex.Common;
 using ZenreVex.DataView;
 using ZenreVex.Poker;
-using ZenreVex.Sizing;
 
 namespace ZenreVex.Config
 {
