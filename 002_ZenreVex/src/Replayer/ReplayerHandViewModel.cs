@@ -504,6 +504,23 @@ namespace ZenreVex.Replayer
 
         #region Constructor
         /// <summary>
+        /// Builds the replay steps of the hand with the theme saved for its room and shows the
+        /// first step. nicknameOnPrefferedSeat (the hero when null) sits at the bottom seat.
+        /// </summary>
+        public ReplayerHandViewModel(Hand hand, string nicknameOnPrefferedSeat)
+        {
+            Hand = hand;
+            NicknameOnPrefferedSeat = nicknameOnPrefferedSeat;
+            ReplayerProfile = Workflow.Get<ReplayerProfilesProvider>()?.GetProfile(hand.Room) ?? ReplayerProfile.Default;
+            TableImage = ReplayerProfile.TableBitmapSource;
+            TableSize = ReplayerHandStatesBuilder.GetTableSize(hand);
+            HandStates = ReplayerHandStatesBuilder.Build(hand, nicknameOnPrefferedSeat, ConfigReplayer.I.ShowHerosCards, ConfigReplayer.I.ShowOpponentsCards);
+
+            CreateCommands();
+            SetHandState(HandStates[0], false);
+        }
+
+        /// <summary>
         /// ScrollToTheEndCommand is not created here and stays null.
         /// </summary>
         private void CreateCommands()

@@ -20,6 +20,12 @@ namespace ZenreVex.Replayer
         public int IsActiveAnimationDurationMs = 200;
         public int ChipsFromPotAtSdAnimDelayMs = 500;
 
+        public ReplayerSeatView()
+        {
+            InitializeComponent();
+            Loaded += OnLoaded;
+        }
+
         public int LastActionShowDurationMs
         {
             get { return ViewModel.ParentHandViewModel.IsAutoPlaying ? 200 : 1000; }

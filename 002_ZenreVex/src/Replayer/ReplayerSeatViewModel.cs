@@ -31,6 +31,17 @@ namespace ZenreVex.Replayer
 		public event Action FoldAnimated;
 		public event Action FoldBackAnimated;
 
+		/// <summary>
+		/// Takes the seat's first state; the bet side comes from the theme's layout for the seat.
+		/// </summary>
+		public ReplayerSeatViewModel(ReplayerSeatState state, ReplayerProfile profile, int tableSize, ReplayerHandViewModel parentHandViewModel)
+		{
+			ParentHandViewModel = parentHandViewModel;
+			ReplayerProfile = profile;
+			SetState(state);
+			IsBetAmountToTheLeftOfChips = profile?.GetSeatData(SeatNmb, tableSize)?.IsBetAmountToTheLeftOfChips ?? false;
+		}
+
 		public ReplayerHandViewModel ParentHandViewModel { get; set; }
 
 		public int SeatNmb;
@@ -194,6 +205,11 @@ namespace ZenreVex.Replayer
 					RaisePropertyChanged(nameof(BetAmount));
 			}
 		}
+
+		/// <summary>
+		/// The seat's bet in big blinds, as the last state set it.
+		/// </summary>
+		public double BetAmountInBB { get; set; }
 
 		double chipsAmount = 0;
 		public double ChipsAmount
@@ -374,6 +390,7 @@ namespace ZenreVex.Replayer
 		public double SetBetAmount(ReplayerSeatState state)
 		{
 			var prevBetAmount = BetAmount;
+			BetAmountInBB = state.BetAmountInBB;
 
 			if (ConfigReplayer.I.ShowBbsInsteadOfAmounts)
 			{

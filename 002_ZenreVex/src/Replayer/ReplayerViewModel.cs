@@ -19,6 +19,24 @@ namespace ZenreVex.Replayer
     {
         readonly string rootDir;
 
+        /// <summary>
+        /// Replays hands[currentHandIndex] first; the previous/next commands step through hands.
+        /// nicknameOnPrefferedSeat (the hero when null) sits at the bottom seat of every hand.
+        /// </summary>
+        public ReplayerViewModel(List<Hand> hands, int currentHandIndex, string nicknameOnPrefferedSeat)
+        {
+            rootDir = nicknameOnPrefferedSeat;
+            Hands = hands;
+            CurrentHandIndex = currentHandIndex;
+            showHerosCards = ConfigReplayer.I.ShowHerosCards;
+            showOpponentsCards = ConfigReplayer.I.ShowOpponentsCards;
+            AvailableProfiles = Workflow.Get<ReplayerProfilesProvider>()?.Profiles ?? new List<ReplayerProfile> { ReplayerProfile.Default };
+            setCommands();
+
+            CurrentHand = new ReplayerHandViewModel(Hands[CurrentHandIndex], rootDir);
+            CurrentReplayerProfile = CurrentHand.ReplayerProfile;
+        }
+
         public List<Hand> Hands;
         public int CurrentHandIndex = 0;
         public event Action<ReplayerHandViewModel> CurrentHandChanged = delegate { };

@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Interop;
+using ZenreVex.Config;
 using ZenreVex.Hud;
 using MaterialDalronexDesign;
 
@@ -16,6 +17,27 @@ namespace ZenreVex.Replayer
         private double _windowNonViewMargin;
         public ReplayerHudController HudController;
         #endregion
+
+        /// <summary>
+        /// Shows the view model's current hand (and each next one) in the window; with canShowHud
+        /// a HUD over the replayer is created once the window is loaded.
+        /// </summary>
+        public ReplayerWindow(ReplayerViewModel vm, bool canShowHud)
+        {
+            InitializeComponent();
+            _Vm = vm;
+            _canShowHud = canShowHud;
+            DataContext = vm;
+            Topmost = ConfigReplayer.I.ReplayerAlwaysOnTop;
+
+            var handView = new ReplayingHandView { DataContext = vm.CurrentHand };
+            vm.CurrentHandChanged += hand => handView.DataContext = hand;
+            ReplayingHandViewRoot.Children.Add(handView);
+
+            Loaded += OnLoaded;
+            Closing += (s, e) => OnWindowClosed(s, e);
+            Closed += OnClosed;
+        }
 
         #region EventHandlers
         private void OnWindowClosed(object sender, EventArgs e)

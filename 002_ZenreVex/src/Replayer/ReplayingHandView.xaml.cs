@@ -12,6 +12,11 @@ namespace ZenreVex.Replayer
 {
     public partial class ReplayingHandView
     {
+        public ReplayingHandView()
+        {
+            InitializeComponent();
+        }
+
         protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
         {
             base.OnPropertyChanged(e);
