@@ -1,12 +1,18 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using Xunit;
+using ZenreVex.Common;
+using ZenreVex.DataModel;
 using ZenreVex.Database;
 using ZenreVex.Model;
 using ZenreVex.ParseAndProcess;
 using ZenreVex.Poker;
+using ZenreVex.RangeResearch;
 using ZenreVex.Replayer;
 using ZenreVex.Replayer.Chips;
+using Range = ZenreVex.Common.Range;
 
 namespace ZenreVex.Tests
 {
@@ -135,5 +141,104 @@ namespace ZenreVex.Tests
             Assert.Equal(new[] { 1, 1, 0.25, 0.05 }, heaps.Select(x => x[0].Value));
             Assert.Equal(2, ChipHelper.GetChipHeaps(chips, 2, 0).Count);
         }
+
+        #region Range research
+
+        private static BaseStats Stats(int hands, int vpip, int pfr, int limp) => new BaseStats
+        {
+            Hands = hands, VpipOpps = 100, VpipCases = vpip, PfrCases = pfr, LimpOpps = 100, LimpCases = limp,
+        };
+
+        [Fact]
+        public void BaseStatsRange_HitsOnlyInsideEveryRange_AndDefaultReportIsUnfiltered()
+        {
+            var range = new BaseStatsRange { VpipRange = new Range(20, 40), VpipPfrDifference = new Range(0, 10), HandsRange = new Range(100, double.PositiveInfinity) };
+            Assert.True(range.Hits(Stats(500, 30, 25, 5)));
+            Assert.False(range.Hits(Stats(500, 45, 40, 5)));   // vpip out
+            Assert.False(range.Hits(Stats(500, 30, 10, 5)));   // vpip - pfr = 20
+            Assert.False(range.Hits(Stats(50, 30, 25, 5)));    // too few hands
+            Assert.Throws<ArgumentNullException>(() => range.Hits(null));
+
+            var report = new RangeReport { Expression = new StatisticalExpression() };
+            Assert.True(report.IsDefault());
+            report.IsFish = true;
+            Assert.False(report.IsDefault());
+            Assert.False(new RangeReport { Expression = new StatisticalExpression(), BaseStatsRange = range }.IsDefault());
+        }
+
+        private class Players : IRangeReportPlayersSource
+        {
+            public readonly Dictionary<NicknameRoom, (BaseStats stats, bool reg, ColorMarker marker, int hands)> All = new Dictionary<NicknameRoom, (BaseStats, bool, ColorMarker, int)>();
+            public IEnumerable<NicknameRoom> GetPlayers() => All.Keys;
+            public BaseStats GetBaseStats(NicknameRoom player) => All[player].stats;
+            public bool IsReg(NicknameRoom player, GameTypeOption gameTypeOption) => All[player].reg;
+            public ColorMarker GetColorMarker(NicknameRoom player) => All[player].marker;
+            public GameTypeStatData GetPlayerData(NicknameRoom player, GameTypeOption gameTypeOption) => new GameTypeStatData
+            {
+                HandsCount = All[player].hands,
+                FiltersData = new Dictionary<ushort, StatData> { { 1, new StatData { Cases = 1, Opportunities = 2 } } },
+            };
+            // "big" players have played more than 100 hands.
+            public bool HitsExpression(StatisticalExpression expression, GameTypeStatData playerData) => expression.Value == "big" && playerData.HandsCount > 100;
+        }
+
+        private class Observer : IRangeReportBuildObserver
+        {
+            public int Processed, Found, Loaded;
+            public void OnFindingPlayersStarted() { }
+            public void OnFindingPlayersCompleted() { }
+            public void OnFindingPlayerProcessed() => Processed++;
+            public void OnPlayerFound() => Found++;
+            public void OnSavingStarted() { }
+            public void OnSavingCompleted() { }
+            public void OnLoadingDataStarted() { }
+            public void OnPlayersDataLoaded() => Loaded++;
+            public void OnLoadingDataCompleted() { }
+        }
+
+        [Fact]
+        public void RangeReportBuilder_FindsMatchingPlayersAndAddsUpTheirData()
+        {
+            var marker = new ColorMarker { Color = "Red" };
+            var source = new Players();
+            NicknameRoom P(string n, Rooms r = Rooms.PokerStars) => new NicknameRoom { Nickname = n, Room = r };
+            source.All[P("fish1")] = (Stats(300, 50, 5, 30), false, marker, 300);
+            source.All[P("fish2")] = (Stats(150, 45, 8, 20), false, null, 150);
+            source.All[P("reg")] = (Stats(900, 22, 18, 1), true, marker, 900);
+            source.All[P("fish3", Rooms.Pacific)] = (Stats(400, 60, 5, 40), false, marker, 400);
+            source.All[P("tight")] = (Stats(500, 10, 8, 0), false, null, 500);
+            source.All[P("small")] = (Stats(50, 50, 5, 30), false, null, 50);
+
+            var report = new RangeReport
+            {
+                IsFish = true,
+                Room = Rooms.PokerStars,
+                BaseStatsRange = new BaseStatsRange { VpipRange = new Range(30, 100) },
+                Expression = new StatisticalExpression(),
+            };
+            var observer = new Observer();
+            var result = new RangeReportBuilder(observer, source).BuildReport(report, CancellationToken.None);
+
+            Assert.Equal(new[] { "fish1", "fish2", "small" }, result.FoundPlayers.Select(x => x.Nickname));
+            Assert.Equal(6, result.PlayersProcessed);
+            Assert.Equal(500, result.Data.HandsCount);
+            Assert.Equal(3, result.Data.FiltersData[1].Cases);
+            Assert.Equal((6, 3, 3), (observer.Processed, observer.Found, observer.Loaded));
+
+            // A colour marker and an expression narrow it further; all rooms take fish3 in.
+            report.Room = null;
+            report.ColorMarkerId = marker.Id;
+            Assert.Equal(new[] { "fish1", "fish3" }, new RangeReportBuilder(null, source).BuildReport(report, CancellationToken.None).FoundPlayers.Select(x => x.Nickname));
+            report.ColorMarkerId = Guid.Empty;
+            report.Expression = new StatisticalExpression { Value = "big" };
+            Assert.Equal(new[] { "fish1", "fish2", "fish3" }, new RangeReportBuilder(null, source).BuildReport(report, CancellationToken.None).FoundPlayers.Select(x => x.Nickname));
+
+            // A cancelled build stops before the first player.
+            var cancelled = new RangeReportBuilder(null, source).BuildReport(report, new CancellationToken(true));
+            Assert.Empty(cancelled.FoundPlayers);
+            Assert.Equal(0, cancelled.PlayersProcessed);
+        }
+
+        #endregion
     }
 }

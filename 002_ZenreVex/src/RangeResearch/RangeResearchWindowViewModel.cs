@@ -113,6 +113,18 @@ namespace ZenreVex.RangeResearch
     [ProtoContract]
     public class RangeReportResultHeader
     {
+        public RangeReportResultHeader()
+        {
+        }
+
+        public RangeReportResultHeader(RangeReport report, int playersFound, int playersProcessed, int playersLoaded)
+        {
+            Report = report;
+            PlayersFound = playersFound;
+            PlayersProcessed = playersProcessed;
+            PlayersLoaded = playersLoaded;
+        }
+
         [ProtoMember(1)]
         public RangeReport Report;
 
