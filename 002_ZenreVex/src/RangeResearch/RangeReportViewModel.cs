@@ -13,6 +13,8 @@ using ZenreVex.DataView;
 using ZenreVex.Database;
 using ZenreVex.Model;
 using ZenreVex.Poker;
+using Common.CompositeEvents;
+using Microsoft.Practices.Prism.Events;
 
 namespace ZenreVex.RangeResearch
 {
@@ -20,7 +22,8 @@ namespace ZenreVex.RangeResearch
 
 	public class RangeReportViewModel : MultiEntityViewModel<RangeReport>, IReportLoadingObserver
 	{
-		private readonly IRangeResearchDbService _rangeResearchDbService;
+		// Set by the initializer, which runs before the base constructor calls SetModel.
+		private readonly IRangeResearchDbService _rangeResearchDbService = Workflow.Get<IRangeResearchDbService>();
 		private List<ColorMarker> _availableColorMarkers;
 		private List<GameTypeOption> _availableGameTypes;
 		private List<PopupProfile> _availableProfiles;
@@ -42,6 +45,37 @@ namespace ZenreVex.RangeResearch
 		private RangeReportResultViewModel _result;
 		private bool _isReportTabSelected;
 		private CancellationTokenSource _cts;
+
+		/// <summary>
+		/// Fills the choices (game types, colour markers, popup profiles, rooms), follows their
+		/// changes, and saves the report whenever a choice, a range or the expression changes.
+		/// </summary>
+		public RangeReportViewModel(RangeReport model) : base(model)
+		{
+			AvailableRooms = new List<Rooms> { Rooms.All };
+			AvailableRooms.AddRange(RoomsHelper.AllRooms);
+			UpdateAvailableGameTypes(ConfigGameTypes.I);
+			BuildAvailableColorMarkers();
+			BuildAvailableProfiles();
+			HasReportResult = _rangeResearchDbService?.HasData(model.Id) ?? false;
+
+			Workflow.EventAggregator.GetEvent<SingletonChanged<ConfigGameTypes>>().Subscribe(UpdateAvailableGameTypes, ThreadOption.UIThread);
+			Workflow.EventAggregator.GetEvent<SingletonChanged<ConfigColorMarkers>>().Subscribe(UpdateAvailableColorMarkers, ThreadOption.UIThread);
+			Workflow.EventAggregator.GetEvent<MultiEntitySaved<PopupProfile>>().Subscribe(OnPopupProfileChanged, ThreadOption.UIThread);
+			Workflow.EventAggregator.GetEvent<MultiEntityDeleted<PopupProfile>>().Subscribe(OnPopupProfileRemoved, ThreadOption.UIThread);
+
+			PropertyChanged += OnPropertyChanged;
+			BaseStatsRange.Changed += OnBaseStatsRangeChanged;
+			Expression.PropertyChanged += OnExpressionPropertyChanged;
+		}
+
+		/// <summary>
+		/// Opens the stored result of the report as a popup.
+		/// </summary>
+		public ICommand OpenReportCommand
+		{
+			get { return new RelayCommand(OpenReportCommandExecute, () => HasReportResult && !IsOpeningReport); }
+		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override void SetModel(RangeReport model)

@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls.Primitives;
 using Common;
 using ZenreVex.Common;
+using ZenreVex.Model;
 
 namespace ZenreVex.RangeResearch
 {
@@ -10,6 +11,12 @@ namespace ZenreVex.RangeResearch
     /// </summary>
     public partial class RangeResearchWindow
     {
+        public RangeResearchWindow()
+        {
+            InitializeComponent();
+            DataContext = new RangeResearchWindowViewModel();
+        }
+
         /// <summary>
         /// The XAML wires Thumb.DragDelta to this name, so renaming or removing it breaks the
         /// markup.
@@ -28,6 +35,12 @@ namespace ZenreVex.RangeResearch
     /// </summary>
     public partial class RangeResearchWindowDark
     {
+        public RangeResearchWindowDark()
+        {
+            InitializeComponent();
+            DataContext = new RangeResearchWindowViewModel();
+        }
+
         /// <summary>
         /// The dark window's GridSplitter reuses this DragDelta handler name; it must stay in step
         /// with its XAML.
@@ -46,6 +59,20 @@ namespace ZenreVex.RangeResearch
         private MultiEntityRootFolder<RangeReport> reportsTree;
         private NavigationMenuViewModel navigationMenu;
         private ViewModelsPool<RangeReport, RangeReportViewModel> entitiesPool;
+
+        /// <summary>
+        /// The tree of saved reports (kept in step with their files); selecting a report in it
+        /// shows the report's view model.
+        /// </summary>
+        public RangeResearchWindowViewModel()
+        {
+            var directory = PathsProvider.GetAbsoluteDir<RangeReport>();
+            EntitiesPool = new ViewModelsPool<RangeReport, RangeReportViewModel>(model => new RangeReportViewModel(model));
+            ReportsTree = new MultiEntityRootFolder<RangeReport>("Range reports", directory, new UndoRedoManager(),
+                new TreesFilesSyncManager<RangeReport> { RootDirectory = directory });
+            ReportsTree.SelectedEntityChanged += OnSelectedRangeReportChanged;
+            NavigationMenu = new NavigationMenuViewModel("Range research");
+        }
 
         public MultiEntityRootFolder<RangeReport> ReportsTree
         {
