@@ -85,6 +85,15 @@ namespace ZenreVex.Replayer
 
         public ReplayerHandViewModel ViewModel => (ReplayerHandViewModel)DataContext;
 
+        /// <summary>
+        /// The hand lays its seats, board and pot out for the table's drawn size.
+        /// </summary>
+        private void TableCanvas_SizeChanged(object sender, SizeChangedEventArgs e)
+        {
+            if (ViewModel != null && e.NewSize.Width > 0 && e.NewSize.Height > 0)
+                ViewModel.ReplayerSize = e.NewSize;
+        }
+
         private void ReplayerHandViewRootGrid_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             // Skips zero widths from collapsed or unloaded layout so they are never saved; each
