@@ -12,6 +12,11 @@ namespace ZenreVex.Replayer
 {
     public partial class ReplayingHandView
     {
+        public ReplayingHandView()
+        {
+            InitializeComponent();
+        }
+
         protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
         {
             base.OnPropertyChanged(e);
@@ -79,6 +84,15 @@ namespace ZenreVex.Replayer
         }
 
         public ReplayerHandViewModel ViewModel => (ReplayerHandViewModel)DataContext;
+
+        /// <summary>
+        /// The hand lays its seats, board and pot out for the table's drawn size.
+        /// </summary>
+        private void TableCanvas_SizeChanged(object sender, SizeChangedEventArgs e)
+        {
+            if (ViewModel != null && e.NewSize.Width > 0 && e.NewSize.Height > 0)
+                ViewModel.ReplayerSize = e.NewSize;
+        }
 
         private void ReplayerHandViewRootGrid_SizeChanged(object sender, SizeChangedEventArgs e)
         {
