@@ -1,5 +1,4 @@
 using ZenreVex.DataModel;
-using ZenreVex.Utils;
 
 namespace ZenreVex.DataView
 {

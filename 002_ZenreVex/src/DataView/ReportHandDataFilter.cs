@@ -64,6 +64,22 @@ namespace ZenreVex.DataView
         public static ReportHandDataFilter Default = new ReportHandDataFilter();
 
         /// <summary>
+        /// A new filter lets every hand through: full ranges (a table has 2 to 10 seats, vpip runs
+        /// 0 to 100), no flags and no action restriction.
+        /// </summary>
+        public ReportHandDataFilter()
+        {
+            FishCount = new Range(0, 10);
+            BbAmount = Range.ZeroToInf;
+            PlayersInHand = new Range(2, 10);
+            TableSize = new Range(2, 10);
+            InitialStacksize = Range.ZeroToInf;
+            MaxFishVpip = Range.ZeroTo100;
+            CurrentSessionLengthMinutes = Range.ZeroToInf;
+            ActionFilter = new ReportHandDataActionFilter();
+        }
+
+        /// <summary>
         /// Every criterion must pass for the hand to count; unset criteria pass any hand.
         /// </summary>
         public bool Hits(ReportHandData data)

@@ -21,6 +21,17 @@ namespace ZenreVex.DataView
         [ProtoMember(6)]
         public Range TotalPlayers;
 
+        /// <summary>
+        /// A new filter lets every tournament through.
+        /// </summary>
+        public TournamentInfoFilter()
+        {
+            BuyIn = Range.ZeroToInf;
+            InitialStacksizeInBb = Range.ZeroToInf;
+            TableSize = new Range(2, 10);
+            TotalPlayers = Range.ZeroToInf;
+        }
+
         public bool HitsAllHands()
         {
             // The table-size default is taken to be 2 to 10; other ranges use zero to infinity.

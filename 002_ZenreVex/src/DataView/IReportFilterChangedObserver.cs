@@ -1,0 +1,7 @@
+namespace ZenreVex.DataView
+{
+    public interface IReportFilterChangedObserver
+    {
+        void OnReportFilterChanged(ReportFilter reportFilter);
+    }
+}
