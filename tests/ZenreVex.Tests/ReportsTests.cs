@@ -103,5 +103,36 @@ namespace ZenreVex.Tests
 
             Assert.True(new ReportDateRange { AllTime = true }.Hits(new DateTime(2001, 1, 1)));
         }
+
+        [Fact]
+        public void WinGraphAddsUpHandsInTheOrderPlayed()
+        {
+            var start = new DateTime(2024, 3, 1, 20, 0, 0);
+            ReportHandData Tourney(int minutes, int won, int evDiff, bool sd)
+            {
+                var data = Hand(Positions.BTN, 9, bb: 100, wentToSd: sd);
+                data.Date = start.AddMinutes(minutes);
+                data.AmountWon = won;
+                data.AllInEvDiff = evDiff;
+                data.IsTourney = true;
+                return data;
+            }
+
+            // Given out of order; chips stay chips in a tournament.
+            var points = WinGraphReportViewModel.GetPoints(new[]
+            {
+                Tourney(10, -300, 0, false), Tourney(0, 500, -200, true), Tourney(5, 100, 0, false)
+            });
+
+            Assert.Equal(new[] { 500.0, 600.0, 300.0 }, points.Select(p => p.AmountWon));
+            Assert.Equal(new[] { 1, 2, 3 }, points.Select(p => p.HandsCount));
+            Assert.Equal(start.AddMinutes(10), points[2].Date);
+            WinGraphPoint total = points[2];
+            Assert.Equal(500.0, total.AmountWonAtSD);
+            Assert.Equal(-200.0, total.AmountWonWithoutSD);
+            Assert.Equal(100.0, total.AllinEV);
+            Assert.Equal(3.0, total.AmountWonInBB, 6);
+            Assert.Equal(1.0, total.AllinEVInBB, 6);
+        }
     }
 }

@@ -24,18 +24,18 @@ namespace ZenreVex.Config
         [ProtoMember(1, IsRequired = true)]
         public bool IsCashReportsSelected;
         [ProtoMember(2)]
-        public Dictionary<ReportTypes, ReportFilter> CashReportFilters;
+        public Dictionary<ReportTypes, ReportFilter> CashReportFilters = new Dictionary<ReportTypes, ReportFilter>();
         [ProtoMember(3)]
-        public Dictionary<ReportTypes, ReportFilter> TournamentsReportFilters;
+        public Dictionary<ReportTypes, ReportFilter> TournamentsReportFilters = new Dictionary<ReportTypes, ReportFilter>();
         [ProtoMember(4)]
         public int LastSelectedAliasId = 0;
         [ProtoMember(5)]
         public NicknameRoom? LastSelectedPlayer = null;
 
         [ProtoMember(6)]
-        public Dictionary<ReportTypes, ReportDateRange> CashReportDateRanges;
+        public Dictionary<ReportTypes, ReportDateRange> CashReportDateRanges = new Dictionary<ReportTypes, ReportDateRange>();
         [ProtoMember(7)]
-        public Dictionary<ReportTypes, ReportDateRange> TournamentsReportDateRanges;
+        public Dictionary<ReportTypes, ReportDateRange> TournamentsReportDateRanges = new Dictionary<ReportTypes, ReportDateRange>();
 
         public static ConfigReports I
         {

@@ -23,6 +23,13 @@ namespace ZenreVex.DataView
 
         public CashSession CashSession { get; private set; }
 
+        public CashSessionViewModel(CashSession cashSession, IPlayersProvider players)
+        {
+            Players = players;
+            Init(cashSession, players);
+            RefreshCommand = new RelayCommand(Refresh, CanRefresh);
+        }
+
         /// <summary>
         /// Graph is built from the session's own hand list, while Hands gets a cloned copy, so
         /// changes made through the hands tabs do not reach the graph's source.

@@ -9,6 +9,7 @@ using Common;
 using ZenreVex.Common;
 using ZenreVex.Database;
 using ZenreVex.DataModel;
+using ZenreVex.Import;
 using ZenreVex.ParseAndProcess;
 using ZenreVex.Poker;
 
@@ -23,6 +24,15 @@ namespace ZenreVex.DataView
         public IPlayersProvider Players;
 
         private PlayersBaseStatsRepository mPlayersBaseStatsRepository;
+
+        /// <summary>
+        /// Hands the automatic import stores are added to the sessions shown.
+        /// </summary>
+        public CashSessionsViewModel()
+        {
+            mPlayersBaseStatsRepository = Workflow.Get<PlayersBaseStatsRepository>();
+            Workflow.EventAggregator.GetEvent<HandAutoImported>().Subscribe(OnHandAutoImported);
+        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override IEnumerable<CashSessionViewModel> GetSessions(PlayersStatisticsData psd, out SessionsSummary summary)

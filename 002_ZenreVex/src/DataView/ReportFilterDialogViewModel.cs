@@ -10,6 +10,7 @@ using Common;
 namespace ZenreVex.DataView
 {
     using Poker = ZenreVex.Properties.Poker;
+    using PopupHudEditor = ZenreVex.Properties.PopupHudEditor;
 
     public class ReportFilterDialogViewModel : ObservableObject
     {
@@ -21,6 +22,20 @@ namespace ZenreVex.DataView
         private ReportFilterViewModel reportFilter;
         private ObservableCollection<ReportFilterCellViewModel> filterCells;
         private bool isPopupOpened;
+
+        /// <summary>
+        /// Starts from the filter the report uses now (its chips shown); the observer hears of each
+        /// filter the user applies.
+        /// </summary>
+        public ReportFilterDialogViewModel(IReportFilterChangedObserver filterChangedObserver, ReportFilter filter, bool isTourney)
+        {
+            this.filterChangedObserver = filterChangedObserver;
+            this.defaultFilter = filter.CloneByProto();
+            ReportFilter = new ReportFilterViewModel(filter.CloneByProto(), null, isTourney);
+            FilterCells = new ObservableCollection<ReportFilterCellViewModel>();
+            FilterCells.AddRange(ToFilterCells(filter));
+            RemoveFilterCellCommand = new RelayCommand<ReportFilterCellViewModel>(RemoveFilterCell);
+        }
 
         public ReportFilterViewModel ReportFilter
         {

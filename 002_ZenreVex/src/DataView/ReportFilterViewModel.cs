@@ -23,6 +23,18 @@ namespace ZenreVex.DataView
         private TournamentInfoFilterViewModel tournamentInfoFilter;
         private RangeViewModel rebuysRange;
 
+        /// <summary>
+        /// The tournament part of the filter is shown for tournament reports only. The observer,
+        /// if any, hears of every change made in the view.
+        /// </summary>
+        public ReportFilterViewModel(ReportFilter model, IReportFilterChangedObserver observer, bool isTourney)
+            : base(model)
+        {
+            this.observer = observer;
+            IsReportHandDataFilterVisibble = true;
+            IsTournamentInfoFilterVisible = isTourney;
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void SetModel(ReportFilter model)
         {

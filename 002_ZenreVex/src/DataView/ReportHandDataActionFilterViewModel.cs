@@ -124,6 +124,11 @@ namespace ZenreVex.DataView
 		}
 		#endregion
 
+		public ReportHandDataActionFilterViewModel(ReportHandDataActionFilter model, bool setModel, object parent)
+			: base(model, setModel, parent)
+		{
+		}
+
 		#region Methods
 		public override void SetModel(ReportHandDataActionFilter model)
 		{

@@ -50,6 +50,15 @@ namespace ZenreVex.DataView
 
 		public event Action<ReportHandDataFilter>	FilterChanged;
 
+		/// <summary>
+		/// The observer hears of every change made in the view; loading a model tells it nothing.
+		/// </summary>
+		public ReportHandDataFilterViewModel(ReportHandDataFilter model, IReportHandDataFilterChangedObserver observer, bool setModel, object parent)
+			: base(model, setModel, parent)
+		{
+			this.observer = observer;
+		}
+
 		public override void	SetModel(ReportHandDataFilter model)
 		{
 			// While this flag is true, OnObservedPropertyChanged does not pass on the property

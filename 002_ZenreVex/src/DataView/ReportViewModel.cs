@@ -83,6 +83,21 @@ namespace ZenreVex.DataView
     /// </summary>
     public abstract class ReportViewModel : ObservableObject, IReportFilterChangedObserver
     {
+        /// <summary>
+        /// The date range and filter start from those saved in ConfigReports for this report.
+        /// </summary>
+        protected ReportViewModel(ReportTypes type, bool isTourney, PlayersStatisticsData psd)
+        {
+            Type = type;
+            IsTourney = isTourney;
+            Psd = psd;
+            Name = type.GetName();
+
+            DateRangeDialog = new ReportDateRangeViewModel(ConfigReports.I.GetDateRange(type, isTourney));
+            DateRangeDialog.DateRangeChanged += DateRangeDialog_DateRangeChanged;
+
+            FilterDialog = new ReportFilterDialogViewModel(this, ConfigReports.I.GetReportFilter(type, isTourney), isTourney);
+        }
 
         public abstract void Update();
 

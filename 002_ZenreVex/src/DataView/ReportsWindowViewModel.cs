@@ -3,6 +3,7 @@ using ZenreVex.Common;
 using ZenreVex.Config;
 using ZenreVex.Database;
 using ZenreVex.DataModel;
+using ZenreVex.Import;
 using ZenreVex.Model;
 using ZenreVex.ParseAndProcess;
 using ZenreVex.Poker;
@@ -43,6 +44,33 @@ namespace ZenreVex.DataView
         private ICommand m_refreshCommand;
 
         #endregion //Fields
+
+        /// <summary>
+        /// Builds the cash and tournament report lists, restores the report tab and the player
+        /// chosen last (ConfigReports), and offers a refresh when an imported hand concerns the
+        /// chosen players.
+        /// </summary>
+        public ReportsWindowViewModel()
+        {
+            m_tournamentsRepository = Workflow.Get<TournamentInfoRepository>();
+            m_playerRepository = Workflow.Get<PlayersRepository>();
+            RefreshCommand = new RelayCommand<object>(OnRefreshCommandExecuted, CanReload);
+            PlayerDialog = new PlayerDialogViewModel(this);
+
+            CashReports = new ObservableCollection<ReportViewModel> { new GraphReportViewModel(false) };
+            TournamentReports = new ObservableCollection<ReportViewModel> { new GraphReportViewModel(true) };
+
+            // The tab is restored before the selections so that each setter below picks the
+            // shown report from the right list.
+            m_isCashReportsSelected = ConfigReports.I.IsCashReportsSelected;
+            SelectedCashReport = CashReports.First();
+            SelectedTournamentReport = TournamentReports.First();
+
+            Workflow.EventAggregator.GetEvent<HandAutoImported>().Subscribe(OnHeroHandPlayed);
+
+            if (ConfigReports.I.LastSelectedPlayer.HasValue)
+                OnSelectedPlayersChanged(ConfigReports.I.LastSelectedPlayer.Value.GetPlayers());
+        }
         #region Properties
 
         /// <summary>

@@ -21,6 +21,11 @@ namespace ZenreVex.DataView
         /// </summary>
         protected object LockObject;
 
+        protected SessionsViewModel()
+        {
+            LockObject = new object();
+        }
+
         #region Properties
 
         private ObservableCollection<TViewModel> mSessions;

@@ -16,6 +16,12 @@ namespace ZenreVex.DataView
 
         private readonly ITournamentFilterChangedObserver m_tournamentFilterChangedObserver;
 
+        public TournamentInfoFilterViewModel(TournamentInfoFilter model, ITournamentFilterChangedObserver observer, bool setModel, object parent)
+            : base(model, setModel, parent)
+        {
+            m_tournamentFilterChangedObserver = observer;
+        }
+
         private List<Poker.Rooms?> m_availableRooms;
 
         public List<Poker.Rooms?> AvailableRooms

@@ -1,0 +1,7 @@
+namespace ZenreVex.DataView
+{
+    public interface ITournamentFilterChangedObserver
+    {
+        void OnTournamentFilterChanged(TournamentInfoFilter filter);
+    }
+}
