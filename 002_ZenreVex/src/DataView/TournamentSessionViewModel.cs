@@ -40,6 +40,12 @@ namespace ZenreVex.DataView
 
         #endregion
 
+        public TournamentSessionViewModel(TournamentSession tournamentSession, PlayersStatisticsData playersStatisticsData, IPlayersProvider playersProvider)
+        {
+            Setup(tournamentSession, playersStatisticsData, playersProvider);
+            RefreshCommand = new RelayCommand(OnRefreshCommand, CanRefresh);
+        }
+
         #region Properties
 
         public TournamentSession Session

@@ -11,7 +11,7 @@ namespace ZenreVex.DataView
         /// </summary>
         public override object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            var summary = (WinGraphSummary)value;
+            var summary = (ZenreVex.DataModel.WinGraphPoint)value;
 
             return $"{Properties.Common.Active} {(int) summary.TimePlayed.TotalHours}{Properties.Common.HoursAbbreviation} {summary.TimePlayed.Minutes}{Properties.Common.MinutesAbbreviation}";
         }
