@@ -72,6 +72,28 @@ namespace ZenreVex.DataView
         
         private PlayersRepository _playersRepository;
 
+        /// <summary>
+        /// Restores the date range, the shown list and the player chosen last (ConfigSessions).
+        /// </summary>
+        public SessionsWindowViewModel()
+        {
+            _playersRepository = Workflow.Get<PlayersRepository>();
+            NavigationMenu = new NavigationMenuViewModel(Properties.Common.Sessions);
+            PlayerDialog = new PlayerDialogViewModel(this);
+
+            ReportDateRange dateRange = ConfigSessions.I.DateRange ?? new ReportDateRange { AllTime = true };
+            DateRange = new ReportDateRangeViewModel(dateRange);
+            DateRange.DateRangeChanged += ReloadRange;
+
+            CashSessions = new CashSessionsViewModel { ReportDateRange = dateRange };
+            TournamentSessions = new TournamentSessionsViewModel { ReportDateRange = dateRange };
+
+            _isTourneysMode = ConfigSessions.I.IsTourniesSessionsSelected;
+
+            if (ConfigSessions.I.LastSelectedPlayer.HasValue)
+                LoadStats(ConfigSessions.I.LastSelectedPlayer.Value);
+        }
+
         private bool _isLoading;
         public bool IsLoading
         {

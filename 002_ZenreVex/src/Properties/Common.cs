@@ -58,6 +58,8 @@ namespace ZenreVex.Properties
 
         public static string SearchDotted => ResourceManager.GetString("SearchDotted", Culture);
 
+        public static string Sessions => ResourceManager.GetString("Sessions", Culture);
+
         public static string SixMonths => ResourceManager.GetString("SixMonths", Culture);
 
         public static string Three => ResourceManager.GetString("Three", Culture);
