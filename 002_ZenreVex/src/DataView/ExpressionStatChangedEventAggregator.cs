@@ -2,6 +2,7 @@ using System.Linq;
 using Common;
 using ZenreVex.Common;
 using ZenreVex.Model;
+using Microsoft.Practices.Prism.Events;
 
 namespace ZenreVex.DataView
 {
@@ -12,6 +13,11 @@ namespace ZenreVex.DataView
         static ExpressionStatChangedEventAggregator()
         {
             expressionsCache = Workflow.Get<Repository<ExpressionStat>>();
+        }
+
+        public ExpressionStatChangedEventAggregator()
+        {
+            Workflow.EventAggregator.GetEvent<PsdChanged>().Subscribe(OnFilterChanged, ThreadOption.UIThread);
         }
 
         /// <summary>

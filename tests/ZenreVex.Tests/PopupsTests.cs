@@ -1,0 +1,116 @@
+using System.Collections.Generic;
+using ZenreVex.Common;
+using ZenreVex.Database;
+using ZenreVex.DataModel;
+using ZenreVex.DataView;
+using ZenreVex.Model;
+using ZenreVex.Poker;
+using Xunit;
+
+namespace ZenreVex.Tests
+{
+    public class PopupsTests
+    {
+        [Fact]
+        public void ColorRanges_FirstRangeHoldingTheValueGivesTheColour_NoValueOrNoRangeGivesNone()
+        {
+            var ranges = new List<ColorRange>
+            {
+                new ColorRange { Color = "Red", Range = new Range(0, 20) },
+                new ColorRange { Color = "Green", Range = new Range(10, 50) },
+            };
+
+            Assert.Equal("Red", ColorRangesHelper.GetColor(ranges, 15));
+            Assert.Equal("Green", ColorRangesHelper.GetColor(ranges, 30));
+            Assert.Null(ColorRangesHelper.GetColor(ranges, 70));
+            Assert.Null(ColorRangesHelper.GetColor(ranges, null));
+        }
+
+        [Fact]
+        public void StatValue_ShowsDashesWithoutOpportunities_OneDecimalUpToTen_And99ForAHundred()
+        {
+            Assert.Equal("--", StatValueHelper.GetStatValue(0, 0).ValueString);
+            Assert.Null(StatValueHelper.GetStatValue(0, 0).Value);
+            Assert.Equal("2.5", StatValueHelper.GetStatValue(1, 40).ValueString);
+            Assert.Equal("33", StatValueHelper.GetStatValue(1, 3).ValueString);
+            Assert.Equal("99", StatValueHelper.GetStatValue(7, 7).ValueString);
+        }
+
+        [Fact]
+        public void DynamicDisplayData_EqualStatesAreEqual_SoTheHudSkipsUnchangedPlayers()
+        {
+            PlayerDynamicDisplayData Make(int filter) => new PlayerDynamicDisplayData
+            {
+                Player = new NicknameRoom { Nickname = "Vex", Room = default(Rooms) },
+                CurrentStreet = Streets.Flop,
+                IsFolded = false,
+                PlayersLeftCount = 3,
+                EffStackOnFirstActionInBB = 40,
+                HitedDisplayFiltersIds = new HashSet<int> { 1, filter },
+            };
+
+            Assert.Equal(Make(2), Make(2));
+            Assert.NotEqual(Make(2), Make(3));
+            var folded = Make(2);
+            folded.IsFolded = true;
+            Assert.NotEqual(Make(2), folded);
+        }
+
+        [Fact]
+        public void DisplayDataAggregator_DeliversAPlayersDataToThatPlayersSubscribersOnly()
+        {
+            var aggregator = new DisplayDataChangedEventAggregator();
+            var vex = new NicknameRoom { Nickname = "Vex", Room = default(Rooms) };
+            var other = new NicknameRoom { Nickname = "Other", Room = default(Rooms) };
+            var received = new List<string>();
+            aggregator.Subscribe(vex, x => received.Add("vex:" + x.Player.Nickname));
+            aggregator.Subscribe(other, x => received.Add("other:" + x.Player.Nickname));
+
+            aggregator.Publish(new PlayerDynamicDisplayData { Player = vex });
+
+            Assert.Equal(new[] { "vex:Vex" }, received);
+        }
+
+        [Fact]
+        public void BadgeAggregator_PassesAnActivatedBadgeToTheSubscriberOfThatBadgeAndGameType()
+        {
+            var aggregator = new PlayerBadgeActivatedEventAggregator();
+            var vex = new NicknameRoom { Nickname = "BadgeVex", Room = default(Rooms) };
+            var gameType = new GameTypeOption();
+            int hits = 0, otherBadgeHits = 0;
+            aggregator.Subscribe(7, vex, null, () => hits++);
+            aggregator.Subscribe(8, vex, null, () => otherBadgeHits++);
+
+            Workflow.EventAggregator.GetEvent<PlayerBadgeActivated>().Publish(new PlayersBadgeEventArgs(vex, 7, gameType));
+
+            Assert.Equal(1, hits);
+            Assert.Equal(0, otherBadgeHits);
+        }
+
+        [Fact]
+        public void DynamicDisplayOptions_NeedAllOrAnyFiltersHit_AndRejectExcludedFilters()
+        {
+            var options = new DisplayOptions
+            {
+                FiltersToHit = new List<int> { 1, 2 },
+                ExcludingFilters = new List<int> { 9 },
+                ShowOnPreflop = true, ShowOnFlop = true, ShowOnTurn = true, ShowOnRiver = true,
+                PlayersLeftRange = Range.ZeroToInf,
+                EffStackOnFirstActionRange = Range.ZeroToInf,
+                EffStackOnFirstActionAmongVpipedRange = Range.ZeroToInf,
+            };
+            PlayerDynamicDisplayData Hit(params int[] ids) => new PlayerDynamicDisplayData
+            {
+                CurrentStreet = Streets.Flop, PlayersLeftCount = 3, HitedDisplayFiltersIds = new HashSet<int>(ids),
+            };
+
+            Assert.False(DisplayOptionsHelper.HitsDynamicOptions(options, Hit(1)));
+            Assert.True(DisplayOptionsHelper.HitsDynamicOptions(options, Hit(1, 2)));
+            Assert.False(DisplayOptionsHelper.HitsDynamicOptions(options, Hit(1, 2, 9)));
+            options.IsIncludingFiltersOR = true;
+            Assert.True(DisplayOptionsHelper.HitsDynamicOptions(options, Hit(1)));
+            Assert.False(DisplayOptionsHelper.HitsDynamicOptions(options, null));
+            Assert.True(DisplayOptionsHelper.HitsDynamicOptions(null, null));
+        }
+    }
+}
