@@ -112,5 +112,38 @@ namespace ZenreVex.Tests
             Assert.False(DisplayOptionsHelper.HitsDynamicOptions(options, null));
             Assert.True(DisplayOptionsHelper.HitsDynamicOptions(null, null));
         }
+
+        [Fact]
+        public void PlayerNotes_AreSavedPerPlayerAndReadBack_AndTheSaveIsAnnouncedForTheStatistic()
+        {
+            string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "zenrevex_notes_" + System.Guid.NewGuid().ToString("N"));
+            var player = new NicknameRoom { Nickname = "N/o*te:s", Room = default(Rooms) };
+            NotesSavedEventArgs announced = null;
+            var saved = Workflow.EventAggregator.GetEvent<NotesOnStatSaved>();
+            System.Action<NotesSavedEventArgs> handler = x => { if (x.Player.Nickname == player.Nickname) announced = x; };
+            saved.Subscribe(handler, true);
+            try
+            {
+                var provider = new PlayerNotesProvider(dir);
+                PlayerNotes notes = provider.GetNotes(player);
+                Assert.Empty(notes.Notes);
+
+                notes.Notes.Add(new Note { FilterId = 0, NoteGroupName = "General" });
+                notes.Notes.Add(new Note { FilterId = 5, Data = new NoteBoxData { DocumentsXaml = "<FlowDocument />" } });
+                provider.Save(notes, 5);
+
+                PlayerNotes read = new PlayerNotesProvider(dir).GetNotes(player);
+                Assert.Equal(2, read.Notes.Count);
+                Assert.Equal(new HashSet<int> { 5 }, read.GetFilterIdsWithNotes());
+                Assert.Equal("<FlowDocument />", read.Notes[1].Data.DocumentsXaml);
+                Assert.Equal(5, announced.FilterId);
+                Assert.Empty(new PlayerNotesProvider(dir).GetNotes(new NicknameRoom { Nickname = "Other" }).Notes);
+            }
+            finally
+            {
+                saved.Unsubscribe(handler);
+                if (System.IO.Directory.Exists(dir)) System.IO.Directory.Delete(dir, true);
+            }
+        }
     }
 }

@@ -30,6 +30,20 @@ namespace ZenreVex.DataView {
         public List<ColorMarker> AvailableColorMarkers { get; set; }
 
         /// <summary>
+        /// Starts on the marker the user set on the player, if any; the choice is saved when the
+        /// dialog's window closes.
+        /// </summary>
+        public ColorMarkerDialogViewModel(NicknameRoom player, GameTypeOption gameType, List<ColorMarker> availableColorMarkers) {
+            Player = player;
+            GameType = gameType;
+            AvailableColorMarkers = availableColorMarkers;
+            colorMarkersProvider = Workflow.Get<IColorMarkersProvider>();
+            initialColorMarker = colorMarkersProvider.GetMarkerSetByUser(player);
+            colorMarker = initialColorMarker;
+            PropertyChanged += ListView_ColorMarkers_SelectionChanged;
+        }
+
+        /// <summary>
         /// On close, a marker is stored only if one is selected; when a marker existed at open, it
         /// is stored only if its Id differs from that initial one.
         /// </summary>
