@@ -145,5 +145,20 @@ namespace ZenreVex.Tests
                 if (System.IO.Directory.Exists(dir)) System.IO.Directory.Delete(dir, true);
             }
         }
+
+        [Fact]
+        public void PreflopChart_CellsRunRowMajor_SuitedAboveTheDiagonal_WithTheirComboCounts()
+        {
+            Assert.Equal("KK", 14.ToPreflopcellAbbr());
+            Assert.Equal("ATs", 4.ToPreflopcellAbbr());
+            Assert.Equal("KJo", 40.ToPreflopcellAbbr());
+            Assert.Equal(112, PreflopDiagramHelper.GetCellNmbFromAJs("66"));
+            Assert.Equal(4, PreflopDiagramHelper.GetCellNmbFromAJs("ATs"));
+            Assert.Equal(1, PreflopDiagramHelper.GetCellNmb("AhKh"));
+            Assert.Equal(13, PreflopDiagramHelper.GetCellNmb("AhKd"));
+            Assert.Equal(6, PreflopDiagramHelper.GetCellWeight(0));
+            Assert.Equal(4, PreflopDiagramHelper.GetCellWeight(1));
+            Assert.Equal(12, PreflopDiagramHelper.GetCellWeight(13));
+        }
     }
 }

@@ -1,7 +1,6 @@
 using Common;
 using ZenreVex.Common;
 using ZenreVex.Config;
-using ZenreVex.Config.Enums;
 using ZenreVex.Hud;
 using ZenreVex.Model;
 using System;

@@ -8,6 +8,14 @@ namespace ZenreVex.DataView
 {
     public partial class PreflopDiagramCardsMarkers : Adorner
     {
+        /// <summary>
+        /// Drawn over the chart only; the mouse goes through to the cells.
+        /// </summary>
+        public PreflopDiagramCardsMarkers(UIElement adornedElement) : base(adornedElement)
+        {
+            IsHitTestVisible = false;
+        }
+
         private Brush textBrush = Brushes.White;
 
         /// <summary>

@@ -7,6 +7,14 @@ namespace ZenreVex.DataView
     public partial class PreflopDiagramT5Lines : Adorner
     {
         /// <summary>
+        /// Drawn over the chart only; the mouse goes through to the cells.
+        /// </summary>
+        public PreflopDiagramT5Lines(UIElement adornedElement) : base(adornedElement)
+        {
+            IsHitTestVisible = false;
+        }
+
+        /// <summary>
         /// Draws heavier dividers after the fifth and tenth rows and columns, splitting the 13x13
         /// chart into 5, 5 and 3 cells each way.
         /// </summary>

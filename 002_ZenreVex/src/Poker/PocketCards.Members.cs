@@ -7,5 +7,12 @@ namespace ZenreVex.Poker
         public PocketCards(Card[] cards) : this(cards?.ToList())
         {
         }
+
+        /// <summary>
+        /// From back-to-back two-character cards, e.g. "AhKd".
+        /// </summary>
+        public PocketCards(string cards) : this(cards.GetCards())
+        {
+        }
     }
 }
