@@ -78,11 +78,16 @@ namespace ZenreVex.Tests
             var vex = new NicknameRoom { Nickname = "BadgeVex", Room = default(Rooms) };
             var gameType = new GameTypeOption();
             int hits = 0, otherBadgeHits = 0;
-            aggregator.Subscribe(7, vex, null, () => hits++);
+            // The aggregator takes the database event on the UI thread option, so delivery may be
+            // posted to the test's synchronization context: wait for it.
+            using var delivered = new System.Threading.ManualResetEventSlim();
+            aggregator.Subscribe(7, vex, null, () => { hits++; delivered.Set(); });
             aggregator.Subscribe(8, vex, null, () => otherBadgeHits++);
 
             Workflow.EventAggregator.GetEvent<PlayerBadgeActivated>().Publish(new PlayersBadgeEventArgs(vex, 7, gameType));
 
+            Assert.True(delivered.Wait(5000));
+            System.GC.KeepAlive(aggregator);
             Assert.Equal(1, hits);
             Assert.Equal(0, otherBadgeHits);
         }
@@ -159,6 +164,42 @@ namespace ZenreVex.Tests
             Assert.Equal(6, PreflopDiagramHelper.GetCellWeight(0));
             Assert.Equal(4, PreflopDiagramHelper.GetCellWeight(1));
             Assert.Equal(12, PreflopDiagramHelper.GetCellWeight(13));
+        }
+
+        private class NoRegs : IRegHelper
+        {
+            public bool IsReg(string nickname, Rooms room, GameTypeOption gameTypeOption) => false;
+        }
+
+        [Fact]
+        public void MarkedHands_AMarkedHandIsKeptAsAFileAndReadBack_UnmarkingRemovesIt()
+        {
+            string hh = string.Join("\n",
+                "PokerStars Hand #200000000077: Hold'em No Limit ($0.05/$0.10 USD) - 2020/06/01 07:00:00 ET",
+                "Table 'Alpha II' 6-max Seat #2 is the button",
+                "Seat 1: Ann ($10 in chips)", "Seat 2: Bob ($12.50 in chips)", "Seat 3: Cid ($9 in chips)", "Seat 4: Hero ($10 in chips)",
+                "Cid: posts small blind $0.05", "Hero: posts big blind $0.10",
+                "*** HOLE CARDS ***", "Dealt to Hero [Ah Kd]",
+                "Ann: raises $0.20 to $0.30", "Bob: folds ", "Cid: folds ", "Hero: folds ",
+                "Uncalled bet ($0.20) returned to Ann", "Ann collected $0.25 from pot",
+                "*** SUMMARY ***", "Total pot $0.25 | Rake $0",
+                "Seat 1: Ann collected ($0.25)", "");
+            var hand = ZenreVex.ParseAndProcess.Hand.FromHandHistoryOrThrow(hh, null, new NoRegs());
+            var provider = new MarkedHandsProvider().Load();
+            try
+            {
+                provider.Mark(hand);
+                Assert.True(provider.IsHandMarked(hand));
+                Assert.True(new MarkedHandsProvider().Load().IsHandMarked(hand));
+
+                provider.Unmark(hand);
+                Assert.False(provider.IsHandMarked(hand));
+                Assert.False(new MarkedHandsProvider().Load().IsHandMarked(hand));
+            }
+            finally
+            {
+                provider.Unmark(hand);
+            }
         }
     }
 }

@@ -24,6 +24,11 @@ namespace ZenreVex.Database
 	    private object _lock = new object();
 	    private HashSet<long> markedHandsIDs;
 
+	    public MarkedHandsProvider()
+	    {
+		    markedHandsIDs = new HashSet<long>();
+	    }
+
 	    [MethodImpl( MethodImplOptions.NoInlining )]
 		public MarkedHandsProvider Load()
 	    {
@@ -96,7 +101,7 @@ namespace ZenreVex.Database
 		[MethodImpl( MethodImplOptions.NoInlining )]
 		private string getMarkedHandFilePath( long gameNumber, Rooms room )
         {
-            string path = getHandRoomDir(room) + @"\" + gameNumber + ".txt";
+            string path = Path.Combine(getHandRoomDir(room), gameNumber + ".txt");
 
 	        return path;
         }
@@ -104,7 +109,7 @@ namespace ZenreVex.Database
         [MethodImpl( MethodImplOptions.NoInlining )]
         private string getHandRoomDir( Rooms room )
         {
-            return PathsProvider.MarkedHandsDir + @"\" + room;
+            return Path.Combine(PathsProvider.MarkedHandsDir, room.ToString());
         }
 
 		[MethodImpl( MethodImplOptions.NoInlining )]
