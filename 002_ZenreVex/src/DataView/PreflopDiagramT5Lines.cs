@@ -14,14 +14,6 @@ namespace ZenreVex.DataView
         }
 
         /// <summary>
-        /// Drawn over the chart only; the mouse goes through to the cells.
-        /// </summary>
-        public PreflopDiagramT5Lines(UIElement adornedElement) : base(adornedElement)
-        {
-            IsHitTestVisible = false;
-        }
-
-        /// <summary>
         /// Draws heavier dividers after the fifth and tenth rows and columns, splitting the 13x13
         /// chart into 5, 5 and 3 cells each way.
         /// </summary>
