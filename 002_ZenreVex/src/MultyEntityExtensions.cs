@@ -46,6 +46,14 @@ namespace ZenreVex
         }
 
         /// <summary>
+        /// The entities with the given ids, in their order; ids that name no entity are skipped.
+        /// </summary>
+        public static IEnumerable<T> GetEntities<T>(this IEnumerable<int> ids) where T : MultiEntity
+        {
+            return (ids ?? Enumerable.Empty<int>()).Select(id => id.GetEntity<T>()).Where(x => x != null);
+        }
+
+        /// <summary>
         /// The entity's file name: its id and the extension of its type, the locked one when the
         /// entity is kept encrypted (PathsProvider.IsStoredLocked).
         /// </summary>

@@ -11,6 +11,14 @@ namespace ZenreVex.Common
         public double Width;
         public double Height;
 
+        public DeltaSize(double x, double y, double width, double height)
+        {
+            X = x;
+            Y = y;
+            Width = width;
+            Height = height;
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public DeltaSize GetMultiplied ( double multiplier )
         {

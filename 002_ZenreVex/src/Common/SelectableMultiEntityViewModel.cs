@@ -3,7 +3,6 @@
 using System;
 using System.Windows.Input;
 using Common;
-using Common.Dialogs;
 
 #endregion
 

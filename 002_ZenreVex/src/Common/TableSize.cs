@@ -21,6 +21,15 @@ namespace ZenreVex.Common
         }
 
         /// <summary>
+        /// A size of the given columns and rows.
+        /// </summary>
+        public TableSize(int columns, int rows)
+        {
+            Columns = columns;
+            Rows = rows;
+        }
+
+        /// <summary>
         /// Throws NullReferenceException when other is null; only Rows and Columns are compared.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]

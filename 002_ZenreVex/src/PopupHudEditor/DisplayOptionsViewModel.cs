@@ -10,6 +10,7 @@ using ZenreVex.Common.UndoRedo.Zenmenia;
 using ZenreVex.Common.UndoRedo.UndoableCommands;
 using ZenreVex.Model;
 using ZenreVex.Properties;
+using DisplayOptions = ZenreVex.Model.DisplayOptions;
 using ZenreVex.Poker;
 using System.Runtime.CompilerServices;
 using System.ComponentModel;

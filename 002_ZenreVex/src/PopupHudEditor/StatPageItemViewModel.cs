@@ -533,7 +533,7 @@ namespace ZenreVex.PopupHudEditor
             }
             else
             {
-                tempContent = EditorFactory.GetViewModel(Content.GetModelBase().CloneByProto(), null, UndoRedoManager);
+                tempContent = EditorFactory.GetViewModel(Content.GetModelBase().CloneByProto(), UndoRedoManager, null);
             }
             #endregion
 

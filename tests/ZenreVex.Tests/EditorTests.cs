@@ -1,0 +1,86 @@
+using System;
+using ZenreVex.Common;
+using ZenreVex.Common.UndoRedo.Zenmenia;
+using ZenreVex.Poker;
+using ZenreVex.PopupHudEditor;
+using Xunit;
+using Range = ZenreVex.Common.Range;
+
+namespace ZenreVex.Tests
+{
+    /// <summary>
+    /// Rules the HUD/popup editor rests on that run without WPF: how mass clone names its clones,
+    /// and how a range edited in the display options records undo and tracks its default.
+    /// </summary>
+    public class EditorTests
+    {
+        [Fact]
+        public void MassCloneNamesClonesByParametersOrByCustomRules()
+        {
+            var byParameters = new MassCloneDialogResult
+            {
+                CloneByParameters = true,
+                PlayerPosition = Positions.BTN,
+                VillainPosition = Positions.BB,
+                EffStackOnFirstActionRange = new Range(10, 20),
+                IsStacksizeInBB = true,
+                PlayersCount = new Range(2, 10),
+            };
+            Assert.Equal("Open BTN vs BB, stack [10; 20]bb", byParameters.GetNewFilterName("Open"));
+
+            // Any position and the default ranges restrict nothing, so the name stays.
+            byParameters.PlayerPosition = Positions.None;
+            byParameters.VillainPosition = Positions.UTG | Positions.UTG1 | Positions.UTG2 | Positions.MP | Positions.MP1
+                                           | Positions.MP2 | Positions.CO | Positions.BTN | Positions.SB | Positions.BB;
+            byParameters.EffStackOnFirstActionRange = Range.ZeroToInf;
+            Assert.Equal("Open", byParameters.GetNewFilterName("Open"));
+
+            var custom = new MassCloneDialogResult
+            {
+                CloneByCustomFilter = true,
+                Prefix = "A ",
+                SubstringToReplace = "BTN",
+                ReplaceStringValue = "CO",
+                Suffix = " v2",
+            };
+            Assert.Equal("A Open CO v2", custom.GetNewFilterName("Open BTN"));
+
+            custom.Prefix = custom.Suffix = custom.ReplaceStringValue = " ";
+            Assert.Throws<InvalidOperationException>(() => custom.GetNewFilterName("Open BTN"));
+            Assert.Throws<InvalidOperationException>(() => new MassCloneDialogResult().GetNewFilterName("Open"));
+        }
+
+        private class RangeObserver : IRangeChangedObserver
+        {
+            public Range Last;
+            public int Count;
+
+            public void OnRangeChanged(Range range)
+            {
+                Last = range;
+                Count++;
+            }
+        }
+
+        [Fact]
+        public void RangeEditRecordsUndoAndTracksItsDefault()
+        {
+            var undo = new UndoRedoManager();
+            var observer = new RangeObserver();
+            var range = new RangeViewModel(new Range(0, double.PositiveInfinity), Range.ZeroToInf, observer, undo);
+            Assert.True(range.IsDefault);
+
+            range.Left = 5;
+            Assert.False(range.IsDefault);
+            Assert.Equal(1, observer.Count);
+            Assert.Equal(5, observer.Last.Left);
+
+            undo.Undo();
+            Assert.Equal(0, range.Left);
+            Assert.True(range.IsDefault);
+
+            undo.Redo();
+            Assert.Equal(5, range.GetModel().Left);
+        }
+    }
+}
