@@ -1,6 +1,8 @@
 using System;
+using System.Linq;
 using ZenreVex.Common;
 using ZenreVex.Common.UndoRedo.Zenmenia;
+using ZenreVex.Model;
 using ZenreVex.Poker;
 using ZenreVex.PopupHudEditor;
 using Xunit;
@@ -81,6 +83,32 @@ namespace ZenreVex.Tests
 
             undo.Redo();
             Assert.Equal(5, range.GetModel().Left);
+        }
+
+        [Fact]
+        public void DisplayOptionsStoreTheShorterListOfRooms()
+        {
+            var all = RoomsHelper.AllRooms.ToList();
+            var options = new DisplayOptions { ExcludingRooms = new[] { all[0] }.ToList() };
+            var viewModel = new DisplayOptionsViewModel(options);
+            Assert.False(viewModel.RoomsDialog.Rooms.First(x => x.Room == all[0]).IsSelected);
+
+            // Untouched rooms keep what was stored.
+            Assert.Equal(new[] { all[0] }, viewModel.GetModel(options).ExcludingRooms);
+
+            // Two rooms chosen: fewer than half, so they are stored as the rooms to include.
+            foreach (var room in viewModel.RoomsDialog.Rooms)
+                room.IsSelected = room.Room == all[1] || room.Room == all[2];
+            var saved = viewModel.GetModel(new DisplayOptions());
+            Assert.Equal(new[] { all[1], all[2] }, saved.IncludingRooms);
+            Assert.Null(saved.ExcludingRooms);
+
+            // Every room chosen is no restriction at all.
+            foreach (var room in viewModel.RoomsDialog.Rooms)
+                room.IsSelected = true;
+            saved = viewModel.GetModel(new DisplayOptions());
+            Assert.Null(saved.IncludingRooms);
+            Assert.Null(saved.ExcludingRooms);
         }
     }
 }

@@ -307,6 +307,44 @@ namespace ZenreVex.Model
         public static DisplayOptions Default = new DisplayOptions();
 
         /// <summary>
+        /// Options that restrict nothing: every street, every position, 2 to 10 players, all other
+        /// ranges 0 to infinity, no filters; stacks on the first action counted in big blinds and
+        /// the excluding filters joined by OR.
+        /// </summary>
+        public DisplayOptions()
+        {
+            const Positions allPositions = Positions.UTG | Positions.UTG1 | Positions.UTG2 | Positions.MP | Positions.MP1
+                                           | Positions.MP2 | Positions.CO | Positions.BTN | Positions.SB | Positions.BB;
+            Position = allPositions;
+            HerosPosition = allPositions;
+            ShowOnPreflop = ShowOnFlop = ShowOnTurn = ShowOnRiver = true;
+            IsExcludingFiltersOR = true;
+            IsEffStackOnFirstActionInBB = true;
+            IsEffStackOnFirstActionAmongVpipedInBB = true;
+            FiltersToHit = new List<int>();
+            ExcludingFilters = new List<int>();
+            InitialPlayersRange = new Range(2, 10);
+            PlayersLeftRange = new Range(2, 10);
+            BBRange = Range.ZeroToInf;
+            Ante = Range.ZeroToInf;
+            Chipsum = Range.ZeroToInf;
+            HandsRange = Range.ZeroToInf;
+            Opportunities = Range.ZeroToInf;
+            InitialStacksizeInMRange = Range.ZeroToInf;
+            InitialStacksizeInBBRange = Range.ZeroToInf;
+            EffInitialStacksizeInMRange = Range.ZeroToInf;
+            EffInitialStacksizeInBBRange = Range.ZeroToInf;
+            HerosInitialStacksizeInMRange = Range.ZeroToInf;
+            HerosInitialStacksizeInBBRange = Range.ZeroToInf;
+            EffInitialStackVsHeroInM = Range.ZeroToInf;
+            EffInitialStackVsHeroInBB = Range.ZeroToInf;
+            EffInitialStackAmongNextPlayersInM = Range.ZeroToInf;
+            EffInitialStackAmongNextPlayersInBB = Range.ZeroToInf;
+            EffStackOnFirstActionRange = Range.ZeroToInf;
+            EffStackOnFirstActionAmongVpipedRange = Range.ZeroToInf;
+        }
+
+        /// <summary>
         /// Most ranges count as default when they are zero-to-infinity. InitialPlayersRange and
         /// PlayersLeftRange are compared with Default instead, and both position masks must contain
         /// every position from UTG to BB.

@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using ZenreVex.Helpers;
 
 namespace ZenreVex.PopupHudEditor
 {

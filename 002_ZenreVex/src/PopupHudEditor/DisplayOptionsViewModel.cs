@@ -26,6 +26,17 @@ namespace ZenreVex.PopupHudEditor
 	/// </summary>
 	public class DisplayOptionsViewModel : ViewModelBase<DisplayOptions>
 	{
+		/// <summary>
+		/// Loads the options into the child view models (SetModel). Both events start with an
+		/// empty handler, so they can be raised without a null check.
+		/// </summary>
+		public DisplayOptionsViewModel(DisplayOptions model) : base(model, false)
+		{
+			mOnModelUpdated = () => { };
+			mOnModelChanged = () => { };
+			SetModel(model);
+		}
+
 		private Action mOnModelUpdated;
 
 		public event Action ModelUpdated
