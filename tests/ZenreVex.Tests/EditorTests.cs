@@ -110,5 +110,25 @@ namespace ZenreVex.Tests
             Assert.Null(saved.IncludingRooms);
             Assert.Null(saved.ExcludingRooms);
         }
+
+        [Fact]
+        public void MassCloneDialogConfirmsOnlyNamingRulesWithATemplate()
+        {
+            var window = new MassCloneDialogWindowViewModel(new[] { 1, 2 }.ToList(), new MassCloneDialogResult());
+            window.Content.CloneByCustomFilter = true;
+            Assert.NotNull(window.Content.Error);
+            Assert.False(window.OkCommand.CanExecute(null));
+
+            // Naming rules alone are not enough: the actions come from a template filter.
+            window.Content.Prefix = "3bet ";
+            Assert.NotNull(window.Content.Error);
+            window.Content.CustomFilter = new Filter { Name = "template" };
+            Assert.Null(window.Content.Error);
+            var confirmed = false;
+            window.DialogSuccess += () => confirmed = true;
+            window.OkCommand.Execute(null);
+            Assert.True(confirmed);
+            Assert.Equal("3bet Open", window.DialogResult.GetNewFilterName("Open"));
+        }
     }
 }

@@ -23,6 +23,14 @@ namespace ZenreVex.Common
             return CreateUniqueName<T>(name, 2);
         }
 
+        /// <summary>
+        /// The entity's name with the first free "(n)" suffix, counting from 2.
+        /// </summary>
+        public static string CreateCloneName<T>(this T entity) where T : MultiEntity
+        {
+            return CreateCloneName<T>(entity.Name);
+        }
+
         private static string CreateUniqueName<T>(string baseName, int first = 1) where T : MultiEntity
         {
             var names = MultyEntityExtensions.GetEntities<T>().Select(x => x.Name).ToList();

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Common;
@@ -34,6 +35,19 @@ namespace ZenreVex.PopupHudEditor
         /// This is property that will be toggled when we try to do inline edit
         /// </summary>
         private bool isSelectedItemInEditMode;
+
+        /// <summary>
+        /// Lists the given entities with one selected; new, cloned and deleted entities go through
+        /// the factory.
+        /// </summary>
+        public MultiEntitySelectionDialogViewModel(FactoryWithDialogs<T> factory, IEnumerable<T> items, T selectedItem = null)
+        {
+            this.factory = factory;
+            this.selectedItemChanged = _ => { };
+            this.availableItems = new ObservableCollection<T>(items ?? Enumerable.Empty<T>());
+            this.selectedItem = selectedItem;
+            this.InitCommands();
+        }
 
         /// <summary>
         /// SelectedItemChanged event

@@ -28,6 +28,15 @@ namespace ZenreVex.PopupHudEditor
         public bool OverwriteExistingFiltersWithSameName;
 
         /// <summary>
+        /// Starts restricting nothing: any stack (0 to infinity) and 2 to 10 players.
+        /// </summary>
+        public MassCloneDialogResult()
+        {
+            EffStackOnFirstActionRange = Common.Range.ZeroToInf;
+            PlayersCount = new Common.Range(2, 10);
+        }
+
+        /// <summary>
         /// Whitespace-only prefix, suffix or replace text counts as unset and is ignored in naming.
         /// </summary>
         public bool AddPrefix
