@@ -52,39 +52,6 @@ namespace ZenreVex.Tests
             Assert.Throws<InvalidOperationException>(() => new MassCloneDialogResult().GetNewFilterName("Open"));
         }
 
-        private class RangeObserver : IRangeChangedObserver
-        {
-            public Range Last;
-            public int Count;
-
-            public void OnRangeChanged(Range range)
-            {
-                Last = range;
-                Count++;
-            }
-        }
-
-        [Fact]
-        public void RangeEditRecordsUndoAndTracksItsDefault()
-        {
-            var undo = new UndoRedoManager();
-            var observer = new RangeObserver();
-            var range = new RangeViewModel(new Range(0, double.PositiveInfinity), Range.ZeroToInf, observer, undo);
-            Assert.True(range.IsDefault);
-
-            range.Left = 5;
-            Assert.False(range.IsDefault);
-            Assert.Equal(1, observer.Count);
-            Assert.Equal(5, observer.Last.Left);
-
-            undo.Undo();
-            Assert.Equal(0, range.Left);
-            Assert.True(range.IsDefault);
-
-            undo.Redo();
-            Assert.Equal(5, range.GetModel().Left);
-        }
-
         [Fact]
         public void DisplayOptionsStoreTheShorterListOfRooms()
         {

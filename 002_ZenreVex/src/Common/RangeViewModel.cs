@@ -65,34 +65,6 @@ namespace ZenreVex.Common
         }
 
         /// <summary>
-        /// Edits model; IsDefault compares with defaultValue (0 to infinity when none is given).
-        /// Each change of an end is pushed to undoRedoManager when there is one and reported to
-        /// the observer.
-        /// </summary>
-        public RangeViewModel(Range model, Range defaultValue = null, IRangeChangedObserver rangeChangedObserver = null, UndoRedoManager undoRedoManager = null)
-            : base(model)
-        {
-            this.defaultValue = defaultValue ?? Range.ZeroToInf;
-            this.rangeChangedObserver = rangeChangedObserver;
-            this.undoRedoManager = undoRedoManager;
-            this.isRightInfinityPossible = true;
-            this.isLeftInfinityPossible = false;
-            SetRightInfinityCommand = new RelayCommand(setRightInfinity, isRightInfinityPossiblFunc);
-            SetLeftInfinityCommand = new RelayCommand(setLeftInfinity, isLeftInfinityPossiblFunc);
-            setIsDefault();
-            PropertyChanged += (sender, e) =>
-            {
-                if (e.PropertyName == nameof(Left) || e.PropertyName == nameof(Right))
-                    rangeChanged(sender, e);
-            };
-        }
-
-        public RangeViewModel(Range model, IRangeChangedObserver rangeChangedObserver, UndoRedoManager undoRedoManager = null)
-            : this(model, null, rangeChangedObserver, undoRedoManager)
-        {
-        }
-
-        /// <summary>
         /// Copies into the backing fields directly, so loading a model neither records undo steps
         /// nor raises change notifications.
         /// </summary>
