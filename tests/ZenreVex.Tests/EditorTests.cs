@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using ZenreVex.Common;
-using ZenreVex.Common.UndoRedo.Zenmenia;
 using ZenreVex.Model;
 using ZenreVex.Poker;
 using ZenreVex.PopupHudEditor;
