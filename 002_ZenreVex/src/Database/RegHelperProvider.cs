@@ -8,7 +8,7 @@ namespace ZenreVex.Database
         public static IRegHelper Current
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get => reg ?? (reg = global::Common.Workflow.Get<IRegHelper>());
+            get => reg ?? (reg = Workflow.Get<IRegHelper>());
         }
 
         private static IRegHelper reg;
