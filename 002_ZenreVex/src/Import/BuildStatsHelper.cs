@@ -21,11 +21,24 @@ namespace ZenreVex.Import
 		private Database.PlayersBaseStatsRepository playersBaseStatRepository;
 		private Database.TournamentInfoRepository tournamentInfoRepository;
 
+		/// <summary>
+		/// The repositories are the ones registered in Workflow (ImportModule and the database
+		/// modules register them).
+		/// </summary>
+		public BuildStatsHelper(IUnbuiltHandsProvider unbuiltHandsProvider)
+		{
+			this.unbuiltHandsProvider = unbuiltHandsProvider;
+			statHelper = new BuildStatsDataHelper();
+			preparedFiltersRepository = Workflow.Get<PreparedFiltersRepository>();
+			playersBaseStatRepository = Workflow.Get<Database.PlayersBaseStatsRepository>();
+			tournamentInfoRepository = Workflow.Get<Database.TournamentInfoRepository>();
+		}
+
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public void HandleHand(ParseAndProcess.Hand hand,
 			bool updateCachedDatas = false, bool markPsdAsChangedByAutoImport = false)
 		{
-			DataModel.FilterStatData stat = null;
+			DataModel.FilterStatData stat = default;
 			try
 			{
 				// Hands outside the trial or subscription limits skip all statistics but still

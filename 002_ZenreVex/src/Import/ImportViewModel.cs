@@ -51,6 +51,11 @@ namespace ZenreVex.Import
         private ICommand? _clearStatsCommand;
         private ICommand? _stopCommand;
 
+        public ImportViewModel()
+        {
+            InitializeCommands();
+        }
+
         /// <summary>
         /// Only the clear and build commands have a can-execute check. The import commands are
         /// always enabled.
