@@ -14,6 +14,10 @@ namespace ZenreVex.Import
     {
         private readonly Stopwatch _stopwatch = new Stopwatch();
 
+        public LightImportObserver() : this(0)
+        {
+        }
+
         /// <param name="filesToImportCount">Zero when the count is not known yet.</param>
         public LightImportObserver(int filesToImportCount)
         {
