@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using ZenreVex.Common;
-using ZenreVex.Database;
 using ZenreVex.Model;
 using ZenreVex.ParseAndProcess;
 using ZenreVex.Poker;
@@ -17,12 +16,7 @@ namespace ZenreVex.Tests
     /// </summary>
     public class HandParsingTests
     {
-        private class NoRegs : IRegHelper
-        {
-            public bool IsReg(string nickname, Rooms room, GameTypeOption gameTypeOption) => false;
-        }
-
-        internal static Hand Process(string hh) => Hand.FromHandHistoryOrThrow(hh, null, new NoRegs());
+        internal static Hand Process(string hh) => Hand.FromHandHistoryOrThrow(hh, null, new ZenreVex.DataView.RegHelper_EveryoneFish());
 
         #region Cash hands
 
@@ -139,7 +133,7 @@ namespace ZenreVex.Tests
             foreach (var hh in broken)
             {
                 Assert.Throws<HandParsingException>(() => Process(hh));
-                Assert.Null(Hand.FromHandHistory(hh, null, new NoRegs()));
+                Assert.Null(Hand.FromHandHistory(hh, null, new ZenreVex.DataView.RegHelper_EveryoneFish()));
             }
         }
 
@@ -151,7 +145,7 @@ namespace ZenreVex.Tests
         [Fact]
         public void ConvertedHistory_TakesTheRoomFromTheTableName()
         {
-            var hand = Hand.FromDatabaseHh(7, Rooms.GGNet, PokerStarsCash().Replace("Table 'Alpha II'", "Table 'GG_Alpha II'"), new NoRegs());
+            var hand = Hand.FromDatabaseHh(7, Rooms.GGNet, PokerStarsCash().Replace("Table 'Alpha II'", "Table 'GG_Alpha II'"), new ZenreVex.DataView.RegHelper_EveryoneFish());
 
             Assert.Equal(7, hand.IdInDatabase);
             Assert.Equal(Rooms.GGNet, hand.Room);

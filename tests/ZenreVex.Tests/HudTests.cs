@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using ZenreVex.Database;
 using ZenreVex.Hud;
 using ZenreVex.Model;
 using ZenreVex.Poker;
@@ -56,10 +55,6 @@ namespace ZenreVex.Tests
             Assert.Equal((true, true, false), (limit.IsLimit, limit.IsOmaha, limit.IsHoldem));
         }
 
-        private class NoRegs : IRegHelper
-        {
-            public bool IsReg(string nickname, Rooms room, GameTypeOption gameTypeOption) => false;
-        }
 
         private class Heroname : IHeronameProvider
         {
@@ -92,11 +87,11 @@ namespace ZenreVex.Tests
                 Room = Rooms.PokerStars, SideSoftware = SideSoftware.StarsHelper, TableHwnd = new IntPtr(4242)
             };
 
-            var initial = manager.GetHand(Sequence(1, start)).Process(new NoRegs());
+            var initial = manager.GetHand(Sequence(1, start)).Process(new ZenreVex.DataView.RegHelper_EveryoneFish());
             Assert.True(initial.IsInInitialState);
             Assert.Equal(("Alpha II", "Hero", Positions.BB, 0.10), (initial.TableName, initial.Heroname, initial.HeroPosition, initial.BBAmount));
 
-            var hand = manager.GetHand(Sequence(2, start, raise, fold)).Process(new NoRegs());
+            var hand = manager.GetHand(Sequence(2, start, raise, fold)).Process(new ZenreVex.DataView.RegHelper_EveryoneFish());
             Assert.False(hand.IsInInitialState);
             Assert.True(hand.IsDynamic);
             Assert.Equal(new[] { ("Ann", ActionTypes.Raise), ("Bob", ActionTypes.Fold) },

@@ -166,10 +166,6 @@ namespace ZenreVex.Tests
             Assert.Equal(12, PreflopDiagramHelper.GetCellWeight(13));
         }
 
-        private class NoRegs : IRegHelper
-        {
-            public bool IsReg(string nickname, Rooms room, GameTypeOption gameTypeOption) => false;
-        }
 
         [Fact]
         public void MarkedHands_AMarkedHandIsKeptAsAFileAndReadBack_UnmarkingRemovesIt()
@@ -184,7 +180,7 @@ namespace ZenreVex.Tests
                 "Uncalled bet ($0.20) returned to Ann", "Ann collected $0.25 from pot",
                 "*** SUMMARY ***", "Total pot $0.25 | Rake $0",
                 "Seat 1: Ann collected ($0.25)", "");
-            var hand = ZenreVex.ParseAndProcess.Hand.FromHandHistoryOrThrow(hh, null, new NoRegs());
+            var hand = ZenreVex.ParseAndProcess.Hand.FromHandHistoryOrThrow(hh, null, new ZenreVex.DataView.RegHelper_EveryoneFish());
             var provider = new MarkedHandsProvider().Load();
             try
             {

@@ -5,7 +5,6 @@ using System.Threading;
 using Xunit;
 using ZenreVex.Common;
 using ZenreVex.DataModel;
-using ZenreVex.Database;
 using ZenreVex.Model;
 using ZenreVex.ParseAndProcess;
 using ZenreVex.Poker;
@@ -23,10 +22,6 @@ namespace ZenreVex.Tests
     /// </summary>
     public class ReplayerTests
     {
-        private class NoRegs : IRegHelper
-        {
-            public bool IsReg(string nickname, Rooms room, GameTypeOption gameTypeOption) => false;
-        }
 
         private static Hand CashHand() => Hand.FromHandHistoryOrThrow(string.Join("\r\n",
             "PokerStars Hand #200000000001: Hold'em No Limit ($0.05/$0.10 USD) - 2020/06/01 07:00:00 ET",
@@ -61,7 +56,7 @@ namespace ZenreVex.Tests
             "Total pot $3.45 | Rake $0.15",
             "Board [As 7d 2c 9h Kc]",
             "Seat 1: Ann showed [Qc Qs] and lost with a pair of Aces",
-            "Seat 4: Hero (big blind) showed [Ah Kd] and won ($3.30) with two pair, Aces and Kings"), null, new NoRegs());
+            "Seat 4: Hero (big blind) showed [Ah Kd] and won ($3.30) with two pair, Aces and Kings"), null, new ZenreVex.DataView.RegHelper_EveryoneFish());
 
         [Fact]
         public void HandStates_StepThroughBlindsActionsDealsAndShowdown()
