@@ -204,7 +204,7 @@ namespace ZenreVex.Tests
 
         private static string Lines(params string[] lines) => string.Join("\r\n", lines) + "\r\n";
 
-        private static string PokerStarsCash() => Lines(
+        internal static string PokerStarsCash() => Lines(
             "PokerStars Hand #200000000001: Hold'em No Limit ($0.05/$0.10 USD) - 2020/06/01 07:00:00 ET",
             "Table 'Alpha II' 6-max Seat #2 is the button",
             "Seat 1: Ann ($10 in chips)",

@@ -22,41 +22,7 @@ namespace ZenreVex.Tests
     /// </summary>
     public class ReplayerTests
     {
-
-        private static Hand CashHand() => Hand.FromHandHistoryOrThrow(string.Join("\r\n",
-            "PokerStars Hand #200000000001: Hold'em No Limit ($0.05/$0.10 USD) - 2020/06/01 07:00:00 ET",
-            "Table 'Alpha II' 6-max Seat #2 is the button",
-            "Seat 1: Ann ($10 in chips)",
-            "Seat 2: Bob ($12.50 in chips)",
-            "Seat 3: Cid ($9 in chips)",
-            "Seat 4: Hero ($10 in chips)",
-            "Cid: posts small blind $0.05",
-            "Hero: posts big blind $0.10",
-            "*** HOLE CARDS ***",
-            "Dealt to Hero [Ah Kd]",
-            "Ann: raises $0.20 to $0.30",
-            "Bob: folds ",
-            "Cid: folds ",
-            "Hero: calls $0.20",
-            "*** FLOP *** [As 7d 2c]",
-            "Hero: checks ",
-            "Ann: bets $0.40",
-            "Hero: calls $0.40",
-            "*** TURN *** [As 7d 2c] [9h]",
-            "Hero: checks ",
-            "Ann: checks ",
-            "*** RIVER *** [As 7d 2c 9h] [Kc]",
-            "Hero: bets $1",
-            "Ann: calls $1",
-            "*** SHOW DOWN ***",
-            "Hero: shows [Ah Kd] (two pair, Aces and Kings)",
-            "Ann: shows [Qc Qs] (a pair of Aces)",
-            "Hero collected $3.30 from pot",
-            "*** SUMMARY ***",
-            "Total pot $3.45 | Rake $0.15",
-            "Board [As 7d 2c 9h Kc]",
-            "Seat 1: Ann showed [Qc Qs] and lost with a pair of Aces",
-            "Seat 4: Hero (big blind) showed [Ah Kd] and won ($3.30) with two pair, Aces and Kings"), null, new ZenreVex.DataView.RegHelper_EveryoneFish());
+        private static Hand CashHand() => HandParsingTests.Process(HandParsingTests.PokerStarsCash());
 
         [Fact]
         public void HandStates_StepThroughBlindsActionsDealsAndShowdown()
