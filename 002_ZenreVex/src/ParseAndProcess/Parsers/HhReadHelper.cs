@@ -153,6 +153,20 @@ namespace ZenreVex.ParseAndProcess.Parsers
         }
 
         /// <summary>
+        /// Ends a text reader's parse: a hand without seats or a big blind is malformed; the
+        /// players go in seat order.
+        /// </summary>
+        public static HandParseResult Complete(HandParseResult result)
+        {
+            if (result.PlayersParseData.Count == 0)
+                throw new FormatException("No seats");
+            if (result.BBAmount == null)
+                throw new FormatException("No big blind");
+            SortPlayersBySeat(result);
+            return result;
+        }
+
+        /// <summary>
         /// The players in seat order.
         /// </summary>
         public static void SortPlayersBySeat(HandParseResult result)

@@ -74,12 +74,7 @@ namespace ZenreVex.ParseAndProcess.Parsers
                     ReadPlayerLine(reader, line);
             }
 
-            if (result.PlayersParseData.Count == 0)
-                throw new FormatException("No seats");
-            if (result.BBAmount == null)
-                throw new FormatException("No big blind");
-            HhReadHelper.SortPlayersBySeat(result);
-            return result;
+            return HhReadHelper.Complete(result);
         }
 
         public HandLightParseResult LightParse(StringBuilder hh, List<string> strokes) => HhReadHelper.ToLight(Parse(hh, strokes));
