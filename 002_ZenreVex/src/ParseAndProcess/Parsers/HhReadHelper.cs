@@ -153,6 +153,38 @@ namespace ZenreVex.ParseAndProcess.Parsers
         }
 
         /// <summary>
+        /// Reads "Dealt to Hero [Ah Kd]" into the player's cards; false for any other line.
+        /// </summary>
+        public static bool ReadDealtCards(StrokesReader reader, string line)
+        {
+            if (!line.StartsWith("Dealt to ", StringComparison.Ordinal))
+                return false;
+            reader.Current.Skip("Dealt to ".Length);
+            var dealt = reader.ReadPlayer();
+            if (dealt != null)
+                reader.SetDealtCards(dealt, ReadCards(Between(line, '[', ']')));
+            return true;
+        }
+
+        /// <summary>
+        /// A seat written "Seat 1: Ann ( $2 USD )" (tournaments "( 1,500 )"); a line without the
+        /// parenthesised stack adds nobody.
+        /// </summary>
+        public static void ReadSeatInParentheses(StrokesReader reader, string line)
+        {
+            int colon = line.IndexOf(": ", StringComparison.Ordinal);
+            int open = line.LastIndexOf(" ( ", StringComparison.Ordinal);
+            if (open <= colon)
+                return;
+            reader.AddPlayer(new PlayerParsedData
+            {
+                SeatNmb = (int)(ReadLong(line, 5) ?? 0),
+                Nickname = line.Substring(colon + 2, open - colon - 2),
+                Stacksize = ReadAmount(line, open)
+            });
+        }
+
+        /// <summary>
         /// Ends a text reader's parse: a hand without seats or a big blind is malformed; the
         /// players go in seat order.
         /// </summary>

@@ -65,7 +65,7 @@ namespace ZenreVex.ParseAndProcess.Parsers
                 {
                 }
                 else if (line.StartsWith("Seat ", StringComparison.Ordinal) && line.Contains(": ") && line.EndsWith(")", StringComparison.Ordinal))
-                    ReadSeat(reader, line);
+                    HhReadHelper.ReadSeatInParentheses(reader, line);
                 else if (line.StartsWith("** ", StringComparison.Ordinal))
                     inSummary |= ReadStreetLine(reader, line);
                 else if (!inSummary || line.Contains(" collected ") || line.Contains(" shows "))
@@ -146,23 +146,6 @@ namespace ZenreVex.ParseAndProcess.Parsers
         }
 
         /// <summary>
-        /// "Seat 1: Ann ( $2 )"; tournament stacks are "( 1,500 )".
-        /// </summary>
-        private static void ReadSeat(StrokesReader reader, string line)
-        {
-            int colon = line.IndexOf(": ", StringComparison.Ordinal);
-            int open = line.LastIndexOf(" ( ", StringComparison.Ordinal);
-            if (open <= colon)
-                return;
-            reader.AddPlayer(new PlayerParsedData
-            {
-                SeatNmb = (int)(HhReadHelper.ReadLong(line, 5) ?? 0),
-                Nickname = line.Substring(colon + 2, open - colon - 2),
-                Stacksize = HhReadHelper.ReadAmount(line, open)
-            });
-        }
-
-        /// <summary>
         /// "** Dealing down cards **", "** Dealing flop ** [ 2c, 3d, 4h ]", ..., "** Summary **";
         /// true for the summary.
         /// </summary>
@@ -188,14 +171,8 @@ namespace ZenreVex.ParseAndProcess.Parsers
 
         private static void ReadPlayerLine(StrokesReader reader, string line)
         {
-            if (line.StartsWith("Dealt to ", StringComparison.Ordinal))
-            {
-                reader.Current.Skip("Dealt to ".Length);
-                var dealt = reader.ReadPlayer();
-                if (dealt != null)
-                    reader.SetDealtCards(dealt, HhReadHelper.ReadCards(HhReadHelper.Between(line, '[', ']')));
+            if (HhReadHelper.ReadDealtCards(reader, line))
                 return;
-            }
 
             bool bigBlindKnown = reader.HandParseResult.BBAmount.HasValue;
             var player = reader.ReadPlayer();

@@ -67,7 +67,7 @@ namespace ZenreVex.ParseAndProcess.Parsers
                         result.TableSize = (int?)HhReadHelper.ReadLong(line, slash);
                 }
                 else if (line.StartsWith("Seat ", StringComparison.Ordinal) && line.Contains(": "))
-                    ReadSeat(reader, line);
+                    HhReadHelper.ReadSeatInParentheses(reader, line);
                 else if (line.StartsWith("** Dealing", StringComparison.Ordinal))
                     ReadStreetLine(reader, line);
                 else
@@ -161,23 +161,6 @@ namespace ZenreVex.ParseAndProcess.Parsers
                 result.TableNumber = (int?)HhReadHelper.ReadLong(line, tableNumber);
         }
 
-        /// <summary>
-        /// "Seat 1: Ann ( $2 USD )"; tournaments "Seat 1: Ann ( 1,500 )".
-        /// </summary>
-        private static void ReadSeat(StrokesReader reader, string line)
-        {
-            int colon = line.IndexOf(": ", StringComparison.Ordinal);
-            int open = line.LastIndexOf(" ( ", StringComparison.Ordinal);
-            if (open <= colon)
-                return;
-            reader.AddPlayer(new PlayerParsedData
-            {
-                SeatNmb = (int)(HhReadHelper.ReadLong(line, 5) ?? 0),
-                Nickname = line.Substring(colon + 2, open - colon - 2),
-                Stacksize = HhReadHelper.ReadAmount(line, open)
-            });
-        }
-
         private static void ReadStreetLine(StrokesReader reader, string line)
         {
             var cards = HhReadHelper.ReadCards(HhReadHelper.Between(line, '[', ']'));
@@ -193,14 +176,8 @@ namespace ZenreVex.ParseAndProcess.Parsers
 
         private static void ReadPlayerLine(StrokesReader reader, string line)
         {
-            if (line.StartsWith("Dealt to ", StringComparison.Ordinal))
-            {
-                reader.Current.Skip("Dealt to ".Length);
-                var dealt = reader.ReadPlayer();
-                if (dealt != null)
-                    reader.SetDealtCards(dealt, HhReadHelper.ReadCards(HhReadHelper.Between(line, '[', ']')));
+            if (HhReadHelper.ReadDealtCards(reader, line))
                 return;
-            }
 
             var player = reader.ReadPlayer();
             if (player == null)

@@ -192,14 +192,8 @@ namespace ZenreVex.ParseAndProcess.Parsers
 
         private static void ReadPlayerLine(StrokesReader reader, string line)
         {
-            if (line.StartsWith("Dealt to ", StringComparison.Ordinal))
-            {
-                reader.Current.Skip("Dealt to ".Length);
-                var dealt = reader.ReadPlayer();
-                if (dealt != null)
-                    reader.SetDealtCards(dealt, HhReadHelper.ReadCards(HhReadHelper.Between(line, '[', ']')));
+            if (HhReadHelper.ReadDealtCards(reader, line))
                 return;
-            }
 
             var player = reader.ReadPlayer();
             if (player == null)
