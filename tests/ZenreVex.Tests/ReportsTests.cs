@@ -127,7 +127,7 @@ namespace ZenreVex.Tests
             Assert.Equal(new[] { 500.0, 600.0, 300.0 }, points.Select(p => p.AmountWon));
             Assert.Equal(new[] { 1, 2, 3 }, points.Select(p => p.HandsCount));
             Assert.Equal(start.AddMinutes(10), points[2].Date);
-            WinGraphPoint total = points[2];
+            DataModel.WinGraphPoint total = points[2];
             Assert.Equal(500.0, total.AmountWonAtSD);
             Assert.Equal(-200.0, total.AmountWonWithoutSD);
             Assert.Equal(100.0, total.AllinEV);

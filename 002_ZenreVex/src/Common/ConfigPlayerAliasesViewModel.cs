@@ -18,6 +18,15 @@ namespace ZenreVex.Common
 		public bool IsAliasesColectionChanged = false;
 
 		private Repository<ZenreVex.Model.PlayerAlias> _playerAliasRepository = new Repository<ZenreVex.Model.PlayerAlias>();
+
+		/// <summary>
+		/// Shows the stored aliases; adding or removing one makes Save reconcile the whole list.
+		/// </summary>
+		public ConfigPlayerAliasesViewModel()
+		{
+			Aliases = _playerAliasRepository.ListObjects.Select(x => new PlayerAliasViewModel(x)).ToObservableCollection();
+			Aliases.CollectionChanged += Aliases_CollectionChanged;
+		}
 		
 		public ObservableCollection<PlayerAliasViewModel> Aliases
         {

@@ -12,9 +12,9 @@ namespace ZenreVex.Common
     public class ConfigPlayerDialog : SingleFileObject<ConfigPlayerDialog>
 	{
 		[ProtoMember(1)]
-		public List<NicknameRoom> LastSelectedPlayers;
+		public List<NicknameRoom> LastSelectedPlayers = new List<NicknameRoom>();
 		[ProtoMember(2)]
-		public List<int> LastSelectedAliasIds;
+		public List<int> LastSelectedAliasIds = new List<int>();
 
 		public const int MaxAliasesToKeep = 5;
 		public const int MaxPlayersToKeep = 10;

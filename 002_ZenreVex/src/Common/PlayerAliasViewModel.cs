@@ -12,6 +12,12 @@ namespace ZenreVex.Common
 {
     public class PlayerAliasViewModel : MultiEntityViewModel<ZenreVex.Model.PlayerAlias>
     {
+        public PlayerAliasViewModel(ZenreVex.Model.PlayerAlias model) : base(model)
+        {
+            Title = ToString();
+            PropertyChanged += ViewModelBase_PropertyChanged;
+        }
+
         public override void SetModel(ZenreVex.Model.PlayerAlias model)
         {
             base.SetModel(model);

@@ -11,17 +11,38 @@ using System.Windows.Input;
 using ZenreVex.Common.SearchDialog;
 using ZenreVex.Config;
 using ZenreVex.Import;
+using Common.CompositeEvents;
+using Microsoft.Practices.Prism.Events;
 
 namespace ZenreVex.Common
 {
 	public class PlayerDialogViewModel : ObservableObject
 	{
 		private readonly IPlayerDialogObserver observer;
-		private PlayersRepository repository = new PlayersRepository();
+		private PlayersRepository repository = Workflow.Get<PlayersRepository>();
 		private ObservableCollection<NicknameRoom> lastSelectedPlayers;
 		private object selectedObject;
 		private bool isOpened;
 		private ImportStateProvider importStateProvider;
+
+		/// <summary>
+		/// Offers the stored aliases and the players chosen last (ConfigPlayerDialog), and follows
+		/// alias edits, config saves and manual imports; the observer hears of each choice.
+		/// </summary>
+		public PlayerDialogViewModel(IPlayerDialogObserver observer)
+		{
+			this.observer = observer;
+			importStateProvider = Workflow.Get<ImportStateProvider>();
+			Aliases = MultyEntityExtensions.GetEntities<PlayerAlias>().Select(x => new PlayerAliasViewModel(x)).ToObservableCollection();
+			UpdatePlayersFromConfig();
+
+			Workflow.EventAggregator.GetEvent<MultiEntityCreated<PlayerAlias>>().Subscribe(AliasesOnItemAdded, ThreadOption.UIThread);
+			Workflow.EventAggregator.GetEvent<MultiEntityDeleted<PlayerAlias>>().Subscribe(AliasesOnItemRemoved, ThreadOption.UIThread);
+			Workflow.EventAggregator.GetEvent<MultiEntitySaved<PlayerAlias>>().Subscribe(AliasesOnItemChanged, ThreadOption.UIThread);
+			Workflow.EventAggregator.GetEvent<SingletonChanged<ConfigPlayerDialog>>().Subscribe(OnLastSelectedPlayers_ListChangedInIUiThread);
+			Workflow.EventAggregator.GetEvent<ManualImportStarted>().Subscribe(OnManualImportStarted, ThreadOption.UIThread);
+			Workflow.EventAggregator.GetEvent<ManualImportStopped>().Subscribe(OnManualImportEnded, ThreadOption.UIThread);
+		}
 
 		public ObservableCollection<PlayerAliasViewModel> Aliases { get; set; }
 
@@ -112,7 +133,7 @@ namespace ZenreVex.Common
 			ConfigPlayerDialog.I.Save();
 			// The choice is saved to config before observers are told, so a reload sees the same
 			// selection.
-			observer?.OnPlayerAliasSelected(p.Model.Id.GetEntity());
+			observer?.OnPlayerAliasSelected(p.Model.Id.GetEntity<PlayerAlias>());
 		}
 
 		private void OnSelectPlayerCommand(NicknameRoom nickRoom)
@@ -171,7 +192,7 @@ namespace ZenreVex.Common
 
 		private void AliasesOnItemRemoved(PlayerAlias alias)
 		{
-			Aliases.Remove(a => a.Model.Id == alias.Id);
+			Aliases.RemoveAll(a => a.Model.Id == alias.Id);
 		}
 
 		private void AliasesOnItemChanged(PlayerAlias alias)

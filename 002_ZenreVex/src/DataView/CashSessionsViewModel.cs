@@ -102,8 +102,9 @@ namespace ZenreVex.DataView
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void OnHandAutoImported(Hand hand)
         {
-            // Tournament hands and hands outside the report range never touch the session list.
-            if (hand.IsTourney || !ReportDateRange.Hits(hand.DatePlayed))
+            // Tournament hands, hands outside the report range and hands before a player is chosen
+            // never touch the session list.
+            if (hand.IsTourney || !ReportDateRange.Hits(hand.DatePlayed) || Players == null)
             {
                 return;
             }

@@ -1,7 +1,5 @@
 using System;
 using ZenreVex.Poker;
-using EquityCalculator;
-using ZenreVex.Settings;
 using System.Windows.Controls;
 
 namespace ZenreVex.DataView
@@ -11,6 +9,12 @@ namespace ZenreVex.DataView
     /// </summary>
     public class PreflopActionFacingViewModel
     {
+        public PreflopActionFacingViewModel(PreflopActionFacing action, bool isSelected)
+        {
+            Action = action;
+            IsSelected = isSelected;
+        }
+
         public PreflopActionFacing Action { get; set; }
         public bool IsSelected { get; set; }
         public int GridRow { get; set; }

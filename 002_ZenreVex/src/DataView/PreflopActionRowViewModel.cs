@@ -1,11 +1,15 @@
 using ZenreVex.Poker;
-using EquityCalculator;
-using ZenreVex.Settings;
 
 namespace ZenreVex.DataView
 {
     public class PreflopActionRowViewModel
     {
+        public PreflopActionRowViewModel(PreflopActionRows row, bool isSelected)
+        {
+            Row = row;
+            IsSelected = isSelected;
+        }
+
         public PreflopActionRows Row { get; set; }
         public int GridRow { get; set; }
         public int GridColumn { get; set; }

@@ -3,6 +3,7 @@ using ZenreVex.Common;
 using ZenreVex.Config;
 using ZenreVex.Database;
 using ZenreVex.DataModel;
+using ZenreVex.DataView.Reports.Policies;
 using ZenreVex.Import;
 using ZenreVex.Model;
 using ZenreVex.ParseAndProcess;
@@ -46,8 +47,8 @@ namespace ZenreVex.DataView
         #endregion //Fields
 
         /// <summary>
-        /// Builds the cash and tournament report lists, restores the report tab and the player
-        /// chosen last (ConfigReports), and offers a refresh when an imported hand concerns the
+        /// Builds the cash and tournament report lists, restores the report tab and the player or
+        /// alias chosen last (ConfigReports), and offers a refresh when an imported hand concerns the
         /// chosen players.
         /// </summary>
         public ReportsWindowViewModel()
@@ -57,8 +58,30 @@ namespace ZenreVex.DataView
             RefreshCommand = new RelayCommand<object>(OnRefreshCommandExecuted, CanReload);
             PlayerDialog = new PlayerDialogViewModel(this);
 
-            CashReports = new ObservableCollection<ReportViewModel> { new GraphReportViewModel(false) };
-            TournamentReports = new ObservableCollection<ReportViewModel> { new GraphReportViewModel(true) };
+            CashReports = new ObservableCollection<ReportViewModel>
+            {
+                new WinningsReportViewModel(ReportTypes.Positions, false, () => new PositionsReportPolicy()),
+                new WinningsReportViewModel(ReportTypes.PositionsFullRing, false, () => new PositionsFullRingReportPolicy()),
+                new WinningsReportViewModel(ReportTypes.MultiTable, false, () => new MultiTableReportPolicy()),
+                new WinningsReportViewModel(ReportTypes.Rooms, false, () => new RoomsReportPolicy()),
+                new WinningsReportViewModel(ReportTypes.Results, false, () => new ResultsReportPolicy(), new ResultsReportSorter()),
+                new WinningsReportViewModel(ReportTypes.FishCount, false, () => new FishCountReportPolicy(), new FishCountReportSorter()),
+                new WinningsReportViewModel(ReportTypes.StackSizes, false, () => new StackSizesReportPolicy(StackSizesReportPolicy.CashReportStacksizes),
+                    new StacksizeReportSorter(), new StacksizeReportRowTitleConverter()),
+                new GraphReportViewModel(false),
+                new WinningsReportViewModel(ReportTypes.BbAmount, false, () => new BbAmountReportPolicy())
+            };
+            TournamentReports = new ObservableCollection<ReportViewModel>
+            {
+                new WinningsReportViewModel(ReportTypes.Positions, true, () => new PositionsReportPolicy()),
+                new WinningsReportViewModel(ReportTypes.StackSizes, true, () => new StackSizesReportPolicy(StackSizesReportPolicy.TourneysReportStacksizes),
+                    new StacksizeReportSorter(), new StacksizeReportRowTitleConverter()),
+                new GraphReportViewModel(true),
+                new WinningsReportViewModel(ReportTypes.BbAmount, true, () => new BbAmountReportPolicy()),
+                new TournamentsReportViewModel(ReportTypes.BuyIns),
+                new LastTournamentsReportViewModel(),
+                new TournamentsReportViewModel(ReportTypes.TournamentsResults)
+            };
 
             // The tab is restored before the selections so that each setter below picks the
             // shown report from the right list.
@@ -68,8 +91,17 @@ namespace ZenreVex.DataView
 
             Workflow.EventAggregator.GetEvent<HandAutoImported>().Subscribe(OnHeroHandPlayed);
 
-            if (ConfigReports.I.LastSelectedPlayer.HasValue)
+            PlayerAliasViewModel alias = PlayerDialog.Aliases.FirstOrDefault(x => x.Model.Id == ConfigReports.I.LastSelectedAliasId);
+            if (alias != null)
+            {
+                PlayerDialog.SelectedObject = alias;
+                OnSelectedPlayersChanged(alias.Model.GetPlayers());
+            }
+            else if (ConfigReports.I.LastSelectedPlayer.HasValue)
+            {
+                PlayerDialog.SelectedObject = ConfigReports.I.LastSelectedPlayer.Value;
                 OnSelectedPlayersChanged(ConfigReports.I.LastSelectedPlayer.Value.GetPlayers());
+            }
         }
         #region Properties
 
@@ -308,9 +340,9 @@ namespace ZenreVex.DataView
 
         private void OnHeroHandPlayed(Hand hand)
         {
-            // A refresh is offered only when the hand is from the same room and one of the
-            // selected nicknames took part in it.
-            if (PlayerDialog.SelectedPlayersProvider.GetPlayers().Any(x => x.Room == hand.Room && hand.GetPlayer(x.Nickname) != null))
+            // A refresh is offered only when a player is chosen, the hand is from the same room
+            // and one of the selected nicknames took part in it.
+            if (PlayerDialog.SelectedPlayersProvider?.GetPlayers().Any(x => x.Room == hand.Room && hand.GetPlayer(x.Nickname) != null) == true)
                 IsRefreshRequired = true;
         }
 

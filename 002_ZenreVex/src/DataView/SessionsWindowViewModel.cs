@@ -73,7 +73,8 @@ namespace ZenreVex.DataView
         private PlayersRepository _playersRepository;
 
         /// <summary>
-        /// Restores the date range, the shown list and the player chosen last (ConfigSessions).
+        /// Restores the date range, the shown list and the player or alias chosen last
+        /// (ConfigSessions).
         /// </summary>
         public SessionsWindowViewModel()
         {
@@ -90,8 +91,17 @@ namespace ZenreVex.DataView
 
             _isTourneysMode = ConfigSessions.I.IsTourniesSessionsSelected;
 
-            if (ConfigSessions.I.LastSelectedPlayer.HasValue)
+            PlayerAliasViewModel alias = PlayerDialog.Aliases.FirstOrDefault(x => x.Model.Id == ConfigSessions.I.LastSelectedAliasId);
+            if (alias != null)
+            {
+                PlayerDialog.SelectedObject = alias;
+                LoadStats(alias.Model);
+            }
+            else if (ConfigSessions.I.LastSelectedPlayer.HasValue)
+            {
+                PlayerDialog.SelectedObject = ConfigSessions.I.LastSelectedPlayer.Value;
                 LoadStats(ConfigSessions.I.LastSelectedPlayer.Value);
+            }
         }
 
         private bool _isLoading;

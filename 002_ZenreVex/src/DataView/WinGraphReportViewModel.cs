@@ -14,7 +14,7 @@ namespace ZenreVex.DataView
     public class WinGraphReportViewModel : ObservableObject
     {
         private readonly List<ReportHandData> handDatas;
-        private List<WinGraphPoint> points;
+        private List<DataModel.WinGraphPoint> points;
         private bool isLoaded;
 
         public WinGraphReportViewModel(List<ReportHandData> handDatas)
@@ -22,7 +22,7 @@ namespace ZenreVex.DataView
             this.handDatas = handDatas ?? new List<ReportHandData>();
         }
 
-        public List<WinGraphPoint> Points
+        public List<DataModel.WinGraphPoint> Points
         {
             get => points;
             set
@@ -35,7 +35,7 @@ namespace ZenreVex.DataView
         /// <summary>
         /// The last point: the totals of all the hands, or null with no hands.
         /// </summary>
-        public WinGraphPoint Total => points?.LastOrDefault();
+        public DataModel.WinGraphPoint Total => points?.LastOrDefault();
 
         public bool IsLoaded
         {
@@ -56,7 +56,7 @@ namespace ZenreVex.DataView
 
         public async Task LoadAsync()
         {
-            List<WinGraphPoint> loaded = await Task.Run(() => GetPoints(handDatas));
+            List<DataModel.WinGraphPoint> loaded = await Task.Run(() => GetPoints(handDatas));
             Points = loaded;
             RaisePropertyChanged(nameof(Total));
             IsLoaded = true;
@@ -66,10 +66,10 @@ namespace ZenreVex.DataView
         /// Running totals after each hand: won, won at and without showdown, all-in expectation,
         /// each also in big blinds, and the hands counted.
         /// </summary>
-        public static List<WinGraphPoint> GetPoints(IEnumerable<ReportHandData> hands)
+        public static List<DataModel.WinGraphPoint> GetPoints(IEnumerable<ReportHandData> hands)
         {
-            var result = new List<WinGraphPoint>();
-            var total = new WinGraphPoint();
+            var result = new List<DataModel.WinGraphPoint>();
+            var total = new DataModel.WinGraphPoint();
 
             foreach (ReportHandData hand in hands.OrderBy(x => x.Date))
             {
@@ -93,7 +93,7 @@ namespace ZenreVex.DataView
                     total.AmountWonWithoutSDInBB += wonInBb;
                 }
 
-                var point = new WinGraphPoint().Add(total);
+                var point = new DataModel.WinGraphPoint().Add(total);
                 point.Date = hand.Date;
                 result.Add(point);
             }

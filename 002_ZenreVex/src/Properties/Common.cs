@@ -26,6 +26,10 @@ namespace ZenreVex.Properties
 
         public static string AtLeastOne => ResourceManager.GetString("AtLeastOne", Culture);
 
+        public static string BigLosses => ResourceManager.GetString("BigLosses", Culture);
+
+        public static string BigWins => ResourceManager.GetString("BigWins", Culture);
+
         public static string Database => ResourceManager.GetString("Database", Culture);
 
         public static string Dynamic => ResourceManager.GetString("Dynamic", Culture);
