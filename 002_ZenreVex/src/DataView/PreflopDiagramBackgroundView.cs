@@ -1,3 +1,4 @@
+using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using ZenreVex.Config;
@@ -12,6 +13,33 @@ namespace ZenreVex.DataView
         private Brush backgroundSuitBrush;
         private Brush backgroundOffsuitBrush;
         private Brush backgroundPairBrush;
+
+        #endregion
+
+        #region Constructors
+
+        /// <summary>
+        /// Lays out the 13 by 13 cell backgrounds for the chart size, with a one pixel gap between
+        /// cells when the size keeps one.
+        /// </summary>
+        public PreflopDiagramBackgroundView(PreflopDiagramSize size)
+        {
+            this.AddColumns(13).AddRows(13);
+            for (int row = 0; row < 13; row++)
+            {
+                for (int column = 0; column < 13; column++)
+                {
+                    var cell = new Border
+                    {
+                        Background = GetBackgroundBrush(row, column),
+                        Margin = size.MarginBetwwenCells ? new Thickness(0.5) : new Thickness()
+                    };
+                    Grid.SetRow(cell, row);
+                    Grid.SetColumn(cell, column);
+                    Children.Add(cell);
+                }
+            }
+        }
 
         #endregion
 
