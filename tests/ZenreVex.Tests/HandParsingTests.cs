@@ -138,6 +138,20 @@ namespace ZenreVex.Tests
         }
 
         /// <summary>
+        /// A PokerStars header that lost its hand number is refused with the reader's own error,
+        /// not read under the first number later in the line.
+        /// </summary>
+        [Fact]
+        public void PokerStarsHeaderWithoutHandNumber_IsRefused()
+        {
+            string hh = PokerStarsCash().Replace("Hand #200000000001:", "Hand #:");
+
+            var e = Assert.Throws<HandParsingException>(() => Process(hh));
+            Assert.Equal("No hand number", e.InnerException?.Message);
+            Assert.Null(Hand.FromHandHistory(hh, null, new ZenreVex.DataView.RegHelper_EveryoneFish()));
+        }
+
+        /// <summary>
         /// PokerStars-format text a converter wrote for another room names the room in the table
         /// name: the hand belongs to that room, in PokerStars format. Read back from the database
         /// under that room, it is found again.

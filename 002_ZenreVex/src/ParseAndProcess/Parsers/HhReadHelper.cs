@@ -146,10 +146,14 @@ namespace ZenreVex.ParseAndProcess.Parsers
             return i > start && long.TryParse(text.Substring(start, i - start), out long value) ? value : (long?)null;
         }
 
+        /// <summary>
+        /// The digits right after the marker as a number; null when the marker is missing or no digit follows it.
+        /// </summary>
         public static long? ReadLongAfter(string text, string marker)
         {
             int index = text.IndexOf(marker, StringComparison.Ordinal);
-            return index == -1 ? null : ReadLong(text, index + marker.Length);
+            int start = index + marker.Length;
+            return index == -1 || start >= text.Length || !char.IsDigit(text[start]) ? null : ReadLong(text, start);
         }
 
         /// <summary>
