@@ -113,6 +113,11 @@ namespace ZenreVex.DataView
 
         public PlayersStatisticsData Psd { get; set; }
 
+        /// <summary>
+        /// The players whose statistics Psd holds.
+        /// </summary>
+        public IPlayersProvider Players { get; set; }
+
         public string Name { get; set; }
 
         private bool isUpdating;

@@ -307,6 +307,7 @@ namespace ZenreVex.DataView
             {
                 report.IsUpdated = false;
                 report.Psd = psd;
+                report.Players = PlayerDialog.SelectedPlayersProvider;
             }
 
             IsLoading = false;

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Windows.Input;
+using Common;
 using ZenreVex.Common;
 using ZenreVex.Config;
 using ZenreVex.DataModel;
@@ -29,7 +31,13 @@ namespace ZenreVex.DataView
             this.createPolicy = createPolicy;
             Sorter = sorter;
             TitleConverter = titleConverter;
+            ShowHandsCommand = new RelayCommand<WinningsReportRow>(ShowHands);
         }
+
+        /// <summary>
+        /// Opens the hands of a row in a window of hand tabs.
+        /// </summary>
+        public ICommand ShowHandsCommand { get; }
 
         public ICustomSorter Sorter { get; }
 
@@ -101,6 +109,12 @@ namespace ZenreVex.DataView
 
             IsUpdating = false;
             IsUpdated = true;
+        }
+
+        private void ShowHands(WinningsReportRow row)
+        {
+            IBigPotPolicy bigPotPolicy = IsTourney ? new BigPotPolicyTournaments() : null;
+            new HandsTabsWindow { DataContext = new HandsTabsViewModel(row.ReportHandDatas, Players, Psd, bigPotPolicy) }.Show();
         }
     }
 }
