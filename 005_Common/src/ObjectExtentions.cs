@@ -24,6 +24,16 @@ namespace Common
         }
 
         /// <summary>
+        /// Runs the action on the object and returns the object, so it can be changed inside an
+        /// expression.
+        /// </summary>
+        public static T Do<T>(this T obj, Action<T> action)
+        {
+            action(obj);
+            return obj;
+        }
+
+        /// <summary>
         /// A deep copy made by a protobuf round trip, so only the protobuf members are copied.
         /// </summary>
         public static T CloneByProto<T>(this T obj)

@@ -15,26 +15,6 @@ using NicknameRoom = ZenreVex.Poker.NicknameRoom;
 namespace ZenreVex.DataView
 {
     /// <summary>
-    /// Тип события о смене настроек фильтров и игроков
-    /// </summary>
-    public class PsdChanged : CompositePresentationEvent<PsdChangedEventArgs>
-    {
-    }
-
-    /// <summary>
-    /// Payload of PsdChanged: the player, game type and option, the ids of filters that changed,
-    /// and the statistics data.
-    /// </summary>
-    public class PsdChangedEventArgs
-    {
-        public NicknameRoom Player;
-        public Poker.GameType GameType;
-        public GameTypeOption GameTypeOption;
-        public List<int> ChangedFiltersIds;
-        public PlayersStatisticsData Psd;
-    }
-
-    /// <summary>
     /// Notes dialog for one player: adds empty notes and inserts one of the player's recent hands
     /// into a note.
     /// </summary>

@@ -23,11 +23,14 @@ namespace ZenreVex.Import
 
 		/// <summary>
 		/// The repositories are the ones registered in Workflow (ImportModule and the database
-		/// modules register them).
+		/// modules register them). Builders given the same psdCache share their players'
+		/// statistics; without one the builder keeps its own.
 		/// </summary>
-		public BuildStatsHelper(IUnbuiltHandsProvider unbuiltHandsProvider)
+		public BuildStatsHelper(IUnbuiltHandsProvider unbuiltHandsProvider, Database.PsdCache psdCache = null)
 		{
 			this.unbuiltHandsProvider = unbuiltHandsProvider;
+			if (psdCache != null)
+				PsdCache = psdCache;
 			statHelper = new BuildStatsDataHelper();
 			preparedFiltersRepository = Workflow.Get<PreparedFiltersRepository>();
 			playersBaseStatRepository = Workflow.Get<Database.PlayersBaseStatsRepository>();
@@ -39,6 +42,7 @@ namespace ZenreVex.Import
 			bool updateCachedDatas = false, bool markPsdAsChangedByAutoImport = false)
 		{
 			DataModel.FilterStatData stat = default;
+			HandsBuiltCount++;
 			try
 			{
 				// Hands outside the trial or subscription limits skip all statistics but still

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Common;
 using Npgsql;
@@ -19,7 +20,22 @@ namespace ZenreVex.Import
     {
         private const string InsertHandSql =
             "INSERT INTO handhistory (room_id, gamenumber, date_played, hh) VALUES (@room, @gamenumber, @date, @hh) " +
-            "ON CONFLICT (room_id, gamenumber) DO NOTHING";
+            "ON CONFLICT (room_id, gamenumber) DO NOTHING RETURNING hh_id";
+
+        private static readonly PsdCache ownPsdCache = new PsdPartialCache();
+        private static readonly object saveLock = new object();
+
+        /// <summary>
+        /// One statistics builder per thread (the build's, the automatic import's); all of them
+        /// write into the program's cache of players' statistics, which SavePlayersManager flushes.
+        /// </summary>
+        public static readonly ThreadLocal<BuildStatsHelper> BuildStatsHelpers =
+            new ThreadLocal<BuildStatsHelper>(() => new BuildStatsHelper(Workflow.Get<IUnbuiltHandsProvider>(), PsdCache), true);
+
+        /// <summary>
+        /// The program's cache (PsdCache in Workflow); without one, a cache of the import's own.
+        /// </summary>
+        public static PsdCache PsdCache => Workflow.Get<PsdCache>() ?? ownPsdCache;
 
         /// <summary>
         /// Imports every file not imported yet (ImportedFilesService) and marks it imported
@@ -93,16 +109,99 @@ namespace ZenreVex.Import
         }
 
         /// <summary>
-        /// Inserts the hand; false when the room already has a hand with its number. The date is
-        /// kept as read (the column has no time zone).
+        /// Inserts the hand and gives it its id in the database; false when the room already has
+        /// a hand with its number. The date is kept as read (the column has no time zone).
         /// </summary>
         public static bool StoreHand(Hand hand)
         {
-            return InsertHandSql.ExecuteNonQuery(
+            object id = InsertHandSql.ExecuteScalar(
                 new NpgsqlParameter("room", (int)hand.Room),
                 new NpgsqlParameter("gamenumber", hand.GameNumber),
                 new NpgsqlParameter("date", NpgsqlDbType.Timestamp) { Value = DateTime.SpecifyKind(hand.DatePlayed, DateTimeKind.Unspecified) },
-                new NpgsqlParameter("hh", hand.HHString)) > 0;
+                new NpgsqlParameter("hh", hand.HHString));
+            if (id == null)
+                return false;
+            hand.IdInDatabase = (int)id;
+            return true;
+        }
+
+        /// <summary>
+        /// Builds the statistics of the hands in their order on the calling thread, then writes
+        /// them with the number of hands built. A cancelled build stops after the hand in hand;
+        /// what was built up to it is kept.
+        /// </summary>
+        public static void BuildStats(IEnumerable<Hand> hands, CancellationToken cancellationToken, IBuildStatsWorkerObserver observer)
+        {
+            var worker = new BuildStatsWorker(hands.GetEnumerator(), BuildStatsHelpers.Value, observer) { EnumerationWorkerObserver = observer };
+            using (cancellationToken.Register(worker.Stop))
+            {
+                if (!cancellationToken.IsCancellationRequested)
+                    worker.Start();
+            }
+
+            SaveStatistics(observer);
+        }
+
+        /// <summary>
+        /// Writes the cached players' statistics, then adds the hands built to the database's
+        /// count, so the count never runs ahead of what is stored.
+        /// </summary>
+        public static void SaveStatistics(IBuildStatsWorkerObserver observer = null)
+        {
+            observer?.OnPreviewSavePlayersCache();
+            lock (saveLock)
+            {
+                List<BuildStatsHelper> helpers = BuildStatsHelpers.Values.ToList();
+                foreach (PsdCache cache in helpers.Select(x => x.PsdCache).Distinct())
+                    cache.FlushAllItems();
+                helpers.ForEach(x => x.SaveProgress());
+            }
+            observer?.OnPlayersCacheSaved();
+        }
+
+        /// <summary>
+        /// Forgets the statistics cached and counted in memory (after they were cleared in the
+        /// database).
+        /// </summary>
+        public static void ClearCachedStatistics()
+        {
+            lock (saveLock)
+            {
+                PsdCache.Clear();
+                foreach (BuildStatsHelper helper in BuildStatsHelpers.Values)
+                {
+                    helper.PsdCache.Clear();
+                    helper.HandsBuiltCount = 0;
+                }
+            }
+        }
+
+        private sealed class BuildStatsWorker : EnumerationWorker<Hand>
+        {
+            private readonly BuildStatsHelper helper;
+            private readonly IBuildStatsWorkerObserver observer;
+
+            public BuildStatsWorker(IEnumerator<Hand> enumerator, BuildStatsHelper helper, IBuildStatsWorkerObserver observer)
+                : base(enumerator)
+            {
+                this.helper = helper;
+                this.observer = observer;
+            }
+
+            /// <summary>
+            /// A hand that fails is reported and the build goes on.
+            /// </summary>
+            public override void Handle(Hand item)
+            {
+                try
+                {
+                    helper.HandleHand(item);
+                }
+                catch (HandHandlingException)
+                {
+                    observer?.OnErrorInHand(item);
+                }
+            }
         }
     }
 }

@@ -11,6 +11,7 @@ namespace ZenreVex.Import
     {
         public void Initialize()
         {
+            Workflow.RegisterInstance(new Model.FilterCheckProxyProvider());
             Workflow.RegisterInstance<ILastHandsProvider>(new LastHandsProvider());
             Workflow.RegisterInstance(new PreparedFiltersRepository());
             Workflow.RegisterInstance<IUnbuiltHandsProvider>(new UnbuiltHandsProvider());

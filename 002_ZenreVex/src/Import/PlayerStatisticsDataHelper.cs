@@ -11,7 +11,7 @@ namespace ZenreVex.Import
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public static void SaveCheckData(DataModel.PlayersStatisticsData psd, PlayerCheckData playerCheckData)
 		{
-			DataModel.FilterStatData stat = null;
+			DataModel.FilterStatData stat = default;
 
 			foreach (KeyValuePair<int, DataModel.CheckFilterData> pair in playerCheckData.FilterDatas)
 			{

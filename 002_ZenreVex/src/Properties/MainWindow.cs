@@ -36,6 +36,8 @@ namespace ZenreVex.Properties
 
         public static string HandsPerSecond => ResourceManager.GetString("HandsPerSecond", Culture);
 
+        public static string ImportWithoutFilters => ResourceManager.GetString("ImportWithoutFilters", Culture);
+
         public static string LighImportConsistencyWarning => ResourceManager.GetString("LighImportConsistencyWarning", Culture);
 
         public static string LoadingHandHistories => ResourceManager.GetString("LoadingHandHistories", Culture);
