@@ -1,10 +1,16 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Threading;
 using Common;
 using Xunit;
+using ZenreVex.Common;
+using ZenreVex.Config;
+using ZenreVex.Database;
 using ZenreVex.DataModel;
 using ZenreVex.DataView;
+using ZenreVex.Import;
 using ZenreVex.DataView.Reports.Policies;
 using ZenreVex.Poker;
 using Range = ZenreVex.Common.Range;
@@ -134,5 +140,243 @@ namespace ZenreVex.Tests
             Assert.Equal(3.0, total.AmountWonInBB, 6);
             Assert.Equal(1.0, total.AllinEVInBB, 6);
         }
+    }
+}
+
+namespace ZenreVex.Tests
+{
+    /// <summary>
+    /// Reports and sessions of hands imported and built into a PostgreSQL database of the test's
+    /// own (ConfigDbServer's server), dropped after. In ImportTests' collection: the connection,
+    /// the statistics cache and Workflow are static.
+    /// </summary>
+    [Collection(nameof(ImportTests))]
+    public class ReportsDatabaseTests
+    {
+        private static readonly NicknameRoom Hero = new NicknameRoom { Nickname = "Hero", Room = Rooms.PokerStars };
+        private static readonly NicknameRoom Ann = new NicknameRoom { Nickname = "Ann", Room = Rooms.PokerStars };
+
+        /// <summary>
+        /// Imports Hero's hands (three cash hands, the last one after a long pause, and three $5+$0.50
+        /// tournaments, the last one later that day) into a new database, builds their statistics
+        /// on a thread of its own (the builders are kept per thread) and runs the body.
+        /// </summary>
+        private static void WithImportedHands(Action body)
+        {
+            ServerConnection server = ConfigDbServer.I.ServerConnection;
+            string databaseName = $"zenrevex_test_reports_{Guid.NewGuid():N}".Substring(0, 40);
+            string directory = Path.Combine(Path.GetTempPath(), "zenrevex_reports_" + Guid.NewGuid().ToString("N"));
+            IConnectionProvider previous = ConnectionProvider.IConnectionProvider;
+            Directory.CreateDirectory(directory);
+            DatabaseService.CreateDatabase(server, databaseName);
+            try
+            {
+                ConnectionProvider.IConnectionProvider = new Connection(server, databaseName);
+                Workflow.RegisterInstance<IRegHelper>(new RegHelper_EveryoneFish());
+                Workflow.RegisterInstance(new TournamentInfoRepository());
+                Workflow.RegisterInstance(new PlayersBaseStatsRepository());
+                Workflow.RegisterInstance(new PreparedFiltersRepository());
+                Workflow.RegisterInstance<IUnbuiltHandsProvider>(new UnbuiltHandsProvider());
+                new LicenseModule().Initialize();
+
+                File.WriteAllText(Path.Combine(directory, "HH20200601 Alpha II.txt"), string.Join("\r\n\r\n\r\n",
+                    HeroLosesInTheBigBlind(300000000001, "07:00:00"), HeroTakesTheBlindsOnTheButton(300000000002, "07:05:00"),
+                    HeroLosesInTheBigBlind(300000000003, "08:00:00")));
+                File.WriteAllText(Path.Combine(directory, "HH20200601 T91001.txt"), string.Join("\r\n\r\n\r\n",
+                    TournamentHand(300000000011, 91001, "07:30:00"), TournamentHand(300000000012, 91002, "07:40:00"),
+                    TournamentHand(300000000013, 91003, "10:00:00")));
+                ImportHelper.ImportLightFromFiles(HandsFromFilesProvider.GetHhFiles(directory).ToList(), CancellationToken.None, new LightImportObserver(), DateTime.MinValue);
+
+                var build = new Thread(() => ImportHelper.BuildStats(Workflow.Get<IUnbuiltHandsProvider>().GetUnbuiltHands(), CancellationToken.None, null));
+                build.Start();
+                build.Join();
+
+                body();
+            }
+            finally
+            {
+                ConnectionProvider.IConnectionProvider = previous;
+                PgDatabaseHelper.DropDatabase(server, databaseName);
+                Directory.Delete(directory, true);
+            }
+        }
+
+        /// <summary>
+        /// Runs a report page's update and waits for it (it updates off the calling thread).
+        /// </summary>
+        private static T Updated<T>(T report, PlayersStatisticsData psd) where T : ReportViewModel
+        {
+            report.Psd = psd;
+            report.Update();
+            SpinWait.SpinUntil(() => report.IsUpdated, TimeSpan.FromSeconds(30));
+            Assert.True(report.IsUpdated);
+            return report;
+        }
+
+        [Fact]
+        public void ReportPages_OfImportedHands_GroupTheHeroesHandsAndWinnings()
+        {
+            WithImportedHands(() =>
+            {
+                PlayersStatisticsData psd = AliasHelper.GetPlayersPsdAsync(new List<NicknameRoom> { Hero }).Result;
+                Assert.Equal(3, psd.ReportData.CashDatas.Count);
+
+                // Positions: one row per position with its hands and winnings (cash in dollars).
+                var positions = Updated(new WinningsReportViewModel(ReportTypes.Positions, false, () => new PositionsReportPolicy()), psd);
+                Assert.Equal(new object[] { Positions.BB, Positions.BTN }, positions.Rows.Select(x => x.Title).OrderBy(x => x.ToString()));
+                WinningsData bb = positions.Rows.Single(x => Positions.BB.Equals(x.Title)).WinningsData;
+                Assert.Equal(2, bb.HandsCount);
+                Assert.Equal(-0.60, bb.AmountWon, 6);
+                Assert.Equal(-300.0, bb.WinRate, 6);
+                Assert.Equal(0.15, positions.Rows.Single(x => Positions.BTN.Equals(x.Title)).WinningsData.AmountWon, 6);
+
+                // Results and rooms put every hand in one row; the graph ends on the same total.
+                var results = Updated(new WinningsReportViewModel(ReportTypes.Results, false, () => new ResultsReportPolicy(), new ResultsReportSorter()), psd);
+                Assert.Equal("NL10, 6max", results.Rows.Single().Title.ToString());
+                var rooms = Updated(new WinningsReportViewModel(ReportTypes.Rooms, false, () => new RoomsReportPolicy()), psd);
+                Assert.Equal(Rooms.PokerStars, rooms.Rows.Single().Title);
+                Assert.Equal(3, rooms.Rows.Single().WinningsData.HandsCount);
+                var graph = Updated(new GraphReportViewModel(false), psd);
+                Assert.Equal(3, graph.WinGraph.Points.Count);
+                Assert.Equal(positions.Rows.Sum(x => x.WinningsData.AmountWon), graph.WinGraph.Total.AmountWon, 6);
+
+                // The report filter (kept in ConfigReports) narrows the rows to the big blind.
+                var filter = new ReportFilter();
+                filter.ReportHandDataFilter.PlayerPositions = Positions.BB;
+                ConfigReports.I.SetReportFilter(ReportTypes.Positions, false, filter);
+                try
+                {
+                    positions.IsUpdated = false;
+                    Assert.Equal(Positions.BB, Updated(positions, psd).Rows.Single().Title);
+                }
+                finally
+                {
+                    ConfigReports.I.SetReportFilter(ReportTypes.Positions, false, new ReportFilter());
+                }
+
+                // Tournaments: by buy-in (with rake) and one by one, in the main currency.
+                var buyIns = Updated(new TournamentsReportViewModel(ReportTypes.BuyIns), psd);
+                TournamentWinningsRow row = buyIns.Rows.Single();
+                Assert.Equal(5.5f, row.Title);
+                Assert.Equal(new[] { 91001, 91002, 91003 }, row.TounamentsIds);
+                Assert.Equal(3, row.WinningsData.CompletedTournamentsCount);
+                Assert.Equal(-16.5, row.WinningsData.NetWon, 6);
+                Assert.Equal(new[] { 91003, 91002, 91001 }, Updated(new LastTournamentsReportViewModel(), psd).Rows.Select(x => x.TournamentInfo.Id));
+                Assert.Equal("$5+$0.5 STT 9max", Updated(new TournamentsReportViewModel(ReportTypes.TournamentsResults), psd).Rows.Single().Title.ToString());
+
+                // An alias merges its players' statistics.
+                PlayersStatisticsData alias = AliasHelper.GetPlayersPsdAsync(new List<NicknameRoom> { Hero, Ann }).Result;
+                Assert.Equal(6, alias.ReportData.CashDatas.Count);
+            });
+        }
+
+        [Fact]
+        public void Sessions_OfImportedHands_SplitAtLongPausesAndAddUp()
+        {
+            WithImportedHands(() =>
+            {
+                PlayersStatisticsData psd = AliasHelper.GetPlayersPsdAsync(new List<NicknameRoom> { Hero }).Result;
+
+                // Cash: the 55-minute pause after the second hand starts a second session.
+                List<CashSession> cash = SessionsHelper.GetSessions(psd.ReportData.CashDatas, out SessionsSummary summary);
+                Assert.Equal(new[] { 2, 1 }, cash.Select(x => x.HandDatas.Count));
+                Assert.Equal(TimeSpan.FromMinutes(5), cash[0].Length);
+                Assert.Equal(2, summary.SessionsCount);
+                Assert.Equal(3, summary.WinningsData.HandsCount);
+                Assert.Equal(-0.45, summary.WinningsData.AmountWon, 6);
+                Assert.Equal(TimeSpan.FromMinutes(5), summary.Duration);
+
+                // Tournaments: the two played ten minutes apart form one session.
+                List<TournamentSession> tournaments = SessionsHelper.GetTournamentSessions(psd.TournamentSummaries.GetAllSummaries(),
+                    Workflow.Get<TournamentInfoRepository>(), Currencies.Dollar, out TournamentSessionsSummary tournamentsSummary);
+                Assert.Equal(new[] { 2, 1 }, tournaments.Select(x => x.Tournaments.Count));
+                Assert.Equal(-11.0, tournaments[0].WinData.NetWon, 6);
+                Assert.Equal(3, tournamentsSummary.WinData.CompletedTournamentsCount);
+                Assert.Equal(16.5, tournamentsSummary.WinData.BuyIns, 6);
+            });
+        }
+
+        private sealed class Connection : IConnectionProvider
+        {
+            public Connection(ServerConnection serverConnection, string databaseName)
+            {
+                ServerConnection = serverConnection;
+                DatabaseName = databaseName;
+            }
+
+            public ServerConnection ServerConnection { get; }
+            public string DatabaseName { get; }
+        }
+
+        private static string HeroLosesInTheBigBlind(long number, string time) => string.Join("\r\n",
+            $"PokerStars Hand #{number}: Hold'em No Limit ($0.05/$0.10 USD) - 2020/06/01 {time} ET",
+            "Table 'Alpha II' 6-max Seat #2 is the button",
+            "Seat 1: Ann ($10 in chips)",
+            "Seat 2: Bob ($12.50 in chips)",
+            "Seat 3: Cid ($9 in chips)",
+            "Seat 4: Hero ($10 in chips)",
+            "Cid: posts small blind $0.05",
+            "Hero: posts big blind $0.10",
+            "*** HOLE CARDS ***",
+            "Dealt to Hero [Ah Kd]",
+            "Ann: raises $0.20 to $0.30",
+            "Bob: folds ",
+            "Cid: folds ",
+            "Hero: calls $0.20",
+            "*** FLOP *** [As 7d 2c]",
+            "Hero: checks ",
+            "Ann: bets $0.40",
+            "Hero: folds ",
+            "Uncalled bet ($0.40) returned to Ann",
+            "Ann collected $0.65 from pot",
+            "*** SUMMARY ***",
+            "Total pot $0.65 | Rake $0",
+            "Board [As 7d 2c]",
+            "Seat 1: Ann collected ($0.65)",
+            "Seat 4: Hero (big blind) folded on the Flop");
+
+        private static string HeroTakesTheBlindsOnTheButton(long number, string time) => string.Join("\r\n",
+            $"PokerStars Hand #{number}: Hold'em No Limit ($0.05/$0.10 USD) - 2020/06/01 {time} ET",
+            "Table 'Alpha II' 6-max Seat #4 is the button",
+            "Seat 1: Ann ($10 in chips)",
+            "Seat 2: Bob ($12.50 in chips)",
+            "Seat 3: Cid ($9 in chips)",
+            "Seat 4: Hero ($10 in chips)",
+            "Ann: posts small blind $0.05",
+            "Bob: posts big blind $0.10",
+            "*** HOLE CARDS ***",
+            "Dealt to Hero [Ah Kd]",
+            "Cid: folds ",
+            "Hero: raises $0.20 to $0.30",
+            "Ann: folds ",
+            "Bob: folds ",
+            "Uncalled bet ($0.20) returned to Hero",
+            "Hero collected $0.25 from pot",
+            "*** SUMMARY ***",
+            "Total pot $0.25 | Rake $0",
+            "Seat 4: Hero (button) collected ($0.25)");
+
+        private static string TournamentHand(long number, int tournament, string time) => string.Join("\r\n",
+            $"PokerStars Hand #{number}: Tournament #{tournament}, $5+$0.50 USD Hold'em No Limit - Level I (10/20) - 2020/06/01 {time} ET",
+            $"Table '{tournament} 1' 9-max Seat #1 is the button",
+            "Seat 1: Ann (1500 in chips)",
+            "Seat 2: Bob (1500 in chips)",
+            "Seat 3: Hero (1500 in chips)",
+            "Bob: posts small blind 10",
+            "Hero: posts big blind 20",
+            "*** HOLE CARDS ***",
+            "Dealt to Hero [Qs Qh]",
+            "Ann: folds ",
+            "Bob: calls 10",
+            "Hero: checks ",
+            "*** FLOP *** [2c 7d Js]",
+            "Bob: checks ",
+            "Hero: bets 40",
+            "Bob: folds ",
+            "Uncalled bet (40) returned to Hero",
+            "Hero collected 40 from pot",
+            "*** SUMMARY ***",
+            "Total pot 40 | Rake 0",
+            "Board [2c 7d Js]");
     }
 }

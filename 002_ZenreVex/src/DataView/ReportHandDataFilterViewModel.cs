@@ -57,6 +57,7 @@ namespace ZenreVex.DataView
 			: base(model, setModel, parent)
 		{
 			this.observer = observer;
+			PropertyChanged += OnObservedPropertyChanged;
 		}
 
 		public override void	SetModel(ReportHandDataFilter model)
@@ -391,6 +392,10 @@ namespace ZenreVex.DataView
 		/// </summary>
 		public void OnRangeChanged(Range range)
 		{
+			// The ranges built while a model loads report themselves; loading tells nobody.
+			if (isDoingBatchChanges)
+				return;
+
 			var model = GetModel();
 
 			// FilterChanged is raised before the observer is notified. Both receive the same

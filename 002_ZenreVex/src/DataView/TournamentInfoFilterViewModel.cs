@@ -20,6 +20,7 @@ namespace ZenreVex.DataView
             : base(model, setModel, parent)
         {
             m_tournamentFilterChangedObserver = observer;
+            PropertyChanged += OnFilterPropertyChanged;
         }
 
         private List<Poker.Rooms?> m_availableRooms;
@@ -167,6 +168,10 @@ namespace ZenreVex.DataView
         /// </summary>
         public void OnRangeChanged(Range range)
         {
+            // The ranges built while a model loads report themselves; loading tells nobody.
+            if (m_isUpdatingData)
+                return;
+
             TournamentInfoFilter model = GetModel();
 
             FilterChanged?.Invoke(model);
