@@ -12,6 +12,17 @@ namespace Common
         readonly Action _updAction;
 
         /// <summary>
+        /// A timer of the given interval (ms) that runs Action, or updAction when given, each time
+        /// it elapses; it is started with Launch.
+        /// </summary>
+        public ActionTimer(double interval, Action updAction = null)
+            : base(interval)
+        {
+            _updAction = updAction;
+            Elapsed += OnElapsed;
+        }
+
+        /// <summary>
         /// Starts the timer and returns it so creation and start can be chained.
         /// </summary>
         public ActionTimer Launch()

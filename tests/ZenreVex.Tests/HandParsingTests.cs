@@ -279,7 +279,7 @@ namespace ZenreVex.Tests
             "Total pot 460 | Rake 0",
             "Board [2c 7d Js]");
 
-        private static string PacificCash() => Lines(
+        internal static string PacificCash() => Lines(
             "#Game No : 300000001",
             "***** 888poker Hand History for Game 300000001 *****",
             "$0.05/$0.10 Blinds No Limit Holdem - *** 01 06 2020 12:00:00",

@@ -1,40 +1,55 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using Common;
 using Xunit;
+using ZenreVex.Config;
 using ZenreVex.Database;
+using ZenreVex.DataModel;
 using ZenreVex.DataView;
 using ZenreVex.Import;
+using ZenreVex.Model;
+using ZenreVex.ParseAndProcess;
+using ZenreVex.Poker;
+using Workflow = ZenreVex.Common.Workflow;
 
 namespace ZenreVex.Tests
 {
     /// <summary>
-    /// Manual import of a folder into a PostgreSQL database of the test's own (ConfigDbServer's
-    /// server), dropped after. Not run in parallel: the database connection is static.
+    /// Manual import, statistics building and automatic import into PostgreSQL databases of the
+    /// test's own (ConfigDbServer's server), dropped after, with the services ImportModule
+    /// registers. Not run in parallel: the database connection and Workflow are static.
     /// </summary>
     [Collection(nameof(ImportTests))]
     public class ImportTests
     {
+        private static readonly Filter OpenRaise = NewFilter(9101, Street(Streets.Preflop, Act(true, ActionTypes.Raise, ActionParameters.IsFirstNonFoldActionOnStreet)));
+        private static readonly Filter CallVsRaise = NewFilter(9102, Street(Streets.Preflop, Act(false, ActionTypes.Raise), Act(true, ActionTypes.Call)));
+        private static readonly Filter Cbet = NewFilter(9103, Street(Streets.Preflop, Act(true, ActionTypes.Raise)), Street(Streets.Flop, Act(true, ActionTypes.Bet)));
+
+        private static readonly Common.Repository<Filter> Filters = NewRepository<Filter>(OpenRaise, CallVsRaise, Cbet);
+        private static readonly Common.Repository<FilterGroup> FilterGroups = NewRepository<FilterGroup>();
+        private static readonly PlayersBaseStatsRepository BaseStats = new PlayersBaseStatsRepository();
+        private static readonly Lazy<bool> ImportModuleStarted = new Lazy<bool>(() =>
+        {
+            new ImportModule().Initialize();
+            Workflow.Get<AutoImportWorker>().Stop();
+            return true;
+        });
+
         [Fact]
         public void ImportFolder_StoresItsHandsAndMarksTheFile_ASecondImportSkipsIt()
         {
-            ServerConnection server = ConfigDbServer.I.ServerConnection;
-            string databaseName = $"zenrevex_test_import_{Guid.NewGuid():N}".Substring(0, 40);
-            string directory = Path.Combine(Path.GetTempPath(), "zenrevex_import_" + Guid.NewGuid().ToString("N"));
-            IConnectionProvider previous = ConnectionProvider.IConnectionProvider;
-            Directory.CreateDirectory(directory);
-            DatabaseService.CreateDatabase(server, databaseName);
-            try
+            using (var db = new TestDatabase())
             {
-                ConnectionProvider.IConnectionProvider = new Connection(server, databaseName);
-                ZenreVex.Common.Workflow.RegisterInstance<IRegHelper>(new RegHelper_EveryoneFish());
-                string file = Path.Combine(directory, "HH20200601 Alpha II.txt");
-                File.WriteAllText(file, CashHand(200000000001, "Ann") + "\r\n\r\n\r\n" + CashHand(200000000002, "Dan") + "\r\n\r\n");
-                File.WriteAllText(Path.Combine(directory, "notes.log"), CashHand(200000000003, "Eve"));
+                string file = Path.Combine(db.Directory, "HH20200601 Alpha II.txt");
+                File.WriteAllText(file, CashHand(200000000001, "Ann") + "\r\n\r\n" + CashHand(200000000002, "Dan") + "\r\n");
+                File.WriteAllText(Path.Combine(db.Directory, "notes.log"), CashHand(200000000003, "Eve"));
 
-                var files = HandsFromFilesProvider.GetHhFiles(directory).ToList();
+                var files = HandsFromFilesProvider.GetHhFiles(db.Directory).ToList();
                 Assert.Equal(new[] { file }, files);
 
                 var observer = new LightImportObserver(files.Count);
@@ -51,52 +66,313 @@ namespace ZenreVex.Tests
                 Assert.Equal(0, second.HandsProcessedCount + second.DuplicatesCount);
                 Assert.Equal(2L, Convert.ToInt64("SELECT count(*) FROM handhistory".ExecuteScalar()));
             }
-            finally
+        }
+
+        /// <summary>
+        /// Two rooms' files of a folder, then the build: each player's statistics count his hands
+        /// and, for each filter, the hands that were its opportunities and its cases.
+        /// </summary>
+        [Fact]
+        public void ImportFolderOfTwoRooms_ThenBuild_PlayersStatisticsHoldTheirHands()
+        {
+            using (var db = new TestDatabase())
+            {
+                ImportTwoRooms(db);
+
+                var observer = Build();
+
+                Assert.Equal(3, observer.HandsProcessedCount);
+                Assert.Equal(3, DatabaseService.GetBuiltHandsCount());
+                AssertTwoRoomsStatistics();
+            }
+        }
+
+        /// <summary>
+        /// The built count marks the hands built: a second build finds none, a stopped one builds
+        /// none, and after clearing every hand is unbuilt again and the rebuild counts the same.
+        /// </summary>
+        [Fact]
+        public void BuiltHands_SecondBuildFindsNone_ClearThenRebuildGivesTheSameCounts()
+        {
+            using (var db = new TestDatabase())
+            {
+                ImportTwoRooms(db);
+                Build();
+                IUnbuiltHandsProvider unbuilt = Workflow.Get<IUnbuiltHandsProvider>();
+
+                Assert.False(unbuilt.HasUnbuiltHands());
+                Assert.Equal(0, unbuilt.GetUnbuiltHandsCount());
+                Assert.Equal(0, Build().HandsProcessedCount);
+
+                UnbuiltHandsProvider.ClearAllStatistics();
+                Assert.False(unbuilt.HasBuiltHands());
+                Assert.Equal(3, unbuilt.GetUnbuiltHandsCount());
+                Assert.Equal(3, unbuilt.GetUnbuiltHandsCount(new DateTime(2020, 1, 1)));
+                Assert.Equal(0, unbuilt.GetUnbuiltHandsCount(new DateTime(2030, 1, 1)));
+                Assert.Null(PsdCache.LoadFromDatabase("Hero".ToNicknameRoom(Rooms.PokerStars)));
+
+                Assert.Equal(0, Build(new CancellationToken(true)).HandsProcessedCount);
+                Assert.Equal(3, unbuilt.GetUnbuiltHandsCount());
+
+                Build();
+                AssertTwoRoomsStatistics();
+            }
+        }
+
+        /// <summary>
+        /// Without a licence (the stand-in server gives none) only hands within the free limits get
+        /// statistics; a hand at 0.50/1 is stored and counted as built, its players get nothing.
+        /// </summary>
+        [Fact]
+        public void HandAboveTheFreeStakeLimit_IsStoredButGetsNoStatistics()
+        {
+            using (var db = new TestDatabase())
+            {
+                ImportHelper.ImportLightFromHh(new[] { CashHand(200000000001, "Ann"), CashHand(200000000005, "Zed", 1m) },
+                    CancellationToken.None, null, DateTime.MinValue);
+
+                Build();
+
+                Assert.Equal(2, DatabaseService.GetBuiltHandsCount());
+                Assert.Equal(1, Psd("Hero", Rooms.PokerStars).TotalHandsCount);
+                Assert.Null(PsdCache.LoadFromDatabase("Zed".ToNicknameRoom(Rooms.PokerStars)));
+            }
+        }
+
+        /// <summary>
+        /// Another database of the program's own type is found as such and its hands come in
+        /// through the light import, as ImportViewModel imports a side database.
+        /// </summary>
+        [Fact]
+        public void ImportFromAnotherDatabaseOfTheProgramsType_StoresItsHands()
+        {
+            using (var source = new TestDatabase())
+            {
+                ImportHelper.ImportLightFromHh(new[] { CashHand(200000000001, "Ann"), HandParsingTests.PacificCash() },
+                    CancellationToken.None, null, DateTime.MinValue);
+
+                using (new TestDatabase())
+                {
+                    ISideTrackerService side = SideTrackersHelper.GetSideTrackerService(source.Server, source.Name);
+                    Assert.Equal(DatabaseTypes.TELVAREL3, side.DatabaseType);
+
+                    var observer = new LightImportObserver(0);
+                    ImportHelper.ImportLightFromHh(side.GetAllHands(DateTime.MinValue), CancellationToken.None, observer, DateTime.MinValue);
+
+                    Assert.Equal(2, observer.HandsProcessedCount);
+                    Assert.Equal(new[] { Rooms.PokerStars, Rooms.Pacific },
+                        "SELECT room_id FROM handhistory ORDER BY hh_id".ExecuteQuery(dr => (Rooms)dr.GetInt32(0)));
+                }
+            }
+        }
+
+        /// <summary>
+        /// A hand written into a watched folder is stored, built at once and published.
+        /// </summary>
+        [Fact]
+        public void AutoImport_HandWrittenIntoAWatchedFolder_IsPublishedWithItsStatistics()
+        {
+            using (var db = new TestDatabase())
+            {
+                string file = Path.Combine(db.Directory, "HH20200601 Alpha II.txt");
+                File.WriteAllText(file, CashHand(200000000001, "Ann") + "\r\n\r\n");
+                List<string> watched = ConfigAutoImport.I.HandHistoryDirectories;
+                ConfigAutoImport.I.HandHistoryDirectories = new List<string> { db.Directory };
+                var published = new List<Hand>();
+                var received = new ManualResetEventSlim();
+                var token = Workflow.EventAggregator.GetEvent<HandAutoImported>().Subscribe(x =>
+                {
+                    published.Add(x);
+                    received.Set();
+                }, true);
+                var worker = new AutoImportWorker();
+                try
+                {
+                    Assert.True(AutoImportWorker.IsStarted);
+                    File.AppendAllText(file, CashHand(200000000002, "Dan") + "\r\n\r\n");
+
+                    Assert.True(received.Wait(TimeSpan.FromSeconds(20)));
+                    worker.Stop();
+                    Assert.Equal(new long[] { 200000000002 }, published.Select(x => x.GameNumber));
+                    Assert.Equal(1, DatabaseService.GetBuiltHandsCount());
+                    Assert.Equal((1, 1), Stat("Dan", Rooms.PokerStars, OpenRaise));
+                    Assert.Null(PsdCache.LoadFromDatabase("Ann".ToNicknameRoom(Rooms.PokerStars)));
+                }
+                finally
+                {
+                    worker.Stop();
+                    Workflow.EventAggregator.GetEvent<HandAutoImported>().Unsubscribe(token);
+                    ConfigAutoImport.I.HandHistoryDirectories = watched;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The cached statistics are flushed when usage passes the limit that the free memory
+        /// sets, and always under 200 MB free.
+        /// </summary>
+        [Theory]
+        [InlineData(5000, 7999, false)]
+        [InlineData(5000, 8001, true)]
+        [InlineData(400, 1501, true)]
+        [InlineData(800, 1501, false)]
+        [InlineData(800, 3001, true)]
+        [InlineData(1500, 5001, true)]
+        [InlineData(2500, 6001, true)]
+        [InlineData(3500, 6001, false)]
+        [InlineData(3500, 7001, true)]
+        [InlineData(150, 100, true)]
+        public void SavePlayersManager_IsOutOfMemoryLimit(float availableMb, float usedMb, bool expected)
+        {
+            using (var manager = new SavePlayersManager(new ThreadLocal<BuildStatsHelper>(true)))
+                Assert.Equal(expected, manager.IsOutOfMemoryLimit(availableMb, usedMb));
+        }
+
+        private static void ImportTwoRooms(TestDatabase db)
+        {
+            File.WriteAllText(Path.Combine(db.Directory, "HH20200601 Alpha II.txt"),
+                CashHand(200000000001, "Ann") + "\r\n\r\n" + CashHand(200000000002, "Dan") + "\r\n");
+            File.WriteAllText(Path.Combine(db.Directory, "888poker Aberdeen.txt"), HandParsingTests.PacificCash());
+            List<string> files = HandsFromFilesProvider.GetHhFiles(db.Directory).ToList();
+            ImportHelper.ImportLightFromFiles(files, CancellationToken.None, new LightImportObserver(files.Count), DateTime.MinValue);
+        }
+
+        /// <summary>
+        /// The build as ImportViewModel.BuildStatsAsync runs it.
+        /// </summary>
+        private static BuildStatsWorkerObserver Build(CancellationToken cancellationToken = default)
+        {
+            IUnbuiltHandsProvider unbuilt = Workflow.Get<IUnbuiltHandsProvider>();
+            using (var observer = new BuildStatsWorkerObserver(unbuilt.GetUnbuiltHandsCount()))
+            {
+                ImportHelper.BuildStats(unbuilt.GetUnbuiltHands(), cancellationToken, observer);
+                return observer;
+            }
+        }
+
+        private static void AssertTwoRoomsStatistics()
+        {
+            Assert.Equal(2, Psd("Hero", Rooms.PokerStars).TotalHandsCount);
+            Assert.Equal(2, Psd("Hero", Rooms.PokerStars).GetHandsCount(1));
+            Assert.Equal(1, Psd("Hero", Rooms.Pacific).TotalHandsCount);
+
+            Assert.Equal((1, 1), Stat("Ann", Rooms.PokerStars, OpenRaise));
+            Assert.Equal((1, 1), Stat("Dan", Rooms.PokerStars, Cbet));
+            Assert.Equal((0, 0), Stat("Bob", Rooms.PokerStars, OpenRaise));
+            Assert.Equal((0, 2), Stat("Bob", Rooms.PokerStars, CallVsRaise));
+            Assert.Equal((2, 2), Stat("Hero", Rooms.PokerStars, CallVsRaise));
+            Assert.Equal((0, 0), Stat("Hero", Rooms.PokerStars, Cbet));
+
+            Assert.Equal((1, 1), Stat("Ann", Rooms.Pacific, Cbet));
+            Assert.Equal((1, 1), Stat("Hero", Rooms.Pacific, CallVsRaise));
+        }
+
+        private static PlayersStatisticsData Psd(string nickname, Rooms room)
+        {
+            return PsdCache.LoadFromDatabase(nickname.ToNicknameRoom(room));
+        }
+
+        private static (int, int) Stat(string nickname, Rooms room, Filter filter)
+        {
+            StatData stat = Psd(nickname, room)?.GetGameTypeDataFull(1)?.GetStatData(filter.Id);
+            return (stat?.Cases ?? 0, stat?.Opportunities ?? 0);
+        }
+
+        private static Filter NewFilter(int id, params StreetFilterOptions[] streets)
+        {
+            return new Filter { Id = id, Name = "Filter " + id, Streets = streets.ToList() };
+        }
+
+        private static StreetFilterOptions Street(Streets street, params ActionInFilter[] actions)
+        {
+            return new StreetFilterOptions { Street = street, ActionRows = { new ActionRow { Actions = actions.ToList() } } };
+        }
+
+        private static ActionInFilter Act(bool isPlayers, ActionTypes type, params ActionParameters[] flags)
+        {
+            return new ActionInFilter { IsPlayersAction = isPlayers, Type = type, Pars = flags.ToDictionary(x => x, x => 1.0) };
+        }
+
+        private static Common.Repository<T> NewRepository<T>(params T[] entities) where T : Common.MultiEntity
+        {
+            var repository = new Common.Repository<T>(new Common.SaveLoadObjectProto(), Path.GetTempPath(), ".none", Path.GetTempPath());
+            foreach (T entity in entities)
+                repository.AddObject(entity);
+            return repository;
+        }
+
+        /// <summary>
+        /// A new database of the program's type as the main database, with the services the
+        /// program registers for the import, and a folder; dropped and deleted on Dispose.
+        /// </summary>
+        private sealed class TestDatabase : IDisposable, IConnectionProvider
+        {
+            private readonly IConnectionProvider previous = ConnectionProvider.IConnectionProvider;
+
+            public TestDatabase()
+            {
+                Workflow.RegisterInstance<IRegHelper>(new RegHelper_EveryoneFish());
+                new LicenseModule().Initialize();
+                Workflow.RegisterInstance(Filters);
+                Workflow.RegisterInstance(FilterGroups);
+                Workflow.RegisterInstance(BaseStats);
+                _ = ImportModuleStarted.Value;
+
+                Server = ConfigDbServer.I.ServerConnection;
+                Name = $"zenrevex_test_import_{Guid.NewGuid():N}".Substring(0, 40);
+                Directory = Path.Combine(Path.GetTempPath(), "zenrevex_import_" + Guid.NewGuid().ToString("N"));
+                System.IO.Directory.CreateDirectory(Directory);
+                DatabaseService.CreateDatabase(Server, Name);
+                ConnectionProvider.IConnectionProvider = this;
+            }
+
+            public ServerConnection Server { get; }
+            public string Name { get; }
+            public string Directory { get; }
+            ServerConnection IConnectionProvider.ServerConnection => Server;
+            string IConnectionProvider.DatabaseName => Name;
+
+            public void Dispose()
             {
                 ConnectionProvider.IConnectionProvider = previous;
-                PgDatabaseHelper.DropDatabase(server, databaseName);
-                Directory.Delete(directory, true);
+                PgDatabaseHelper.DropDatabase(Server, Name);
+                System.IO.Directory.Delete(Directory, true);
             }
         }
 
-        private sealed class Connection : IConnectionProvider
-        {
-            public Connection(ServerConnection serverConnection, string databaseName)
-            {
-                ServerConnection = serverConnection;
-                DatabaseName = databaseName;
-            }
-
-            public ServerConnection ServerConnection { get; }
-            public string DatabaseName { get; }
-        }
-
-        private static string CashHand(long number, string villain) => string.Join("\r\n",
-            $"PokerStars Hand #{number}: Hold'em No Limit ($0.05/$0.10 USD) - 2020/06/01 07:00:00 ET",
+        /// <summary>
+        /// A PokerStars cash hand: the villain opens to 3 big blinds, Bob and Cid fold, Hero calls
+        /// in the big blind, checks the flop and folds to the villain's bet.
+        /// </summary>
+        private static string CashHand(long number, string villain, decimal bb = 0.10m) => string.Join("\r\n",
+            $"PokerStars Hand #{number}: Hold'em No Limit (${Money(bb / 2)}/${Money(bb)} USD) - 2020/06/01 07:00:00 ET",
             "Table 'Alpha II' 6-max Seat #2 is the button",
-            $"Seat 1: {villain} ($10 in chips)",
-            "Seat 2: Bob ($12.50 in chips)",
-            "Seat 3: Cid ($9 in chips)",
-            "Seat 4: Hero ($10 in chips)",
-            "Cid: posts small blind $0.05",
-            "Hero: posts big blind $0.10",
+            $"Seat 1: {villain} (${Money(bb * 100)} in chips)",
+            $"Seat 2: Bob (${Money(bb * 125)} in chips)",
+            $"Seat 3: Cid (${Money(bb * 90)} in chips)",
+            $"Seat 4: Hero (${Money(bb * 100)} in chips)",
+            $"Cid: posts small blind ${Money(bb / 2)}",
+            $"Hero: posts big blind ${Money(bb)}",
             "*** HOLE CARDS ***",
             "Dealt to Hero [Ah Kd]",
-            $"{villain}: raises $0.20 to $0.30",
+            $"{villain}: raises ${Money(bb * 2)} to ${Money(bb * 3)}",
             "Bob: folds ",
             "Cid: folds ",
-            "Hero: calls $0.20",
+            $"Hero: calls ${Money(bb * 2)}",
             "*** FLOP *** [As 7d 2c]",
             "Hero: checks ",
-            $"{villain}: bets $0.40",
+            $"{villain}: bets ${Money(bb * 4)}",
             "Hero: folds ",
-            $"Uncalled bet ($0.40) returned to {villain}",
-            $"{villain} collected $0.65 from pot",
+            $"Uncalled bet (${Money(bb * 4)}) returned to {villain}",
+            $"{villain} collected ${Money(bb * 6.5m)} from pot",
             "*** SUMMARY ***",
-            "Total pot $0.65 | Rake $0",
+            $"Total pot ${Money(bb * 6.5m)} | Rake $0",
             "Board [As 7d 2c]",
-            $"Seat 1: {villain} collected ($0.65)",
-            "Seat 4: Hero (big blind) folded on the Flop");
+            $"Seat 1: {villain} collected (${Money(bb * 6.5m)})",
+            "Seat 4: Hero (big blind) folded on the Flop") + "\r\n";
+
+        private static string Money(decimal amount) =>
+            amount.ToString(amount == decimal.Truncate(amount) ? "0" : "0.00", CultureInfo.InvariantCulture);
     }
 
     [CollectionDefinition(nameof(ImportTests), DisableParallelization = true)]

@@ -1,5 +1,9 @@
+using System;
+using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using NCalc;
+using ZenreVex.Common.Expression;
+using ZenreVex.DataModel;
 using ZenreVex.Model;
 
 namespace ZenreVex.Common
@@ -21,11 +25,41 @@ namespace ZenreVex.Common
         /// </summary>
         public static object TestEvaluate(StatisticalExpression expression)
         {
-            var ncalc = new Expression(WithParameters(expression), EvaluateOptions.NoCache);
+            var ncalc = new NCalc.Expression(WithParameters(expression), EvaluateOptions.NoCache);
             foreach (var id in expression.FiltersIds)
                 ncalc.Parameters[ParameterName(id)] = TestFilterValue;
 
             return ncalc.Evaluate();
+        }
+
+        /// <summary>
+        /// The expression's value for a player's statistics of one game type (FilterValues). Throws
+        /// when it does not parse or a filter in it has no value.
+        /// </summary>
+        public static object Evaluate(StatisticalExpression expression, GameTypeStatData data)
+        {
+            var ncalc = new NCalc.Expression(WithParameters(expression), EvaluateOptions.NoCache);
+            foreach (KeyValuePair<int, double> value in FilterValues.Get(expression.FiltersIds, data))
+                ncalc.Parameters[ParameterName(value.Key)] = value.Value;
+
+            return ncalc.Evaluate();
+        }
+
+        /// <summary>
+        /// As Evaluate, but null when there is no expression or it cannot be evaluated.
+        /// </summary>
+        public static object TryEvaluate(StatisticalExpression expression, GameTypeStatData data)
+        {
+            if (expression?.Value == null)
+                return null;
+            try
+            {
+                return Evaluate(expression, data);
+            }
+            catch (Exception)
+            {
+                return null;
+            }
         }
 
         /// <summary>

@@ -20,7 +20,7 @@ namespace ZenreVex.Config
         public double PountToUsdRatio { get; set; }
 
         [ProtoMember(3)]
-        public Poker.Currencies MainCurrency { get; set; }
+        public Poker.Currencies MainCurrency { get; set; } = Poker.Currencies.Dollar;
 
         /// <summary>
         /// The instance is loaded once on first access and cached for the life of the process.

@@ -20,7 +20,7 @@ namespace ZenreVex.Config
         private static ConfigHeronames _i;
 
         [ProtoMember(1)]
-        public Dictionary<Rooms, string> Heronames;
+        public Dictionary<Rooms, string> Heronames = new Dictionary<Rooms, string>();
 
         public static ConfigHeronames I
         {

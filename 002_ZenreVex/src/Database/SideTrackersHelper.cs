@@ -35,6 +35,10 @@ namespace ZenreVex.Database
                     // The older own database has the hand table but not the marker of the current one.
                     return new SideTrackerService(databaseType, new[] { "handhistory", "player_pdi" }, new[] { "database_info" },
                         "SELECT hh FROM handhistory WHERE date_played >= @min_date ORDER BY date_played", sc, databaseName);
+                case DatabaseTypes.TELVAREL3:
+                    // Another database of the program's current version.
+                    return new SideTrackerService(databaseType, new[] { "handhistory", "player_pdi", "database_info" }, new string[0],
+                        "SELECT hh FROM handhistory WHERE date_played >= @min_date ORDER BY hh_id", sc, databaseName);
                 default:
                     throw new ArgumentOutOfRangeException(nameof(databaseType), databaseType, "not a side tracker");
             }
@@ -47,7 +51,7 @@ namespace ZenreVex.Database
         {
             using (NpgsqlConnection conn = sc.Open(databaseName))
             {
-                return (DatabaseTypesHelper.SideTrackers | DatabaseTypes.TELVAREL2).GetFlags()
+                return (DatabaseTypesHelper.SideTrackers | DatabaseTypes.TELVAREL2 | DatabaseTypes.TELVAREL3).GetFlags()
                     .Select(x => GetSideTrackerService(x, databaseName, sc))
                     .FirstOrDefault(x => x.VerifyDatabaseType(conn));
             }

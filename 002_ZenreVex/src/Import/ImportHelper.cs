@@ -100,7 +100,8 @@ namespace ZenreVex.Import
                 if (hand == null || hand.GameNumber == 0 || hand.DatePlayed < minDatePlayed)
                     continue;
 
-                observer?.OnHandImported(!StoreHand(hand));
+                bool stored = StoreHand(hand);
+                observer?.OnHandImported(!stored);
             }
 
             if (complete)

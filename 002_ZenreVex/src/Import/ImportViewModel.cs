@@ -51,9 +51,22 @@ namespace ZenreVex.Import
         private ICommand? _clearStatsCommand;
         private ICommand? _stopCommand;
 
+        /// <summary>
+        /// The periods offered are all hands and the last 1 to 12 months, so a period's position
+        /// in the list is its number of months; the stored one is selected.
+        /// </summary>
         public ImportViewModel()
         {
             InitializeCommands();
+
+            AvailableImportPeriods = Enumerable.Range(0, 13)
+                .Select(x => x == 0 ? Properties.MainWindow.ImportPeriodAll : string.Format(Properties.MainWindow.ImportPeriodMonths, x))
+                .ToList();
+            _updatingImportPeriod = true;
+            ImportPeriod = AvailableImportPeriods[Math.Max(0, Math.Min(ConfigImport.I.LastMonthsToImport, AvailableImportPeriods.Count - 1))];
+            _updatingImportPeriod = false;
+
+            UpdateStatus();
         }
 
         /// <summary>
@@ -335,7 +348,7 @@ namespace ZenreVex.Import
 
             // The folder dialog is opened through a task and awaited, so the caller continues only
             // after a choice is made. Null means the dialog was cancelled.
-            string? dir = await Task.Factory.StartNew(() => global::Common.Workflow.Get<IFileDialogs>().ChooseDirectory());
+            string? dir = await Task.Factory.StartNew(() => Workflow.Get<IFileDialogs>().ChooseDirectory());
 
             if (dir is null)
             {
@@ -379,7 +392,7 @@ namespace ZenreVex.Import
                 return;
             }
 
-            List<string>? files = await Task.Factory.StartNew(() => global::Common.Workflow.Get<IFileDialogs>().ChooseFiles(true, null));
+            List<string>? files = await Task.Factory.StartNew(() => Workflow.Get<IFileDialogs>().ChooseFiles(true, null));
 
             // A null list from a cancelled dialog is passed on and handled inside
             // ImportLightFromFilesAsync.
@@ -403,7 +416,7 @@ namespace ZenreVex.Import
                 return;
             }
 
-            ZenreVex.Database.DatabaseDialogResult dialogResult = global::Common.Workflow.Get<IDatabaseDialogService>().ShowDialog(
+            ZenreVex.Database.DatabaseDialogResult dialogResult = Workflow.Get<IDatabaseDialogService>().ShowDialog(
             ConfigAutoImport.I.SideServerConnection ?? new ServerConnection(),
             DatabaseTypesHelper.AllDatabaseTypes,
             initialDatabase: null,
@@ -454,7 +467,7 @@ namespace ZenreVex.Import
                 if (!DatabaseService.IsDatabaseEmpty())
                 {
                     // Only Yes continues. No and Cancel both abort the import.
-                    return global::Common.Workflow.Get<IMessageDialogService>().ShowYesNoCancelDialog(Properties.MainWindow.LighImportConsistencyWarning, false) ==
+                    return Workflow.Get<IMessageDialogService>().ShowYesNoCancelDialog(Properties.MainWindow.LighImportConsistencyWarning, false) ==
                         MessageBoxResult.Yes;
                 }
 
@@ -475,7 +488,7 @@ namespace ZenreVex.Import
                 IUnbuiltHandsProvider unbuiltHandsProvider = new UnbuiltHandsProvider();
                 if (unbuiltHandsProvider.HasBuiltHands())
                 {
-                    if (global::Common.Workflow.Get<IMessageDialogService>().ShowYesNoCancelDialog(Properties.MainWindow.BuildStatsConsistencyError, true) ==
+                    if (Workflow.Get<IMessageDialogService>().ShowYesNoCancelDialog(Properties.MainWindow.BuildStatsConsistencyError, true) ==
                         MessageBoxResult.Yes)
                     {
                         UnbuiltHandsProvider.ClearAllStatistics();
@@ -527,7 +540,7 @@ namespace ZenreVex.Import
             lightImportObserver.OnOperationChanged();
             // Blocks the calling thread until player base stats are loaded. The observer is marked
             // progressless first, so the progress view shows an indeterminate state meanwhile.
-            global::Common.Workflow.Get<PlayersBaseStatsRepository>().WaitLoadingPlayers();
+            Workflow.Get<PlayersBaseStatsRepository>().WaitLoadingPlayers();
 
             lightImportObserver.CurrentOperationDescription = Properties.MainWindow.LoadingHandHistoriesIntoDb;
             lightImportObserver.OnOperationChanged();
@@ -626,7 +639,7 @@ namespace ZenreVex.Import
 
         private void ClearStatisticsCommandExecute()
         {
-            if (global::Common.Workflow.Get<IMessageDialogService>().ShowYesNoCancelDialog(Properties.MainWindow.AreYouSureClearStats, false) == MessageBoxResult.Yes)
+            if (Workflow.Get<IMessageDialogService>().ShowYesNoCancelDialog(Properties.MainWindow.AreYouSureClearStats, false) == MessageBoxResult.Yes)
             {
                 UnbuiltHandsProvider.ClearAllStatistics();
 
@@ -647,7 +660,7 @@ namespace ZenreVex.Import
 
             IsBuildingStatistics = true;
 
-            IUnbuiltHandsProvider unbuiltHandsProvider = global::Common.Workflow.Get<IUnbuiltHandsProvider>();
+            IUnbuiltHandsProvider unbuiltHandsProvider = Workflow.Get<IUnbuiltHandsProvider>();
 
             using (var observer = new BuildStatsWorkerObserver(0))
             {
@@ -716,7 +729,7 @@ namespace ZenreVex.Import
 
         private void UpdateStatus()
         {
-            var unbuiltHandsProvider = global::Common.Workflow.Get<IUnbuiltHandsProvider>();
+            var unbuiltHandsProvider = Workflow.Get<IUnbuiltHandsProvider>();
 
             // Status is re-read from the database after each run or clear. Statistics count as
             // built only for a non-empty database with no unbuilt hands left.

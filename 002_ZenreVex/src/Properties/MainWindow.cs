@@ -36,6 +36,10 @@ namespace ZenreVex.Properties
 
         public static string HandsPerSecond => ResourceManager.GetString("HandsPerSecond", Culture);
 
+        public static string ImportPeriodAll => ResourceManager.GetString("ImportPeriodAll", Culture);
+
+        public static string ImportPeriodMonths => ResourceManager.GetString("ImportPeriodMonths", Culture);
+
         public static string ImportWithoutFilters => ResourceManager.GetString("ImportWithoutFilters", Culture);
 
         public static string LighImportConsistencyWarning => ResourceManager.GetString("LighImportConsistencyWarning", Culture);
