@@ -192,6 +192,16 @@ $@"
             el.AnimateDouble(UIElement.OpacityProperty, from, to, durationMs, null, easingFunction, fillBehavior);
         }
 
+        /// <summary>
+        /// Fades the element from one opacity to another and returns it, so it can be placed at
+        /// once.
+        /// </summary>
+        public static T AnimateOpacity<T>(this T el, int durationMs, double from, double to) where T : UIElement
+        {
+            el.AnimateDouble(UIElement.OpacityProperty, from, to, durationMs);
+            return el;
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void AnimateOpacity(this UIElement el, double to, int durationMs, IEasingFunction easingFunction = null, FillBehavior fillBehavior = FillBehavior.HoldEnd, Action onCompleted = null, int delayMs = 0)
         {

@@ -17,6 +17,22 @@ namespace ZenreVex.Common
         [ProtoMember(5)] public DataGridLengthUnitType WidthType;
         [ProtoMember(3)] public int DisplayIndex;
 
+        public ColumnInfo()
+        {
+        }
+
+        /// <summary>
+        /// The column's current id, sort, width and position.
+        /// </summary>
+        public ColumnInfo(DataGridColumn column)
+        {
+            ColumnId = SavableDataGrid.GetColumnInfoId(column);
+            SortDirection = column.SortDirection;
+            WidthValue = column.Width.Value;
+            WidthType = column.Width.UnitType;
+            DisplayIndex = column.DisplayIndex;
+        }
+
         public void Apply(DataGridColumn column, int gridColumnCount, SortDescriptionCollection sortDescriptions)
         {
             //Find maximum display index which is [0, column count - 1].

@@ -10,6 +10,16 @@ namespace ZenreVex.Common
 {
     public class LoadingControl : Border
     {
+        /// <summary>
+        /// Shows the progress ring until IRequireLoad has loaded, then the content.
+        /// </summary>
+        public LoadingControl()
+        {
+            ProgressRing = new MaterialProgressRing();
+            Child = ProgressRing;
+            Loaded += Border_Initialized;
+        }
+
         #region Properties
 
         public MaterialProgressRing ProgressRing { get; set; }

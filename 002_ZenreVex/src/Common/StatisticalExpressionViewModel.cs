@@ -117,6 +117,12 @@ namespace ZenreVex.Common
 		{
 		}
 
+		public StatisticalExpressionViewModel([NotNull] StatisticalExpression model, bool shouldBeBoolean)
+			: this(model)
+		{
+			ShouldBeBoolean = shouldBeBoolean;
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public override void SetModel(StatisticalExpression model)
 		{

@@ -16,9 +16,17 @@ namespace ZenreVex.Config
     {
         private string _ImagePath, _ImageFileName, _Text, _Background;
         StatisticalExpressionViewModel _Expression;
-        ColorPickerViewModel _BorderBrushPicker, _BackgroundPicker;
+        ColorPickerViewModel _BorderBrushPicker, _BackgroundPicker = new ColorPickerViewModel(null);
         FontOptionsViewModel _FontOptions;
         BorderOptionsViewModel _Border;
+
+        /// <summary>
+        /// A colour picked in BackgroundPicker becomes the badge's background.
+        /// </summary>
+        public BadgeViewModel(Badge model) : base(model)
+        {
+            BackgroundPicker.SelectedColorChanged += PickBorderBrush;
+        }
 
         public override void SetModel(Badge model)
         {

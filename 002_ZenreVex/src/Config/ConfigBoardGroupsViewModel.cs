@@ -19,14 +19,22 @@ namespace ZenreVex.Config
 		private SelectedFilterGroupsViewModel _riverGroups;
 
 		/// <summary>
+		/// Every saved filter group is available to each street.
+		/// </summary>
+		public ConfigBoardGroupsViewModel()
+		{
+			AvailableGroups = new AvailableFilterGroupsViewModel(MultyEntityExtensions.GetEntities<FilterGroup>());
+		}
+
+		/// <summary>
 		/// Each street gets its own undo manager, so undo on one list never touches another.
 		/// NotNull drops entities that did not resolve.
 		/// </summary>
 		public override void SetModel(ConfigBoardGroups model)
 		{
-			FlopGroups = new SelectedFilterGroupsViewModel(model.FlopGroups.GetEntities().NotNull().ToList(), new UndoRedoManager(), x => new FilterGroupViewModel(x));
-			TurnGroups = new SelectedFilterGroupsViewModel(model.TurnGroups.GetEntities().NotNull().ToList(), new UndoRedoManager(), x => new FilterGroupViewModel(x));
-			RiverGroups = new SelectedFilterGroupsViewModel(model.RiverGroups.GetEntities().NotNull().ToList(), new UndoRedoManager(), x => new FilterGroupViewModel(x));
+			FlopGroups = new SelectedFilterGroupsViewModel(model.FlopGroups.GetEntities<FilterGroup>().NotNull().ToList(), new UndoRedoManager(), x => new FilterGroupViewModel(x));
+			TurnGroups = new SelectedFilterGroupsViewModel(model.TurnGroups.GetEntities<FilterGroup>().NotNull().ToList(), new UndoRedoManager(), x => new FilterGroupViewModel(x));
+			RiverGroups = new SelectedFilterGroupsViewModel(model.RiverGroups.GetEntities<FilterGroup>().NotNull().ToList(), new UndoRedoManager(), x => new FilterGroupViewModel(x));
 		}
 
 		/// <summary>

@@ -10,6 +10,8 @@ namespace ZenreVex.Config
     /// </summary>
     [Serializable]
     [ProtoContract]
+    [Config]
+    [ViewModel(typeof(ConfigViewModel))]
     public class ConfigHudGeneral : SingleFileObject<ConfigHudGeneral>
     {
         private static ConfigHudGeneral _instance;
@@ -17,7 +19,7 @@ namespace ZenreVex.Config
         /// <summary>
         /// Lays the HUD out on a table of the base size and scales it to the real table.
         /// </summary>
-        [ProtoMember(1)] public bool EnableHudScaling = true;
+        [ProtoMember(1, IsRequired = true)] public bool EnableHudScaling = true;
 
         /// <summary>
         /// Room around the table's client area where HUD items may still be placed.
@@ -43,7 +45,7 @@ namespace ZenreVex.Config
         /// <summary>
         /// Also shows HUDs for hands read from converted hand histories.
         /// </summary>
-        [ProtoMember(8)] public bool EnableHudBasedOnConvertedHh = true;
+        [ProtoMember(8, IsRequired = true)] public bool EnableHudBasedOnConvertedHh = true;
 
         /// <summary>
         /// Uses GapBetweenStatsY instead of the stats' own spacing in the HUD.

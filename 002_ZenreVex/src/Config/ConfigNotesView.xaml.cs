@@ -8,5 +8,9 @@ namespace ZenreVex.Config
     /// </summary>
     public partial class ConfigNotesView : UserControl
     {
+        public ConfigNotesView()
+        {
+            InitializeComponent();
+        }
     }
 }

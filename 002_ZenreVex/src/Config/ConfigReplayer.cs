@@ -10,6 +10,7 @@ namespace ZenreVex.Config
     /// for each room (by the theme's RootDir).
     /// </summary>
     [Config]
+    [ViewModel(typeof(ConfigReplayerViewModel))]
     [ProtoContract]
     public class ConfigReplayer : SingleFileObject<ConfigReplayer>
     {

@@ -12,7 +12,7 @@ namespace ZenreVex.Config
 	{
 		private static ConfigStatsPopupGeneral _instance;
 
-		[ProtoMember(1)] public bool OpenAssignedPopupOnMouseClick = true;
+		[ProtoMember(1, IsRequired = true)] public bool OpenAssignedPopupOnMouseClick = true;
 		[ProtoMember(2)] public int StatsPopupOnHoverDelayInPopup = 1500;
 		[ProtoMember(3)] public int StatsPopupOnHoverDelayInHud = 500;
 		[ProtoMember(4)] public bool HideDefaultPopupIfAssigned = false;

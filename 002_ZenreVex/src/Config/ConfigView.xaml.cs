@@ -1,3 +1,4 @@
+using System.Windows;
 using System.Windows.Controls;
 
 namespace ZenreVex.Config
@@ -13,6 +14,32 @@ namespace ZenreVex.Config
 		public ConfigView()
 		{
 			InitializeComponent();
+			DataContextChanged += OnDataContextChanged;
+		}
+
+		/// <summary>
+		/// Puts a tab before the fixed ones for each page: the page in a ConfigContainer with its
+		/// reset command, shown by the fields view for [AutoView] pages and otherwise by the
+		/// template of its view model's type.
+		/// </summary>
+		private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+		{
+			if (!(e.NewValue is ConfigWindowViewModel viewModel))
+				return;
+
+			for (int i = 0; i < viewModel.Pages.Count; i++)
+			{
+				var page = viewModel.Pages[i];
+				Tabs.Items.Insert(i, new TabItem
+				{
+					Header = page.Header,
+					Content = new ConfigContainer
+					{
+						Content = page.IsAutoView ? new ConfigAutoView(page.ConfigType, page.ViewModel) : (object)page.ViewModel,
+						ResetToDefaultCommand = page.ResetToDefaultCommand
+					}
+				});
+			}
 		}
 	}
 }

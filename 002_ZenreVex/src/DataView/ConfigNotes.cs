@@ -1,6 +1,7 @@
 using System;
 using Common;
 using ProtoBuf;
+using ZenreVex.Config;
 
 namespace ZenreVex.DataView
 {
@@ -10,6 +11,8 @@ namespace ZenreVex.DataView
     /// </summary>
     [Serializable]
     [ProtoContract]
+    [Config]
+    [ViewModel(typeof(ConfigNotesViewModel))]
     public class ConfigNotes : SingleFileObject<ConfigNotes>
     {
         private static ConfigNotes _instance;

@@ -1,0 +1,143 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Common;
+using ProtoBuf;
+using Xunit;
+using ZenreVex.Common;
+using ZenreVex.Config;
+using ZenreVex.DataView;
+using ZenreVex.Model;
+
+namespace ZenreVex.Tests
+{
+    /// <summary>
+    /// The settings window's pages: each settings object marked [Config] is edited by the view
+    /// model its [ViewModel] names and saved on OK into its file under a temporary folder.
+    /// </summary>
+    [Collection(nameof(SettingsTests))]
+    public class SettingsTests : IDisposable
+    {
+        private readonly string directory = Path.Combine(Path.GetTempPath(), "zv_settings_" + Guid.NewGuid().ToString("N"));
+        private readonly List<Action> restore = new List<Action>();
+
+        public void Dispose()
+        {
+            restore.ForEach(x => x());
+            if (Directory.Exists(directory))
+                Directory.Delete(directory, true);
+        }
+
+        private void UseTemporaryDirectory(Type configType)
+        {
+            var field = typeof(SingleFileObject<>).MakeGenericType(configType).GetField("Directory");
+            var previous = field.GetValue(null);
+            field.SetValue(null, directory);
+            restore.Add(() => field.SetValue(null, previous));
+        }
+
+        private static IEnumerable<FieldInfo> StoredFields(Type type) => type.GetFields(BindingFlags.Public | BindingFlags.Instance)
+            .Where(x => x.IsDefined(typeof(ProtoMemberAttribute), false) && (x.FieldType.IsPrimitive || x.FieldType == typeof(string)));
+
+        private static object Load(Type type) => type.GetMethod("Load").Invoke(Activator.CreateInstance(type), null);
+
+        /// <summary>
+        /// A value for every stored field that differs from its default and from the other
+        /// fields' values, so a value read into one setting and written into another shows.
+        /// </summary>
+        private static void FillWithOwnValues(object model)
+        {
+            int i = 0;
+            foreach (var field in StoredFields(model.GetType()))
+            {
+                i++;
+                if (field.FieldType == typeof(bool))
+                    field.SetValue(model, !(bool)field.GetValue(model));
+                else if (field.FieldType == typeof(string))
+                    field.SetValue(model, "#FF0000" + (10 + i));
+                else
+                    field.SetValue(model, Convert.ChangeType(100 + i, field.FieldType));
+            }
+        }
+
+        private static void AssertSameStoredFields(object expected, object actual)
+        {
+            foreach (var field in StoredFields(expected.GetType()))
+                Assert.True(Equals(field.GetValue(expected), field.GetValue(actual)), field.Name);
+        }
+
+        [Theory]
+        [InlineData(typeof(ConfigStatsPopupGeneral))]
+        [InlineData(typeof(ConfigReplayer))]
+        [InlineData(typeof(ConfigNotes))]
+        [InlineData(typeof(ConfigHudGeneral))]
+        public void Page_ShowsItsSettings_OkSavesThemIntoTheirFile_ResetShowsTheDefaults(Type configType)
+        {
+            UseTemporaryDirectory(configType);
+            var model = Activator.CreateInstance(configType);
+            FillWithOwnValues(model);
+            var expected = Activator.CreateInstance(configType);
+            FillWithOwnValues(expected);
+
+            var page = ConfigPageViewModel.Create(configType, model);
+            Assert.False(page.Header.StartsWith("Config"));
+            new ConfigWindowViewModel(new[] { page }).OkCommand.Execute(null);
+
+            AssertSameStoredFields(expected, model);
+            AssertSameStoredFields(expected, Load(configType));
+
+            // Reset shows the defaults of what the page edits; the rest keeps its values.
+            page.ResetToDefaultCommand.Execute(null);
+            page.Save();
+            var defaults = Activator.CreateInstance(configType);
+            var loaded = Load(configType);
+            foreach (var field in StoredFields(configType))
+            {
+                bool isShown = page.ViewModel is ConfigViewModel || page.ViewModel.GetType().GetProperty(field.Name) != null;
+                Assert.True(Equals(field.GetValue(isShown ? defaults : expected), field.GetValue(loaded)), field.Name);
+            }
+        }
+
+        [Fact]
+        public void BoardGroups_MoveBetweenTheAvailableGroupsAndEachStreet()
+        {
+            UseTemporaryDirectory(typeof(ConfigBoardGroups));
+            var groups = new Repository<FilterGroup>(new SaveLoadObjectProto(), Path.Combine(directory, "FilterGroups"), ".fgr", Path.Combine(directory, "Bin"));
+            var paired = new FilterGroup { Id = 11, Name = "Paired board" };
+            var monotone = new FilterGroup { Id = 12, Name = "Monotone" };
+            groups.AddObject(paired);
+            groups.AddObject(monotone);
+            var previous = Workflow.Get<Repository<FilterGroup>>();
+            Workflow.RegisterInstance(groups);
+            restore.Add(() => Workflow.RegisterInstance(previous));
+
+            // An id whose group was deleted is dropped.
+            var model = new ConfigBoardGroups { FlopGroups = new List<int> { 11, 99 } };
+            var page = ConfigPageViewModel.Create(typeof(ConfigBoardGroups), model);
+            var vm = (ConfigBoardGroupsViewModel)page.ViewModel;
+            Assert.Equal(new[] { "Paired board", "Monotone" }, vm.AvailableGroups.Items.Select(x => x.Name));
+            Assert.Equal(new[] { 11 }, vm.FlopGroups.Items.Select(x => x.Model.Id));
+
+            var pairedItem = vm.AvailableGroups.Items[0];
+            var monotoneItem = vm.AvailableGroups.Items[1];
+            Assert.False(vm.FlopGroups.AddCommand.CanExecute(pairedItem));
+            vm.FlopGroups.AddCommand.Execute(monotoneItem);
+            vm.TurnGroups.AddCommand.Execute(monotoneItem);
+            vm.FlopGroups.RemoveCommand.Execute(vm.FlopGroups.Items[0]);
+            page.Save();
+
+            var loaded = new ConfigBoardGroups().Load();
+            Assert.Equal(new[] { 12 }, loaded.FlopGroups);
+            Assert.Equal(new[] { 12 }, loaded.TurnGroups);
+            Assert.Empty(loaded.RiverGroups);
+            Assert.Equal(2, vm.AvailableGroups.Items.Count);
+        }
+    }
+
+    [CollectionDefinition(nameof(SettingsTests), DisableParallelization = true)]
+    public class SettingsTestsCollection
+    {
+    }
+}
