@@ -73,6 +73,7 @@ namespace ZenreVex.Tests
         [InlineData(typeof(ConfigReplayer))]
         [InlineData(typeof(ConfigNotes))]
         [InlineData(typeof(ConfigHudGeneral))]
+        [InlineData(typeof(ConfigStatsBuilding))]
         public void Page_ShowsItsSettings_OkSavesThemIntoTheirFile_ResetShowsTheDefaults(Type configType)
         {
             UseTemporaryDirectory(configType);
@@ -98,6 +99,24 @@ namespace ZenreVex.Tests
                 bool isShown = page.ViewModel is ConfigViewModel || page.ViewModel.GetType().GetProperty(field.Name) != null;
                 Assert.True(Equals(field.GetValue(isShown ? defaults : expected), field.GetValue(loaded)), field.Name);
             }
+        }
+
+        [Fact]
+        public void Badge_ShowsItsSettingsAndGivesThemBack_APickedBackgroundIsKept()
+        {
+            var badge = new Badge { Id = 7, Name = "Whale", Text = "W", ImageFileName = "whale.png", Background = "#FF102030", StatisticalExpression = new StatisticalExpression { Value = "1 > 0" } };
+            badge.Border.EdgeValue = 2;
+
+            var vm = new BadgeViewModel(badge);
+            var copy = vm.GetModel(new Badge());
+            Assert.Equal(("Whale", "W", "whale.png", "#FF102030", "1 > 0", 2.0, true),
+                (copy.Name, copy.Text, copy.ImageFileName, copy.Background, copy.StatisticalExpression.Value, copy.Border.EdgeValue, copy.IsText));
+            Assert.Equal("#FF102030", vm.BackgroundPicker.SelectedColor);
+
+            vm.BackgroundPicker.SelectedColor = "Gold";
+            vm.Text = " ";
+            copy = vm.GetModel(new Badge());
+            Assert.Equal(("Gold", false), (copy.Background, copy.IsText));
         }
 
         [Fact]

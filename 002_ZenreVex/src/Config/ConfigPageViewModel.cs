@@ -16,7 +16,6 @@ namespace ZenreVex.Config
         protected ConfigPageViewModel(Type configType)
         {
             ConfigType = configType;
-            IsAutoView = configType.IsDefined(typeof(AutoViewAttribute), false);
             // "ConfigStatsPopupGeneral" is shown as "Stats Popup General".
             Header = Regex.Replace(Regex.Replace(configType.Name, "^Config", ""), "(?<=[a-z])(?=[A-Z])", " ");
             ResetToDefaultCommand = new RelayCommand(ResetToDefault);
@@ -25,11 +24,6 @@ namespace ZenreVex.Config
         public Type ConfigType { get; }
 
         public string Header { get; }
-
-        /// <summary>
-        /// The page is made from the settings object's fields ([AutoView]).
-        /// </summary>
-        public bool IsAutoView { get; }
 
         public ViewModelBase ViewModel { get; protected set; }
 

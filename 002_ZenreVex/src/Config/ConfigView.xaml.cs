@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using Elicitation;
 
 namespace ZenreVex.Config
 {
@@ -19,8 +20,8 @@ namespace ZenreVex.Config
 
 		/// <summary>
 		/// Puts a tab before the fixed ones for each page: the page in a ConfigContainer with its
-		/// reset command, shown by the fields view for [AutoView] pages and otherwise by the
-		/// template of its view model's type.
+		/// reset command, shown by a view made from the view model for [AutoView] pages and
+		/// otherwise by the template of its view model's type.
 		/// </summary>
 		private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
 		{
@@ -35,7 +36,7 @@ namespace ZenreVex.Config
 					Header = page.Header,
 					Content = new ConfigContainer
 					{
-						Content = page.IsAutoView ? new ConfigAutoView(page.ConfigType, page.ViewModel) : (object)page.ViewModel,
+						Content = AutoView.IsAutoView(page.ConfigType) ? AutoView.Create(page.ViewModel) : (object)page.ViewModel,
 						ResetToDefaultCommand = page.ResetToDefaultCommand
 					}
 				});
