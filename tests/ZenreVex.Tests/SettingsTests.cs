@@ -62,6 +62,13 @@ namespace ZenreVex.Tests
             }
         }
 
+        private static byte[] Bytes(object settings)
+        {
+            var stream = new MemoryStream();
+            Serializer.NonGeneric.Serialize(stream, settings);
+            return stream.ToArray();
+        }
+
         private static void AssertSameStoredFields(object expected, object actual)
         {
             foreach (var field in StoredFields(expected.GetType()))
@@ -74,6 +81,7 @@ namespace ZenreVex.Tests
         [InlineData(typeof(ConfigNotes))]
         [InlineData(typeof(ConfigHudGeneral))]
         [InlineData(typeof(ConfigStatsBuilding))]
+        [InlineData(typeof(ConfigPreflopDiagram))]
         public void Page_ShowsItsSettings_OkSavesThemIntoTheirFile_ResetShowsTheDefaults(Type configType)
         {
             UseTemporaryDirectory(configType);
@@ -87,7 +95,7 @@ namespace ZenreVex.Tests
             new ConfigWindowViewModel(new[] { page }).OkCommand.Execute(null);
 
             AssertSameStoredFields(expected, model);
-            AssertSameStoredFields(expected, Load(configType));
+            Assert.Equal(Bytes(expected), Bytes(Load(configType)));
 
             // Reset shows the defaults of what the page edits; the rest keeps its values.
             page.ResetToDefaultCommand.Execute(null);

@@ -18,6 +18,15 @@ namespace ZenreVex.Common
         private ColorPickerViewModel _colorPicker;
         private string _color;
 
+        /// <summary>
+        /// The colour picker is made first, as SetModel writes into it.
+        /// </summary>
+        public ColorRangeViewModel(ColorRange model) : base(model, false)
+        {
+            ColorPicker = new ColorPickerViewModel(model.Color);
+            SetModel(model);
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void SetModel(ColorRange model)
         {

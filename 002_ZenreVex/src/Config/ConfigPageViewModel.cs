@@ -67,15 +67,18 @@ namespace ZenreVex.Config
                 return;
             }
 
-            // Page view models take (model, setModel, parent), or nothing and get the model after.
+            // The view model gets a copy (its previews write into their Model); the settings object
+            // itself changes on Save only. Page view models take (model, setModel, parent), or
+            // nothing and get the model after.
+            var copy = model.CloneByProto();
             var constructor = viewModelType.GetConstructor(new[] { typeof(T), typeof(bool), typeof(object) });
             var viewModel = constructor != null
-                ? (ConfigViewModelBase<T>)constructor.Invoke(new object[] { model, true, null })
+                ? (ConfigViewModelBase<T>)constructor.Invoke(new object[] { copy, true, null })
                 : (ConfigViewModelBase<T>)Activator.CreateInstance(viewModelType);
             if (constructor == null)
             {
-                viewModel.Model = model;
-                viewModel.SetModel(model);
+                viewModel.Model = copy;
+                viewModel.SetModel(copy);
             }
 
             ViewModel = viewModel;

@@ -13,6 +13,8 @@ namespace ZenreVex.Config
     /// </summary>
     [Serializable]
     [ProtoContract]
+    [Config]
+    [ViewModel(typeof(ConfigPreflopDiagramViewModel))]
     public class ConfigPreflopDiagram : SingleFileObject<ConfigPreflopDiagram>
     {
         private static ConfigPreflopDiagram _instance;

@@ -57,6 +57,29 @@ namespace ZenreVex.Config
             }
         }
 
+        /// <summary>
+        /// A sample chart at the size last chosen for a new chart: the strongest hands (top left)
+        /// are raised and called most, so cells from below to above the average, and thus every
+        /// colour range, show.
+        /// </summary>
+        public ConfigPreflopDiagramPreviewView()
+        {
+	        diagramSize = PreflopDiagramAllowedSizes.GetPreflopDiagramSize(ConfigPreflopDiagram.I.LastCreatedDiagramSizeId) ?? PreflopDiagramAllowedSizes.Sizes.First();
+	        Cells = new List<PreflopDiagramCellRenderData>();
+	        raiseCounts = new int[13][];
+	        callCounts = new int[13][];
+	        for (int y = 0; y < 13; y++)
+	        {
+		        raiseCounts[y] = new int[13];
+		        callCounts[y] = new int[13];
+		        for (int x = 0; x < 13; x++)
+		        {
+			        raiseCounts[y][x] = Math.Max(0, 10 - x - y);
+			        callCounts[y][x] = Math.Max(0, 14 - Math.Abs(x - 3) - y) - raiseCounts[y][x] / 2;
+		        }
+	        }
+        }
+
         protected override void OnInitialized(EventArgs e)
         {
 	        base.OnInitialized(e);

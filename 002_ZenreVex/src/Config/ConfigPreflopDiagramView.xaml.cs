@@ -3,5 +3,9 @@ namespace ZenreVex.Config
 {
     public partial class ConfigPreflopDiagramView : UserControl
     {
+        public ConfigPreflopDiagramView()
+        {
+            InitializeComponent();
+        }
     }
 }

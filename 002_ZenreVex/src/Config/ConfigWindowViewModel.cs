@@ -20,6 +20,7 @@ namespace ZenreVex.Config
         {
             Database = new ConfigDatabaseViewModel();
             Maintainance = new ConfigMaintainanceViewModel { FiltersMaintainance = new FiltersMaintainaceViewModel() };
+            Aliases = new ConfigPlayerAliasesViewModel();
         }
 
         public ConfigWindowViewModel(IEnumerable<ConfigPageViewModel> pages)
@@ -39,11 +40,14 @@ namespace ZenreVex.Config
 
         public ConfigMaintainanceViewModel Maintainance { get; }
 
+        public ConfigPlayerAliasesViewModel Aliases { get; }
+
         public ICommand OkCommand { get; }
 
         public void Save()
         {
             Pages.ForEach(x => x.Save());
+            Aliases?.Save();
             Saved?.Invoke();
         }
     }

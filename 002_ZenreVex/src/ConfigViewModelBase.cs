@@ -1,4 +1,6 @@
-namespace Common
+using Common;
+
+namespace ZenreVex
 {
     /// <summary>
     /// The view model of a settings page that edits a settings object.
