@@ -58,5 +58,13 @@ namespace Common
             return rect.Left < other.Right && other.Left < rect.Right &&
                    rect.Top < other.Bottom && other.Top < rect.Bottom;
         }
+
+        /// <summary>
+        /// The rectangle with its position and size rounded to the decimals.
+        /// </summary>
+        public static Rect Rounded(this Rect rect, int decimals = 0)
+        {
+            return new Rect(rect.X.Rounded(decimals), rect.Y.Rounded(decimals), rect.Width.Rounded(decimals), rect.Height.Rounded(decimals));
+        }
     }
 }

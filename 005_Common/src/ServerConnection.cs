@@ -207,6 +207,34 @@ $@"
         }
     }
 
+    public static class BackgroundAnimationExtensions
+    {
+        /// <summary>
+        /// Fades the element's background (of a control, panel or border) to the brush's color; a
+        /// brush that is not a plain color is set at once.
+        /// </summary>
+        public static void AnimateBackground(this UIElement el, System.Windows.Media.Brush to, int durationMs)
+        {
+            var dp = el is System.Windows.Controls.Control ? System.Windows.Controls.Control.BackgroundProperty
+                : el is System.Windows.Controls.Panel ? System.Windows.Controls.Panel.BackgroundProperty
+                : el is System.Windows.Controls.Border ? System.Windows.Controls.Border.BackgroundProperty
+                : null;
+            if (dp == null)
+                return;
+
+            var from = el.GetValue(dp) as System.Windows.Media.SolidColorBrush;
+            if (!(to is System.Windows.Media.SolidColorBrush target) || from == null)
+            {
+                el.SetValue(dp, to);
+                return;
+            }
+
+            var brush = new System.Windows.Media.SolidColorBrush(from.Color);
+            el.SetValue(dp, brush);
+            brush.BeginAnimation(System.Windows.Media.SolidColorBrush.ColorProperty, new ColorAnimation(target.Color, TimeSpan.FromMilliseconds(durationMs)));
+        }
+    }
+
     public static class ArrayExtensions
     {
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -28,6 +28,14 @@ namespace ZenreVex.Common
         private bool                              isBottomCenter;
         private bool                              isBottomRight;
 
+        public AlignmentDialogViewModel(VerticalAlignment vertical, HorizontalAlignment horizontal)
+        {
+            this.selectedVerticalAlignment   = vertical;
+            this.selectedHorizontalAlignment = horizontal;
+            this.UpdateFlags(vertical, horizontal);
+            this.PropertyChanged += this.OnSettingsModelPropertyChanged;
+        }
+
         /// <summary>
         /// The add and remove accessors swap the handler list with a compare-and-exchange retry
         /// loop, so concurrent subscribers do not overwrite each other's changes.

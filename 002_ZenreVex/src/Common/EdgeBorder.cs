@@ -24,7 +24,7 @@ namespace ZenreVex.Common
 		{
 			get
 			{
-				return new RelayCommand(()=> WebBrowserHelper.OpenUrl(ConfigLanguage.I.Language == Language.EN ? "http://www.calsalia.com/processing?id=4" : "http://www.calsalia.com/ru/processing?id=4", LogSessions.Main)); ;
+				return new RelayCommand(()=> WebBrowserHelper.OpenUrl(ConfigLanguage.I.Language == IO.Hand.Languages.English ? "http://www.calsalia.com/processing?id=4" : "http://www.calsalia.com/ru/processing?id=4", LogSessions.Main)); ;
 			}
 		}
 

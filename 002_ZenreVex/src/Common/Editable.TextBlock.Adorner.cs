@@ -32,6 +32,46 @@ namespace ZenreVex.Common
         private string undoText;
 
         /// <summary>
+        /// A text box over the block, bound to the block's text; the text is written back only on
+        /// Return (see OnTextBoxKeyDown).
+        /// </summary>
+        public EditableTextBlockAdorner(EditableTextBlock adornedElement)
+            : base(adornedElement)
+        {
+            _visuals = new VisualCollection(this);
+            _parentElement = adornedElement;
+            _textBoxOutlineBrush = Brushes.Gray;
+            undoText = adornedElement.Text;
+
+            _textBox = new TextBox
+            {
+                MaxLength = adornedElement.MaxLength,
+                FontSize = adornedElement.FontSize,
+                FontFamily = adornedElement.FontFamily,
+            };
+            // The box edits the source the block's text is bound to; an unbound block only gives
+            // its text to start from.
+            var textBinding = BindingOperations.GetBinding(adornedElement, TextBlock.TextProperty);
+            if (textBinding != null)
+            {
+                var binding = new Binding { Path = textBinding.Path, Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.Explicit };
+                if (textBinding.Source != null)
+                    binding.Source = textBinding.Source;
+                else
+                    _textBox.DataContext = adornedElement.DataContext;
+                _textBox.SetBinding(TextBox.TextProperty, binding);
+            }
+            else
+            {
+                _textBox.Text = adornedElement.Text;
+            }
+
+            _textBox.KeyDown += OnTextBoxKeyDown;
+            _textBox.Loaded += _textBox_Loaded;
+            _visuals.Add(_textBox);
+        }
+
+        /// <summary>
         /// Return writes the text without "\r\n" pairs to the binding source. Escape first restores
         /// undoText and writes that instead. Other keys leave the source untouched.
         /// </summary>

@@ -27,5 +27,14 @@ namespace ZenreVex.Common
             Width = width;
             Height = height;
         }
+
+        /// <summary>
+        /// True when the two rectangles share an area; rectangles that only touch at an edge do
+        /// not intersect.
+        /// </summary>
+        public bool IntersectsWith(IntRect other)
+        {
+            return X < other.Right && other.X < Right && Y < other.Bottom && other.Y < Bottom;
+        }
     }
 }

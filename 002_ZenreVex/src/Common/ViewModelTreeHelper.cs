@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Common;
 
 namespace ZenreVex.Common
@@ -29,6 +30,35 @@ namespace ZenreVex.Common
                     root = found;
             }
             return root;
+        }
+
+        /// <summary>
+        /// The parents of the view model, nearest first.
+        /// </summary>
+        public static IEnumerable<object> GetAllParents(this ViewModelBase viewModel)
+        {
+            for (var parent = viewModel.Parent; parent != null; parent = (parent as ViewModelBase)?.Parent)
+            {
+                yield return parent;
+            }
+        }
+
+        /// <summary>
+        /// The children of the view model and, depth first, theirs.
+        /// </summary>
+        public static IEnumerable<object> GetAllChildren(this IParent viewModel)
+        {
+            foreach (var child in viewModel.GetChildren())
+            {
+                yield return child;
+                if (child is IParent parent)
+                {
+                    foreach (var grandChild in parent.GetAllChildren())
+                    {
+                        yield return grandChild;
+                    }
+                }
+            }
         }
     }
 }

@@ -28,6 +28,11 @@ namespace ZenreVex.FilterEditor
     /// </summary>
     private bool _isPreventShowClosePopup;
 
+    public FilterActionAddButton()
+    {
+      InitializeComponent();
+    }
+
 
     private void AddButton_Click(object sender, RoutedEventArgs e)
     {

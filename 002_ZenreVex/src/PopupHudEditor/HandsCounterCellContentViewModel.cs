@@ -21,6 +21,13 @@ namespace ZenreVex.PopupHudEditor
 
 		public UndoRedoManager UndoRedoManager { get; set; }
 
+		public HandsCounterCellContentViewModel(HandsCounterCellContent model, UndoRedoManager undoRedoManager, object parent)
+			: base(model, false, parent)
+		{
+			UndoRedoManager = undoRedoManager;
+			SetModel(model);
+		}
+
 		public override void SetModel(HandsCounterCellContent model)
 		{
 			// Falls back to "not found" when the id no longer resolves to a filter, so the cell

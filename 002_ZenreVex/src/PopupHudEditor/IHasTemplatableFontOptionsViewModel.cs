@@ -5,7 +5,7 @@ namespace ZenreVex.PopupHudEditor
     /// <summary>
     /// A cell content whose font is either its own or taken from a font template.
     /// </summary>
-    public interface IHasTemplatableFontOptionsViewModel
+    public interface IHasTemplatableFontOptionsViewModel : IHasFontOptionsViewModel
     {
         TemplatableViewModel<FontOptions, FontOptionsViewModel> FontOptions { get; }
     }

@@ -17,7 +17,7 @@ namespace ZenreVex.PopupHudEditor
 		/// </summary>
 		private List<Tuple<int, int>> createdFilters = new List<Tuple<int, int>>();
 
-		private Repository<Filter> filterRepository = new Repository<Filter>();
+		private Repository<Filter> filterRepository = Workflow.Get<Repository<Filter>>();
 
 		public void CloneSelectedCellsInserted(StatsTableViewModel vm, MassCloneDialogResult dialogResult)
 		{

@@ -1,11 +1,9 @@
 using System;
 using System.Linq;
 using Common;
-using Common.MVVM;
 using ZenreVex.Common;
 using ZenreVex.DataView;
 using ZenreVex.Database;
-using ZenreVex.Localization;
 using ZenreVex.Model;
 using ZenreVex.Telemetry;
 

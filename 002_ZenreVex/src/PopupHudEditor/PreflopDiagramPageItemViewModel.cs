@@ -11,6 +11,13 @@ namespace ZenreVex.PopupHudEditor
 	{
 		private readonly PreflopDiagramViewModel _diagramViewModel;
 		private readonly UndoRedoManager _undoRedoManager;
+
+		public PreflopDiagramPageItemViewModel(StatPageItem model, PreflopDiagramViewModel diagramViewModel, UndoRedoManager undoRedoManager, object parent = null)
+			: base(model, diagramViewModel, undoRedoManager, parent)
+		{
+			_diagramViewModel = diagramViewModel;
+			_undoRedoManager = undoRedoManager;
+		}
 		
 		/// <summary>
 		/// After the base shift resizes the bounds, the diagram snaps to the allowed size nearest

@@ -17,6 +17,14 @@ namespace ZenreVex.PopupHudEditor
 		private ICommand _incrementSizeCommand;
 		private ICommand _decrementSizeCommand;
 
+		public PreflopDiagramViewModel(PreflopDiagramOptions model, UndoRedoManager undoRedoManager, object parent = null)
+			: base(model, undoRedoManager, parent)
+		{
+			_undoRedoManager = undoRedoManager;
+			IncrementSizeCommand = new RelayCommand(IncrementSizeExecute);
+			DecrementSizeCommand = new RelayCommand(DecrementSizeExecute);
+		}
+
 		public override PreflopDiagramOptions GetModel(PreflopDiagramOptions model)
 		{
 			model.SizeId = SizeId;

@@ -29,6 +29,11 @@ namespace ZenreVex.PopupHudEditor
 
 		private StatPageViewModel targetPageAfter;
 
+		public StatPageItemDragObserver(StatPageItemViewModel draggedItem)
+		{
+			this.draggedItem = draggedItem;
+		}
+
 		public void OnDragCompleted()
 		{
 			if (targetPage == null)

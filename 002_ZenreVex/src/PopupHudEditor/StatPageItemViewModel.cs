@@ -1,9 +1,7 @@
 using Common;
 using ZenreVex.Common;
-using ZenreVex.Common.PokerTableEditor;
 using ZenreVex.Common.UndoRedo;
 using ZenreVex.Common.UndoRedo.Zenmenia;
-using ZenreVex.HUD.Stat;
 using ZenreVex.Model;
 using KellermanSoftware.CompareNetObjects;
 using System;
@@ -39,6 +37,15 @@ namespace ZenreVex.PopupHudEditor
         protected bool IsBoundsNan;
         private UndoTransaction _TransactionDrag;
         private ICommand _CopyPageItemCommand;
+
+        public StatPageItemViewModel(StatPageItem model, ViewModelBase content, UndoRedoManager undoRedoManager, object parent = null)
+            : base(model, false, parent)
+        {
+            UndoRedoManager = undoRedoManager;
+            Content = content;
+            CopyPageItemCommand = new RelayCommand(_OnCopy);
+            SetModel(model);
+        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void SetModel(StatPageItem model)

@@ -19,7 +19,7 @@ namespace ZenreVex.PopupHudEditor
 			}
 			if (statPageItem.Content is PreflopDiagramOptions)
 			{
-				return new PreflopDiagramPageItemViewModel(statPageItem, new PreflopDiagramViewModel(statPageItem.Content.Cast<PreflopDiagramOptions>(), null, undoRedoManager), undoRedoManager, parent);
+				return new PreflopDiagramPageItemViewModel(statPageItem, new PreflopDiagramViewModel(statPageItem.Content.Cast<PreflopDiagramOptions>(), undoRedoManager, null), undoRedoManager, parent);
 			}
 			return new StatPageItemViewModel(statPageItem, EditorFactory.GetViewModel(statPageItem.Content, undoRedoManager, parent), undoRedoManager, parent);
 		}

@@ -125,6 +125,22 @@ namespace ZenreVex.PopupHudEditor
             DefaultDisplayOptionsProvider = new DefaultDisplayOptionsProvider();
         }
 
+        public StatPageViewModel(StatPage model, UndoRedoManager undoRedoManager, object parent)
+            : base(model, false, parent)
+        {
+            this.undoRedoManager = undoRedoManager;
+            selected = delegate { };
+            unselected = delegate { };
+            selectedElements = new ObservableCollection<ISelectable>();
+            selectedElements.CollectionChanged += OnSelectedElementsCollectionChanged;
+            StatPageItems = new ObservableCollection<StatPageItemViewModel>();
+            StatPageItems.CollectionChanged += StatPageItems_CollectionChanged;
+            CreateCommands();
+            AddTableDialog = new AddTableDialogViewModel(this);
+            SetModel(model);
+            IsItemsCollectionEmpty = StatPageItems.Count == 0;
+        }
+
         #endregion Constructors
 
         #region Commands Realization
@@ -1094,8 +1110,6 @@ namespace ZenreVex.PopupHudEditor
                     isSelected = value;
                     if (isSelected)
                     {
-                        // Selected and Unselected are raised without a null check, so a handler
-                        // must be subscribed before IsSelected changes.
                         selected(this);
                     }
                     else

@@ -317,7 +317,7 @@ namespace ZenreVex.PopupHudEditor
                 }
 
                 RootBorder.SetBinding(Panel.BackgroundProperty, new Binding("Background.Value.Background"));
-                RootBorder.SetBinding(Border.BorderBrushProperty, new Binding("Border.Value.BorderBrush") { Converter = selectedCellBackgroundConverster });
+                RootBorder.SetBinding(Border.BorderBrushProperty, new Binding("Border.Value.Brush") { Converter = selectedCellBackgroundConverster });
                 // When only the background is set, a 0.2 hairline is used instead of the default
                 // thickness.
                 RootBorder.BorderThickness = ViewModel.BorderThickness.IsDefault() ? new Thickness(0.2) : ViewModel.BorderThickness;

@@ -34,6 +34,15 @@ namespace ZenreVex.PopupHudEditor
 		public event Action<StatsTableCellViewModel> DisplayOptionsChanged;
 		public event Action<StatsTableCellViewModel> IsHighLightedChanged;
 
+		public StatsTableCellViewModel(StatsTableViewModel parentTable, StatsTableCell model, UndoRedoManager undoRedoManager, bool isSelected)
+			: base(model, false, parentTable)
+		{
+			ParentTable = parentTable;
+			UndoRedoManager = undoRedoManager;
+			SetModel(model);
+			IsSelected = isSelected;
+		}
+
 		public override void SetModel(StatsTableCell model)
 		{
 			Column = model.Column;
@@ -797,6 +806,38 @@ namespace ZenreVex.PopupHudEditor
 		public bool IsWide()
 		{
 			return ColumnSpan > 1 || RowSpan > 1;
+		}
+
+		public bool IsMerged => IsWide();
+
+		/// <summary>
+		/// An empty cell of one column and one row.
+		/// </summary>
+		public bool IsDefault => IsEmpty() && !IsWide();
+
+		/// <summary>
+		/// The columns and rows the cell covers.
+		/// </summary>
+		public IntRect Floor => new IntRect(Column, Row, ColumnSpan, RowSpan);
+
+		public bool InRangeHorizontal(int column)
+		{
+			return Column <= column && column <= Column + ColumnSpan - 1;
+		}
+
+		public bool InRangeVertical(int row)
+		{
+			return Row <= row && row <= Row + RowSpan - 1;
+		}
+
+		public void DecrementColumnSpan(int delta)
+		{
+			IncrementColumnSpan(-delta);
+		}
+
+		public void DecrementRowSpan(int delta)
+		{
+			IncrementRowSpan(-delta);
 		}
 
 		//IDropReceiver<Filter>

@@ -3,6 +3,7 @@ using Common;
 using ZenreVex.Common;
 using ZenreVex.Common.UndoRedo.Zenmenia;
 using System.Windows;
+using ZenreVex.Model;
 
 namespace ZenreVex.PopupHudEditor
 {
@@ -21,11 +22,18 @@ namespace ZenreVex.PopupHudEditor
 
 		//--------------------------------------------------
 
+		public StatsTablePageItemViewModel(StatPageItem model, StatsTableViewModel statsTable, UndoRedoManager undoRedoManager, object parent = null)
+			: base(model, statsTable, undoRedoManager, parent)
+		{
+			this.statsTable = statsTable;
+			this.undoRedoManager = undoRedoManager;
+		}
+
 		public override bool CanShift(DeltaSize delta)
 		{
 			// A pure move changes no padding, so it is always allowed.
-			if(DoubleExtensions.IsAlmostZero(delta.Width, 0.00001)
-				&& DoubleExtensions.IsAlmostZero(delta.Height, 0.00001))
+			if(global::Common.DoubleExtensions.IsAlmostZero(delta.Width, 0.00001)
+				&& global::Common.DoubleExtensions.IsAlmostZero(delta.Height, 0.00001))
 			{
 				return true;
 			}
@@ -47,8 +55,8 @@ namespace ZenreVex.PopupHudEditor
 			Bounds.X += delta.X;
 			Bounds.Y += delta.Y;
 
-			if(!(DoubleExtensions.IsAlmostZero(delta.Width, 0.00001)
-				&& DoubleExtensions.IsAlmostZero(delta.Height, 0.00001)))
+			if(!(global::Common.DoubleExtensions.IsAlmostZero(delta.Width, 0.00001)
+				&& global::Common.DoubleExtensions.IsAlmostZero(delta.Height, 0.00001)))
 			{
 				Thickness deltaPadding = GetDeltaPadding(delta, statsTable.ColumnsCount, statsTable.RowsCount);
 				statsTable.Cells
@@ -77,9 +85,9 @@ namespace ZenreVex.PopupHudEditor
 
 			// Zero X means the right edge moved, so padding grows on the right; otherwise the left
 			// edge moved.
-			if(!DoubleExtensions.IsAlmostZero(delta.Width, 0.00001))
+			if(!global::Common.DoubleExtensions.IsAlmostZero(delta.Width, 0.00001))
 			{
-				if(DoubleExtensions.IsAlmostZero(delta.X, 0.00001))
+				if(global::Common.DoubleExtensions.IsAlmostZero(delta.X, 0.00001))
 				{
 					deltaPadding = deltaPadding.Shift(0, 0, delta.Width, 0);
 				}
@@ -89,9 +97,9 @@ namespace ZenreVex.PopupHudEditor
 				}
 			}
 
-			if(!DoubleExtensions.IsAlmostZero(delta.Height, 0.00001))
+			if(!global::Common.DoubleExtensions.IsAlmostZero(delta.Height, 0.00001))
 			{
-				if(DoubleExtensions.IsAlmostZero(delta.Y, 0.00001))
+				if(global::Common.DoubleExtensions.IsAlmostZero(delta.Y, 0.00001))
 				{
 					deltaPadding = deltaPadding.Shift(0, 0, 0, delta.Height);
 				}

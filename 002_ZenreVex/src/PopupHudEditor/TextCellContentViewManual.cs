@@ -9,7 +9,6 @@ namespace ZenreVex.PopupHudEditor
     using ZenreVex.Properties;
     using Microsoft.Practices.Prism.Commands;
     using PopupHudEditor;
-    using Converters;
     using Model;
     using System.Windows;
     using System.Windows.Controls;

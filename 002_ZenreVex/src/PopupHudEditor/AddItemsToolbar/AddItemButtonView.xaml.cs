@@ -158,7 +158,7 @@ namespace ZenreVex.PopupHudEditor.AddItemsToolbar
             // size id instead.
             return new PreflopDiagramPageItemViewModel(new Model.StatPageItem { Bounds = new System.Windows.Rect(0, 0, double.NaN, double.NaN) },
                                                        new PreflopDiagramViewModel(new Model.PreflopDiagramOptions { SizeId = Config.ConfigPreflopDiagram.I.LastCreatedDiagramSizeId },
-                                                                                   this.UndoRedoManager.HasRedoOperations),
+                                                                                   this.UndoRedoManager),
                                                        UndoRedoManager);
         }
     }
