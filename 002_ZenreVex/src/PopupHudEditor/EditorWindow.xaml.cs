@@ -15,6 +15,18 @@ namespace ZenreVex.PopupHudEditor
 	{
 		private const double MIN_WIDTH = 325;
 
+		/// <summary>
+		/// The panels open with the widths saved when they were last resized; the view model is
+		/// told before the window closes.
+		/// </summary>
+		public EditorWindow()
+		{
+			InitializeComponent();
+			PropertiesView.Width = ConfigPopupHudEditor.I.PropertiesPanelWidth;
+			FiltersTreeView.Width = ConfigPopupHudEditor.I.FiltersTreeWidth;
+			Closing += (s, e) => ( DataContext as IParentWindowClosingObserver )?.OnParentWindowClosing();
+		}
+
 		private void PreviewButton_Click(object sender, RoutedEventArgs e)
 		{
 		}

@@ -307,11 +307,13 @@ namespace ZenreVex.PopupHudEditor
         public UndoRedoManager TabsUndoRedoManager;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public PopupViewModel(Popup model, object parent) : base(model, parent)
+        public PopupViewModel(Popup model, object parent) : base(model, false, parent)
         {
             TabsUndoRedoManager = new UndoRedoManager();
 
             StatPages = new ObservableCollection<StatPageViewModel>();
+            BackgroundColorPicker = new ColorPickerViewModel(model.Background);
+            BackgroundColorPicker.SelectedColorChanged += OnPopupBackgroundColorPickerColorChanged;
 
             #region Create Commands
             AddNewTabCommand = new RelayCommand(() =>
@@ -386,6 +388,8 @@ namespace ZenreVex.PopupHudEditor
                 x => ZenreVex.Common.Buffer.GetData<StatPageViewModel>() != null
             );
             #endregion Create Commands
+
+            SetModel(model);
         }
 
         /// <summary>

@@ -499,7 +499,7 @@ namespace ZenreVex.PopupHudEditor
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void SetModel(StatPage model)
         {
-            Title = model.Title;
+            Title = model.Title ?? model.Name;
             // Loading a model adds items without undo entries, so the initial state cannot be
             // undone.
             model.StatPageItems.Select(a => StatPageItemViewModelFactory.GetViewModel(a, undoRedoManager, this)).ForEach(a => AddItem(a, pushUndo: false));

@@ -278,7 +278,7 @@ namespace ZenreVex.PopupHudEditor
 
 		public IEnumerable<StatsTableCellViewModel> GetWideCells()
 		{
-			return Cells.Where(cell => cell.ColumnSpan > 1);
+			return Cells.Where(cell => cell.IsWide());
 		}
 
 		public void SetColumnsCount(int count)
