@@ -316,7 +316,6 @@ namespace ZenreVex.Tests
                 Workflow.RegisterInstance(Filters);
                 Workflow.RegisterInstance(FilterGroups);
                 Workflow.RegisterInstance(BaseStats);
-                _ = ImportModuleStarted.Value;
 
                 Server = ConfigDbServer.I.ServerConnection;
                 Name = $"zenrevex_test_import_{Guid.NewGuid():N}".Substring(0, 40);
@@ -324,6 +323,9 @@ namespace ZenreVex.Tests
                 System.IO.Directory.CreateDirectory(Directory);
                 DatabaseService.CreateDatabase(Server, Name);
                 ConnectionProvider.IConnectionProvider = this;
+                // Stopping the automatic import saves the statistics cached so far (by builds of
+                // earlier tests too), so it needs a database.
+                _ = ImportModuleStarted.Value;
             }
 
             public ServerConnection Server { get; }

@@ -175,6 +175,7 @@ namespace ZenreVex.Tests
                 Workflow.RegisterInstance<IRegHelper>(new RegHelper_EveryoneFish());
                 Workflow.RegisterInstance(new TournamentInfoRepository());
                 Workflow.RegisterInstance(new PlayersBaseStatsRepository());
+                Workflow.RegisterInstance(new Model.FilterCheckProxyProvider());
                 Workflow.RegisterInstance(new PreparedFiltersRepository());
                 Workflow.RegisterInstance<IUnbuiltHandsProvider>(new UnbuiltHandsProvider());
                 new LicenseModule().Initialize();
