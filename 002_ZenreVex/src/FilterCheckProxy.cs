@@ -318,7 +318,7 @@ namespace ZenreVex
         /// The row's actions in their order among the street's actions. Villains' actions the row
         /// does not name are passed over; the player's own actions are not: each must be the
         /// player's action the row names next. Villain actions after the player's last one in the
-        /// row count for the case only.
+        /// row count for the case only, and must come before he acts again.
         /// </summary>
         private static StreetResult CheckRow(Hand hand, StreetData street, ActionRow row, PlayerInHand player, ActionHitsRanges ranges)
         {
@@ -337,7 +337,11 @@ namespace ZenreVex
                 if (action.Nickname == player.Nickname)
                 {
                     if (!item.IsPlayersAction)
+                    {
+                        if (targetIndex >= 0 && index > targetIndex)
+                            break;
                         return null;
+                    }
 
                     if (index == targetIndex)
                     {

@@ -406,7 +406,7 @@ namespace ZenreVex.Tests
             "Player Bob does not show cards.Bets: 220. Collects: 0. Loses: 220.",
             "Game ended at: 2020/6/1 12:31:0");
 
-        private static string IPokerCash() => Lines(
+        internal static string IPokerCash() => Lines(
             "<?xml version=\"1.0\" encoding=\"utf-8\"?>",
             "<session sessioncode=\"600000001\">",
             "  <general>",

@@ -208,6 +208,64 @@ namespace ZenreVex.Tests
         }
 
         /// <summary>
+        /// How a filter counts a player's play in a hand (PokerStarsCash: Ann opens with QQ, Hero
+        /// calls with AK, flop A72: Hero checks and calls Ann's bet, river: Hero bets): the player's
+        /// last action named is the decision; hand options and, with a hand strength that needs his
+        /// cards, the cards decide among his action's cases; streets count together unless OR.
+        /// </summary>
+        [Theory]
+        [InlineData("open raise", "Ann", true, true)]
+        [InlineData("open raise", "Hero", false, false)]
+        [InlineData("open raise, big blind up to 0.05", "Ann", false, false)]
+        [InlineData("cbet with top pair", "Ann", false, true)]
+        [InlineData("check-call the flop with top pair", "Hero", true, true)]
+        [InlineData("bet flop and river", "Hero", false, false)]
+        [InlineData("bet flop or river", "Hero", true, true)]
+        public void FilterCheck_CountsTheDecisionOfThePlayer(string filter, string nickname, bool isCase, bool isOpportunity)
+        {
+            Hand hand = Hand.FromHandHistory(HandParsingTests.PokerStarsCash(), null, new RegHelper_EveryoneFish());
+            var cells = new HandStrength { Card = new HandStrengthCard { Items = { new HandStrengthCardCell { FlopHandValueMask = HandValues.TopPair } } } };
+            Filter checkedFilter = new Dictionary<string, Filter>
+            {
+                ["open raise"] = OpenRaise,
+                ["open raise, big blind up to 0.05"] = NewFilter(1, OpenRaise.Streets[0]).Do(x => x.HandOptions[HandOptionParameters.BBRight] = 0.05),
+                ["cbet with top pair"] = NewFilter(2, Cbet.Streets.ToArray()).Do(x => x.HandStregth = cells),
+                ["check-call the flop with top pair"] = NewFilter(3, CallVsRaise.Streets[0],
+                    Street(Streets.Flop, Act(true, ActionTypes.Check), Act(false, ActionTypes.Bet), Act(true, ActionTypes.Call))).Do(x => x.HandStregth = cells),
+                ["bet flop and river"] = NewFilter(4, Street(Streets.Flop, Act(true, ActionTypes.Bet)), Street(Streets.River, Act(true, ActionTypes.Bet))),
+                ["bet flop or river"] = NewFilter(5, Street(Streets.Flop, Act(true, ActionTypes.Bet)), Street(Streets.River, Act(true, ActionTypes.Bet))).Do(x => x.IsStreetsOR = true)
+            }[filter];
+
+            HitCaseOpp result = new HandAnalyzer(hand).Check(new FilterCheckProxy(checkedFilter), hand.GetPlayer(nickname)).HitCaseOpp;
+
+            Assert.Equal((isCase, isOpportunity), (result.Case, result.Opp));
+        }
+
+        /// <summary>
+        /// iPoker hands go into an archive file: the session header once, then each hand's game.
+        /// </summary>
+        [Fact]
+        public void IPokerArchive_WritesTheHeaderOnceAndEachHandsGame()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "zenrevex_ipoker_" + Guid.NewGuid().ToString("N") + ".xml");
+            Hand hand = Hand.FromHandHistory(HandParsingTests.IPokerCash(), null, new RegHelper_EveryoneFish());
+            try
+            {
+                IPokerArchiveHelper.WriteHandsIntoFile(file, new[] { hand });
+                IPokerArchiveHelper.WriteHandsIntoFile(file, new[] { hand });
+
+                string text = File.ReadAllText(file);
+                Assert.StartsWith("<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<general>\r\n    <mode>real</mode>", text);
+                Assert.Equal(2, text.Split("<game gamecode=\"600000001\">").Length - 1);
+                Assert.EndsWith("</game>" + Environment.NewLine, text);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        /// <summary>
         /// The cached statistics are flushed when usage passes the limit that the free memory
         /// sets, and always under 200 MB free.
         /// </summary>

@@ -20,7 +20,8 @@ namespace ZenreVex.DataModel
         public HitCaseOpp HitCaseOpp = new HitCaseOpp();
 
         /// <summary>
-        /// The player's action the filter hit on; null when the hand was only an opportunity.
+        /// The player's action at the decision the filter counts: the case's action or, for an
+        /// opportunity only, what he did instead; null when the filter names no action of his.
         /// </summary>
         public ActionInHand HitedAction;
         public ActionTypes HitedActionType;

@@ -52,7 +52,7 @@ namespace ZenreVex.Import
                             BetSizingOption = x,
                             Case = BetSizingHelper.ActionHitCase(data.HitedAction, x, player),
                             Opp = BetSizingHelper.ActionHitOpp(data.HitedAction, x, player, hand)
-                        }).Where(x => x.Opp || x.Case).ToList();
+                        }).ToList();
 
                     if (player.IsCardsKnown && filter.BaseFilter.GetPostflopGroupsIds().Count > 0)
                         data.HitedGroups = GetGroups(filter.BaseFilter.GetPostflopGroupsIds(), groups, analyzer, player).Select(x => x.FilterGroup.Id).ToList();
