@@ -44,6 +44,23 @@ namespace Common
         /// <summary>
         /// The common part of the two rectangles; Rect.Empty when they do not meet.
         /// </summary>
+        /// <summary>
+        /// The rectangle with the margin taken off each side (never below zero size).
+        /// </summary>
+        public static Rect SubsctractMargin(this Rect rect, double margin)
+        {
+            return new Rect(rect.X + margin, rect.Y + margin, Math.Max(0, rect.Width - 2 * margin), Math.Max(0, rect.Height - 2 * margin));
+        }
+
+        /// <summary>
+        /// The rectangle with its top edge moved up by dy (down for a negative dy), the bottom
+        /// kept.
+        /// </summary>
+        public static Rect ExtentTop(this Rect rect, double dy)
+        {
+            return new Rect(rect.X, rect.Y - dy, rect.Width, Math.Max(0, rect.Height + dy));
+        }
+
         public static Rect GetIntersectionWith(this Rect rect, Rect other)
         {
             return Rect.Intersect(rect, other);

@@ -293,6 +293,7 @@ namespace Common
                     switch (GetContainerType(mElement))
                     {
                         case ContainerTypes.Grid:
+                        case ContainerTypes.Parent:
                             // A Grid child is moved by shifting its left and top margin by the
                             // delta.
                             mElement.Margin = mElement.Margin.Shift(deltaX, deltaY, 0, 0);
@@ -380,7 +381,11 @@ namespace Common
         {
             Grid,
             Canvas,
-            Desktop
+            Desktop,
+            /// <summary>
+            /// Any panel placing its child by the margin, like a Grid.
+            /// </summary>
+            Parent
         }
 
     }

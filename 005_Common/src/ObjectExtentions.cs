@@ -24,6 +24,15 @@ namespace Common
         }
 
         /// <summary>
+        /// Runs the action on the object and returns the object, for changes inside an expression.
+        /// </summary>
+        public static T Do<T>(this T obj, Action<T> action)
+        {
+            action(obj);
+            return obj;
+        }
+
+        /// <summary>
         /// A deep copy made by a protobuf round trip, so only the protobuf members are copied.
         /// </summary>
         public static T CloneByProto<T>(this T obj)

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
@@ -8,6 +9,14 @@ namespace Common
         public static ObservableCollection<T> ToObservableCollection<T>(this IEnumerable<T> items)
         {
             return new ObservableCollection<T>(items);
+        }
+
+        /// <summary>
+        /// Inserts the item at the index; the collection tells its views of the change.
+        /// </summary>
+        public static void InsertAndRefresh<T>(this ObservableCollection<T> collection, int index, T item)
+        {
+            collection.Insert(Math.Min(Math.Max(index, 0), collection.Count), item);
         }
     }
 }

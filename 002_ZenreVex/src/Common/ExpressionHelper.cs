@@ -1,5 +1,7 @@
+using System;
 using System.Text.RegularExpressions;
 using NCalc;
+using ZenreVex.DataModel;
 using ZenreVex.Model;
 
 namespace ZenreVex.Common
@@ -26,6 +28,39 @@ namespace ZenreVex.Common
                 ncalc.Parameters[ParameterName(id)] = TestFilterValue;
 
             return ncalc.Evaluate();
+        }
+
+        /// <summary>
+        /// Evaluates the expression with each filter at its value (percent) in the statistics;
+        /// a filter without opportunities there is NaN. Throws when NCalc cannot parse or evaluate
+        /// it.
+        /// </summary>
+        public static object Evaluate(StatisticalExpression expression, GameTypeStatData gameTypeStatData)
+        {
+            var ncalc = new Expression(WithParameters(expression), EvaluateOptions.NoCache);
+            foreach (var id in expression.FiltersIds)
+                ncalc.Parameters[ParameterName(id)] = gameTypeStatData?.GetStatData(id)?.StatValueDouble() ?? double.NaN;
+
+            return ncalc.Evaluate();
+        }
+
+        /// <summary>
+        /// As Evaluate, but null for no expression, no statistics or an expression that cannot
+        /// be evaluated.
+        /// </summary>
+        public static object TryEvaluate(StatisticalExpression expression, GameTypeStatData gameTypeStatData)
+        {
+            if (expression == null || gameTypeStatData == null || string.IsNullOrWhiteSpace(expression.Value))
+                return null;
+
+            try
+            {
+                return Evaluate(expression, gameTypeStatData);
+            }
+            catch (Exception)
+            {
+                return null;
+            }
         }
 
         /// <summary>

@@ -5,13 +5,14 @@ using System.Runtime.CompilerServices;
 namespace ZenreVex.Common
 {
     /// <summary>
-    /// Root of the protobuf hierarchy; tags 101 to 117 (104 unused) select the subtype when
+    /// Root of the protobuf hierarchy; tags 101 to 117 select the subtype when
     /// reading, and existing tags must keep their types.
     /// </summary>
     [Serializable]
     [ProtoContract, ProtoInclude(101, typeof(Model.TextCellContent))]
     [ProtoInclude(102, typeof(Model.StatsTable))]
     [ProtoInclude(103, typeof(Model.StatPageItem))]
+    [ProtoInclude(104, typeof(Model.NicknameCellContent))]
     [ProtoInclude(105, typeof(Model.StatCellContent ))]
     [ProtoInclude(106, typeof(Model.NotesContainer))]
     [ProtoInclude(107, typeof(MultiEntity))]

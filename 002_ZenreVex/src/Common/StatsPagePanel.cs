@@ -14,7 +14,7 @@ namespace ZenreVex.Common
     public class StatsPagePanel : Panel
     {
         #region Fields
-        public List<ElementSlot> Slots;
+        public List<ElementSlot> Slots = new List<ElementSlot>();
         public static readonly DependencyProperty MinGapBetweenElementsProperty =
             DependencyProperty.Register("MinGapBetweenElements", typeof(double), typeof(StatsPagePanel), new PropertyMetadata(2.0));
         #endregion

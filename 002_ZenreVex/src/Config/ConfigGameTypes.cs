@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using Common;
 using ZenreVex.Model;
@@ -23,6 +24,19 @@ namespace ZenreVex.Config
             new GameTypeOption { Id = 1, GameType = new GameType { IsCash = true } },
             new GameTypeOption { Id = 2, GameType = new GameType { IsTourney = true } }
         };
+
+        /// <summary>
+        /// Game types the user switched a HUD to, the last one first.
+        /// </summary>
+        [ProtoMember(2, OverwriteList = true)]
+        public ObservableCollection<GameTypeOption> PreviousGameTypesInHud = new ObservableCollection<GameTypeOption>();
+
+        /// <summary>
+        /// Set when the user picked a profile for a game type on a table, so the profiles of the
+        /// game types are to be reviewed.
+        /// </summary>
+        [ProtoMember(3)]
+        public bool RequiresProfilesDialog;
 
         public static ConfigGameTypes I => _i ?? (_i = new ConfigGameTypes().Load());
 

@@ -16,5 +16,10 @@ namespace ZenreVex.DataModel
         [ProtoMember(5)] public bool IsVsHero;
         [ProtoMember(6)] public ushort DateHash;
         [ProtoMember(7)] public float ActionProfit;
+
+        /// <summary>
+        /// The filter group (hand strength group) the hand hit.
+        /// </summary>
+        public int FilterGroupId => GroupId;
     }
 }

@@ -14,7 +14,7 @@ namespace ZenreVex.DataModel
     {
         [ProtoMember(1)] public List<PostflopCellHandData> PostflopDiagramData = new List<PostflopCellHandData>();
 
-        public IEnumerable<int> HandsIds => PostflopDiagramData.Select(x => x.HandId).Distinct();
+        public List<PostflopCellHandData> HandsIds => PostflopDiagramData;
 
         /// <summary>
         /// Adds the hand under each hit group, once per hit board group (board group 0 without

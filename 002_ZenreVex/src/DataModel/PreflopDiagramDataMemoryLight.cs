@@ -74,5 +74,36 @@ namespace ZenreVex.DataModel
             clone.PreflopCellDatas = PreflopCellDatas.ToList();
             return clone;
         }
+
+        /// <summary>
+        /// The chart's hands by cell, raises and calls apart; hands played against the hero only
+        /// when includeVsHero. A hand is listed once per cell.
+        /// </summary>
+        public PreflopDiagramDataProxy GetDataProxy(bool isThreeBetOrMore, int limpCount, bool includeVsHero, bool[] actions)
+        {
+            var proxy = new PreflopDiagramDataProxy { IsThreeBetOrMore = isThreeBetOrMore, LimpCount = limpCount, Actions = actions };
+            foreach (PreflopCellData cell in PreflopCellDatas)
+            {
+                if (cell.IsVsHero && !includeVsHero)
+                    continue;
+
+                Dictionary<byte, List<int>> hands = cell.IsRaise ? proxy.RaiseHands : proxy.CallHands;
+                if (!hands.TryGetValue(cell.CellIndex, out List<int> list))
+                    hands.Add(cell.CellIndex, list = new List<int>());
+                if (!list.Contains(cell.HandId))
+                    list.Add(cell.HandId);
+            }
+
+            return proxy;
+        }
+
+        /// <summary>
+        /// Every hand of the chart once, newest first when newestFirst.
+        /// </summary>
+        public IEnumerable<int> GetHandsIdsAll(bool newestFirst)
+        {
+            IEnumerable<int> ids = PreflopCellDatas.Select(x => x.HandId).Distinct();
+            return newestFirst ? ids.Reverse() : ids;
+        }
     }
 }

@@ -1,7 +1,5 @@
 using System;
 using ZenreVex.Poker;
-using EquityCalculator;
-using ZenreVex.Settings;
 using System.Windows.Controls;
 
 namespace ZenreVex.DataView

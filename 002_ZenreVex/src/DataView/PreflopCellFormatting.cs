@@ -1,7 +1,5 @@
 using ZenreVex.Poker;
-using EquityCalculator;
 using System.Windows.Media;
-using ZenreVex.Settings;
 
 namespace ZenreVex.DataView
 {

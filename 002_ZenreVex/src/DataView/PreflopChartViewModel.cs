@@ -1,6 +1,4 @@
 using ZenreVex.Poker;
-using EquityCalculator;
-using ZenreVex.Settings;
 
 namespace ZenreVex.DataView
 {

@@ -13,7 +13,7 @@ namespace ZenreVex.Database
     /// read in full on first use (all its stored parts merged); FlushAllItems writes every item
     /// back as its player's only part and empties the cache.
     /// </summary>
-    public class PsdCache : KeyValueCache<NicknameRoom, PlayersStatisticsData>
+    public class PsdCache : KeyValueCache<NicknameRoom, PlayersStatisticsData>, IPlayerStatisticsDataProvider
     {
         public bool IsEmpty
         {

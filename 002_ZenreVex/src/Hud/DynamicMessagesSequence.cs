@@ -26,6 +26,28 @@ namespace ZenreVex.Hud
 
         public string IndexString => $"{IndexOverall}/{IndexOnTable}";
 
+        /// <summary>
+        /// The first message of the sequence as the parser reads it; null when there is none or
+        /// it cannot be read (it is read for the logs of failed sequences).
+        /// </summary>
+        [JsonIgnore]
+        public IDynamicMessageData FirstMessage
+        {
+            get
+            {
+                try
+                {
+                    return string.IsNullOrEmpty(DynamicMessage)
+                        ? null
+                        : DynamicMessageParser.Parse(DynamicMessage.Split('\n')[0].TrimEnd('\r'), SideSoftware);
+                }
+                catch (Exception)
+                {
+                    return null;
+                }
+            }
+        }
+
         public string ToJson() => JsonConvert.SerializeObject(this);
 
         public override string ToString() => ToJson();

@@ -51,7 +51,7 @@ namespace HudBase
         /// Puts the view in a frameless window over the table's client area, widened by the gaps
         /// (in pixels), and starts watching the table window.
         /// </summary>
-        public HwndSource ShowHudBaseOnWindow(IntPtr tableHwnd, FrameworkElement view, int gapX, int gapY, bool activate)
+        public HwndSource ShowHudBaseOnWindow(IntPtr tableHwnd, FrameworkElement view, double gapX, double gapY, bool activate)
         {
             var area = WinApiHelper.GetClientArea(tableHwnd);
             if (area == null)
@@ -63,10 +63,10 @@ namespace HudBase
                 WindowStyle = WS_POPUP | WS_VISIBLE,
                 ExtendedWindowStyle = WS_EX_LAYERED | WS_EX_TOOLWINDOW | (activate ? 0 : WS_EX_NOACTIVATE),
                 UsesPerPixelOpacity = true,
-                PositionX = (int)area.Value.X.FromDpiPixelsToPixels() - gapX,
-                PositionY = (int)area.Value.Y.FromDpiPixelsToPixels() - gapY,
-                Width = (int)area.Value.Width.FromDpiPixelsToPixels() + 2 * gapX,
-                Height = (int)area.Value.Height.FromDpiPixelsToPixels() + 2 * gapY
+                PositionX = (int)(area.Value.X.FromDpiPixelsToPixels() - gapX),
+                PositionY = (int)(area.Value.Y.FromDpiPixelsToPixels() - gapY),
+                Width = (int)(area.Value.Width.FromDpiPixelsToPixels() + 2 * gapX),
+                Height = (int)(area.Value.Height.FromDpiPixelsToPixels() + 2 * gapY)
             };
             var source = new HwndSource(parameters) { RootVisual = view };
             Watch(tableHwnd);

@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using ProtoBuf;
 using ZenreVex.Common;
@@ -16,7 +17,7 @@ namespace ZenreVex.Model
         /// Identifies the item within its page, e.g. to keep a moved HUD item's offset.
         /// </summary>
         [ProtoMember(1)]
-        public int IdInPage;
+        public Guid IdInPage;
 
         [ProtoMember(2)]
         public ProtoObject Content;
@@ -54,6 +55,11 @@ namespace ZenreVex.Model
                 Height = value.Height;
             }
         }
+
+        /// <summary>
+        /// The filter the item's content shows, or null when it shows none.
+        /// </summary>
+        public int? ContentFilterId => (Content as IFilterContainer)?.FilterId ?? (Content as IMultiEntityContainer<Filter>)?.EntityId;
 
         public DisplayOptions GetOrCreateDisplayOptions()
         {
