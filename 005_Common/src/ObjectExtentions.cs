@@ -24,7 +24,8 @@ namespace Common
         }
 
         /// <summary>
-        /// Runs the action on the object and returns the object, for changes inside an expression.
+        /// Runs the action on the object and returns the object, so it can be changed inside an
+        /// expression.
         /// </summary>
         public static T Do<T>(this T obj, Action<T> action)
         {

@@ -9,6 +9,12 @@ namespace ZenreVex.DataView
     /// </summary>
     public class PreflopActionFacingViewModel
     {
+        public PreflopActionFacingViewModel(PreflopActionFacing action, bool isSelected)
+        {
+            Action = action;
+            IsSelected = isSelected;
+        }
+
         public PreflopActionFacing Action { get; set; }
         public bool IsSelected { get; set; }
         public int GridRow { get; set; }

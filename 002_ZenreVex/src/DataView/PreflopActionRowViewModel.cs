@@ -4,6 +4,12 @@ namespace ZenreVex.DataView
 {
     public class PreflopActionRowViewModel
     {
+        public PreflopActionRowViewModel(PreflopActionRows row, bool isSelected)
+        {
+            Row = row;
+            IsSelected = isSelected;
+        }
+
         public PreflopActionRows Row { get; set; }
         public int GridRow { get; set; }
         public int GridColumn { get; set; }
