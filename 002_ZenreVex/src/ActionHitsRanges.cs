@@ -12,7 +12,7 @@ namespace ZenreVex
     /// Decides the statistic ranges a filter's action asks of the acting player, from the players'
     /// statistics of the hand's game type.
     /// </summary>
-    public class ActionHitsRanges
+    public class ActionHitsRanges : IActionHitsStatRanges
     {
         private readonly PsdCache psdCache;
 
