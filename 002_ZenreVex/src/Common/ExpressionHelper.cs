@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using NCalc;
+using ZenreVex.Common.Expression;
 using ZenreVex.DataModel;
 using ZenreVex.Model;
 
@@ -23,7 +25,7 @@ namespace ZenreVex.Common
         /// </summary>
         public static object TestEvaluate(StatisticalExpression expression)
         {
-            var ncalc = new Expression(WithParameters(expression), EvaluateOptions.NoCache);
+            var ncalc = new NCalc.Expression(WithParameters(expression), EvaluateOptions.NoCache);
             foreach (var id in expression.FiltersIds)
                 ncalc.Parameters[ParameterName(id)] = TestFilterValue;
 
@@ -31,31 +33,28 @@ namespace ZenreVex.Common
         }
 
         /// <summary>
-        /// Evaluates the expression with each filter at its value (percent) in the statistics;
-        /// a filter without opportunities there is NaN. Throws when NCalc cannot parse or evaluate
-        /// it.
+        /// The expression's value for a player's statistics of one game type (FilterValues). Throws
+        /// when it does not parse or a filter in it has no value.
         /// </summary>
-        public static object Evaluate(StatisticalExpression expression, GameTypeStatData gameTypeStatData)
+        public static object Evaluate(StatisticalExpression expression, GameTypeStatData data)
         {
-            var ncalc = new Expression(WithParameters(expression), EvaluateOptions.NoCache);
-            foreach (var id in expression.FiltersIds)
-                ncalc.Parameters[ParameterName(id)] = gameTypeStatData?.GetStatData(id)?.StatValueDouble() ?? double.NaN;
+            var ncalc = new NCalc.Expression(WithParameters(expression), EvaluateOptions.NoCache);
+            foreach (KeyValuePair<int, double> value in FilterValues.Get(expression.FiltersIds, data))
+                ncalc.Parameters[ParameterName(value.Key)] = value.Value;
 
             return ncalc.Evaluate();
         }
 
         /// <summary>
-        /// As Evaluate, but null for no expression, no statistics or an expression that cannot
-        /// be evaluated.
+        /// As Evaluate, but null when there is no expression or it cannot be evaluated.
         /// </summary>
-        public static object TryEvaluate(StatisticalExpression expression, GameTypeStatData gameTypeStatData)
+        public static object TryEvaluate(StatisticalExpression expression, GameTypeStatData data)
         {
-            if (expression == null || gameTypeStatData == null || string.IsNullOrWhiteSpace(expression.Value))
+            if (expression?.Value == null)
                 return null;
-
             try
             {
-                return Evaluate(expression, gameTypeStatData);
+                return Evaluate(expression, data);
             }
             catch (Exception)
             {
