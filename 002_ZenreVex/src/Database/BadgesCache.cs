@@ -23,6 +23,10 @@ namespace ZenreVex.Database
 
 		public BadgesCache() : base(new BadgesLoader())
 		{
+			Workflow.EventAggregator.GetEvent<MultiEntityDeleted<Badge>>().Subscribe(OnEntityRemoved, true);
+			Workflow.EventAggregator.GetEvent<MultiEntityCreated<Badge>>().Subscribe(OnEntityAdded, true);
+			Workflow.EventAggregator.GetEvent<MultiEntitySaved<Badge>>().Subscribe(OnEntityEdited, true);
+			Workflow.EventAggregator.GetEvent<Import.ManualImportStarted>().Subscribe(OnImportStarted, true);
 		}
 
 		static BadgesCache()
