@@ -24,7 +24,12 @@ namespace ZenreVex.Tests
         public void PokerStars_CashHand() => AssertCashHand(Process(PokerStarsCash()), Rooms.PokerStars, Currencies.Dollar);
 
         [Fact]
-        public void Pacific_CashHand() => AssertCashHand(Process(PacificCash()), Rooms.Pacific, Currencies.Dollar);
+        public void Pacific_CashHand()
+        {
+            var hand = Process(PacificCash());
+            AssertCashHand(hand, Rooms.Pacific, Currencies.Dollar);
+            Assert.Equal(300000001, hand.GameNumber);
+        }
 
         [Fact]
         public void Wpn_CashHand() => AssertCashHand(Process(WpnCash()), Rooms.WinningPokerNetwork, Currencies.Dollar);

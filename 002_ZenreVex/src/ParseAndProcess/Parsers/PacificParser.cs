@@ -51,7 +51,7 @@ namespace ZenreVex.ParseAndProcess.Parsers
                     continue;
 
                 if (line.StartsWith("#Game No", StringComparison.Ordinal) || Markers.Any(line.Contains))
-                    result.GameNumber = HhReadHelper.ReadLong(line) ?? result.GameNumber;
+                    result.GameNumber = HhReadHelper.ReadLong(line, line.IndexOf("Game", StringComparison.Ordinal)) ?? result.GameNumber;
                 else if (line.Contains(" Blinds ") && line.Contains(" - *** "))
                 {
                     blindsLine = line;
