@@ -65,19 +65,20 @@ namespace ZenreVex
 
         /// <summary>
         /// Saves the entity through the repository of its type, or straight to its file when the
-        /// program has none.
+        /// program has none; returns the entity.
         /// </summary>
-        public static void SaveEntity<T>(this T entity) where T : MultiEntity
+        public static T SaveEntity<T>(this T entity) where T : MultiEntity
         {
             var repository = Workflow.Get<Repository<T>>();
             if (repository != null)
             {
                 repository.SaveObject(entity);
-                return;
+                return entity;
             }
 
             new Repository<T>(new SaveLoadObjectProto(), PathsProvider.GetAbsoluteDir(entity.GetType()), PathsProvider.GetExtension(entity.GetType()), PathsProvider.BinDirectory)
                 .SaveObject(entity);
+            return entity;
         }
 
         /// <summary>

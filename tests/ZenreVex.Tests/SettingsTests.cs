@@ -3,13 +3,19 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using Common;
 using ProtoBuf;
 using Xunit;
 using ZenreVex.Common;
 using ZenreVex.Config;
+using ZenreVex.Database;
+using ZenreVex.DataModel;
 using ZenreVex.DataView;
 using ZenreVex.Model;
+using ZenreVex.Poker;
+using ZenreVex.RangeResearch;
+using Range = ZenreVex.Common.Range;
 
 namespace ZenreVex.Tests
 {
@@ -160,6 +166,86 @@ namespace ZenreVex.Tests
             Assert.Equal(new[] { 12 }, loaded.TurnGroups);
             Assert.Empty(loaded.RiverGroups);
             Assert.Equal(2, vm.AvailableGroups.Items.Count);
+        }
+    }
+
+    /// <summary>
+    /// Range research over the players of a PostgreSQL database of the test's own (ConfigDbServer's
+    /// server), dropped after.
+    /// </summary>
+    [Collection(nameof(SettingsTests))]
+    public class RangeResearchTests : IDisposable
+    {
+        private readonly ServerConnection server = ConfigDbServer.I.ServerConnection;
+        private readonly string databaseName = $"zenrevex_test_range_{Guid.NewGuid():N}".Substring(0, 40);
+        private readonly IConnectionProvider previousConnection = ConnectionProvider.IConnectionProvider;
+
+        public RangeResearchTests()
+        {
+            DatabaseService.CreateDatabase(server, databaseName);
+            ConnectionProvider.IConnectionProvider = new Connection(server, databaseName);
+            DatabaseService.UpdateDatabase();
+        }
+
+        public void Dispose()
+        {
+            ConnectionProvider.IConnectionProvider = previousConnection;
+            PgDatabaseHelper.DropDatabase(server, databaseName);
+        }
+
+        private sealed class Connection : IConnectionProvider
+        {
+            public Connection(ServerConnection serverConnection, string name)
+            {
+                ServerConnection = serverConnection;
+                DatabaseName = name;
+            }
+
+            public ServerConnection ServerConnection { get; }
+            public string DatabaseName { get; }
+        }
+
+        /// <summary>
+        /// A player of the players table (VPIP 10 of 20 hands is 50 %) with his statistics of game
+        /// type 1: filter 7 hit cases of hands.
+        /// </summary>
+        private static void AddPlayer(PsdCache statistics, InsertPlayersCash players, string nickname, int vpipCases, int hands, int cases)
+        {
+            var player = new Player { Room = Rooms.PokerStars, Nickname = nickname, BaseStats = new BaseStats { Hands = hands, VpipCases = vpipCases, VpipOpps = 20, PfrCases = 1, LimpOpps = 20 } };
+            players.Add(player);
+            GameTypeStatData data = statistics.GetItem(player.NicknameRoom).GetGameTypeDateOrCreate(1);
+            data.HandsCount = hands;
+            data.FiltersData[7] = new StatData { Cases = cases, Opportunities = hands };
+        }
+
+        [Fact]
+        public void RangeReport_BuiltOverThePlayersOfTheDatabase_IsKeptInTheReportsTableAndLoadsBack()
+        {
+            var statistics = new PsdCache();
+            var players = new InsertPlayersCash();
+            AddPlayer(statistics, players, "loose", 12, 300, 30);
+            AddPlayer(statistics, players, "looser", 16, 200, 50);
+            AddPlayer(statistics, players, "tight", 3, 900, 10);
+            players.Execute();
+            statistics.FlushAllItems();
+            Workflow.RegisterInstance<IRegHelper>(new RegHelper_EveryoneFish());
+            new RangeResearchModule().Init();
+            var db = Workflow.Get<IRangeResearchDbService>();
+
+            var report = new RangeReport { Id = 5, Name = "Loose", IsFish = true, BaseStatsRange = new BaseStatsRange { VpipRange = new Range(40, 100) }, Expression = new StatisticalExpression() };
+            var observer = new RangeReportBuildObserver(3);
+            var result = new RangeReportResult { Data = new RangeReportBuilder(observer).BuildReportAsync(report, CancellationToken.None).Result };
+            result.Header = new RangeReportResultHeader(report, result.Data.PlayersFound, observer.PlayersProcessedWhileFinding, observer.LoadedPlayers);
+            db.SaveReport(result);
+
+            Assert.True(db.HasData(5));
+            Assert.Equal((2, 3, 2), (db.GetReportHeader(5).PlayersFound, db.GetReportHeader(5).PlayersProcessed, db.GetReportHeader(5).PlayersLoaded));
+            var loaded = db.GetReportData(5, 1, null);
+            Assert.Equal(new[] { "loose", "looser" }, loaded.FoundPlayers.Select(x => x.Nickname).OrderBy(x => x));
+            Assert.Equal((500, 80), (loaded.Data.HandsCount, loaded.Data.FiltersData[7].Cases));
+
+            db.DeleteReport(5);
+            Assert.False(db.HasData(5));
         }
     }
 

@@ -45,6 +45,14 @@ namespace ZenreVex.Config
         public GameTypeOption GetGameType(int id) => GameTypes.FirstOrDefault(x => x.Id == id);
 
         /// <summary>
+        /// The popup profile set for the game type; 0 when no game type option is that game type.
+        /// </summary>
+        public int GetPopupProfileId(GameType gameType)
+        {
+            return GameTypes.FirstOrDefault(x => Equals(x.GameType, gameType))?.PopupProfileId ?? 0;
+        }
+
+        /// <summary>
         /// The first game type the hand belongs to; FirstGameType when it belongs to none, so
         /// every hand has one.
         /// </summary>

@@ -43,6 +43,15 @@ namespace ZenreVex.Database
                 return players.GetValue(nickname.ToNicknameRoom(room));
         }
 
+        /// <summary>
+        /// Every player read.
+        /// </summary>
+        public List<NicknameRoom> GetPlayers()
+        {
+            lock (players)
+                return new List<NicknameRoom>(players.Keys);
+        }
+
         private void Load()
         {
             var loaded = "SELECT room_id, nickname, vpip_cases, pfr_cases, vpip_opps, limp_cases, limp_opps, hands FROM players"
