@@ -1,5 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
+using ZenreVex.Database;
+using ZenreVex.DataView.HandList;
+using ZenreVex.Model;
+using ZenreVex.ParseAndProcess;
 
 namespace ZenreVex.DataModel
 {
@@ -20,6 +24,28 @@ namespace ZenreVex.DataModel
         public PostflopCellDataProxy GetCellDataProxy(int groupId)
         {
             return Cells.TryGetValue(groupId, out var cell) ? cell : null;
+        }
+
+        /// <summary>
+        /// Every hand of the diagram with the group it hit, group by group.
+        /// </summary>
+        public IEnumerable<HandGrouped> GetAllHandsGrouped()
+        {
+            return GetHandsGrouped(int.MaxValue);
+        }
+
+        /// <summary>
+        /// The first hands of each group (the newest when the proxy is sorted), at most
+        /// handsPerGroup of them, with their group.
+        /// </summary>
+        public IEnumerable<HandGrouped> GetHandsGrouped(int handsPerGroup)
+        {
+            foreach (PostflopCellDataProxy cell in Cells.Values)
+            {
+                FilterGroup group = cell.GroupId.GetEntity<FilterGroup>();
+                foreach (Hand hand in cell.ListHitedHandsIds.Take(handsPerGroup).ToHandsFromDatabase(true, false))
+                    yield return new HandGrouped { Hand = hand, Group = group };
+            }
         }
     }
 }

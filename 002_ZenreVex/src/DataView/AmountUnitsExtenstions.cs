@@ -1,3 +1,5 @@
+using System;
+using System.Globalization;
 using ZenreVex.DataModel;
 
 namespace ZenreVex.DataView
@@ -17,6 +19,16 @@ namespace ZenreVex.DataView
                 default:
                     return null;
             }
+        }
+
+        /// <summary>
+        /// The amount with the currency sign before it and the minus before the sign, e.g.
+        /// -12.5 and "$" give "-$12.5".
+        /// </summary>
+        public static string GetTitle(this double amount, string currencyAbbreviation)
+        {
+            string number = Math.Abs(amount).ToString(CultureInfo.InvariantCulture);
+            return amount < 0 ? "-" + currencyAbbreviation + number : currencyAbbreviation + number;
         }
     }
 }

@@ -35,6 +35,35 @@ namespace ZenreVex.DataView
 		public                         FrameworkElement _markedHandLabel;
 		private                        Grid             bottomGrid;
 
+		/// <summary>
+		/// Draws the hand at once. With hasMenu the view gets the mark / unmark / copy menu and can
+		/// be dragged (into a note); the config preview shows a hand without them. The date is shown
+		/// in the main popup's hand lists.
+		/// </summary>
+		public HandView(Hand hand, string playerName, FilterGroup filterGroup = null, ConfigHandView configHandView = null, bool hasMenu = true, bool isMainPopUp = true)
+		{
+			this.hand = hand;
+			this.playerName = playerName;
+			filterGroupAbbr = filterGroup?.Abbreviation;
+			this.configHandView = configHandView;
+			this.isMainPopUp = isMainPopUp;
+			actionStackPanel = new StackPanel { Orientation = Orientation.Horizontal };
+			this.AddColumns(3);
+
+			if (hasMenu)
+			{
+				_isMarked = markedHandsProvider.IsHandMarked(hand);
+				BuildMenu(hand);
+				PreviewMouseMove += (s, e) =>
+				{
+					if (e.LeftButton == System.Windows.Input.MouseButtonState.Pressed)
+						OnPreviewDragInitiated(s, e);
+				};
+			}
+
+			UpdateView();
+		}
+
 		public Hand Hand
 		{
 			get => hand;

@@ -5,10 +5,7 @@ using ZenreVex.DataModel;
 using ZenreVex.Properties;
 using Common;
 using ZenreVex.ParseAndProcess;
-using ZenreVex.DataHandHistory;
-using ZenreVex.ParseAndProcess.Tournaments;
 using Microsoft.Win32;
-using Action = Common.Action;
 
 namespace ZenreVex.DataView
 {

@@ -6,6 +6,14 @@ using System.ComponentModel;
 
 namespace ZenreVex.DataView {
     public class LastHandsDialogViewModel : ObservableObject {
+        /// <summary>
+        /// Starts from the stored showdown filter and stores each change of it.
+        /// </summary>
+        public LastHandsDialogViewModel() {
+            showdownsOnly = ConfigNotesIcon.I.ToShowOnlyWithShowdown;
+            PropertyChanged += ShowBBinCurrencyConfig_PropertyChanged;
+        }
+
         private bool showdownsOnly;
         public bool ShowdownsOnly {
             get => showdownsOnly;

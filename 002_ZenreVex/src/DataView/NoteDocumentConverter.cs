@@ -17,10 +17,15 @@ namespace ZenreVex.DataView
     public class NoteDocumentConverter : IConverter<NoteBoxData, FlowDocument>,
         IConverter<FlowDocument, NoteBoxData>
     {
-        /// <summary>
-        /// Never assigned in the shown code, so rebuilt hand views receive this field's default.
-        /// </summary>
         private readonly string _hero;
+
+        /// <summary>
+        /// Hands rebuilt from stored notes underline this player's actions.
+        /// </summary>
+        public NoteDocumentConverter(string hero)
+        {
+            _hero = hero;
+        }
 
         public FlowDocument Convert(NoteBoxData data)
         {

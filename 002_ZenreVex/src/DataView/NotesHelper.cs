@@ -92,6 +92,14 @@ namespace ZenreVex.DataView
         private readonly StatisticsViewContext context;
         private readonly double minWidth;
 
+        public NotesContainerViewLogical(NotesContainer notesContainer, StatisticsViewData playerData, StatisticsViewContext context, double minWidth)
+        {
+            this.notesContainer = notesContainer;
+            this.playerData = playerData;
+            this.context = context;
+            this.minWidth = minWidth;
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override FrameworkElement GetRootView()
         {
@@ -116,6 +124,26 @@ namespace ZenreVex.DataView
         private readonly StatisticsViewData statisticsViewData;
         private bool markerAddedToPanel = false;
         private Rectangle marker;
+
+        /// <summary>
+        /// The marker goes into the owner's grid when the owner is loaded (if the statistic has
+        /// notes) and follows the notes saved on this statistic of the player.
+        /// </summary>
+        public StatNoteMarkerVisibilityController(FrameworkElement ownerOfMarker, StatisticsViewData statisticsViewData, int filterId,
+            int markerRow, int markerColumn, int markerColumnSpan, int markerRowSpan)
+        {
+            this.ownerOfMarker = ownerOfMarker;
+            this.statisticsViewData = statisticsViewData;
+            this.filterId = filterId;
+            this.markerRow = markerRow;
+            this.markerColumn = markerColumn;
+            this.markerColumnSpan = markerColumnSpan;
+            this.markerRowSpan = markerRowSpan;
+            nicknameRoom = statisticsViewData.Player;
+
+            ownerOfMarker.Loaded += FrameworkElement_OnLoaded;
+            Workflow.EventAggregator.GetEvent<NotesOnStatSaved>().Subscribe(NotesManagerOnNotesSaved);
+        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static StatNoteMarkerVisibilityController GetStatNoteMarkerVisibilityController(DependencyObject obj)

@@ -28,6 +28,14 @@ namespace ZenreVex.DataView
         private readonly int filterId;
         public List<int> ShownHandsIds;
 
+        /// <summary>
+        /// An empty list; hands come in through AddHand and InsertHand.
+        /// </summary>
+        public HandListView()
+        {
+            ShownHandsIds = new List<int>();
+        }
+
         public HandListView(IEnumerable<ParseAndProcess.Hand> hands, string heroname, FilterGroup filterGroup,
             IEnumerable<NoteGroup> noteGroupsForNotes = null, int filterId = 0)
         {

@@ -28,6 +28,20 @@ namespace ZenreVex.DataView
         /// </summary>
         private const int HandsLoadLimit = 50;
 
+        /// <summary>
+        /// The notes of the player on the statistic of filterId, in a list that pins its window
+        /// when clicked.
+        /// </summary>
+        public StatNotesDialogView(StatisticsViewData viewData, StatisticsViewContext statisticsViewContext, int filterId)
+        {
+            this.viewData = viewData;
+            _statisticsViewContext = statisticsViewContext;
+            _filterId = filterId;
+            StatNotesList = new StatNotesListView(viewData.Player, filterId,
+                viewData.PlayerNotes?.Notes.Where(x => x.FilterId == filterId) ?? Enumerable.Empty<Note>());
+            StatNotesList.PreviewMouseDown += OnStatNotesListMouseDown;
+        }
+
         public static readonly DependencyProperty StatNotesListProperty = DependencyProperty.Register(
             "StatNotesList", typeof(StatNotesListView), typeof(StatNotesDialogView), new PropertyMetadata(default(StatNotesListView), null));
 

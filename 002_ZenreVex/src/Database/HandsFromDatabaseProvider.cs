@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Common;
 using Npgsql;
 using ZenreVex.ParseAndProcess;
@@ -6,7 +8,7 @@ using ZenreVex.Poker;
 namespace ZenreVex.Database
 {
     /// <summary>
-    /// Reads one stored hand history by its id and turns it back into a hand.
+    /// Reads stored hand histories by their ids and turns them back into hands.
     /// </summary>
     public static class HandsFromDatabaseProvider
     {
@@ -32,7 +34,34 @@ namespace ZenreVex.Database
                 }
             }
 
-            return Hand.FromHandHistory(hh, null, null, (Rooms)roomId);
+            return Hand.FromDatabaseHh(handId, (Rooms)roomId, hh);
+        }
+
+        /// <summary>
+        /// The stored hands of these ids, read in one query; ids without a readable hand are left
+        /// out. The hands keep the order of the ids unless newestFirst sorts them by date.
+        /// </summary>
+        public static List<Hand> ToHandsFromDatabase(this IEnumerable<int> handsIds, bool distinct, bool newestFirst)
+        {
+            int[] ids = (distinct ? handsIds.Distinct() : handsIds).ToArray();
+            var hands = new Dictionary<int, Hand>();
+
+            using (NpgsqlConnection conn = ConnectionProvider.Open())
+            using (var cmd = new NpgsqlCommand("SELECT hh_id, room_id, hh FROM handhistory WHERE hh_id = ANY(@ids)", conn))
+            {
+                cmd.Parameters.AddWithValue("ids", ids);
+                using (NpgsqlDataReader dr = cmd.ExecuteReader())
+                {
+                    while (dr.Read())
+                    {
+                        int id = dr.GetInt32(0);
+                        hands[id] = Hand.FromDatabaseHh(id, (Rooms)dr.GetInt32(1), dr.GetString(2));
+                    }
+                }
+            }
+
+            List<Hand> result = ids.Select(x => hands.GetValueOrDefault(x)).Where(x => x != null).ToList();
+            return newestFirst ? result.OrderByDescending(x => x.DatePlayed).ToList() : result;
         }
     }
 }

@@ -14,7 +14,13 @@ namespace ZenreVex.Poker
         Call,
         Raise,
         Check,
-        Bet
+        Bet,
+
+        /// <summary>
+        /// A blind or ante post. The parsers keep posts out of the actions (PostBlind, ReadAnte), so
+        /// hand views that leave posts out find none.
+        /// </summary>
+        Post
     }
 
     /// <summary>

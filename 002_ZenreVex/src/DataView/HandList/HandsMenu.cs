@@ -16,10 +16,9 @@ namespace ZenreVex.DataView.HandList
         public event Action<HandView> HandViewAdded;
 
         /// <summary>
-        /// Game numbers already shown in the popup, so reopening it never adds the same hand twice;
-        /// this list must be assigned before the popup is first opened.
+        /// Game numbers already shown in the popup, so reopening it never adds the same hand twice.
         /// </summary>
-        public List<long> _addedHandsToPopup;
+        public List<long> _addedHandsToPopup = new List<long>();
 
         #region Fields
 
