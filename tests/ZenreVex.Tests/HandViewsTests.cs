@@ -18,6 +18,16 @@ namespace ZenreVex.Tests
     /// Hand views and lists, notes with hands and the players list, against a PostgreSQL database
     /// of the test's own where hands are read back.
     /// </summary>
+    internal static class HandReading
+    {
+        /// <summary>
+        /// Hand keeps the IRegHelper registered when it is first used and reads hands without one
+        /// (those from the database) with it: one is registered before any test runs.
+        /// </summary>
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void RegisterRegHelper() => ZenreVex.Common.Workflow.RegisterInstance<IRegHelper>(new RegHelper_EveryoneFish());
+    }
+
     [Collection(nameof(ImportTests))]
     public class HandViewsTests
     {
@@ -35,16 +45,16 @@ namespace ZenreVex.Tests
             string databaseName = $"zenrevex_test_hands_{Guid.NewGuid():N}".Substring(0, 40);
             string configDirectory = Path.Combine(Path.GetTempPath(), "zv_notesicon_" + Guid.NewGuid().ToString("N"));
             IConnectionProvider previous = ConnectionProvider.IConnectionProvider;
+            PsdCache previousCache = ZenreVex.Common.Workflow.Get<PsdCache>();
             string previousConfigDirectory = SingleFileObject<ConfigNotesIcon>.Directory;
             DatabaseService.CreateDatabase(server, databaseName);
             try
             {
                 ConnectionProvider.IConnectionProvider = new Connection(server, databaseName);
                 SingleFileObject<ConfigNotesIcon>.Directory = configDirectory;
-                ZenreVex.Common.Workflow.RegisterInstance<IRegHelper>(new RegHelper_EveryoneFish());
+                var cache = ZenreVex.Common.Workflow.RegisterInstance(new PsdCache());
 
                 var hands = new[] { MakeHand(300000000001, 1, false), MakeHand(300000000002, 3, true), MakeHand(300000000003, 2, false) };
-                var cache = new PsdCache();
                 PlayersStatisticsData psd = cache.GetItem(Ann);
                 foreach (Hand hand in hands)
                 {
@@ -70,6 +80,7 @@ namespace ZenreVex.Tests
             finally
             {
                 ConnectionProvider.IConnectionProvider = previous;
+                ZenreVex.Common.Workflow.RegisterInstance(previousCache);
                 SingleFileObject<ConfigNotesIcon>.Directory = previousConfigDirectory;
                 PgDatabaseHelper.DropDatabase(server, databaseName);
                 if (Directory.Exists(configDirectory))
