@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using Common;
 using ZenreVex.Model;
@@ -24,11 +25,32 @@ namespace ZenreVex.Config
             new GameTypeOption { Id = 2, GameType = new GameType { IsTourney = true } }
         };
 
+        /// <summary>
+        /// Game types the user switched a HUD to, the last one first.
+        /// </summary>
+        [ProtoMember(2, OverwriteList = true)]
+        public ObservableCollection<GameTypeOption> PreviousGameTypesInHud = new ObservableCollection<GameTypeOption>();
+
+        /// <summary>
+        /// Set when the user picked a profile for a game type on a table, so the profiles of the
+        /// game types are to be reviewed.
+        /// </summary>
+        [ProtoMember(3)]
+        public bool RequiresProfilesDialog;
+
         public static ConfigGameTypes I => _i ?? (_i = new ConfigGameTypes().Load());
 
         public GameTypeOption FirstGameType => GameTypes.FirstOrDefault();
 
         public GameTypeOption GetGameType(int id) => GameTypes.FirstOrDefault(x => x.Id == id);
+
+        /// <summary>
+        /// The popup profile set for the game type; 0 when no game type option is that game type.
+        /// </summary>
+        public int GetPopupProfileId(GameType gameType)
+        {
+            return GameTypes.FirstOrDefault(x => Equals(x.GameType, gameType))?.PopupProfileId ?? 0;
+        }
 
         /// <summary>
         /// The first game type the hand belongs to; FirstGameType when it belongs to none, so
