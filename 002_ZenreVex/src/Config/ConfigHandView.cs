@@ -13,6 +13,7 @@ namespace ZenreVex.Config
     [Serializable]
     [ProtoContract]
     [Config]
+    [ViewModel(typeof(ConfigHandViewViewModel))]
     public class ConfigHandView : SingleFileObject<ConfigHandView>
     {
         private static ConfigHandView _i;

@@ -509,6 +509,7 @@ namespace ZenreVex.Config
         #region Constructors
         public ConfigHandViewViewModel()
         {
+            PropertyChanged += Hand_PropertyChanged;
         }
         #endregion //Constructors
 
