@@ -198,4 +198,33 @@ namespace ZenreVex.Tests
             }
         }
     }
+
+    [Collection(nameof(ImportTests))]
+    public class PopupsDatabaseTests
+    {
+        /// <summary>
+        /// The preflop chart of a filter's statistic holds each built hand in the cell of the
+        /// player's cards, as a raise or a call as he played it: Ann's shown queens opening,
+        /// Hero's ace-king calling her.
+        /// </summary>
+        [Fact]
+        public void PreflopChart_HasEachBuiltHandInTheCellOfThePlayersCards()
+        {
+            using (new HudDatabaseTests.TestDatabase())
+            {
+                HudDatabaseTests.ImportAndBuild(HudDatabaseTests.Cash(200000000401));
+                PreflopDiagramDataProxy Chart(string player, Filter filter) => PsdCache.LoadFromDatabase(player.ToNicknameRoom(Rooms.PokerStars))
+                    .GetGameTypeDataFull(1).GetStatData(filter.Id).GetPreflopDiagramData().GetDataProxy(false, 0, true, null);
+
+                PreflopDiagramDataProxy ann = Chart("Ann", HudDatabaseTests.OpenRaise);
+                Assert.Equal(new byte[] { 28 }, ann.RaiseHands.Keys);
+                Assert.Empty(ann.CallHands);
+
+                PreflopDiagramDataProxy hero = Chart("Hero", HudDatabaseTests.CallVsRaise);
+                Assert.Equal(new byte[] { 13 }, hero.CallHands.Keys);
+                Assert.Single(hero.GetHands(false, 13));
+                Assert.Empty(hero.GetHands(true, 13));
+            }
+        }
+    }
 }

@@ -6,7 +6,6 @@ using ZenreVex.Config;
 using ZenreVex.DataModel;
 using ZenreVex.Hud;
 using ZenreVex.Model;
-using ZenreVex.Presentation.ViewModel;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
@@ -26,6 +25,29 @@ namespace ZenreVex.DataView
         private readonly StatisticsViewContext context;
         private double? value;
         private ExpressionStat expressionStat;
+
+        /// <summary>
+        /// Evaluated at once; evaluated again when the player's statistics the expression uses
+        /// change, and re-coloured when those of the colour dependency change.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public ExpressionStatCellContentViewLogical(StatCellContent<ExpressionStat> sourceStatCell, StatisticsViewData viewData, StatisticsViewContext context)
+        {
+            this.sourceStatCell = sourceStatCell;
+            this.viewData = viewData;
+            this.context = context;
+            HorizontalAlignment = sourceStatCell.HorizontalAlignment;
+            VerticalAlignment = sourceStatCell.VerticalAlignment;
+            Update();
+
+            context.ExpressionEventAggregator?.Subscribe(sourceStatCell.EntityId, viewData.Player, viewData.GameTypeOption?.GameType, () =>
+            {
+                Update();
+                RequiresUpdate = true;
+            });
+            if (sourceStatCell.ColorRangesDependancyId != 0)
+                context.FilterStatDataEventAggregator?.Subscribe(sourceStatCell.ColorRangesDependancyId, viewData.Player, viewData.GameTypeOption?.GameType, OnColoraDependancyFilterDataChanged);
+        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void OnColoraDependancyFilterDataChanged()

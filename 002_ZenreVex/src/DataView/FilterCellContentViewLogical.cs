@@ -45,6 +45,27 @@ namespace ZenreVex.DataView
         private double _vsHeroOpacity = 1.0;
         private bool _isLocked = false;
 
+        /// <summary>
+        /// The cell's place in its stats table (where a note mark is drawn) and its statistic;
+        /// the cell is redrawn when the player's statistics of its filter, or of the filter its
+        /// colour depends on, change.
+        /// </summary>
+        public FilterCellContentViewLogical(StatCellContent statCellContent, StatisticsViewData data, StatisticsViewContext context,
+            int column, int row, int columnSpan, int rowSpan)
+        {
+            _restrictionsCounter = row;
+            _situationsPaneRestrictionsCounter = column;
+            _villainRestrictionsCounter = columnSpan;
+            _potTypeRestrictionsCounter = rowSpan;
+            _filter = statCellContent.EntityId.GetFilter();
+
+            Update(statCellContent, data, context);
+
+            context.FilterStatDataEventAggregator?.Subscribe(statCellContent.EntityId, data.Player, data.GameTypeOption?.GameType, OnFilterDataChanged);
+            if (statCellContent.ColorRangesDependancyId != 0)
+                context.FilterStatDataEventAggregator?.Subscribe(statCellContent.ColorRangesDependancyId, data.Player, data.GameTypeOption?.GameType, OnColoraDependancyFilterDataChanged);
+        }
+
         
         public void OnColoraDependancyFilterDataChanged()
         {
@@ -177,7 +198,7 @@ namespace ZenreVex.DataView
                     _restrictionsCounter,
                     _situationsPaneRestrictionsCounter,
                     _villainRestrictionsCounter,
-                    _villainRestrictionsCounter));
+                    _potTypeRestrictionsCounter));
 
             if (SubstituteByVsHero)
             {

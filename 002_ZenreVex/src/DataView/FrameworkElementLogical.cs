@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
@@ -11,6 +12,7 @@ using ZenreVex.Config;
 using ZenreVex.Database;
 using ZenreVex.DataModel;
 using ZenreVex.Model;
+using ZenreVex.Poker;
 
 #pragma warning disable 649
 
@@ -48,6 +50,18 @@ namespace ZenreVex.DataView
 		/// Hands Ids of the newly added hands.
 		/// </summary>
 		private readonly List<int> newlyAddedHandsIds;
+
+		/// <summary>
+		/// Shows the hands of the statistic's diagrams at most handsViewSize large; the list gets
+		/// the new hands when the player's statistics of the shown filter change.
+		/// </summary>
+		public HandsContainerViewLogical(StatisticsViewData statisticsViewData, StatisticsViewContext statisticsContext, System.Windows.Size handsViewSize)
+		{
+			this.statisticsViewData = statisticsViewData;
+			this.statisticsContext = statisticsContext;
+			this.handsViewSize = handsViewSize;
+			this.newlyAddedHandsIds = new List<int>();
+		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)] // Do not remove, it's important
 		public void OnFilterStatDataChanged() // Do not remove, it's important
@@ -155,7 +169,7 @@ namespace ZenreVex.DataView
 								.HandsIds.Select(x => x.HandId).Distinct()
 								.ToHandsFromDatabase(true, true)
 								.Select(hand => new HandViewData(hand, this.statisticsViewData.Nickname,
-									this.statisticsViewData.StatData.PostflopDiagramData.HandsIds.First(x => x.HandId == hand.IdInDatabase).FilterGroupId.GetFilterGroupLongId().GetEntity<FilterGroup>())),
+									this.statisticsViewData.StatData.PostflopDiagramData.HandsIds.First(x => x.HandId == hand.IdInDatabase).FilterGroupId.GetEntity<FilterGroup>())),
 							this.statisticsContext.NoteGroups, 0);
 				}
 			}
@@ -257,6 +271,19 @@ namespace ZenreVex.DataView
 		/// Is this badge should be displayed.
 		/// </summary>
 		public bool IsVisible;
+
+		/// <summary>
+		/// Visible while the badge is active for the player in the game type; the badge events of
+		/// the view context switch it on and off.
+		/// </summary>
+		public BadgeCellContentViewLogical(BadgeCellContent cellBadge, NicknameRoom player, GameTypeOption gameType, StatisticsViewContext context, StatisticsViewData data)
+		{
+			this.cellBadge = cellBadge;
+			int badgeId = cellBadge.Badge?.Id ?? 0;
+			this.IsVisible = gameType != null && badgesDatabaseCache != null && badgesDatabaseCache.IsBadgeActive(badgeId, player, gameType.Id);
+			context.BadgeActivatedEventAggregator?.Subscribe(badgeId, player, gameType?.GameType, OnBadgeActivated);
+			context.BadgeDeactivatedEventAggregator?.Subscribe(badgeId, player, gameType?.GameType, OnBadgeDeactivated);
+		}
 		
 		[MethodImpl(MethodImplOptions.NoInlining)] // Do not remove, it's important
 		public void OnBadgeDeactivated() // Do not remove, it's important

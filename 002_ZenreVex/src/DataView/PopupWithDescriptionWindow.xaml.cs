@@ -2,6 +2,7 @@ using ZenreVex.Common;
 using ZenreVex.Config;
 
 using System.Windows;
+using Common;
 
 namespace ZenreVex.DataView {
     public partial class PopupWithDescriptionWindow : Window {
@@ -14,6 +15,17 @@ namespace ZenreVex.DataView {
         public bool IsDescriptionVisible {
             get => (bool)GetValue(IsDescriptionVisibleProperty);
             set => SetValue(IsDescriptionVisibleProperty, value);
+        }
+
+        /// <summary>
+        /// The popup view beside the filter's description, shown as it was last left.
+        /// </summary>
+        public PopupWithDescriptionWindow(FrameworkElement popupView, FrameworkElement descriptionView) {
+            InitializeComponent();
+            PopupViewBorder.Child = popupView;
+            DescriptionViewBorder.Child = descriptionView;
+            IsDescriptionVisible = ConfigPopupsOnStats.I.IsDescriptionVisible;
+            this.SetToOpenNearMouseToFitMonitor(5, 5);
         }
 
         /// <summary>

@@ -15,6 +15,45 @@ namespace ZenreVex.DataView
   public class PostflopStatPopupView : StatPopupView
   {
     private readonly int MAX_HANDS_COUNT;
+
+    /// <summary>
+    /// The statistic of a postflop filter: the bar of its hand groups, the action profit of each
+    /// group, the statistic by bet sizing and by board, and the hands by group.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public PostflopStatPopupView(int filterId, StatisticsViewData data, StatisticsViewContext context) : base(filterId, data, context)
+    {
+      MAX_HANDS_COUNT = 100;
+      if (Filter == null || Data.StatData == null)
+        return;
+
+      AddChild(GetPostflopProgressBarView(true)).WithMargin(0.0, 8.0, 0.0, 0.0);
+
+      var postflopGroups = Filter.GetPostflopGroupsIds().Select(x => x.GetEntity<FilterGroup>()).Where(x => x != null).ToList();
+      if (postflopGroups.Count > 0 && !Context.IsRestrictionsApllied)
+      {
+        var diagramDataProxy = Data.StatData.GetPostlopDiagramDataProxy(Filter, null, !Context.IsRangeResearchReport);
+        if (diagramDataProxy != null)
+        {
+          AddChild(GetHeaderTextBlock("Action profit")).WithMargin(0.0, 16.0, 0.0, 0.0);
+          AddActionProfitView(postflopGroups, () => diagramDataProxy, () => AddChild(new Grid().AddColumns(4, GridLength.Auto)).WithMargin(0.0, 8.0, 0.0, 0.0));
+        }
+      }
+
+      AddBetSizingStatistics();
+      AddBoardGroupStatistics();
+
+      var handsGrouped = HandListHelper.GetHandsGrouped(Data.StatData.GetPostlopDiagramDataProxy(Filter, null, !Context.IsRangeResearchReport));
+      if (handsGrouped != null)
+      {
+        var hands = handsGrouped.Take(MAX_HANDS_COUNT).Select(GetHandViewData).ToList();
+        if (hands.Count > 0)
+        {
+          AddChild(GetHeaderTextBlock("Hands")).WithMargin(0.0, 16.0, 0.0, 0.0);
+          AddChild(new HandListView(hands, Context.NoteGroups)).WithMargin(0.0, 8.0, 0.0, 0.0);
+        }
+      }
+    }
     #region Private Methods
     [MethodImpl(MethodImplOptions.NoInlining)]
     private Grid AddActionProfitView(List<FilterGroup> postflopGroups, Func<PostflopDiagramDataProxy> getDataProxy, Func<Grid> getGridFunc, int gridRow = 0)

@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Shapes;
 using Common;
-using Common.Enums;
 using ZenreVex.Common;
 using ZenreVex.Config;
 using ZenreVex.DataModel;
@@ -35,6 +34,34 @@ namespace ZenreVex.DataView
 		private List<PreflopDiagramCellRenderData> Cells;
 
 		public static BrushCache PreflopDiagramBrushCache = new BrushCache();
+
+		/// <summary>
+		/// The chart of the filter's hands at the size of the options. isSecondary draws one action
+		/// only: the filter's last action (false) or the other one (true); without it the chart is
+		/// of the filter's last action, or double when the second chart is shown here. The chart
+		/// follows the player's statistics of the filter.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public PreflopDiagramViewLogical(PreflopDiagramOptions preflopDiagramOptions, StatisticsViewData statisticsViewData, StatisticsViewContext statisticsViewContext,
+			bool isThreeBetOrMore = false, int limpCount = 0, bool[] actions = null, bool? isSecondary = null)
+		{
+			this.preflopDiagramOptions = preflopDiagramOptions;
+			this.statisticsViewData = statisticsViewData;
+			this.statisticsViewContext = statisticsViewContext;
+			this.isThreeBetOrMore = isThreeBetOrMore;
+			this.limpCount = limpCount;
+			this.actions = actions;
+			preflopDiagramSize = PreflopDiagramAllowedSizes.GetPreflopDiagramSize(preflopDiagramOptions.SizeId);
+			Cells = new List<PreflopDiagramCellRenderData>();
+
+			Filter filter = preflopDiagramOptions.FilterId.GetEntity<Filter>();
+			if (isSecondary != null && filter != null)
+				isRaise = filter.IsLastPlayersActionRaise() != isSecondary.Value;
+
+			AddCells();
+			statisticsViewContext.FilterStatDataEventAggregator?.Subscribe(preflopDiagramOptions.FilterId, statisticsViewData.Player,
+				statisticsViewData.GameTypeOption?.GameType, UpdateCells);
+		}
 
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

@@ -12,6 +12,17 @@ namespace ZenreVex.DataView
 {
 	public class PreflopStatPopupView : StatPopupView
 	{
+		/// <summary>
+		/// The statistic of a preflop filter: its value, the chart of the hands and the bet
+		/// sizings.
+		/// </summary>
+		public PreflopStatPopupView(int filterId, StatisticsViewData data, StatisticsViewContext context) : base(filterId, data, context)
+		{
+			AddDiagram();
+			if (Filter != null)
+				AddBetSizing();
+		}
+
 		private void AddDiagram()
 		{
 			var options = new PreflopDiagramOptions { SizeId = PreflopDiagramAllowedSizes.GetMaxSize().Id, FilterId = FilterId };

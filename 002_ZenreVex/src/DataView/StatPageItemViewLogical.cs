@@ -11,6 +11,7 @@ using ZenreVex.DataModel;
 using ZenreVex.Hud;
 using ZenreVex.Model;
 using ZenreVex.Poker;
+using Microsoft.Practices.Prism.Events;
 
 namespace ZenreVex.DataView
 {
@@ -28,6 +29,60 @@ namespace ZenreVex.DataView
 		public HudDeltaParams HudDeltaParams { get; set; }
 		public int SeatNmbInHud { get; set; }
 		public NicknameRoom Player { get; set; }
+
+		/// <summary>
+		/// An item of a popup page, placed at its position on the page.
+		/// </summary>
+		public StatPageItemViewLogical(StatPageItem statPageItem, StatisticsViewData data, StatisticsViewContext context)
+		{
+			this.context = context;
+			StatPageItem = statPageItem;
+			Data = data;
+			Player = data.Player;
+			Margin = new Thickness(statPageItem.X, statPageItem.Y, 0, 0);
+			if (statPageItem.Border != null)
+			{
+				BorderBrush = statPageItem.Border.Brush;
+				BorderThickness = statPageItem.Border.BorderThickness;
+			}
+
+			AddLogicalChild(GetContentLogicalView(statPageItem, data, context));
+		}
+
+		/// <summary>
+		/// An item of a HUD; it follows the moves of the same item at other tables.
+		/// </summary>
+		public StatPageItemViewLogical(StatPageItem statPageItem, StatisticsViewData data, StatisticsViewContext context, HudDeltaParams hudDeltaParams)
+			: this(statPageItem, data, context)
+		{
+			HudDeltaParams = hudDeltaParams;
+			SeatNmbInHud = hudDeltaParams.SeatNmb;
+			Workflow.EventAggregator.GetEvent<StatPageItemMovedInHud>().Subscribe(OnStatPageItemMovedInHud, ThreadOption.UIThread);
+		}
+
+		/// <summary>
+		/// The logical of the item's content; null for content it cannot show.
+		/// </summary>
+		public static FrameworkElementLogical GetContentLogicalView(StatPageItem statPageItem, StatisticsViewData data, StatisticsViewContext context)
+		{
+			switch (statPageItem.Content)
+			{
+				case StatsTable statsTable:
+					return new StatsTableViewLogical(statsTable, data, context);
+				case PreflopDiagramOptions preflopDiagramOptions:
+					return new PreflopDiagramViewLogical(preflopDiagramOptions, data, context);
+				case NotesContainer notesContainer:
+					return new NotesContainerViewLogical(notesContainer, data, context, double.IsNaN(statPageItem.Width) ? 0 : statPageItem.Width);
+				case HandsContainer _:
+					return new HandsContainerViewLogical(data, context, new Size(
+						double.IsNaN(statPageItem.Width) || statPageItem.Width <= 0 ? double.PositiveInfinity : statPageItem.Width,
+						double.IsNaN(statPageItem.Height) || statPageItem.Height <= 0 ? double.PositiveInfinity : statPageItem.Height));
+				case Popup popup:
+					return new PopupViewLogical(popup, data, context.Clone().Do(x => x.IsInnerPopup = true));
+				default:
+					return null;
+			}
+		}
 
 		public override FrameworkElement GetRootView()
 		{

@@ -10,7 +10,6 @@ using ZenreVex.Model;
 using ZenreVex.ParseAndProcess;
 using ZenreVex.Poker;
 using ZenreVex.Common;
-using ZenreVex.Common.Expressions;
 
 namespace ZenreVex.DataView
 {

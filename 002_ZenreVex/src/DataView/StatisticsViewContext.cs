@@ -30,6 +30,11 @@ namespace ZenreVex.DataView
         public PopupProfile PopupProfile;
         public List<NoteGroup> NoteGroups;
 
+        /// <summary>
+        /// The table of a HUD (null outside the HUD).
+        /// </summary>
+        public Hud.TableHudManager TableHudManager;
+
         public PlayerDataEventAggregator FilterStatDataEventAggregator;
         public DisplayDataChangedEventAggregator DisplayDataEventAggregator;
         public PlayerDataEventAggregator BadgeActivatedEventAggregator;

@@ -98,6 +98,44 @@ namespace ZenreVex.DataView
             this.context = context;
         }
 
+        /// <summary>
+        /// The table's cells: in a HUD only those whose display options the hand and the player's
+        /// current action state hit; the others are kept to be shown when a later action hits
+        /// them.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public StatsTableViewLogical(StatsTable statsTable, StatisticsViewData data, StatisticsViewContext context) : this(data, context)
+        {
+            StatTable = statsTable;
+            ShownCells = new Dictionary<StatsTableCell, FrameworkElementLogical>();
+            NotShownCells = new List<StatsTableCell>();
+            for (int i = 0; i < statsTable.ColumnCount; i++)
+                Columns.Add(GridLength.Auto);
+            for (int i = 0; i < statsTable.RowCount; i++)
+                Rows.Add(GridLength.Auto);
+
+            var cellsToShow = new List<StatsTableCell>();
+            foreach (var cell in statsTable.Cells)
+            {
+                if (context.IsHud && cell.DisplayOptions != null && data.PlayerInHand != null &&
+                    !(data.PlayerDynamicDisplayData == null
+                        ? DisplayOptionsHelper.HitsOnHandStart(data.CurrentHand, data.PlayerInHand, data.CurrentHand.HeroPlayer, cell.DisplayOptions, data.HandsCount, !data.PlayerInHand.IsReg, data.GameTypeStatData, cell.ContentFilterId ?? 0)
+                        : DisplayOptionsHelper.HitsInitialOptions(data.CurrentHand, data.PlayerInHand, data.CurrentHand.HeroPlayer, cell.DisplayOptions, data.HandsCount, !data.PlayerInHand.IsReg, data.GameTypeStatData, cell.ContentFilterId ?? 0)
+                          && DisplayOptionsHelper.HitsDynamicOptions(cell.DisplayOptions, data.PlayerDynamicDisplayData)))
+                {
+                    NotShownCells.Add(cell);
+                    continue;
+                }
+
+                cellsToShow.Add(cell);
+            }
+
+            ProcessCellsToShow(cellsToShow, statsTable, AddShownCell, NotShownCells.Add);
+
+            if (context.IsHud)
+                context.DisplayDataEventAggregator?.Subscribe(data.Player, UpdateDynamicCells);
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void AddShownCell(StatsTableCell cell)
         {

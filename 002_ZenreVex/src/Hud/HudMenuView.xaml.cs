@@ -1,8 +1,6 @@
 using ZenreVex.Common;
 using ZenreVex.Config;
 using ZenreVex.DataView;
-using ZenreVex.Db;
-using ZenreVex.Helpers;
 using ZenreVex.Import;
 using ZenreVex.ParseAndProcess;
 using MaterialDesignThemes.Wpf;
@@ -12,7 +10,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Common;
-using ZenreVex.Presenter;
 using ZenreVex.Model;
 using Microsoft.Practices.Prism.ViewModel;
 

@@ -35,6 +35,75 @@ namespace ZenreVex.Hud
 		private readonly Size _initialTableSize;
 		private SessionAdvanced Session;
 
+		/// <summary>
+		/// The HUD of one table for one state of a hand: the items of the HUD profile for each
+		/// player whose display options the hand hits, placed at the player's seat (turned so that
+		/// the player on the preferred seat sits there) plus the saved moves, and the HUD menu.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public HudViewLogical(HudData hudData, Size hudAreaSize, Size tableWindowAreaSize, ISwitchProfileDialogObserver iSwitchProfileDialogObserver)
+		{
+			Session = hudData.TableHudManager?.Log ?? LogSessions.Hud;
+			_hudData = hudData;
+			_prevHudData = hudData;
+			_hudAreaSize = hudAreaSize;
+			_tableWindowAreaSize = tableWindowAreaSize;
+			// The gap around the table on each side.
+			_initialTableSize = new Size((hudAreaSize.Width - tableWindowAreaSize.Width) / 2, (hudAreaSize.Height - tableWindowAreaSize.Height) / 2);
+			_playerStatisticsProvider = Workflow.Get<IPlayerStatisticsDataProvider>();
+			_playerNotesProvider = Workflow.Get<PlayerNotesProvider>();
+			_noteGroups = hudData.HudProfile.Popup.GetAllNotesContainers()
+				.Union(hudData.MainPopupProfile?.Popup.GetAllNotesContainers() ?? new List<NotesContainer>())
+				.Select(x => new NoteGroup { Id = x.Id, Title = x.NoteGroupTitle })
+				.ToList();
+			DisplayDataChangedEventAggregator = new DisplayDataChangedEventAggregator();
+			_statView = new StatisticsViewContext
+			{
+				IsHud = true,
+				IsReplayer = hudData.HandSource == HandSources.Replayer,
+				IsEditorsPreview = hudData.IsEditorsPreview,
+				HudProfile = hudData.HudProfile,
+				PopupProfile = hudData.MainPopupProfile,
+				NoteGroups = _noteGroups,
+				TableHudManager = hudData.TableHudManager,
+				DisplayDataEventAggregator = DisplayDataChangedEventAggregator
+			};
+
+			var hand = hudData.Hand;
+			var preferredSeat = ConfigRooms.I.GetRoomOptions(hand.Room)?.SeatOptions?.Count > 0
+				? ConfigRooms.I.GetRoomOptions(hand.Room).GetPreferedSeat(hand.TableSize)
+				: 0;
+			Offset = preferredSeat > 0 && hudData.PlayerOnPrefferedSeat != null ? hudData.PlayerOnPrefferedSeat.SeatNmb - preferredSeat : 0;
+
+			foreach (var player in hand.Players)
+			{
+				var svd = GetSVD(player, hudData);
+				foreach (var statPageItem in hudData.HudProfile.Popup.StatPages.SelectMany(x => x.StatPageItems))
+				{
+					var displayOptions = statPageItem.DisplayOptions;
+					var hits = displayOptions == null
+					           || (hudData.IsInitialHandState
+						           ? DisplayOptionsHelper.HitsOnHandStart(hand, player, hudData.PlayerOnPrefferedSeat, displayOptions, svd.HandsCount, !player.IsReg, svd.GameTypeStatData, statPageItem.ContentFilterId ?? 0)
+						           : DisplayOptionsHelper.HitsInitialOptions(hand, player, hudData.PlayerOnPrefferedSeat, displayOptions, svd.HandsCount, !player.IsReg, svd.GameTypeStatData, statPageItem.ContentFilterId ?? 0)
+						             && DisplayOptionsHelper.HitsDynamicOptions(displayOptions, svd.PlayerDynamicDisplayData));
+					if (hits)
+						CreateNewStatPageItem(statPageItem, player, hudData, svd, _statView);
+				}
+			}
+
+			var hudMenuDeltaParams = new HudDeltaParams(hand.Room, hand.TableSize, hudData.GameType, 0, Guid.Empty, _statView.IsReplayer);
+			var menuPosition = HudDeltaHelper.GetPosition(hudMenuDeltaParams, tableWindowAreaSize, _initialTableSize);
+			AddLogicalChild(new HudMenuLogical
+			{
+				GameType = hudData.GameTypeOption,
+				HudProfileId = hudData.HudProfile.Id,
+				ISwitchProfileDialogObserver = iSwitchProfileDialogObserver,
+				HudDeltaParams = hudMenuDeltaParams,
+				TableHwnd = hudData.TableHwnd,
+				IsReplayer = _statView.IsReplayer
+			}.WithMargin(menuPosition.X, menuPosition.Y).AlignTopLeft());
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static async Task<HudViewLogical> InitAsync(HudData hudData, Size hudAreaSize, Size tableWindowAreaSize, ISwitchProfileDialogObserver iSwitchProfileDialogObserver)
 		{

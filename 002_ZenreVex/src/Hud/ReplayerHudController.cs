@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using Common;
 using Gurock.SmartInspect;
@@ -145,7 +146,7 @@ namespace ZenreVex.Hud
                     if (lastAction == null)
                         _hand = HandHelper.GetHandInInitialStateProcessed(hand, null);
                     else
-                        _hand = HandHelper.GetPartialHandProcessed(hand, hand.GetAllActions().IndexOf(lastAction),
+                        _hand = HandHelper.GetPartialHandProcessed(hand, hand.GetAllActions().ToList().IndexOf(lastAction),
                             lastStreet, null);
 
                     _hand.TableName = Name;

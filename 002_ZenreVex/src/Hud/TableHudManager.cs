@@ -63,6 +63,26 @@ namespace ZenreVex.Hud
             Log = LogSessions.GetSession(isReplayer ? $"Replayer {tableHwnd}" : $"{room} {tableHwnd}");
         }
 
+        /// <summary>
+        /// The window the HUD of this table is shown in, when it is known beforehand (the
+        /// replayer's).
+        /// </summary>
+        public IntPtr? HudHwnd;
+
+        /// <summary>
+        /// A state of the hand on the table changed (raised for replayed hands).
+        /// </summary>
+        public event Action<Replayer.ReplayerHandViewModel, Replayer.ReplayerHandState> CurrentHandStateChanged;
+
+        /// <summary>
+        /// A HUD of the given kind; a replayer HUD needs no room.
+        /// </summary>
+        public TableHudManager(IntPtr tableHwnd, TableHudType tableHudType, Rooms? room, IntPtr? hudHwnd)
+            : this(tableHwnd, room ?? default(Rooms), tableHudType == TableHudType.Replayer)
+        {
+            HudHwnd = hudHwnd;
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void HandleDynamicMsg(DynamicMessagesSequence msg)
         {

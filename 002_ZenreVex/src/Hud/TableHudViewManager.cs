@@ -34,6 +34,14 @@ namespace ZenreVex.Hud
 		public HudBaseController HudBaseController;
 
 		/// <summary>
+		/// The overlay windows are shown by the program's HudBaseController.
+		/// </summary>
+		public TableHudViewManager()
+		{
+			HudBaseController = Workflow.Get<HudBaseController>();
+		}
+
+		/// <summary>
 		/// Requires non-null view and data with a non-zero table handle. IsHudCreated stays false
 		/// if no window handle comes back, which makes later updates no-ops.
 		/// </summary>
