@@ -24,7 +24,12 @@ namespace ZenreVex.Tests
         public void PokerStars_CashHand() => AssertCashHand(Process(PokerStarsCash()), Rooms.PokerStars, Currencies.Dollar);
 
         [Fact]
-        public void Pacific_CashHand() => AssertCashHand(Process(PacificCash()), Rooms.Pacific, Currencies.Dollar);
+        public void Pacific_CashHand()
+        {
+            var hand = Process(PacificCash());
+            AssertCashHand(hand, Rooms.Pacific, Currencies.Dollar);
+            Assert.Equal(300000001, hand.GameNumber);
+        }
 
         [Fact]
         public void Wpn_CashHand() => AssertCashHand(Process(WpnCash()), Rooms.WinningPokerNetwork, Currencies.Dollar);
@@ -406,7 +411,7 @@ namespace ZenreVex.Tests
             "Player Bob does not show cards.Bets: 220. Collects: 0. Loses: 220.",
             "Game ended at: 2020/6/1 12:31:0");
 
-        private static string IPokerCash() => Lines(
+        internal static string IPokerCash() => Lines(
             "<?xml version=\"1.0\" encoding=\"utf-8\"?>",
             "<session sessioncode=\"600000001\">",
             "  <general>",

@@ -4,6 +4,7 @@ using System.Windows;
 using Common;
 using ZenreVex.Common;
 using ZenreVex.Config;
+using ZenreVex.Database;
 using ZenreVex.DataModel;
 using ZenreVex.Model;
 
