@@ -5,8 +5,8 @@ using ZenreVex.Common;
 namespace ZenreVex.DataView
 {
     /// <summary>
-    /// Logical of a popup window with one content logical; moving the window pins it unless
-    /// PinOnMoved is turned off.
+    /// Logical of a popup window with one content logical, moved with the left button and closed
+    /// with a right click; moving the window pins it unless PinOnMoved is turned off.
     /// </summary>
     public class PopupWindowLogical : FrameworkElementLogical
     {
@@ -23,8 +23,7 @@ namespace ZenreVex.DataView
                 .ReduceHeightToFitWorkingArea()
                 .ToMoveWindowByLeftMouse()
                 .ToPinOnMoved(PinOnMoved)
-                .ToPinOnRightClick()
-                .ToCloseOnLeftClick();
+                .ToCloseOnRightClick();
         }
     }
 }
