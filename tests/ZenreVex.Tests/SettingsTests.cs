@@ -232,14 +232,29 @@ namespace ZenreVex.Tests
             new RangeResearchModule().Init();
             var db = Workflow.Get<IRangeResearchDbService>();
 
-            var report = new RangeReport { Id = 5, Name = "Loose", IsFish = true, BaseStatsRange = new BaseStatsRange { VpipRange = new Range(40, 100) }, Expression = new StatisticalExpression() };
-            var observer = new RangeReportBuildObserver(3);
-            var result = new RangeReportResult { Data = new RangeReportBuilder(observer).BuildReportAsync(report, CancellationToken.None).Result };
-            result.Header = new RangeReportResultHeader(report, result.Data.PlayersFound, observer.PlayersProcessedWhileFinding, observer.LoadedPlayers);
-            db.SaveReport(result);
+            var profiles = Workflow.Get<Repository<PopupProfile>>();
+            Workflow.RegisterInstance(new Repository<PopupProfile>(new SaveLoadObjectProto(), Path.Combine(Path.GetTempPath(), databaseName), ".pop", Path.GetTempPath()));
+            try
+            {
+                var vm = new RangeReportViewModel(new RangeReport { Id = 5, Name = "Loose", IsFish = true, BaseStatsRange = new BaseStatsRange { VpipRange = new Range(40, 100) }, Expression = new StatisticalExpression() });
+                Assert.False(vm.HasReportResult);
 
-            Assert.True(db.HasData(5));
-            Assert.Equal((2, 3, 2), (db.GetReportHeader(5).PlayersFound, db.GetReportHeader(5).PlayersProcessed, db.GetReportHeader(5).PlayersLoaded));
+                // What the view model's build command does (the command itself needs WPF).
+                RangeReport report = vm.GetModel();
+                var observer = new RangeReportBuildObserver(3);
+                var result = new RangeReportResult { Data = new RangeReportBuilder(observer).BuildReportAsync(report, CancellationToken.None).Result };
+                result.Header = new RangeReportResultHeader(report, result.Data.PlayersFound, observer.PlayersProcessedWhileFinding, observer.LoadedPlayers);
+                db.SaveReport(result);
+
+                var reopened = new RangeReportViewModel(report);
+                Assert.True(reopened.HasReportResult);
+                Assert.StartsWith("2/3 ", reopened.BuildProgressResult);
+                Assert.Equal((true, 40.0), (reopened.IsFish, reopened.GetModel().BaseStatsRange.VpipRange.Left));
+            }
+            finally
+            {
+                Workflow.RegisterInstance(profiles);
+            }
             var loaded = db.GetReportData(5, 1, null);
             Assert.Equal(new[] { "loose", "looser" }, loaded.FoundPlayers.Select(x => x.Nickname).OrderBy(x => x));
             Assert.Equal((500, 80), (loaded.Data.HandsCount, loaded.Data.FiltersData[7].Cases));

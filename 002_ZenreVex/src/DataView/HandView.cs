@@ -54,6 +54,7 @@ namespace ZenreVex.DataView
 			{
 				_isMarked = markedHandsProvider.IsHandMarked(hand);
 				BuildMenu(hand);
+				this.AddChild(new HandViewAutoReplayButton().AlignLeftCenter()).PreviewMouseLeftButtonUp += (s, e) => OpenReplayer();
 				PreviewMouseMove += (s, e) =>
 				{
 					if (e.LeftButton == System.Windows.Input.MouseButtonState.Pressed)
@@ -62,6 +63,19 @@ namespace ZenreVex.DataView
 			}
 
 			UpdateView();
+		}
+
+		/// <summary>
+		/// Opens the hand in the replayer with this view's player on the bottom seat; with the hand
+		/// views' AutoReplay the replay plays as soon as the window is shown.
+		/// </summary>
+		private void OpenReplayer()
+		{
+			var replayer = new ReplayerViewModel(new List<Hand> { Hand }, 0, PlayerName);
+			var window = new ReplayerWindow(replayer, true);
+			if (Config.AutoReplay)
+				window.Loaded += (s, e) => replayer.CurrentHand.PlayCommand.Execute(null);
+			window.Show();
 		}
 
 		public Hand Hand

@@ -191,6 +191,19 @@ namespace ZenreVex.Hud
             _tableHudManager.CurrentHandStateChanged += _tableHudManager_CurrentHandStateChanged;
         }
 
+        /// <summary>
+        /// The HUD of the replayer window: it follows the view model's current hand, each new hand
+        /// starting it anew and each replay step of the hand updating it.
+        /// </summary>
+        public ReplayerHudController(IntPtr pokerWindowHandle, ReplayerViewModel replayerViewModel)
+            : this(pokerWindowHandle, "Replayer", Workflow.Get<HudProfileProxyProvider>(), null)
+        {
+            ReplayerViewModel = replayerViewModel;
+            _currentReplayerHandViewModel = replayerViewModel.CurrentHand;
+            _currentReplayerHandViewModel.HandStateChanged += _tableHudManager_CurrentHandStateChanged;
+            replayerViewModel.CurrentHandChanged += OnStatsReplayerModelHandChanged;
+        }
+
         public void Dispose()
         {
             _tableHudManager?.Dispose();
