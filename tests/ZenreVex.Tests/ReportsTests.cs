@@ -11,6 +11,7 @@ using ZenreVex.Database;
 using ZenreVex.DataModel;
 using ZenreVex.DataView;
 using ZenreVex.Import;
+using ZenreVex.Model;
 using ZenreVex.DataView.Reports.Policies;
 using ZenreVex.Poker;
 using Range = ZenreVex.Common.Range;
@@ -146,9 +147,10 @@ namespace ZenreVex.Tests
 namespace ZenreVex.Tests
 {
     /// <summary>
-    /// Reports and sessions of hands imported and built into a PostgreSQL database of the test's
-    /// own (ConfigDbServer's server), dropped after. In ImportTests' collection: the connection,
-    /// the statistics cache and Workflow are static.
+    /// The reports window and the sessions of hands imported and built into a PostgreSQL database
+    /// of the test's own (ConfigDbServer's server), dropped after, and the player dialog both
+    /// windows choose with. In ImportTests' collection: the connection, the statistics cache and
+    /// Workflow are static.
     /// </summary>
     [Collection(nameof(ImportTests))]
     public class ReportsDatabaseTests
@@ -203,27 +205,77 @@ namespace ZenreVex.Tests
         }
 
         /// <summary>
+        /// The dialog subscribes to the UI thread's events where it is made; these tests have no UI
+        /// thread to run them (the handlers use WPF's dispatcher), so what is sent there waits.
+        /// </summary>
+        private static T MadeWithUnpumpedUiThread<T>(Func<T> make)
+        {
+            SynchronizationContext previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new UnpumpedUiContext());
+            try
+            {
+                return make();
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
+        }
+
+        /// <summary>
         /// Runs a report page's update and waits for it (it updates off the calling thread).
         /// </summary>
-        private static T Updated<T>(T report, PlayersStatisticsData psd) where T : ReportViewModel
+        private static T Updated<T>(T report, Action update = null) where T : ReportViewModel
         {
-            report.Psd = psd;
-            report.Update();
-            SpinWait.SpinUntil(() => report.IsUpdated, TimeSpan.FromSeconds(30));
-            Assert.True(report.IsUpdated);
+            report.IsUpdated = false;
+            (update ?? report.Update)();
+            Assert.True(SpinWait.SpinUntil(() => report.IsUpdated, TimeSpan.FromSeconds(30)));
             return report;
         }
 
+        private static void RegisterPlayerDialogServices(params PlayerAlias[] aliases)
+        {
+            string directory = Path.Combine(Path.GetTempPath(), "zenrevex_aliases_" + Guid.NewGuid().ToString("N"));
+            var repository = new Repository<PlayerAlias>(new SaveLoadObjectProto(), directory, ".pal", Path.Combine(directory, "bin"));
+            foreach (PlayerAlias alias in aliases)
+                repository.AddObject(alias);
+            Workflow.RegisterInstance(repository);
+            Workflow.RegisterInstance(new PlayersRepository());
+            Workflow.RegisterInstance(new ImportStateProvider());
+        }
+
         [Fact]
-        public void ReportPages_OfImportedHands_GroupTheHeroesHandsAndWinnings()
+        public void ReportsWindow_OfImportedHands_ShowsEveryReportOfThePlayerOrAlias()
         {
             WithImportedHands(() =>
             {
-                PlayersStatisticsData psd = AliasHelper.GetPlayersPsdAsync(new List<NicknameRoom> { Hero }).Result;
-                Assert.Equal(3, psd.ReportData.CashDatas.Count);
+                var both = new PlayerAlias { Id = 7002, Name = "Both", Players = new List<NicknameRoom> { Hero, Ann } };
+                RegisterPlayerDialogServices(both);
+                // Without the choice of an earlier run (ConfigReports), whose restoring would wait
+                // for the UI thread.
+                ConfigReports.I.LastSelectedPlayer = null;
+                ConfigReports.I.LastSelectedAliasId = 0;
+                ReportsWindowViewModel window = MadeWithUnpumpedUiThread(() => new ReportsWindowViewModel());
+                window.PlayerDialog.SelectPlayerCommand.Execute(Hero);
+                Assert.True(SpinWait.SpinUntil(() => !window.IsLoading, TimeSpan.FromSeconds(30)));
+
+                ReportViewModel Report(bool isTourney, ReportTypes type) => Updated((isTourney ? window.TournamentReports : window.CashReports).Single(x => x.Type == type));
+
+                // Every report page of both lists has rows (or points) for the player's hands.
+                Assert.Equal(9, window.CashReports.Count);
+                Assert.Equal(7, window.TournamentReports.Count);
+                foreach (ReportViewModel report in window.CashReports.Concat(window.TournamentReports))
+                {
+                    Updated(report);
+                    int rows = report is WinningsReportViewModel winnings ? winnings.Rows.Count
+                        : report is TournamentsReportViewModel tournaments ? tournaments.Rows.Count
+                        : report is LastTournamentsReportViewModel last ? last.Rows.Count
+                        : ((GraphReportViewModel)report).WinGraph.Points.Count;
+                    Assert.True(rows > 0, report.Name);
+                }
 
                 // Positions: one row per position with its hands and winnings (cash in dollars).
-                var positions = Updated(new WinningsReportViewModel(ReportTypes.Positions, false, () => new PositionsReportPolicy()), psd);
+                var positions = (WinningsReportViewModel)Report(false, ReportTypes.Positions);
                 Assert.Equal(new object[] { Positions.BB, Positions.BTN }, positions.Rows.Select(x => x.Title).OrderBy(x => x.ToString()));
                 WinningsData bb = positions.Rows.Single(x => Positions.BB.Equals(x.Title)).WinningsData;
                 Assert.Equal(2, bb.HandsCount);
@@ -232,42 +284,39 @@ namespace ZenreVex.Tests
                 Assert.Equal(0.15, positions.Rows.Single(x => Positions.BTN.Equals(x.Title)).WinningsData.AmountWon, 6);
 
                 // Results and rooms put every hand in one row; the graph ends on the same total.
-                var results = Updated(new WinningsReportViewModel(ReportTypes.Results, false, () => new ResultsReportPolicy(), new ResultsReportSorter()), psd);
-                Assert.Equal("NL10, 6max", results.Rows.Single().Title.ToString());
-                var rooms = Updated(new WinningsReportViewModel(ReportTypes.Rooms, false, () => new RoomsReportPolicy()), psd);
-                Assert.Equal(Rooms.PokerStars, rooms.Rows.Single().Title);
-                Assert.Equal(3, rooms.Rows.Single().WinningsData.HandsCount);
-                var graph = Updated(new GraphReportViewModel(false), psd);
+                Assert.Equal("NL10, 6max", ((WinningsReportViewModel)Report(false, ReportTypes.Results)).Rows.Single().Title.ToString());
+                WinningsReportRow room = ((WinningsReportViewModel)Report(false, ReportTypes.Rooms)).Rows.Single();
+                Assert.Equal(Rooms.PokerStars, room.Title);
+                Assert.Equal(3, room.WinningsData.HandsCount);
+                var graph = (GraphReportViewModel)Report(false, ReportTypes.Graphs);
                 Assert.Equal(3, graph.WinGraph.Points.Count);
                 Assert.Equal(positions.Rows.Sum(x => x.WinningsData.AmountWon), graph.WinGraph.Total.AmountWon, 6);
 
-                // The report filter (kept in ConfigReports) narrows the rows to the big blind.
+                // The report filter narrows the rows to the big blind.
                 var filter = new ReportFilter();
                 filter.ReportHandDataFilter.PlayerPositions = Positions.BB;
-                ConfigReports.I.SetReportFilter(ReportTypes.Positions, false, filter);
                 try
                 {
-                    positions.IsUpdated = false;
-                    Assert.Equal(Positions.BB, Updated(positions, psd).Rows.Single().Title);
+                    Assert.Equal(Positions.BB, Updated(positions, () => positions.OnReportFilterChanged(filter)).Rows.Single().Title);
                 }
                 finally
                 {
-                    ConfigReports.I.SetReportFilter(ReportTypes.Positions, false, new ReportFilter());
+                    Updated(positions, () => positions.OnReportFilterChanged(new ReportFilter()));
                 }
 
-                // Tournaments: by buy-in (with rake) and one by one, in the main currency.
-                var buyIns = Updated(new TournamentsReportViewModel(ReportTypes.BuyIns), psd);
-                TournamentWinningsRow row = buyIns.Rows.Single();
+                // Tournaments: by buy-in (with rake), one by one and by type, in the main currency.
+                TournamentWinningsRow row = ((TournamentsReportViewModel)Report(true, ReportTypes.BuyIns)).Rows.Single();
                 Assert.Equal(5.5f, row.Title);
                 Assert.Equal(new[] { 91001, 91002, 91003 }, row.TounamentsIds);
                 Assert.Equal(3, row.WinningsData.CompletedTournamentsCount);
                 Assert.Equal(-16.5, row.WinningsData.NetWon, 6);
-                Assert.Equal(new[] { 91003, 91002, 91001 }, Updated(new LastTournamentsReportViewModel(), psd).Rows.Select(x => x.TournamentInfo.Id));
-                Assert.Equal("$5+$0.5 STT 9max", Updated(new TournamentsReportViewModel(ReportTypes.TournamentsResults), psd).Rows.Single().Title.ToString());
+                Assert.Equal(new[] { 91003, 91002, 91001 }, ((LastTournamentsReportViewModel)Report(true, ReportTypes.LastTournaments)).Rows.Select(x => x.TournamentInfo.Id));
+                Assert.Equal("$5+$0.5 STT 9max", ((TournamentsReportViewModel)Report(true, ReportTypes.TournamentsResults)).Rows.Single().Title.ToString());
 
-                // An alias merges its players' statistics.
-                PlayersStatisticsData alias = AliasHelper.GetPlayersPsdAsync(new List<NicknameRoom> { Hero, Ann }).Result;
-                Assert.Equal(6, alias.ReportData.CashDatas.Count);
+                // An alias merges its players' hands.
+                window.PlayerDialog.SelectAliasCommand.Execute(window.PlayerDialog.Aliases.Single(x => x.Model.Id == both.Id));
+                Assert.True(SpinWait.SpinUntil(() => !window.IsLoading, TimeSpan.FromSeconds(30)));
+                Assert.Equal(6, ((WinningsReportViewModel)Report(false, ReportTypes.Rooms)).Rows.Single().WinningsData.HandsCount);
             });
         }
 
@@ -295,6 +344,53 @@ namespace ZenreVex.Tests
                 Assert.Equal(3, tournamentsSummary.WinData.CompletedTournamentsCount);
                 Assert.Equal(16.5, tournamentsSummary.WinData.BuyIns, 6);
             });
+        }
+
+        [Fact]
+        public void PlayerDialog_SelectsAPlayerThenAnAlias_AndRefusesAChangeWhileAnImportRuns()
+        {
+            var alias = new PlayerAlias { Id = 7001, Name = "Both", Players = new List<NicknameRoom> { Hero, Ann } };
+            RegisterPlayerDialogServices(alias);
+            var observer = new Observer();
+            PlayerDialogViewModel dialog = MadeWithUnpumpedUiThread(() => new PlayerDialogViewModel(observer));
+
+            dialog.SelectPlayerCommand.Execute(Hero);
+            Assert.Equal(Hero, dialog.SelectedObject);
+            Assert.Equal(Hero, ConfigPlayerDialog.I.LastSelectedPlayers.First());
+
+            dialog.SelectAliasCommand.Execute(dialog.Aliases.Single(x => x.Model.Id == alias.Id));
+            Assert.Equal(new[] { Hero, Ann }, dialog.SelectedPlayersProvider.GetPlayers());
+            Assert.Equal(new object[] { Hero, alias }, observer.Chosen);
+
+            Workflow.EventAggregator.GetEvent<ManualImportStarted>().Publish(null);
+            try
+            {
+                // The refusal is told in a message box (IMessageDialogService, WPF), which these tests
+                // cannot register, so it ends in an exception; nothing is chosen either way.
+                Assert.Throws<NullReferenceException>(() => dialog.SelectPlayerCommand.Execute(Ann));
+                Assert.Equal(new object[] { Hero, alias }, observer.Chosen);
+                Assert.Same(alias, dialog.SelectedPlayersProvider);
+            }
+            finally
+            {
+                Workflow.EventAggregator.GetEvent<ManualImportStopped>().Publish(null);
+            }
+        }
+
+        private sealed class UnpumpedUiContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state)
+            {
+            }
+        }
+
+        private sealed class Observer : IPlayerDialogObserver
+        {
+            public readonly List<object> Chosen = new List<object>();
+
+            public void OnPlayerSelected(NicknameRoom player) => Chosen.Add(player);
+
+            public void OnPlayerAliasSelected(PlayerAlias alias) => Chosen.Add(alias);
         }
 
         private sealed class Connection : IConnectionProvider

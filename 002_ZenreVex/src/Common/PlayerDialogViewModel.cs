@@ -39,7 +39,7 @@ namespace ZenreVex.Common
 			Workflow.EventAggregator.GetEvent<MultiEntityCreated<PlayerAlias>>().Subscribe(AliasesOnItemAdded, ThreadOption.UIThread);
 			Workflow.EventAggregator.GetEvent<MultiEntityDeleted<PlayerAlias>>().Subscribe(AliasesOnItemRemoved, ThreadOption.UIThread);
 			Workflow.EventAggregator.GetEvent<MultiEntitySaved<PlayerAlias>>().Subscribe(AliasesOnItemChanged, ThreadOption.UIThread);
-			Workflow.EventAggregator.GetEvent<SingletonChanged<ConfigPlayerDialog>>().Subscribe(OnLastSelectedPlayers_ListChangedInIUiThread);
+			Workflow.EventAggregator.GetEvent<SingletonChanged<ConfigPlayerDialog>>().Subscribe(OnLastSelectedPlayers_ListChangedInIUiThread, ThreadOption.UIThread);
 			Workflow.EventAggregator.GetEvent<ManualImportStarted>().Subscribe(OnManualImportStarted, ThreadOption.UIThread);
 			Workflow.EventAggregator.GetEvent<ManualImportStopped>().Subscribe(OnManualImportEnded, ThreadOption.UIThread);
 		}

@@ -20,6 +20,12 @@ namespace ZenreVex.DataView
 
 		public static ImageBrush GraphsIconBrush;
 
+		public GraphsTabItemLogical(PlayersStatisticsData playersStatisticsData, bool isTournaments)
+		{
+			_playersStatisticsData = playersStatisticsData;
+			_isTournaments = isTournaments;
+		}
+
 		static GraphsTabItemLogical()
 		{
 			// Loaded once for every tab; freezing the brush makes it read-only so all instances

@@ -15,7 +15,7 @@ namespace ZenreVex.DataView
     /// order they started, its net won (prize less buy-ins and rebuys) in the given currency.
     /// Tournaments whose info is not known are left out.
     /// </summary>
-    public class TournamentsWinGraphReportViewModel : ObservableObject
+    public class TournamentsWinGraphReportViewModel : ObservableObject, IRequireLoad
     {
         private readonly List<PlayerTournamentSummary> summaries;
         private readonly Currencies currency;

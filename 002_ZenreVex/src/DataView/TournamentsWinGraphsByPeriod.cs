@@ -21,6 +21,15 @@ namespace ZenreVex.DataView
         private List<PlayerTournamentSummary> _summaries_3m = new List<PlayerTournamentSummary>();
         private List<PlayerTournamentSummary> _summaries_1m = new List<PlayerTournamentSummary>();
         private List<PlayerTournamentSummary> _summaries_All = new List<PlayerTournamentSummary>();
+
+        /// <summary>
+        /// The summaries are sorted into periods off the UI thread; the tabs follow on it.
+        /// </summary>
+        public TournamentsWinGraphsByPeriod(PlayerTournamentSummaries playerTournamentSummaries)
+        {
+            System.Threading.Tasks.Task.Run(() => UpdateTournamentsWinGraph(playerTournamentSummaries))
+                .ContinueWith(OuterZone_TaskCompletedAsync_UpdateUi);
+        }
       
         /// <summary>
         /// Periods nest: a tournament started 20 days ago goes into all four lists, one started 100

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -11,11 +12,13 @@ namespace ZenreVex.DataView
     /// The winnings graph of a list of hands: one cumulative point per hand in the order played.
     /// Cash amounts are shown in the main currency, tournament amounts in chips.
     /// </summary>
-    public class WinGraphReportViewModel : ObservableObject
+    public class WinGraphReportViewModel : ObservableObject, IRequireLoad
     {
         private readonly List<ReportHandData> handDatas;
         private List<DataModel.WinGraphPoint> points;
         private bool isLoaded;
+
+        public event Action ReloadRequested = delegate { };
 
         public WinGraphReportViewModel(List<ReportHandData> handDatas)
         {
@@ -52,6 +55,11 @@ namespace ZenreVex.DataView
             Points = GetPoints(handDatas);
             RaisePropertyChanged(nameof(Total));
             IsLoaded = true;
+        }
+
+        public void Reload()
+        {
+            Load();
         }
 
         public async Task LoadAsync()
