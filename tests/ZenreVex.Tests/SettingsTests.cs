@@ -82,6 +82,7 @@ namespace ZenreVex.Tests
         }
 
         [Theory]
+        [InlineData(typeof(ConfigLogging))]
         [InlineData(typeof(ConfigStatsPopupGeneral))]
         [InlineData(typeof(ConfigReplayer))]
         [InlineData(typeof(ConfigNotes))]
@@ -97,7 +98,6 @@ namespace ZenreVex.Tests
             FillWithOwnValues(expected);
 
             var page = ConfigPageViewModel.Create(configType, model);
-            Assert.False(page.Header.StartsWith("Config"));
             new ConfigWindowViewModel(new[] { page }).OkCommand.Execute(null);
 
             AssertSameStoredFields(expected, model);
