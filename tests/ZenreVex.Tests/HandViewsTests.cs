@@ -4,6 +4,9 @@ using System.IO;
 using System.Linq;
 using Common;
 using Xunit;
+using ZenreVex.Common;
+using Range = ZenreVex.Common.Range;
+using Workflow = ZenreVex.Common.Workflow;
 using ZenreVex.Config;
 using ZenreVex.Database;
 using ZenreVex.DataModel;
@@ -14,10 +17,6 @@ using ZenreVex.Poker;
 
 namespace ZenreVex.Tests
 {
-    /// <summary>
-    /// Hand views and lists, notes with hands and the players list, against a PostgreSQL database
-    /// of the test's own where hands are read back.
-    /// </summary>
     internal static class HandReading
     {
         /// <summary>
@@ -25,9 +24,13 @@ namespace ZenreVex.Tests
         /// (those from the database) with it: one is registered before any test runs.
         /// </summary>
         [System.Runtime.CompilerServices.ModuleInitializer]
-        internal static void RegisterRegHelper() => ZenreVex.Common.Workflow.RegisterInstance<IRegHelper>(new RegHelper_EveryoneFish());
+        internal static void RegisterRegHelper() => Workflow.RegisterInstance<IRegHelper>(new RegHelper_EveryoneFish());
     }
 
+    /// <summary>
+    /// Hand views and lists, notes with hands and the players list, against a PostgreSQL database
+    /// of the test's own where hands are read back.
+    /// </summary>
     [Collection(nameof(ImportTests))]
     public class HandViewsTests
     {
@@ -41,50 +44,97 @@ namespace ZenreVex.Tests
         [Fact]
         public void LastHands_NewestFirst_ShowdownsOnlyNarrowsThem_AndHandListsReadHandsByTheirIds()
         {
-            ServerConnection server = ConfigDbServer.I.ServerConnection;
-            string databaseName = $"zenrevex_test_hands_{Guid.NewGuid():N}".Substring(0, 40);
             string configDirectory = Path.Combine(Path.GetTempPath(), "zv_notesicon_" + Guid.NewGuid().ToString("N"));
-            IConnectionProvider previous = ConnectionProvider.IConnectionProvider;
-            PsdCache previousCache = ZenreVex.Common.Workflow.Get<PsdCache>();
             string previousConfigDirectory = SingleFileObject<ConfigNotesIcon>.Directory;
-            DatabaseService.CreateDatabase(server, databaseName);
+            using (var database = new TestDatabase())
+            {
+                try
+                {
+                    SingleFileObject<ConfigNotesIcon>.Directory = configDirectory;
+                    var hands = new[] { MakeHand(300000000001, 1, false), MakeHand(300000000002, 3, true), MakeHand(300000000003, 2, false) };
+                    PlayersStatisticsData psd = database.Cache.GetItem(Ann);
+                    foreach (Hand hand in hands)
+                    {
+                        Assert.True(ImportHelper.StoreHand(hand));
+                        psd.Add(ReportHandData.FromHand(hand, hand.GetPlayer(Ann.Nickname), hand.IdInDatabase, new PlayersBaseStatsRepository()));
+                    }
+                    database.Cache.FlushAllItems();
+
+                    var provider = new LastHandsProvider();
+                    List<Hand> last = provider.GetLastHands(Ann, 10).ToList();
+                    Assert.Equal(new long[] { 300000000002, 300000000003, 300000000001 }, last.Select(x => x.GameNumber));
+                    Assert.Equal(new[] { hands[1].IdInDatabase, hands[2].IdInDatabase, hands[0].IdInDatabase }, last.Select(x => x.IdInDatabase));
+                    Assert.Equal(2, provider.GetLastHands(Ann, 2).Count());
+                    Assert.Equal(new long[] { 300000000002 }, provider.GetLastHandsKnownCards(Ann, 10).Select(x => x.GameNumber));
+
+                    new LastHandsDialogViewModel { ShowdownsOnly = true };
+                    Assert.True(new ConfigNotesIcon().Load().ToShowOnlyWithShowdown);
+
+                    var ids = new[] { hands[0].IdInDatabase, hands[1].IdInDatabase, hands[0].IdInDatabase, 999999 };
+                    Assert.Equal(new long[] { 300000000002, 300000000001 }, ids.ToHandsFromDatabase(true, true).Select(x => x.GameNumber));
+                    Assert.Equal(new long[] { 300000000001, 300000000002, 300000000001 }, ids.ToHandsFromDatabase(false, false).Select(x => x.GameNumber));
+                }
+                finally
+                {
+                    SingleFileObject<ConfigNotesIcon>.Directory = previousConfigDirectory;
+                    if (Directory.Exists(configDirectory))
+                        Directory.Delete(configDirectory, true);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The players list reads the players' winnings, base stats and notes; the cash tab keeps
+        /// the players within all its limits, the tournaments tab those within its own.
+        /// </summary>
+        [Fact]
+        public void PlayersList_EachTabKeepsThePlayersWithinItsLimits()
+        {
+            string notesDirectory = Path.Combine(Path.GetTempPath(), "zv_listnotes_" + Guid.NewGuid().ToString("N"));
+            var previous = (Workflow.Get<PlayersRepository>(), Workflow.Get<PlayersBaseStatsRepository>(), Workflow.Get<PlayerNotesProvider>());
+            using (var database = new TestDatabase())
             try
             {
-                ConnectionProvider.IConnectionProvider = new Connection(server, databaseName);
-                SingleFileObject<ConfigNotesIcon>.Directory = configDirectory;
-                var cache = ZenreVex.Common.Workflow.RegisterInstance(new PsdCache());
+                PlayersStatisticsData Psd(string nickname) => database.Cache.GetItem(nickname.ToNicknameRoom(Rooms.PokerStars));
+                Psd("Ann").IncrementCashWinData(new PlayerStatisticsWinData { HandsCount = 100, NetWon = 50 });
+                Psd("Bob").IncrementCashWinData(new PlayerStatisticsWinData { HandsCount = 500, NetWon = -20 });
+                Psd("Cid").WinnningsSummary.TournamentsWinData.HandsCount = 40;
+                Psd("Cid").WinnningsSummary.TournamentsWinData.OnFinishedTournament(30, 10);
+                Psd("Dan").WinnningsSummary.TournamentsWinData.HandsCount = 60;
+                Psd("Dan").WinnningsSummary.TournamentsWinData.OnFinishedTournament(0, 10);
+                database.Cache.FlushAllItems();
+                "INSERT INTO players (room_id, nickname, vpip_cases, vpip_opps, hands) VALUES (@room, 'Ann', 30, 100, 100), (@room, 'Bob', 15, 100, 500)"
+                    .ExecuteNonQuery(new Npgsql.NpgsqlParameter("room", (int)Rooms.PokerStars));
 
-                var hands = new[] { MakeHand(300000000001, 1, false), MakeHand(300000000002, 3, true), MakeHand(300000000003, 2, false) };
-                PlayersStatisticsData psd = cache.GetItem(Ann);
-                foreach (Hand hand in hands)
-                {
-                    Assert.True(ImportHelper.StoreHand(hand));
-                    psd.Add(ReportHandData.FromHand(hand, hand.GetPlayer(Ann.Nickname), hand.IdInDatabase, new PlayersBaseStatsRepository()));
-                }
-                cache.FlushAllItems();
+                var players = Workflow.RegisterInstance(new PlayersRepository());
+                players.Reload();
+                Workflow.RegisterInstance(new PlayersBaseStatsRepository()).WaitLoadingPlayers();
+                var notes = Workflow.RegisterInstance(new PlayerNotesProvider(notesDirectory));
+                notes.GetNotes("Bob".ToNicknameRoom(Rooms.PokerStars)).Notes.Add(new Note());
 
-                var provider = new LastHandsProvider();
-                List<Hand> last = provider.GetLastHands(Ann, 10).ToList();
-                Assert.Equal(new long[] { 300000000002, 300000000003, 300000000001 }, last.Select(x => x.GameNumber));
-                Assert.Equal(new[] { hands[1].IdInDatabase, hands[2].IdInDatabase, hands[0].IdInDatabase }, last.Select(x => x.IdInDatabase));
-                Assert.Equal(2, provider.GetLastHands(Ann, 2).Count());
-                Assert.Equal(new long[] { 300000000002 }, provider.GetLastHandsKnownCards(Ann, 10).Select(x => x.GameNumber));
+                var list = new PlayersListViewModel();
+                list.Load();
+                string[] Names(IEnumerable<PlayerInListViewModel> x) => x.Select(p => p.Nickname).OrderBy(n => n).ToArray();
+                Assert.Equal(new[] { "Ann", "Bob", "Cid", "Dan" }, Names(list.CashPlayers));
+                Assert.Equal(new[] { "Bob" }, Names(list.CashPlayers.Where(x => x.HasNotes)));
 
-                new LastHandsDialogViewModel { ShowdownsOnly = true };
-                Assert.True(new ConfigNotesIcon().Load().ToShowOnlyWithShowdown);
+                list.CashFilter = new PlayersCashFilter { HandsRange = new Range(200, double.PositiveInfinity) };
+                Assert.Equal(new[] { "Bob" }, Names(list.CashPlayers));
+                list.CashFilter = new PlayersCashFilter { WonRange = new Range(0, double.PositiveInfinity), VpipRange = new Range(20, 100) };
+                Assert.Equal(new[] { "Ann" }, Names(list.CashPlayers));
 
-                var ids = new[] { hands[0].IdInDatabase, hands[1].IdInDatabase, hands[0].IdInDatabase, 999999 };
-                Assert.Equal(new long[] { 300000000002, 300000000001 }, ids.ToHandsFromDatabase(true, true).Select(x => x.GameNumber));
-                Assert.Equal(new long[] { 300000000001, 300000000002, 300000000001 }, ids.ToHandsFromDatabase(false, false).Select(x => x.GameNumber));
+                list.TournamentsFilter = new PlayersTournametnsFilter { HandsRange = new Range(1, double.PositiveInfinity) };
+                Assert.Equal(new[] { "Cid", "Dan" }, Names(list.TournamentPlayers));
+                list.TournamentsFilter = new PlayersTournametnsFilter { RoiRange = new Range(0, double.PositiveInfinity), TournamentsCountRange = new Range(1, 1) };
+                Assert.Equal(new[] { "Cid" }, Names(list.TournamentPlayers));
             }
             finally
             {
-                ConnectionProvider.IConnectionProvider = previous;
-                ZenreVex.Common.Workflow.RegisterInstance(previousCache);
-                SingleFileObject<ConfigNotesIcon>.Directory = previousConfigDirectory;
-                PgDatabaseHelper.DropDatabase(server, databaseName);
-                if (Directory.Exists(configDirectory))
-                    Directory.Delete(configDirectory, true);
+                Workflow.RegisterInstance(previous.Item1);
+                Workflow.RegisterInstance(previous.Item2);
+                Workflow.RegisterInstance(previous.Item3);
+                if (Directory.Exists(notesDirectory))
+                    Directory.Delete(notesDirectory, true);
             }
         }
 
@@ -120,16 +170,34 @@ namespace ZenreVex.Tests
             }
         }
 
-        private sealed class Connection : IConnectionProvider
+        /// <summary>
+        /// A new database of the program's type as the main database, with a statistics cache of
+        /// its own registered; dropped on Dispose.
+        /// </summary>
+        private sealed class TestDatabase : IConnectionProvider, IDisposable
         {
-            public Connection(ServerConnection serverConnection, string databaseName)
+            private readonly IConnectionProvider previous = ConnectionProvider.IConnectionProvider;
+            private readonly PsdCache previousCache = Workflow.Get<PsdCache>();
+
+            public TestDatabase()
             {
-                ServerConnection = serverConnection;
-                DatabaseName = databaseName;
+                ServerConnection = ConfigDbServer.I.ServerConnection;
+                DatabaseName = $"zenrevex_test_hands_{Guid.NewGuid():N}".Substring(0, 40);
+                DatabaseService.CreateDatabase(ServerConnection, DatabaseName);
+                ConnectionProvider.IConnectionProvider = this;
+                Cache = Workflow.RegisterInstance(new PsdCache());
             }
 
+            public PsdCache Cache { get; }
             public ServerConnection ServerConnection { get; }
             public string DatabaseName { get; }
+
+            public void Dispose()
+            {
+                ConnectionProvider.IConnectionProvider = previous;
+                Workflow.RegisterInstance(previousCache);
+                PgDatabaseHelper.DropDatabase(ServerConnection, DatabaseName);
+            }
         }
 
         /// <summary>
