@@ -13,7 +13,8 @@ namespace ZenreVex
         {
             var serverInfo = ServersProvider.ServerInfo;
             // No telemetry client: the sender tracks its requests only when given one.
-            Workflow.RegisterInstance(new EncryptedMessageSender(new MessageSenderClient(serverInfo.ServerIp, serverInfo.Port), LogSessions.Main, null));
+            var sender = Workflow.RegisterInstance(new EncryptedMessageSender(new MessageSenderClient(serverInfo.ServerIp, serverInfo.Port), LogSessions.Main, null));
+            Workflow.RegisterInstance<IEncryptedMessageSender>(sender);
         }
     }
 }

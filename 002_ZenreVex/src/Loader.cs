@@ -153,7 +153,7 @@ namespace ZenreVex
             LogSessions.Enable();
             LogSessions.OnStart();
 
-            new CommonModule().Initialize();
+            new Common.CommonModule().Initialize();
 
             // Starts the bundled PostgreSQL server only if it is not already running on the
             // configured data directory.

@@ -20,6 +20,15 @@ namespace ZenreVex
 		private bool _isVerifyingKey;
 
 		/// <summary>
+		/// Starts on the stored serial, which Register refuses to send again.
+		/// </summary>
+		public RegistrationDialogViewModel()
+		{
+			_serialKeyStr = SerialKeyProvider.SerialKey?.ToString() ?? string.Empty;
+			_serial = _serialKeyStr;
+		}
+
+		/// <summary>
 		/// Lock-free add and remove: retry until no other thread swapped the delegate between the
 		/// read and CompareExchange.
 		/// </summary>

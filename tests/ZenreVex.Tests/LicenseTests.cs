@@ -60,6 +60,35 @@ namespace ZenreVex.Tests
             }
         }
 
+        /// <summary>
+        /// The licensed start's step after the licence answer: profiles of packs that must go
+        /// when not purchased are removed, the others stay.
+        /// </summary>
+        [Fact]
+        public async Task LicensedStart_RemovesProfilesOfPacksNotPurchased()
+        {
+            var sender = ConnectProgramSender(StartServer(new VendorServerOptions()));
+            LicenseProvider.LicenseInfoAnswer = await sender.RequestUntilConnectedAsync(new LicenseInfoRequest(), null);
+            LicenseProvider.Decryptor = sender.Decryptor;
+            var previous = Workflow.Get<Repository<Model.HudProfile>>();
+            var profiles = Workflow.RegisterInstance(new Repository<Model.HudProfile>(null, Path.GetTempPath(), ".hud", Path.GetTempPath()));
+            var removable = new Model.HudProfile { Id = 1, PackId = "pack", ShouldBeRemovedIfNotPurchased = true };
+            var lockedKept = new Model.HudProfile { Id = 2, PackId = "pack" };
+            var own = new Model.HudProfile { Id = 3 };
+            new[] { removable, lockedKept, own }.ToList().ForEach(profiles.AddObject);
+            try
+            {
+                Model.ModelModule.RemoveHighlyLockedMultiEntities<Model.HudProfile>();
+
+                Assert.Equal(new[] { lockedKept, own }, profiles.ListObjects);
+            }
+            finally
+            {
+                Workflow.RegisterInstance(previous);
+                LicenseProvider.LicenseInfoAnswer = null;
+            }
+        }
+
         [Fact]
         public void Hits_WithoutTrialOrSubscription_TakesOnlyTheFreeTier()
         {

@@ -4,5 +4,9 @@ namespace ZenreVex.Common
 {
     public partial class ShutDownWindow : Window
     {
+        public ShutDownWindow()
+        {
+            InitializeComponent();
+        }
     }
 }

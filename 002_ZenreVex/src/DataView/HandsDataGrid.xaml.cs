@@ -12,6 +12,11 @@ namespace ZenreVex.DataView
     /// </summary>
     public partial class HandsDataGrid : UserControl
     {
+        public HandsDataGrid()
+        {
+            InitializeComponent();
+        }
+
         private void RootDataGrid_TargetUpdated(object sender, DataTransferEventArgs e)
         {
             if (RootDataGrid.ItemsSource != null)

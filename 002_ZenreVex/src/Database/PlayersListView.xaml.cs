@@ -8,6 +8,11 @@ namespace ZenreVex.Database
     /// </summary>
     public partial class PlayersListView : UserControl
     {
+        public PlayersListView()
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// Both grids share this handler; a double click with no selected row does nothing.
         /// </summary>

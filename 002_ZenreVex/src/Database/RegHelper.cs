@@ -3,6 +3,7 @@ using ZenreVex.DataModel;
 using ZenreVex.Model;
 using ZenreVex.Poker;
 using Common;
+using Common.CompositeEvents;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
@@ -13,6 +14,14 @@ namespace ZenreVex.Database
     /// </summary>
     public class RegHelper : IRegHelper
     {
+        public RegHelper()
+        {
+            _cache = new Dictionary<NicknameRoom, bool>();
+            _lockObject = new object();
+            _baseStatsRepository = Workflow.Get<PlayersBaseStatsRepository>();
+            Workflow.EventAggregator.GetEvent<SingletonChanged<ConfigGameTypes>>().Subscribe(OnConfigGameTypesChanged);
+        }
+
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public bool IsReg(string nickname, Rooms room, GameTypeOption gameTypeOption)
         {

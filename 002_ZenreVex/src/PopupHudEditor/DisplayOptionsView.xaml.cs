@@ -6,5 +6,10 @@ namespace ZenreVex.PopupHudEditor
     /// Логика взаимодействия для DisplayOptionsView.xaml
     /// </summary>
     public partial class DisplayOptionsView : UserControl
-    { }
+    {
+        public DisplayOptionsView()
+        {
+            InitializeComponent();
+        }
+     }
 }

@@ -15,6 +15,11 @@ namespace ZenreVex.PopupHudEditor
     /// </summary>
     public partial class StatPageItemView
     {
+        public StatPageItemView()
+        {
+            InitializeComponent();
+        }
+
         public static readonly DependencyProperty IsMouseOverThumbProperty;
 
         public bool IsMouseOverThumb

@@ -18,6 +18,10 @@ using Common;
 
 namespace ZenreVex.PopupHudEditor {
   public partial class StatPageStartingDialogView : UserControl {
+    public StatPageStartingDialogView() {
+      InitializeComponent();
+    }
+
     private const Int32 menuWidth = 150;
     private const Int32 menuItemY = 100;
     private Boolean isShadowClicked;

@@ -7,7 +7,7 @@ namespace Common.Workflow
     /// </summary>
     public static class EventAggregator
     {
-        public static readonly IEventAggregator Instance = new Microsoft.Practices.Prism.Events.EventAggregator();
+        public static IEventAggregator Instance = new Microsoft.Practices.Prism.Events.EventAggregator();
 
         public static TEventType GetEvent<TEventType>() where TEventType : EventBase, new()
         {

@@ -9,6 +9,11 @@ namespace ZenreVex.PopupHudEditor.AddItemsToolbar
 
     public partial class AddItemButtonView : UserControl
     {
+        public AddItemButtonView()
+        {
+            InitializeComponent();
+        }
+
         public static readonly System.Windows.DependencyProperty IconPathProperty =
             System.Windows.DependencyProperty.Register(
                 nameof(IconPath), typeof(string), typeof(AddItemButtonView), new System.Windows.PropertyMetadata(default(string)));
