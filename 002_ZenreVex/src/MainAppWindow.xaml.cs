@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Windows;
 using Common;
@@ -6,6 +7,7 @@ using ZenreVex.Common;
 using ZenreVex.Config;
 using ZenreVex.Database;
 using ZenreVex.DataView;
+using ZenreVex.Hud;
 using ZenreVex.Import;
 using ZenreVex.Model;
 using ZenreVex.PopupHudEditor;
@@ -15,8 +17,8 @@ using ZenreVex.Replayer;
 namespace ZenreVex
 {
     /// <summary>
-    /// The program's main window: the import screen, and the buttons that open the program's
-    /// other windows. It asks for the closed-beta serial while none is stored.
+    /// The program's main window: the import screen, the buttons that open the program's other
+    /// windows, and whether each room's side software is active. It asks for the closed-beta serial while none is stored.
     /// </summary>
     public partial class MainAppWindow : MaterialWindow
     {
@@ -24,6 +26,10 @@ namespace ZenreVex
         {
             InitializeComponent();
             ImportView.DataContext = new ImportViewModel();
+            HelperIndicators.ItemsSource = Enum.GetValues(typeof(SideSoftware)).Cast<SideSoftware>()
+                .Where(x => x != SideSoftware.None && x != SideSoftware.FullTiltCaption)
+                .Select(x => new ActionHelperIndicatorViewModel(x, Workflow.Get<AutoImportWorker>()))
+                .ToList();
             Loaded += delegate
             {
                 if (string.IsNullOrEmpty(ConfigBetaSerial.I.BetaSerial))
