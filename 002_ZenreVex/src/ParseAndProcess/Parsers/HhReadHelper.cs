@@ -171,14 +171,15 @@ namespace ZenreVex.ParseAndProcess.Parsers
         }
 
         /// <summary>
-        /// A seat written "Seat 1: Ann ( $2 USD )" (tournaments "( 1,500 )"); a line without the
-        /// parenthesised stack adds nobody.
+        /// A seat written "Seat 1: Ann ( $2 USD )" (tournaments "( 1,500 )"), or with another
+        /// opening such as " (" for "Seat 1: Ann (2€)"; a line without the parenthesised stack
+        /// adds nobody.
         /// </summary>
-        public static void ReadSeatInParentheses(StrokesReader reader, string line)
+        public static void ReadSeatInParentheses(StrokesReader reader, string line, string opening = " ( ")
         {
             int colon = line.IndexOf(": ", StringComparison.Ordinal);
-            int open = line.LastIndexOf(" ( ", StringComparison.Ordinal);
-            if (open <= colon)
+            int open = line.LastIndexOf(opening, StringComparison.Ordinal);
+            if (colon == -1 || open <= colon)
                 return;
             reader.AddPlayer(new PlayerParsedData
             {

@@ -56,7 +56,7 @@ namespace ZenreVex.ParseAndProcess.Parsers
                 if (line.StartsWith("Table: '", StringComparison.Ordinal))
                     ReadTable(line, result);
                 else if (line.StartsWith("Seat ", StringComparison.Ordinal) && !inSummary && result.StreetsParseData.Count == 0)
-                    ReadSeat(reader, line);
+                    HhReadHelper.ReadSeatInParentheses(reader, line, " (");
                 else if (line.StartsWith("*** ", StringComparison.Ordinal))
                     inSummary |= ReadStreetLine(reader, line);
                 else if (line.StartsWith("Total pot", StringComparison.Ordinal))
@@ -145,23 +145,6 @@ namespace ZenreVex.ParseAndProcess.Parsers
                 if (hash != -1 && int.TryParse(result.TableName.Substring(hash + 1), out int tableNumber))
                     result.TableNumber = tableNumber;
             }
-        }
-
-        /// <summary>
-        /// "Seat 1: Ann (2€)" or "Seat 1: Ann (1500, 2€ bounty)".
-        /// </summary>
-        private static void ReadSeat(StrokesReader reader, string line)
-        {
-            int colon = line.IndexOf(": ", StringComparison.Ordinal);
-            int open = line.LastIndexOf(" (", StringComparison.Ordinal);
-            if (colon == -1 || open <= colon)
-                return;
-            reader.AddPlayer(new PlayerParsedData
-            {
-                SeatNmb = (int)(HhReadHelper.ReadLong(line, 5) ?? 0),
-                Nickname = line.Substring(colon + 2, open - colon - 2),
-                Stacksize = HhReadHelper.ReadAmount(line, open)
-            });
         }
 
         /// <summary>

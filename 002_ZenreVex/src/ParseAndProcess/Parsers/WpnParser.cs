@@ -55,7 +55,7 @@ namespace ZenreVex.ParseAndProcess.Parsers
                 else if (line.StartsWith("Seat ", StringComparison.Ordinal) && line.EndsWith(" is the button.", StringComparison.Ordinal))
                     result.ButtonSeatNmb = (int?)HhReadHelper.ReadLong(line);
                 else if (line.StartsWith("Seat ", StringComparison.Ordinal))
-                    ReadSeat(reader, line);
+                    HhReadHelper.ReadSeatInParentheses(reader, line, " (");
                 else if (line.StartsWith("*** ", StringComparison.Ordinal))
                     ReadStreetLine(reader, line);
                 else if (line.StartsWith("------ Summary", StringComparison.Ordinal))
@@ -110,23 +110,6 @@ namespace ZenreVex.ParseAndProcess.Parsers
             if (name != null && name.StartsWith("(", StringComparison.Ordinal))
                 name = name.Substring(name.IndexOf(')') + 1).Trim();
             result.TableName = name;
-        }
-
-        /// <summary>
-        /// "Seat 1: Ann (2)." with an optional "." at the end.
-        /// </summary>
-        private static void ReadSeat(StrokesReader reader, string line)
-        {
-            int colon = line.IndexOf(": ", StringComparison.Ordinal);
-            int open = line.LastIndexOf(" (", StringComparison.Ordinal);
-            if (colon == -1 || open <= colon)
-                return;
-            reader.AddPlayer(new PlayerParsedData
-            {
-                SeatNmb = (int)(HhReadHelper.ReadLong(line, 5) ?? 0),
-                Nickname = line.Substring(colon + 2, open - colon - 2),
-                Stacksize = HhReadHelper.ReadAmount(line, open)
-            });
         }
 
         /// <summary>
