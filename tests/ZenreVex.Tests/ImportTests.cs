@@ -286,6 +286,102 @@ namespace ZenreVex.Tests
                 Assert.Equal(expected, manager.IsOutOfMemoryLimit(availableMb, usedMb));
         }
 
+        /// <summary>
+        /// The build adds each player's play to his base stats, kept in the program's repository
+        /// and written to the players table: Ann opens, Bob and Cid fold, Hero calls in the big
+        /// blind; then a tournament hand where Ann folds on the button, Bob completes the small
+        /// blind (a limp) and Hero checks. Counts: hands, VPIP, PFR, VPIP opportunities, limps,
+        /// limp opportunities.
+        /// </summary>
+        [Fact]
+        public void Build_WritesEachPlayersBaseStats_ASecondBuildUpdatesThem()
+        {
+            using (new TestDatabase())
+            {
+                PlayersBaseStatsRepository baseStats = Workflow.RegisterInstance(new PlayersBaseStatsRepository());
+                Workflow.RegisterInstance(new TournamentInfoRepository());
+                ImportHelper.ImportLightFromHh(new[] { CashHand(200000000001, "Ann") }, CancellationToken.None, null, DateTime.MinValue);
+                BuildOnAThreadOfItsOwn();
+
+                Assert.Equal((1, 1, 1, 1, 0, 1), Counts(baseStats, "Ann"));
+                Assert.Equal((1, 1, 0, 1, 0, 0), Counts(baseStats, "Hero"));
+                Assert.Equal((1, 0, 0, 1, 0, 0), Counts(new PlayersBaseStatsRepository(), "Bob"));
+
+                ImportHelper.ImportLightFromHh(new[] { ReportsDatabaseTests.TournamentHand(200000000011, 91001, "07:30:00") },
+                    CancellationToken.None, null, DateTime.MinValue);
+                BuildOnAThreadOfItsOwn();
+
+                foreach (PlayersBaseStatsRepository repository in new[] { baseStats, new PlayersBaseStatsRepository() })
+                {
+                    Assert.Equal((2, 1, 1, 2, 0, 2), Counts(repository, "Ann"));
+                    Assert.Equal((2, 1, 0, 2, 1, 1), Counts(repository, "Bob"));
+                    Assert.Equal((1, 0, 0, 1, 0, 0), Counts(repository, "Cid"));
+                    Assert.Equal((2, 1, 0, 2, 0, 0), Counts(repository, "Hero"));
+                }
+            }
+        }
+
+        /// <summary>
+        /// A hand is built once whatever the order of the builds: a build of the import period
+        /// leaves the older hand for the next build, and a hand the automatic import builds while
+        /// a manual import's hand waits for its build is not built again.
+        /// </summary>
+        [Fact]
+        public void EveryHandIsBuiltOnce_AfterABuildOfThePeriod_AndAnAutomaticHandBeforeTheBuild()
+        {
+            using (var db = new TestDatabase())
+            {
+                ImportHelper.ImportLightFromHh(new[] { CashHand(200000000001, "Ann", date: "2020/05/01"), CashHand(200000000002, "Dan"),
+                    CashHand(200000000003, "Eve") }, CancellationToken.None, null, DateTime.MinValue);
+                IUnbuiltHandsProvider unbuilt = Workflow.Get<IUnbuiltHandsProvider>();
+                ImportHelper.BuildStats(unbuilt.GetUnbuiltHands(new DateTime(2020, 5, 15)), CancellationToken.None, null);
+
+                Assert.Equal(new long[] { 200000000001 }, unbuilt.GetUnbuiltHands().Select(x => x.GameNumber));
+                Assert.Equal(2, DatabaseService.GetBuiltHandsCount());
+
+                ImportHelper.ImportLightFromHh(new[] { CashHand(200000000004, "Fay") }, CancellationToken.None, null, DateTime.MinValue);
+                using (AutoImporting(db, CashHand(200000000005, "Gus")))
+                    Build();
+
+                Assert.False(unbuilt.HasUnbuiltHands());
+                Assert.Equal(5, DatabaseService.GetBuiltHandsCount());
+                Assert.Equal(5, Psd("Hero", Rooms.PokerStars).TotalHandsCount);
+                foreach (string villain in new[] { "Ann", "Dan", "Eve", "Fay", "Gus" })
+                    Assert.Equal((1, 1), Stat(villain, Rooms.PokerStars, OpenRaise));
+            }
+        }
+
+        /// <summary>
+        /// Once a manual build ends the players list holds the players it built; the players and
+        /// the tournaments are read back from the database as after a restart.
+        /// </summary>
+        [Fact]
+        public void ImportAndBuild_PlayersAndTournaments_AreKeptAfterTheBuildAndARestart()
+        {
+            using (new TestDatabase())
+            {
+                var players = new PlayersRepository();
+                players.Reload();
+                Workflow.RegisterInstance(new TournamentInfoRepository());
+                ImportHelper.ImportLightFromHh(new[] { CashHand(200000000001, "Ann"), ReportsDatabaseTests.TournamentHand(200000000011, 91001, "07:30:00") },
+                    CancellationToken.None, null, DateTime.MinValue);
+                BuildOnAThreadOfItsOwn();
+                // As ImportViewModel.BuildStatsAsync ends.
+                Workflow.EventAggregator.GetEvent<ManualImportStopped>().Publish(null);
+
+                string[] nicknames = { "Ann", "Bob", "Cid", "Hero" };
+                Assert.True(SpinWait.SpinUntil(() => players.GetPlayersCount() == 4, TimeSpan.FromSeconds(30)));
+                var restarted = new PlayersRepository();
+                restarted.Reload();
+                foreach (PlayersRepository repository in new[] { players, restarted })
+                    Assert.Equal(nicknames, repository.GetAllPlayers().Select(x => x.Player.Nickname).OrderBy(x => x));
+                Assert.Equal(2, restarted.GetPlayer(new NicknameRoom { Nickname = "Hero", Room = Rooms.PokerStars }).HandsCount);
+
+                TournamentInfo tournament = new TournamentInfoRepository().Get(91001);
+                Assert.Equal((5.5f, 1500, 9), (tournament.BuyIn, (int)tournament.InitialStacksize, tournament.TableSize));
+            }
+        }
+
         private static void ImportTwoRooms(TestDatabase db)
         {
             File.WriteAllText(Path.Combine(db.Directory, "HH20200601 Alpha II.txt"),
@@ -306,6 +402,49 @@ namespace ZenreVex.Tests
                 ImportHelper.BuildStats(unbuilt.GetUnbuiltHands(), cancellationToken, observer);
                 return observer;
             }
+        }
+
+        /// <summary>
+        /// The build on a thread of its own: its builder takes the services registered now.
+        /// </summary>
+        private static void BuildOnAThreadOfItsOwn()
+        {
+            var build = new Thread(() => Build());
+            build.Start();
+            build.Join();
+        }
+
+        /// <summary>
+        /// The automatic import of a folder of the test, running until disposed, once it has built
+        /// the hand written into the folder.
+        /// </summary>
+        private static AutoImportWorker AutoImporting(TestDatabase db, string hh)
+        {
+            string file = Path.Combine(db.Directory, "HH20200601 Beta.txt");
+            File.WriteAllText(file, "");
+            List<string> watched = ConfigAutoImport.I.HandHistoryDirectories;
+            ConfigAutoImport.I.HandHistoryDirectories = new List<string> { db.Directory };
+            var received = new ManualResetEventSlim();
+            var token = Workflow.EventAggregator.GetEvent<HandAutoImported>().Subscribe(x => received.Set(), true);
+            try
+            {
+                var worker = new AutoImportWorker();
+                File.AppendAllText(file, hh + "\r\n\r\n");
+                Assert.True(received.Wait(TimeSpan.FromSeconds(20)));
+                return worker;
+            }
+            finally
+            {
+                Workflow.EventAggregator.GetEvent<HandAutoImported>().Unsubscribe(token);
+                ConfigAutoImport.I.HandHistoryDirectories = watched;
+            }
+        }
+
+        private static (int, int, int, int, int, int) Counts(PlayersBaseStatsRepository repository, string nickname)
+        {
+            repository.WaitLoadingPlayers();
+            BaseStats stats = repository.Get(nickname, Rooms.PokerStars);
+            return (stats.Hands, stats.VpipCases, stats.PfrCases, stats.VpipOpps, stats.LimpCases, stats.LimpOpps);
         }
 
         private static void AssertTwoRoomsStatistics()
@@ -404,8 +543,8 @@ namespace ZenreVex.Tests
         /// A PokerStars cash hand: the villain opens to 3 big blinds, Bob and Cid fold, Hero calls
         /// in the big blind, checks the flop and folds to the villain's bet.
         /// </summary>
-        private static string CashHand(long number, string villain, decimal bb = 0.10m) => string.Join("\r\n",
-            $"PokerStars Hand #{number}: Hold'em No Limit (${Money(bb / 2)}/${Money(bb)} USD) - 2020/06/01 07:00:00 ET",
+        private static string CashHand(long number, string villain, decimal bb = 0.10m, string date = "2020/06/01") => string.Join("\r\n",
+            $"PokerStars Hand #{number}: Hold'em No Limit (${Money(bb / 2)}/${Money(bb)} USD) - {date} 07:00:00 ET",
             "Table 'Alpha II' 6-max Seat #2 is the button",
             $"Seat 1: {villain} (${Money(bb * 100)} in chips)",
             $"Seat 2: Bob (${Money(bb * 125)} in chips)",

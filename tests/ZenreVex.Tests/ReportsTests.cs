@@ -453,7 +453,7 @@ namespace ZenreVex.Tests
             "Total pot $0.25 | Rake $0",
             "Seat 4: Hero (button) collected ($0.25)");
 
-        private static string TournamentHand(long number, int tournament, string time) => string.Join("\r\n",
+        internal static string TournamentHand(long number, int tournament, string time) => string.Join("\r\n",
             $"PokerStars Hand #{number}: Tournament #{tournament}, $5+$0.50 USD Hold'em No Limit - Level I (10/20) - 2020/06/01 {time} ET",
             $"Table '{tournament} 1' 9-max Seat #1 is the button",
             "Seat 1: Ann (1500 in chips)",

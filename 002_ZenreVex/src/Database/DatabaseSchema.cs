@@ -9,7 +9,7 @@ namespace ZenreVex.Database
         /// <summary>
         /// Raised when the statements below change; UpdateDatabase records it in database_info.
         /// </summary>
-        public const int Version = 2;
+        public const int Version = 3;
 
         /// <summary>
         /// Tables a built database has. Tables added later (entities_blobs) are left out, so an
@@ -34,6 +34,17 @@ CREATE TABLE IF NOT EXISTS handhistory
     UNIQUE (room_id, gamenumber)
 );
 CREATE INDEX IF NOT EXISTS handhistory_date_played ON handhistory (date_played);
+
+-- A hand is built once its statistics are saved (UnbuiltHandsProvider.SetHandsBuilt). A database
+-- of an older version built the first built_hands_count hands in hh_id order.
+DO $$
+BEGIN
+    IF NOT EXISTS (SELECT 1 FROM information_schema.columns WHERE table_schema = current_schema() AND table_name = 'handhistory' AND column_name = 'is_built') THEN
+        ALTER TABLE handhistory ADD COLUMN is_built boolean NOT NULL DEFAULT false;
+        UPDATE handhistory SET is_built = true WHERE hh_id IN (SELECT hh_id FROM handhistory ORDER BY hh_id
+            LIMIT (SELECT COALESCE(max(value::bigint), 0) FROM database_info WHERE key = 'built_hands_count'));
+    END IF;
+END $$;
 
 CREATE TABLE IF NOT EXISTS players
 (

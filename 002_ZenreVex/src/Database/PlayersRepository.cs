@@ -35,8 +35,10 @@ namespace ZenreVex.Database
 		{
 			Players = new List<PlayerHandsData>();
 
-			// Auto-imported hands add to the players kept here; cleared statistics empty them.
+			// Auto-imported hands add to the players kept here; a manual build's are read again
+			// in the background once it ends; cleared statistics empty them.
 			EventAggregator.GetEvent<Import.HandAutoImported>().Subscribe(LoadChunk);
+			EventAggregator.GetEvent<Import.ManualImportStopped>().Subscribe(OnPlayersrRepositoryReloaded, Microsoft.Practices.Prism.Events.ThreadOption.BackgroundThread);
 			EventAggregator.GetEvent<StatisticsCleared>().Subscribe(OnStatisticsCleared);
 		}
 		

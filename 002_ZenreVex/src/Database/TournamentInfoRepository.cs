@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Threading;
 using Common;
 using ZenreVex.Common;
 using ZenreVex.ParseAndProcess;
@@ -15,6 +16,15 @@ namespace ZenreVex.Database
 	public class TournamentInfoRepository : EntitiesToSingleBlob<TournamentInfo>
 	{
 		private readonly object _lock = new object();
+		private readonly Timer _timer;
+
+		/// <summary>
+		/// Every minute the tournaments are saved and dropped from memory until they are used again.
+		/// </summary>
+		public TournamentInfoRepository()
+		{
+			_timer = new Timer(Task_1m_WhenImportingFinished_ClearAndSave, null, TimeSpan.FromMinutes(1), TimeSpan.FromMinutes(1));
+		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void OnHandImported(Hand hand)

@@ -16,10 +16,10 @@ namespace ZenreVex.Import
     /// <summary>
     /// Watches the poker clients' hand-history folders (ConfigAutoImport) and imports each hand
     /// written to them on its own thread: the hand is stored as the light import stores it, its
-    /// statistics are built at once and counted as built, and HandAutoImported is published. What a
-    /// file held when the watch started is left to the manual import. Runs from its creation
-    /// until the program closes; the cached statistics are flushed meanwhile by
-    /// SavePlayersManager.
+    /// statistics are built at once, and HandAutoImported is published. What a file held when the
+    /// watch started is left to the manual import. Runs from its creation until the program
+    /// closes; the cached statistics are flushed meanwhile by SavePlayersManager, and the hands
+    /// count as built once they are.
     /// </summary>
     public class AutoImportWorker : IDisposable
     {
@@ -175,7 +175,6 @@ namespace ZenreVex.Import
                 catch (HandHandlingException)
                 {
                 }
-                helper.SaveProgress();
 
                 Workflow.EventAggregator.GetEvent<HandAutoImported>().Publish(hand);
             }

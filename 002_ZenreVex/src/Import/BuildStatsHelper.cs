@@ -42,7 +42,8 @@ namespace ZenreVex.Import
 			bool updateCachedDatas = false, bool markPsdAsChangedByAutoImport = false)
 		{
 			DataModel.FilterStatData stat = default;
-			HandsBuiltCount++;
+			lock (BuiltHandsIds)
+				BuiltHandsIds.Add(hand.IdInDatabase);
 			try
 			{
 				// Hands outside the trial or subscription limits skip all statistics but still
@@ -102,6 +103,7 @@ namespace ZenreVex.Import
 								}
 
 								ParseAndProcess.PlayerInHand plrInHand = hand.GetPlayer(playerData.Player.Nickname);
+								playersBaseStatRepository.Add(hand, plrInHand);
 
 								psd.Add(DataModel.ReportHandData.FromHand(hand, plrInHand, hand.IdInDatabase, playersBaseStatRepository));
 
@@ -240,9 +242,18 @@ namespace ZenreVex.Import
 		public void SaveProgress()
 		{
 			// Nothing is stored until a hand has been imported; the counter resets after each
-			// write so the stored total only grows by new hands.
+			// write so the stored total only grows by new hands. Called once the players'
+			// statistics are saved: the base stats and tournaments follow, then the hands handled
+			// are marked built.
 			if (MaxImportedHandId > 0)
 			{
+				playersBaseStatRepository.Save();
+				tournamentInfoRepository?.Save();
+				lock (BuiltHandsIds)
+				{
+					HandsBuiltCount = unbuiltHandsProvider.SetHandsBuilt(BuiltHandsIds);
+					BuiltHandsIds.Clear();
+				}
 				Database.DatabaseService.IncrementValue(Database.DatabaseService.BuiltHandsCountKey, HandsBuiltCount);
 
 				HandsBuiltCount = 0;
@@ -252,5 +263,10 @@ namespace ZenreVex.Import
 		public int MaxImportedHandId;
 
 		public int HandsBuiltCount;
+
+		/// <summary>
+		/// The hands handled since their statistics were last saved.
+		/// </summary>
+		public readonly List<int> BuiltHandsIds = new List<int>();
 	}
 }

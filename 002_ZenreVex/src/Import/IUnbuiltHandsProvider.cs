@@ -23,5 +23,10 @@ namespace ZenreVex.Import
         bool HasBuiltHands();
 
         bool HasUnbuiltHands();
+
+        /// <summary>
+        /// Marks the hands built (their statistics are saved); gives how many were unbuilt.
+        /// </summary>
+        int SetHandsBuilt(List<int> handsIds);
     }
 }

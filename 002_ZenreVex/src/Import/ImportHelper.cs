@@ -129,10 +129,12 @@ namespace ZenreVex.Import
         /// <summary>
         /// Builds the statistics of the hands in their order on the calling thread, then writes
         /// them with the number of hands built. A cancelled build stops after the hand in hand;
-        /// what was built up to it is kept.
+        /// what was built up to it is kept. The hands are read once the statistics built before
+        /// (by the automatic import) are saved, so those hands are built already.
         /// </summary>
         public static void BuildStats(IEnumerable<Hand> hands, CancellationToken cancellationToken, IBuildStatsWorkerObserver observer)
         {
+            SaveStatistics();
             var worker = new BuildStatsWorker(hands.GetEnumerator(), BuildStatsHelpers.Value, observer) { EnumerationWorkerObserver = observer };
             using (cancellationToken.Register(worker.Stop))
             {
@@ -169,10 +171,13 @@ namespace ZenreVex.Import
             lock (saveLock)
             {
                 PsdCache.Clear();
+                Workflow.Get<PlayersBaseStatsRepository>()?.Clear();
                 foreach (BuildStatsHelper helper in BuildStatsHelpers.Values)
                 {
                     helper.PsdCache.Clear();
                     helper.HandsBuiltCount = 0;
+                    lock (helper.BuiltHandsIds)
+                        helper.BuiltHandsIds.Clear();
                 }
             }
         }

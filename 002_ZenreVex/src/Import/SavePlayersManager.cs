@@ -73,6 +73,7 @@ namespace ZenreVex.Import
                     // OnSavingPlayersFinished restarts it.
                     this.memoryMonitor.Stop();
                     buildStatsHelper.Values.ForEach(x => x.PsdCache.FlushAllItems());
+                    buildStatsHelper.Values.ForEach(x => x.SaveProgress());
                     // Waits 1.5 s, collects garbage, then restarts the monitor, blocking until all
                     // three steps end so the lock covers them.
                     Task.Delay(1500).ContinueWith(t => GCHelper.CollectAndLog()).ContinueWith(this.OnSavingPlayersFinished).Wait();

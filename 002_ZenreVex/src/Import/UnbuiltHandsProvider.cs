@@ -11,13 +11,13 @@ using ZenreVex.Poker;
 namespace ZenreVex.Import
 {
     /// <summary>
-    /// Hands are built in hh_id order and the database keeps how many are built
-    /// (DatabaseService.BuiltHandsCountKey), so the unbuilt hands are the handhistory rows after
-    /// that many in hh_id order.
+    /// A stored hand is unbuilt until its statistics are saved (is_built), in whatever order the
+    /// builds take the hands; the database keeps how many are built
+    /// (DatabaseService.BuiltHandsCountKey). Unbuilt hands are built in hh_id order.
     /// </summary>
     public class UnbuiltHandsProvider : IUnbuiltHandsProvider
     {
-        private const string UnbuiltRowsSql = "SELECT hh_id, room_id, date_played, hh FROM handhistory ORDER BY hh_id OFFSET @built";
+        private const string UnbuiltRowsSql = "SELECT hh_id, room_id, date_played, hh FROM handhistory WHERE NOT is_built";
 
         public IEnumerable<Hand> GetUnbuiltHands()
         {
@@ -31,12 +31,12 @@ namespace ZenreVex.Import
 
         public int GetUnbuiltHandsCount()
         {
-            return Convert.ToInt32($"SELECT count(*) FROM ({UnbuiltRowsSql}) unbuilt".ExecuteScalar(BuiltParameter()));
+            return Convert.ToInt32($"SELECT count(*) FROM ({UnbuiltRowsSql}) unbuilt".ExecuteScalar());
         }
 
         public int GetUnbuiltHandsCount(DateTime minDatePlayed)
         {
-            return Convert.ToInt32($"SELECT count(*) FROM ({UnbuiltRowsSql}) unbuilt WHERE date_played >= @date".ExecuteScalar(BuiltParameter(), DateParameter(minDatePlayed)));
+            return Convert.ToInt32($"SELECT count(*) FROM ({UnbuiltRowsSql}) unbuilt WHERE date_played >= @date".ExecuteScalar(DateParameter(minDatePlayed)));
         }
 
         public bool HasBuiltHands()
@@ -46,12 +46,20 @@ namespace ZenreVex.Import
 
         public bool HasUnbuiltHands()
         {
-            return $"SELECT 1 FROM ({UnbuiltRowsSql}) unbuilt LIMIT 1".ExecuteScalar(BuiltParameter()) != null;
+            return $"SELECT 1 FROM ({UnbuiltRowsSql}) unbuilt LIMIT 1".ExecuteScalar() != null;
         }
 
         /// <summary>
-        /// Removes every player's statistics and sets the built count to 0, in one transaction, and
-        /// drops the statistics cached in memory, so every stored hand is unbuilt again; then
+        /// Marks the hands built and gives how many of them were not built before.
+        /// </summary>
+        public int SetHandsBuilt(List<int> handsIds)
+        {
+            return "UPDATE handhistory SET is_built = true WHERE hh_id = ANY(@ids) AND NOT is_built".ExecuteNonQuery(new NpgsqlParameter("ids", handsIds.ToArray()));
+        }
+
+        /// <summary>
+        /// Removes every player's statistics and base stats and sets every hand unbuilt and the
+        /// built count to 0, in one transaction, and drops the statistics cached in memory; then
         /// tells the program (StatisticsCleared).
         /// </summary>
         public static void ClearAllStatistics()
@@ -60,6 +68,8 @@ namespace ZenreVex.Import
             using (NpgsqlTransaction transaction = conn.BeginTransaction())
             {
                 conn.ExecuteNonQuery("DELETE FROM player_pdi");
+                conn.ExecuteNonQuery("DELETE FROM players");
+                conn.ExecuteNonQuery("UPDATE handhistory SET is_built = false");
                 conn.ExecuteNonQuery("INSERT INTO database_info (key, value) VALUES (@key, @value) ON CONFLICT (key) DO UPDATE SET value = EXCLUDED.value",
                     new NpgsqlParameter("key", DatabaseService.BuiltHandsCountKey), new NpgsqlParameter("value", "0"));
                 transaction.Commit();
@@ -78,7 +88,6 @@ namespace ZenreVex.Import
             using (NpgsqlConnection conn = ConnectionProvider.Open())
             using (var cmd = new NpgsqlCommand(sql, conn))
             {
-                cmd.Parameters.Add(BuiltParameter());
                 cmd.Parameters.AddRange(parameters);
                 using (NpgsqlDataReader dr = cmd.ExecuteReader())
                 {
@@ -91,8 +100,6 @@ namespace ZenreVex.Import
                 }
             }
         }
-
-        private static NpgsqlParameter BuiltParameter() => new NpgsqlParameter("built", DatabaseService.GetBuiltHandsCount());
 
         private static NpgsqlParameter DateParameter(DateTime date) =>
             new NpgsqlParameter("date", NpgsqlDbType.Timestamp) { Value = DateTime.SpecifyKind(date, DateTimeKind.Unspecified) };
