@@ -377,6 +377,34 @@ namespace ZenreVex.Tests
             }
         }
 
+        /// <summary>
+        /// A player without statistics shows no rows on the report pages, not the rows of the
+        /// player chosen before.
+        /// </summary>
+        [Fact]
+        public void ReportPages_OfAPlayerWithoutStatistics_ShowNoRows()
+        {
+            WithImportedHands(() =>
+            {
+                RegisterPlayerDialogServices();
+                ConfigReports.I.LastSelectedPlayer = null;
+                ConfigReports.I.LastSelectedAliasId = 0;
+                ReportsWindowViewModel window = MadeWithUnpumpedUiThread(() => new ReportsWindowViewModel());
+                List<ReportViewModel> pages = window.TournamentReports.Where(x => !(x is GraphReportViewModel)).Append(window.CashReports[0]).ToList();
+                int[] Rows() => pages.Select(x => x is WinningsReportViewModel winnings ? winnings.Rows.Count
+                    : x is TournamentsReportViewModel tournaments ? tournaments.Rows.Count : ((LastTournamentsReportViewModel)x).Rows.Count).ToArray();
+
+                foreach (NicknameRoom player in new[] { Hero, new NicknameRoom { Nickname = "Nobody", Room = Rooms.PokerStars } })
+                {
+                    window.PlayerDialog.SelectPlayerCommand.Execute(player);
+                    Assert.True(SpinWait.SpinUntil(() => !window.IsLoading, TimeSpan.FromSeconds(30)));
+                    pages.ForEach(x => x.Update());
+                    Assert.True(SpinWait.SpinUntil(() => pages.All(x => !x.IsUpdating), TimeSpan.FromSeconds(30)));
+                    Assert.All(Rows(), x => Assert.Equal(player.Equals(Hero), x > 0));
+                }
+            });
+        }
+
         private sealed class UnpumpedUiContext : SynchronizationContext
         {
             public override void Post(SendOrPostCallback d, object state)

@@ -6,7 +6,14 @@ using ProtoBuf;
 
 namespace ZenreVex.Config
 {
+    /// <summary>
+    /// The main currency amounts are shown in, and the rates of the euro and the pound to the
+    /// dollar, set by the user on the settings page.
+    /// </summary>
     [ProtoContract]
+    [Config]
+    [AutoView]
+    [ViewModel(typeof(ConfigCurrenciesViewModel))]
     public class ConfigCurrencies : SingleFileObject<ConfigCurrencies>
     {
         public static DataView.AmountUnits MainUnits;

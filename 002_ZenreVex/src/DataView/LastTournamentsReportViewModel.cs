@@ -32,7 +32,10 @@ namespace ZenreVex.DataView
         public override async void Update()
         {
             if (Psd == null)
+            {
+                Rows = new List<LastTournamentsReportRow>();
                 return;
+            }
 
             IsUpdated = false;
             IsUpdating = true;

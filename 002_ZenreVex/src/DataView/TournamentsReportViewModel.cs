@@ -36,7 +36,10 @@ namespace ZenreVex.DataView
         public override async void Update()
         {
             if (Psd == null)
+            {
+                Rows = new List<TournamentWinningsRow>();
                 return;
+            }
 
             IsUpdated = false;
             IsUpdating = true;

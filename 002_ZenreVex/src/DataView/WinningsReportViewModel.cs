@@ -56,13 +56,16 @@ namespace ZenreVex.DataView
         }
 
         /// <summary>
-        /// Async void like the other report pages; returns without touching the update flags when
-        /// there is no report data.
+        /// Async void like the other report pages; with no report data it shows no rows and
+        /// returns without touching the update flags.
         /// </summary>
         public override async void Update()
         {
             if (Psd == null || Psd.ReportData == null)
+            {
+                Rows = new List<WinningsReportRow>();
                 return;
+            }
 
             IsUpdated = false;
             IsUpdating = true;

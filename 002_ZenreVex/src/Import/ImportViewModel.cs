@@ -53,11 +53,13 @@ namespace ZenreVex.Import
 
         /// <summary>
         /// The periods offered are all hands and the last 1 to 12 months, so a period's position
-        /// in the list is its number of months; the stored one is selected.
+        /// in the list is its number of months; the stored one is selected. Stop is allowed except
+        /// while a date-limited build counts its hands.
         /// </summary>
         public ImportViewModel()
         {
             InitializeCommands();
+            AllowStopCommand = true;
 
             AvailableImportPeriods = Enumerable.Range(0, 13)
                 .Select(x => x == 0 ? Properties.MainWindow.ImportPeriodAll : string.Format(Properties.MainWindow.ImportPeriodMonths, x))
@@ -425,9 +427,11 @@ namespace ZenreVex.Import
             iDatabaseFilter: new DatabaseFilterImport());
 
             // The import runs only when the dialog returned a connection and a non-blank database
-            // name.
+            // name; its server is kept as the dialog's start next time.
             if (dialogResult is not null && dialogResult.ServerConnection is not null && !string.IsNullOrWhiteSpace(dialogResult.DatabaseName))
             {
+                ConfigAutoImport.I.SideServerConnection = dialogResult.ServerConnection;
+                ConfigAutoImport.I.Save();
                 await ImportFromSideDatabaseExecuteAsync(dialogResult.ServerConnection, dialogResult.DatabaseName, MinDatePlayedToImport,
                     (_cancellationTokenSource = new CancellationTokenSource()).Token);
             }
