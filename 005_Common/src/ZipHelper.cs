@@ -6,9 +6,9 @@ namespace Common
     {
         public static void Extract(string file, string destinationDirectory)
         {
-            // The ZipFile is not disposed here. Existing files in the destination are overwritten
-            // without prompting.
-            var zip = ZipFile.Read(file);
+            // The ZipFile is disposed on return, which closes the file. Existing files in the
+            // destination are overwritten without prompting.
+            using var zip = ZipFile.Read(file);
             DirectoryHelper.CreateIfNotExists(destinationDirectory);
             zip.ExtractAll(destinationDirectory, ExtractExistingFileAction.OverwriteSilently);
         }
