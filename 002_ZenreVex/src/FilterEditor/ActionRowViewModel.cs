@@ -24,6 +24,9 @@ namespace ZenreVex.FilterEditor
             : base(model, false, parent)
         {
             this.undoRedo = undoRedo;
+            AddActionCommand = new RelayCommand<FilterActionTypes>(x => AddAction(new ActionInFilterViewModel(
+                new ActionInFilter { Type = x.GetActionType(), IsPlayersAction = x.IsPlayersAction() }, true, this)));
+            RemoveActionCommand = new RelayCommand<ActionInFilterViewModel>(RemoveAction);
             SetModel(model);
         }
 
@@ -51,6 +54,13 @@ namespace ZenreVex.FilterEditor
         }
 
         public bool IsActionsEmpty => Actions.Count == 0;
+
+        /// <summary>
+        /// Appends a new action of the given type (the add button's choices).
+        /// </summary>
+        public RelayCommand<FilterActionTypes> AddActionCommand { get; }
+
+        public RelayCommand<ActionInFilterViewModel> RemoveActionCommand { get; }
 
         /// <summary>
         /// A row without actions is left out when the street is saved.

@@ -1,5 +1,6 @@
 using Common;
 using ZenreVex.Common;
+using ZenreVex.DataView;
 
 namespace ZenreVex.FilterEditor
 {
@@ -20,6 +21,11 @@ namespace ZenreVex.FilterEditor
         public int Column { get; }
 
         public int Row { get; }
+
+        /// <summary>
+        /// The hand the cell stands for, e.g. "AKs".
+        /// </summary>
+        public string Name => PreflopDiagramHelper.ToPreflopCellAbbr(Row, Column);
 
         public bool IsSelected
         {

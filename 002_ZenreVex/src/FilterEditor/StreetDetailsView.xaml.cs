@@ -7,5 +7,9 @@ namespace ZenreVex.FilterEditor
   /// </summary>
   public partial class StreetDetailsView : UserControl
   {
+    public StreetDetailsView()
+    {
+      InitializeComponent();
+    }
   }
 }

@@ -38,5 +38,13 @@ namespace ZenreVex.Model
         public bool RequiresBoardHit => HasBoardCondition;
 
         public bool IsEmpty => !HasHandValueCondition && !HasBoardCondition;
+
+        /// <summary>
+        /// The masks as the filter editor shows the cell.
+        /// </summary>
+        public override string ToString()
+        {
+            return $"Flop: {FlopHandValueMask}; turn: {TurnHandValueMask}; river: {RiverHandValueMask}; boards: {FlopBoardMask}; {TurnBoardMask}; {RiverBoardMask}";
+        }
     }
 }
