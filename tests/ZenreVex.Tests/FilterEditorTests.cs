@@ -1,7 +1,9 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Xunit;
 using ZenreVex.Common;
+using ZenreVex.Config;
 using ZenreVex.Common.UndoRedo.Zenmenia;
 using ZenreVex.FilterEditor;
 using ZenreVex.Model;
@@ -98,6 +100,23 @@ namespace ZenreVex.Tests
         }
 
         [Fact]
+        public void AnActionChosenInARowsAddButtonIsWrittenBackAndUndone()
+        {
+            var viewModel = new FilterViewModel(FilterWithPreflopRaise());
+            var flop = viewModel.ActionTab.FlopOptions;
+
+            // The add button's choice goes into the trailing empty row, and a new empty row follows.
+            flop.ActionRows.Single().AddActionCommand.Execute(FilterActionTypes.VillainCalls);
+            Assert.Equal(2, flop.ActionRows.Count);
+            var call = viewModel.GetModel().Streets[1].ActionRows.Single().Actions.Single();
+            Assert.Equal(ActionTypes.Call, call.Type);
+            Assert.False(call.IsPlayersAction);
+
+            viewModel.UndoExecute();
+            Assert.Equal(new[] { Streets.Preflop }, viewModel.GetModel().Streets.Select(x => x.Street));
+        }
+
+        [Fact]
         public void ARangeTracksItsDefaultTellsItsObserverAndUndoesEdits()
         {
             var observer = new RangeObserver();
@@ -183,6 +202,98 @@ namespace ZenreVex.Tests
             {
                 Last = range.Clone();
             }
+        }
+    }
+
+    /// <summary>
+    /// The expression stat and badge editors as CommonModule registers them, over a temporary
+    /// program folder: the view model a service hands its window saves the edited entity, hands it
+    /// back unsaved in dialog mode, and refuses a locked pack's entity that is not bought. The
+    /// window itself (WPF) only binds these view models.
+    /// </summary>
+    [Collection(nameof(MassCloneTests))]
+    public class ExpressionStatAndBadgeEditorTests : System.IDisposable
+    {
+        private readonly string root = Path.Combine(Path.GetTempPath(), "zv_editors_" + System.Guid.NewGuid().ToString("N"));
+        private readonly string previousRoot = Directories.Root;
+        private readonly Filter pfr;
+
+        public ExpressionStatAndBadgeEditorTests()
+        {
+            Directory.CreateDirectory(root);
+            Directories.Root = root;
+            ModelModule.LoadProtoMetadata();
+            pfr = new Factory<Filter>(Workflow.RegisterInstance(new Repository<Filter>())).CreateObject("PFR");
+            Workflow.RegisterInstance(new Repository<ExpressionStat>());
+            Workflow.RegisterInstance(new Repository<Badge>());
+        }
+
+        public void Dispose()
+        {
+            Directories.Root = previousRoot;
+            Directory.Delete(root, true);
+        }
+
+        [Fact]
+        public void AnExpressionStatEditedInItsEditorIsSavedAndReadBack()
+        {
+            var stat = new Factory<ExpressionStat>(Workflow.Get<Repository<ExpressionStat>>()).CreateObject("PFR x2");
+            var editor = new MultiEntityEditorService<ExpressionStat>(x => new ExpressionStatViewModel(x)).CreateViewModel(stat);
+            var expression = ((ExpressionStatViewModel)editor.Entity).Expression;
+
+            // An expression stat gives a number, so a comparison fails the check.
+            expression.Value = "PFR > 20";
+            expression.VerifyCommand.Execute(null);
+            Assert.False(expression.IsVerified);
+            Assert.NotNull(expression.Error);
+            expression.Value = "PFR * 2";
+            expression.VerifyCommand.Execute(null);
+            Assert.True(expression.IsVerified);
+            editor.Entity.Description = "Twice the PFR";
+            editor.OkCommand.Execute(null);
+
+            // Stored with the filter's id; opened again, it shows the filter's name.
+            var saved = new Repository<ExpressionStat>().GetById(stat.Id);
+            Assert.Equal(pfr.Id + " * 2", saved.Expression.Value);
+            Assert.Equal(new[] { pfr.Id }, saved.Expression.FiltersIds);
+            Assert.Equal("Twice the PFR", saved.Description);
+            Assert.Equal("PFR * 2", new ExpressionStatViewModel(saved).Expression.Value);
+        }
+
+        [Fact]
+        public void ABadgeEditedInItsEditorIsSavedAndReadBackADialogHandsItBackUnsaved()
+        {
+            var service = new MultiEntityEditorService<Badge>(x => new BadgeViewModel(x));
+            var badge = new Factory<Badge>(Workflow.Get<Repository<Badge>>()).CreateObject("Fish");
+            var editor = service.CreateViewModel(badge);
+            var viewModel = (BadgeViewModel)editor.Entity;
+            viewModel.Text = "F";
+            viewModel.Expression.Value = "PFR < 10";
+            viewModel.BackgroundPicker.SelectedColor = "#FF00FF00";
+            viewModel.FontOptions.IsBold = true;
+            viewModel.Border.EdgeValue = 2;
+            editor.OkCommand.Execute(null);
+
+            var saved = new Repository<Badge>().GetById(badge.Id);
+            Assert.True(saved.IsText);
+            Assert.Equal("F", saved.Text);
+            Assert.Equal(pfr.Id + " < 10", saved.StatisticalExpression.Value);
+            Assert.Equal("#FF00FF00", saved.Background);
+            Assert.True(saved.FontOptions.IsBold);
+            Assert.Equal(2, saved.Border.EdgeValue);
+
+            var dialog = service.CreateViewModel(new Badge { Name = "New" });
+            dialog.IsInDialogMode = true;
+            var closed = false;
+            dialog.DialogSuccess += () => closed = true;
+            ((BadgeViewModel)dialog.Entity).Text = "N";
+            dialog.OkCommand.Execute(null);
+            Assert.True(closed);
+            Assert.Equal("N", dialog.DialogResult.Text);
+            Assert.Single(new Repository<Badge>().ListObjects);
+
+            var locked = service.CreateViewModel(new Badge { PackId = System.Guid.NewGuid().ToString() });
+            Assert.False(locked.OkCommand.CanExecute(null));
         }
     }
 }
