@@ -108,6 +108,53 @@ namespace ZenreVex.Tests
             Assert.Equal(new[] { ("Ann", ActionTypes.Raise), ("Bob", ActionTypes.Fold) },
                 hand.GetAllActions().Select(a => (a.Nickname, a.Type)));
         }
+
+        /// <summary>
+        /// The records the stand-in side software sends from a file reach the HUD as HudModule
+        /// hands them on (to HudManager, which subscribes to events whose data holds WPF points
+        /// and so cannot be made here): each record with its hand's records so far as one
+        /// sequence, numbered overall and on its table. A record of a hand never started is
+        /// dropped unnumbered; a StartHand begins the table's next hand.
+        /// </summary>
+        [Fact]
+        public void LiveRecords_FromTheSideSoftware_ReachTheHudAsTheirHandsSequenceNumberedOverallAndOnTheTable()
+        {
+            long game = 720000000 + Environment.TickCount % 1000000;
+            const string f = "\x1F", p = "\x1E", d = "\x1D";
+            string Start(long number, int table) => string.Join(f, "StartHand", number, table, "0.05", "0.10", "0", "6",
+                string.Join(p, $"0{d}Ann{d}10{d}0{d}1", $"1{d}Hero{d}10{d}1{d}1"));
+            string[] records = { Start(game, 5151), Start(game + 1, 5252), string.Join(f, "Action", game + 9, "Ann", "1", ""),
+                string.Join(f, "Action", game, "Hero", "4", "0.30"), Start(game + 2, 5151) };
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, string.Join("\r\n", records));
+
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port, previousPort = ConfigHudGeneral.I.SideSoftwarePort;
+            listener.Stop();
+            ConfigHudGeneral.I.SideSoftwarePort = port;
+            var received = new System.Collections.Concurrent.BlockingCollection<DynamicMessagesSequence>();
+            try
+            {
+                using (var receiver = new DynamicMessagesReceiver(received.Add, (hand, index) => { }))
+                {
+                    receiver.Start();
+                    Assert.Equal(0, SideSoftwareStub.Program.Main(new[] { "--file", file, "--port", port.ToString(), "--software", "StarsHelper" }));
+                    var sequences = Enumerable.Range(0, 4).Select(x => received.TryTake(out var sequence, 20000) ? sequence : null).ToList();
+
+                    Assert.Equal(new[] { (1, 1, 5151), (2, 1, 5252), (3, 2, 5151), (4, 3, 5151) },
+                        sequences.Select(x => (x.IndexOverall, x.IndexOnTable, (int)x.TableHwnd)));
+                    Assert.Equal((records[0] + "\n" + records[3], game, Rooms.PokerStars, SideSoftware.StarsHelper),
+                        (sequences[2].DynamicMessage, sequences[2].GameNumber, sequences[2].Room, sequences[2].SideSoftware));
+                    Assert.Equal(records[4], sequences[3].DynamicMessage);
+                }
+            }
+            finally
+            {
+                ConfigHudGeneral.I.SideSoftwarePort = previousPort;
+                File.Delete(file);
+            }
+        }
     }
 
     /// <summary>
@@ -271,6 +318,87 @@ namespace ZenreVex.Tests
                 worker.Stop();
                 ConfigAutoImport.I.HandHistoryDirectories = watched;
             }
+        }
+
+        /// <summary>
+        /// A folder added on the automatic import's settings page (through the folder dialog) and
+        /// saved is watched by the running worker at once: a hand written there is imported.
+        /// </summary>
+        [Fact]
+        public void AutoImportPage_TheSavedFolderIsWatchedWithoutARestart()
+        {
+            using var db = new TestDatabase();
+            string folder = Directory.CreateTempSubdirectory("zenrevex_hh_").FullName, configDirectory = SingleFileObject<ConfigAutoImport>.Directory;
+            SingleFileObject<ConfigAutoImport>.Directory = folder + "_config";
+            List<string> watched = ConfigAutoImport.I.HandHistoryDirectories;
+            ConfigAutoImport.I.HandHistoryDirectories = new List<string>();
+            Common.IFileDialogs dialogs = Workflow.Get<Common.IFileDialogs>();
+            Workflow.RegisterInstance<Common.IFileDialogs>(new ChosenFolder(folder));
+            var imported = new System.Collections.Concurrent.BlockingCollection<Hand>();
+            var token = Workflow.EventAggregator.GetEvent<HandAutoImported>().Subscribe(imported.Add, true);
+            var worker = new AutoImportWorker();
+            try
+            {
+                var page = ConfigPageViewModel.Create(typeof(ConfigAutoImport));
+                ((ConfigAutoImportViewModel)page.ViewModel).AddDirectoryCommand.Execute(null);
+                page.Save();
+
+                File.WriteAllText(Path.Combine(folder, "HH20200601 Alpha II.txt"), Cash(200000000401) + "\r\n\r\n");
+                Assert.True(imported.TryTake(out Hand hand, 20000));
+                Assert.Equal(200000000401, hand.GameNumber);
+            }
+            finally
+            {
+                worker.Stop();
+                Workflow.EventAggregator.GetEvent<HandAutoImported>().Unsubscribe(token);
+                Workflow.RegisterInstance(dialogs);
+                ConfigAutoImport.I.HandHistoryDirectories = watched;
+                Directory.Delete(SingleFileObject<ConfigAutoImport>.Directory, true);
+                SingleFileObject<ConfigAutoImport>.Directory = configDirectory;
+                Directory.Delete(folder, true);
+            }
+        }
+
+        /// <summary>
+        /// The HUD profile picked for cash games on the game types page (as the profile search
+        /// dialog, a WPF window, picks it) and saved is the one the HUD data of a cash hand takes.
+        /// </summary>
+        [Fact]
+        public void GameTypesPage_TheHudProfileSavedForCashGames_IsTheOneHudDataTakes()
+        {
+            using (new TestDatabase())
+            {
+                List<GameTypeOption> gameTypes = ConfigGameTypes.I.GameTypes;
+                string configDirectory = SingleFileObject<ConfigGameTypes>.Directory;
+                SingleFileObject<ConfigGameTypes>.Directory = Directory.CreateTempSubdirectory("zenrevex_config_").FullName;
+                try
+                {
+                    var page = ConfigPageViewModel.Create(typeof(ConfigGameTypes));
+                    var cash = ((ConfigGameTypesViewModel)page.ViewModel).GameTypes.Items[0];
+                    cash.HudProfile.Entity = new ZenreVex.Common.MultiEntityViewModel<HudProfile>(Profile);
+                    page.Save();
+
+                    Hand start = HandHelper.GetHandInInitialStateProcessed(HandParsingTests.Process(Cash(200000000501)), null);
+                    Assert.Same(Profile, HudDataHelper.GetHudDataOnHandStart(start, HandSources.AutoImport, null, Common.LogSessions.Hud).HudProfile);
+                }
+                finally
+                {
+                    Directory.Delete(SingleFileObject<ConfigGameTypes>.Directory, true);
+                    SingleFileObject<ConfigGameTypes>.Directory = configDirectory;
+                    ConfigGameTypes.I.GameTypes = gameTypes;
+                }
+            }
+        }
+
+        private class ChosenFolder : Common.IFileDialogs
+        {
+            private readonly string folder;
+
+            public ChosenFolder(string folder) => this.folder = folder;
+
+            public string ChooseDirectory() => folder;
+
+            public List<string> ChooseFiles(bool multiselect, string filterString) => null;
         }
 
         private static readonly string Walk = string.Join("\r\n",

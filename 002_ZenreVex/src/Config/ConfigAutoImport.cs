@@ -12,6 +12,7 @@ namespace ZenreVex.Config
     [Serializable]
     [ProtoContract]
     [Config]
+    [ViewModel(typeof(ConfigAutoImportViewModel))]
     public class ConfigAutoImport : SingleFileObject<ConfigAutoImport>
     {
         private static ConfigAutoImport _i;

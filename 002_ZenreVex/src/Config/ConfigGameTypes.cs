@@ -14,6 +14,8 @@ namespace ZenreVex.Config
     /// (id 1) and tournaments (id 2).
     /// </summary>
     [ProtoContract]
+    [Config]
+    [ViewModel(typeof(ConfigGameTypesViewModel))]
     public class ConfigGameTypes : SingleFileObject<ConfigGameTypes>
     {
         private static ConfigGameTypes _i;

@@ -54,6 +54,12 @@ namespace ZenreVex.Config
 
         [ProtoMember(10)] public double GapBetweenStatsY;
 
+        /// <summary>
+        /// The port of this machine the side software sends its live hand messages to
+        /// (DynamicMessagesReceiver).
+        /// </summary>
+        [ProtoMember(11)] public int SideSoftwarePort = 5310;
+
         public static ConfigHudGeneral I => _instance ?? (_instance = new ConfigHudGeneral().Load());
     }
 }

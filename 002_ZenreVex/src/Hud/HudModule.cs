@@ -1,4 +1,5 @@
 using Common;
+using HudBase;
 using Gurock.SmartInspect;
 using ZenreVex.Common;
 using ZenreVex.Import;
@@ -14,8 +15,15 @@ namespace ZenreVex.Hud
 			var findTableDynamic = new FindTableDynamic();
 			Workflow.RegisterInstance<IFindTable>(findTableDynamic);
 
-            Workflow.RegisterInstance(new ZoomTablesProvider());
-			Workflow.RegisterInstance(new HudManager(findTableDynamic));
+            var zoomTablesProvider = Workflow.RegisterInstance(new ZoomTablesProvider());
+			var hudManager = Workflow.RegisterInstance(new HudManager(findTableDynamic));
+
+			// A closed table's manager and fast-fold mark are let go: its window handle may be
+			// reused by another table.
+			Workflow.Get<HudBaseController>().WindowClosed += hudManager.OnTableClosed;
+			Workflow.Get<HudBaseController>().WindowClosed += zoomTablesProvider.OnTableClosed;
+
+			Workflow.RegisterInstance(new DynamicMessagesReceiver(hudManager.OnDynamicMessagesReceived, hudManager.OnPartyPokerDynamicHandReceived)).Start();
 		}
 	}
 }

@@ -18,8 +18,8 @@ namespace ZenreVex.Import
     /// written to them on its own thread: the hand is stored as the light import stores it, its
     /// statistics are built at once and counted as built, and HandAutoImported is published. What a
     /// file held when the watch started is left to the manual import. Runs from its creation
-    /// until the program closes; the cached statistics are flushed meanwhile by
-    /// SavePlayersManager.
+    /// until the program closes, and starts over on the folders the settings page saves; the
+    /// cached statistics are flushed meanwhile by SavePlayersManager.
     /// </summary>
     public class AutoImportWorker : IDisposable
     {
@@ -38,6 +38,7 @@ namespace ZenreVex.Import
         public AutoImportWorker()
         {
             Workflow.EventAggregator.GetEvent<ApplicationClosing>().Subscribe(x => Stop(), true);
+            Workflow.EventAggregator.GetEvent<SingletonChanged<ConfigAutoImport>>().Subscribe(OnConfigAutoImportSaved, true);
             Start();
         }
 
@@ -103,6 +104,17 @@ namespace ZenreVex.Import
         }
 
         public void Dispose() => Stop();
+
+        /// <summary>
+        /// A running watch starts over on the folders saved; a stopped one stays stopped.
+        /// </summary>
+        private void OnConfigAutoImportSaved(ConfigAutoImport config)
+        {
+            if (thread == null)
+                return;
+            Stop();
+            Start();
+        }
 
         private void OnFileChanged(object sender, FileSystemEventArgs e)
         {

@@ -32,5 +32,10 @@ namespace ZenreVex.Model
         public PopupProfile PopupProfile => PopupProfileId.GetEntity<PopupProfile>();
 
         public HudProfile HudProfile => HudProfileId.GetEntity<HudProfile>();
+
+        /// <summary>
+        /// How the settings page and a HUD's switch name the game type.
+        /// </summary>
+        public override string ToString() => "Game type " + Id;
     }
 }
