@@ -97,7 +97,7 @@ namespace ZenreVex
         private void LicenceClick(object sender, RoutedEventArgs e)
         {
             object content = SerialKeyProvider.SerialKey.HasValue
-                ? new SubscriptionView { DataContext = new SubscriptionValues(LicenseProvider.LicenseInfoAnswer?.SubscriptionInfo(LicenseProvider.Decryptor)) }
+                ? new SubscriptionView { DataContext = new SubscriptionValues(LicenseProvider.LicenseInfoAnswer, LicenseProvider.Decryptor) }
                 : (object)NewRegistrationView();
             ShowOwned(new MaterialWindow { Title = "Licence", SizeToContent = SizeToContent.WidthAndHeight, Content = content });
         }

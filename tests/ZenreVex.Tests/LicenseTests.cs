@@ -129,6 +129,41 @@ namespace ZenreVex.Tests
             Assert.False(LicenseProvider.Hits(Cash(0.25, false), null, subscription));
         }
 
+        /// <summary>
+        /// What the licence window shows of a licence answer encrypted for the client's key, as the
+        /// server sends it: limits in dollars, stakes allowed while the subscription runs, and the
+        /// end of the first active pack (an ended pack does not count).
+        /// </summary>
+        [Fact]
+        public void SubscriptionValues_FromALicenceAnswer()
+        {
+            var key = new System.Security.Cryptography.RSACryptoServiceProvider(2048);
+            var starts = new DateTime(2020, 1, 1);
+            var subscription = new SubscriptionInfo { IsActive = true, DateStarts = starts, DateEnds = DateTime.Today.AddDays(30), NlCashMaxBb = 100, LimCashMaxBb = 450, MaxBuyIn = 2200 };
+            var packs = new PurchasedPacksInfo();
+            packs.DateEndsByPackId["ended"] = DateTime.Today.AddDays(-1);
+            packs.DateEndsByPackId["later"] = DateTime.Today.AddDays(20);
+            packs.DateEndsByPackId["sooner"] = DateTime.Today.AddDays(10);
+            LicenseInfoAnswer Answer() => new LicenseInfoAnswer
+            {
+                EncryptedSubscriptionInfo = EncryptedPacket.Encrypt(subscription, Guid.Empty, key, null),
+                EncryptedPurchasedPacksInfo = EncryptedPacket.Encrypt(packs, Guid.Empty, key, null),
+            };
+
+            var values = new SubscriptionValues(Answer(), key);
+            Assert.Equal((starts, subscription.DateEnds), (values.DateStarts, values.DateEnds));
+            Assert.Equal(("$22", "$1", "$4.5"), (values.MaxBuyInString, values.MaxBbNlCashString, values.MaxBbLimCashString));
+            Assert.True(values.IsPokerStrategyStakesAllowed && values.IsIpokerStakesAllowed);
+            Assert.Equal("Packs expire " + DateTime.Today.AddDays(10).ToShortDateString(), values.PacksExpireMessage);
+
+            // An ended subscription allows no stakes; without active packs there is no message.
+            subscription.DateEnds = DateTime.Today.AddDays(-1);
+            packs.DateEndsByPackId.Clear();
+            values = new SubscriptionValues(Answer(), key);
+            Assert.False(values.IsPokerStrategyStakesAllowed || values.IsIpokerStakesAllowed);
+            Assert.Equal(string.Empty, values.PacksExpireMessage);
+        }
+
         [Fact]
         public async Task RequiredUpdate_IsDownloadedIntoUpdateZip()
         {

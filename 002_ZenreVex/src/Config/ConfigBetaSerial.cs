@@ -18,7 +18,7 @@ namespace ZenreVex.Config
         private static ConfigBetaSerial _I;
 
         [ProtoMember(1)]
-        public string BetaSerial;
+        public string BetaSerial { get; set; }
 
         /// <summary>
         /// The serial is read from its file on first access; later reads reuse the cached instance.
