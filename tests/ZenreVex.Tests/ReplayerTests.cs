@@ -84,6 +84,48 @@ namespace ZenreVex.Tests
             Assert.True(annBottom[0].GetSeatState("Ann").IsCardsVisible);
         }
 
+        /// <summary>
+        /// Ann's all-in of 9 is called for 8: the uncalled 1 goes back to her when the bets are
+        /// swept after the call, so the pot is 16 from then on and her stack 1.
+        /// </summary>
+        [Fact]
+        public void HandStates_OfAnAllInWithAnUncalledBet_ReturnItToTheBettor()
+        {
+            var hand = HandParsingTests.Process(string.Join("\r\n",
+                "PokerStars Hand #200000000009: Hold'em No Limit ($0.50/$1 USD) - 2020/06/01 07:00:00 ET",
+                "Table 'Alpha II' 6-max Seat #1 is the button",
+                "Seat 1: Ann ($9 in chips)",
+                "Seat 2: Hero ($8 in chips)",
+                "Ann: posts small blind $0.50",
+                "Hero: posts big blind $1",
+                "*** HOLE CARDS ***",
+                "Dealt to Hero [Ah Kd]",
+                "Ann: raises $8 to $9 and is all-in",
+                "Hero: calls $7 and is all-in",
+                "Uncalled bet ($1) returned to Ann",
+                "*** FLOP *** [As 7d 2c]",
+                "*** TURN *** [As 7d 2c] [9h]",
+                "*** RIVER *** [As 7d 2c 9h] [Kc]",
+                "*** SHOW DOWN ***",
+                "Ann: shows [Qc Qs] (a pair of Queens)",
+                "Hero: shows [Ah Kd] (two pair, Aces and Kings)",
+                "Hero collected $16 from pot",
+                "*** SUMMARY ***",
+                "Total pot $16 | Rake $0",
+                "Board [As 7d 2c 9h Kc]") + "\r\n");
+
+            var states = ReplayerHandStatesBuilder.Build(hand, null, true, true);
+
+            // (pot, Ann's stack, Ann's bet, Hero's stack) at blinds, raise, call, three deals, end.
+            Assert.Equal(new[] { (1.5, 8.5, 0.5, 7.0), (10, 0, 9, 7), (17, 0, 9, 0), (16, 1, 0, 0), (16, 1, 0, 0), (16, 1, 0, 0), (16, 1, 0, 16) },
+                states.Select(x => (x.Pot, x.GetSeatState("Ann").Stacksize, x.GetSeatState("Ann").BetAmount, x.GetSeatState("Hero").Stacksize)));
+
+            // A raise everyone folds to leaves the blinds and the called part in the pot.
+            var folded = HandParsingTests.Process(string.Join("\r\n", HandParsingTests.PokerStarsCash().Split("\r\n").TakeWhile(x => !x.StartsWith("Hero: calls"))
+                .Concat(new[] { "Hero: folds ", "Uncalled bet ($0.20) returned to Ann", "Ann collected $0.25 from pot", "*** SUMMARY ***", "Total pot $0.25 | Rake $0", "" })));
+            Assert.Equal(0.25, ReplayerHandStatesBuilder.Build(folded, null, true, true).Last().Pot, 6);
+        }
+
         [Fact]
         public void Chips_FewestChipsLargestFirst_InHeapsOfOneValue()
         {

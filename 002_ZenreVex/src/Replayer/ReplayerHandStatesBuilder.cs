@@ -10,7 +10,7 @@ namespace ZenreVex.Replayer
     /// <summary>
     /// Turns a processed hand into the steps the replayer shows: the table after the blinds, one
     /// state per action, one board-dealing state per street after preflop (bets swept into the
-    /// pot) and a final state with the pot given to the winners.
+    /// pot, an uncalled bet back to its bettor) and a final state with the pot given to the winners.
     /// </summary>
     public static class ReplayerHandStatesBuilder
     {
@@ -74,7 +74,7 @@ namespace ZenreVex.Replayer
                     var deal = NextState(last, states.Count);
                     deal.Street = streetData.Street;
                     deal.IsBoardDealingState = true;
-                    deal.InitialPot = (last.InitialPot + last.Seats.Sum(x => x.BetAmount)).RoundDeviation();
+                    SweepBets(deal, last, allActions);
                     deal.Seats.ForEach(x => x.BetAmount = 0);
                     if (streetData.Street == Streets.Flop)
                         board.AddRange(streetData.BoardCards ?? new List<Card>());
@@ -119,7 +119,7 @@ namespace ZenreVex.Replayer
             // showdown cards face up.
             var final = NextState(last, states.Count);
             final.IsFinalState = true;
-            final.InitialPot = (last.InitialPot + last.Seats.Sum(x => x.BetAmount)).RoundDeviation();
+            SweepBets(final, last, allActions);
             foreach (var seat in final.Seats)
             {
                 seat.BetAmount = 0;
@@ -156,6 +156,23 @@ namespace ZenreVex.Replayer
             };
             state.Seats = prev.Seats.Select(x => x.Clone(state)).ToList();
             return state;
+        }
+
+        /// <summary>
+        /// The bets of the state before go into the pot of this one; once the hand's last action
+        /// is taken, an uncalled bet goes back to its bettor's stack instead.
+        /// </summary>
+        private static void SweepBets(ReplayerHandState state, ReplayerHandState last, List<ActionInHand> allActions)
+        {
+            if (last.LastActionInHand != null && last.LastActionInHand == allActions.Last())
+            {
+                foreach (var seat in state.Seats.Where(x => x.Player.UncalledBet > 0))
+                {
+                    seat.BetAmount = (seat.BetAmount - seat.Player.UncalledBet).RoundDeviation();
+                    seat.Stacksize = (seat.Stacksize + seat.Player.UncalledBet).RoundDeviation();
+                }
+            }
+            state.InitialPot = (last.InitialPot + state.Seats.Sum(x => x.BetAmount)).RoundDeviation();
         }
 
         private static void SetPot(ReplayerHandState state, double bb)

@@ -29,6 +29,10 @@ namespace ZenreVex.Replayer
                 {
                     ViewModel.StreetCardsAnimated += OnStreetCardsAnimated;
                     ViewModel.StreetCardsBackAnimated += OnStreetCardsBackAnimated;
+                    // A hand shown in a table already laid out gets no SizeChanged: it takes the
+                    // table's current size.
+                    if (TableCanvas?.ActualWidth > 0 && TableCanvas.ActualHeight > 0)
+                        ViewModel.ReplayerSize = TableCanvas.RenderSize;
                 }
             }
         }
