@@ -79,7 +79,7 @@ namespace ZenreVex.RangeResearch
         [ProtoMember(5)]
         public BaseStatsRange BaseStatsRange = new BaseStatsRange();
 
-        [ProtoMember(6)] public StatisticalExpression Expression;
+        [ProtoMember(6)] public StatisticalExpression Expression = new StatisticalExpression();
 
         [ProtoMember(7)] public Rooms? Room;
 
