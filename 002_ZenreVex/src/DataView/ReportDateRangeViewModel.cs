@@ -1,4 +1,5 @@
 using System;
+using System.Windows.Input;
 using Common;
 
 namespace ZenreVex.DataView
@@ -14,6 +15,11 @@ namespace ZenreVex.DataView
         public ReportDateRangeViewModel(ReportDateRange dateRange) : base(dateRange)
         {
         }
+
+        /// <summary>
+        /// Applies the range given as the parameter (a period button of ReportDateRangeView).
+        /// </summary>
+        public ICommand ApplyCommand => new RelayCommand<ReportDateRange>(Apply);
 
         /// <summary>
         /// Makes the given range the chosen one and tells the owner, unless it is the range
