@@ -133,6 +133,31 @@ namespace ZenreVex.Tests
             Assert.Equal(("Gold", false), (copy.Background, copy.IsText));
         }
 
+        /// <summary>
+        /// Text typed into a number box of the HUD page leaves that setting as it was; OK still
+        /// saves the page's other values and the pages after it.
+        /// </summary>
+        [Fact]
+        public void Ok_KeepsAValueThatDoesNotConvert_AndSavesTheOtherPages()
+        {
+            UseTemporaryDirectory(typeof(ConfigHudGeneral));
+            UseTemporaryDirectory(typeof(ConfigLogging));
+            var hudPage = ConfigPageViewModel.Create(typeof(ConfigHudGeneral), new ConfigHudGeneral { HudAreaGapX = 3 });
+            var hudFields = (ConfigViewModel)hudPage.ViewModel;
+            hudFields["HudAreaGapX"] = "wide";
+            hudFields["HudAreaGapY"] = "2.5";
+            var logging = new ConfigLogging();
+            FillWithOwnValues(logging);
+            var expected = new ConfigLogging();
+            FillWithOwnValues(expected);
+
+            new ConfigWindowViewModel(new[] { hudPage, ConfigPageViewModel.Create(typeof(ConfigLogging), logging) }).OkCommand.Execute(null);
+
+            var hud = new ConfigHudGeneral().Load();
+            Assert.Equal((3.0, 2.5), (hud.HudAreaGapX, hud.HudAreaGapY));
+            Assert.Equal(Bytes(expected), Bytes(Load(typeof(ConfigLogging))));
+        }
+
         [Fact]
         public void BoardGroups_MoveBetweenTheAvailableGroupsAndEachStreet()
         {
@@ -261,6 +286,32 @@ namespace ZenreVex.Tests
 
             db.DeleteReport(5);
             Assert.False(db.HasData(5));
+        }
+
+        /// <summary>
+        /// A report created in the reports tree (its factory) has an empty expression and opens
+        /// in its view model.
+        /// </summary>
+        [Fact]
+        public void NewRangeReport_OpensInItsViewModel()
+        {
+            new RangeResearchModule().Init();
+            var directory = Path.Combine(Path.GetTempPath(), databaseName);
+            var profiles = Workflow.Get<Repository<PopupProfile>>();
+            Workflow.RegisterInstance(new Repository<PopupProfile>(new SaveLoadObjectProto(), directory, ".pop", directory));
+            try
+            {
+                var report = new Factory<RangeReport>(new Repository<RangeReport>(new SaveLoadObjectProto(), directory, ".rrp", directory)).CreateObject("Range report");
+
+                var vm = new RangeReportViewModel(report);
+                Assert.Equal(("Range report", string.Empty, false), (vm.Name, vm.GetModel().Expression.Value, vm.HasReportResult));
+                Assert.True(report.IsDefault());
+            }
+            finally
+            {
+                Workflow.RegisterInstance(profiles);
+                Directory.Delete(directory, true);
+            }
         }
     }
 

@@ -54,12 +54,20 @@ namespace ZenreVex.Config
 
         /// <summary>
         /// Writes every value into the given object (a text typed into a number's box is read back
-        /// as that number) and returns it.
+        /// as that number; one that is no number leaves the field as it was) and returns it.
         /// </summary>
         public object GetModel(object target)
         {
             foreach (var field in GetFields(configType))
-                field.SetValue(target, Convert.ChangeType(values[field.Name], field.FieldType, CultureInfo.InvariantCulture));
+            {
+                try
+                {
+                    field.SetValue(target, Convert.ChangeType(values[field.Name], field.FieldType, CultureInfo.InvariantCulture));
+                }
+                catch (Exception e) when (e is FormatException || e is OverflowException)
+                {
+                }
+            }
             return target;
         }
 
