@@ -6,7 +6,11 @@ namespace ZenreVex.PopupHudEditor
     /// <summary>
     /// Markup-backed view for the mass clone dialog; its code-behind is empty.
     /// </summary>
-    public class MassCloneDialogView : UserControl
+    public partial class MassCloneDialogView : UserControl
     {
+        public MassCloneDialogView()
+        {
+            InitializeComponent();
+        }
     }
 }
