@@ -20,6 +20,10 @@ namespace ZenreVex.PopupHudEditor
                     return new ExpressionStatCellContentViewModel(expressionStat, undoRedoManager, parent);
                 case BadgeCellContent badge:
                     return new BadgeCellContentViewModel(badge, true, parent);
+                case NicknameCellContent nickname:
+                    return new FixedCellContentViewModel<NicknameCellContent>(nickname, "Nickname", parent);
+                case NotesIconCellContent notesIcon:
+                    return new FixedCellContentViewModel<NotesIconCellContent>(notesIcon, "Notes", parent);
                 case HandsCounterCellContent handsCounter:
                     return new HandsCounterCellContentViewModel(handsCounter, undoRedoManager, parent);
                 case PostflopDiagramCellContent postflopDiagram:
