@@ -80,6 +80,11 @@ namespace ZenreVex
             ShowOwned(new EditorWindow { DataContext = new PopupEditorViewModel(profile) });
         }
 
+        private void HudEditorClick(object sender, RoutedEventArgs e)
+        {
+            ShowOwned(new EditorWindow { DataContext = new HudEditorViewModel(Workflow.Get<Repository<HudProfile>>().ListObjects.FirstOrDefault()) });
+        }
+
         private void RangeResearchClick(object sender, RoutedEventArgs e)
         {
             ShowOwned(new RangeResearchWindow());
