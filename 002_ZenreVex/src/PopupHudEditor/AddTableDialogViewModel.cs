@@ -27,7 +27,8 @@ namespace ZenreVex.PopupHudEditor
             owner.AddTable(size.Columns, size.Rows);
 
             LastAddedTableSizes.RemoveAll(x => x.Equals(size));
-            LastAddedTableSizes.Insert(0, size);
+            // A copy is remembered: the size the view edits stays its own.
+            LastAddedTableSizes.Insert(0, new TableSize(size.Columns, size.Rows));
             ConfigPopupHudEditor.I.Save();
             RaisePropertyChanged(nameof(LastAddedTableSizes));
         }

@@ -49,9 +49,9 @@ namespace ZenreVex.PopupHudEditor
             AddTabsButton = new AddTabsButtonViewModel(() => UndoRedoManager);
             AddPostflopDiagramButton = new AddPostflopDiagramButtonViewModel(() => UndoRedoManager);
 
-            var filtersDirectory = PathsProvider.GetAbsoluteDir<Filter>();
-            FiltersTree = new MultiEntityRootFolder<Filter>("Filters", filtersDirectory, new UndoRedoManager(),
-                new TreesFilesSyncManager<Filter> { RootDirectory = filtersDirectory });
+            FiltersTree = CreateTree<Filter>("Filters");
+            ExpressionStatsTree = CreateTree<ExpressionStat>("Expression stats");
+            BadgesTree = CreateTree<Badge>("Badges");
 
             var repository = Workflow.Get<Repository<T>>();
             ProfileSelectionDialog = new MultiEntitySelectionDialogViewModel<T>(new FactoryWithDialogs<T>(repository), repository?.ListObjects, profile);
@@ -77,6 +77,14 @@ namespace ZenreVex.PopupHudEditor
 
         public MultiEntitySelectionDialogViewModel<T> ProfileSelectionDialog { get; }
 
+        /// <summary>
+        /// The expression stats and badges that, like the filters of FiltersTree, are dragged into
+        /// the cells.
+        /// </summary>
+        public MultiEntityRootFolder<ExpressionStat> ExpressionStatsTree { get; }
+
+        public MultiEntityRootFolder<Badge> BadgesTree { get; }
+
         public bool IsEditingBlocked
         {
             get { return isEditingBlocked; }
@@ -88,21 +96,36 @@ namespace ZenreVex.PopupHudEditor
         }
 
         /// <summary>
-        /// Loads a copy of the chosen profile's popup; null leaves the editor without a popup.
+        /// Loads a copy of the chosen profile's popup; null leaves the editor without a popup. A
+        /// popup without pages (a new profile's) gets one to put items on.
         /// </summary>
         protected virtual void OnSelectedProfileChanged(T obj)
         {
             Profile = obj;
             IsEditingBlocked = obj != null && obj.IsLocked && (obj.IsHiddenInEditor || !LicenseProvider.IsPackPurchased(obj.PackId));
 
-            var popup = obj == null ? null : GetPopup(obj);
-            RootPopup = popup == null ? null : new PopupViewModel(popup.CloneByProto(), this) { IsRootPopup = true };
+            var popup = obj == null ? null : GetPopup(obj)?.CloneByProto();
+            if (popup != null && popup.StatPages.Count == 0)
+            {
+                popup.StatPages.Add(new StatPage { Name = "New tab" });
+            }
+            RootPopup = popup == null ? null : new PopupViewModel(popup, this) { IsRootPopup = true };
         }
 
         private void SaveProfileExecute()
         {
             SetPopup(Profile, RootPopup.GetModel().CloneByProto());
             Profile.SaveEntity();
+        }
+
+        /// <summary>
+        /// The tree of the entities of TEntity kept in their folder.
+        /// </summary>
+        private static MultiEntityRootFolder<TEntity> CreateTree<TEntity>(string name) where TEntity : MultiEntity
+        {
+            var directory = PathsProvider.GetAbsoluteDir<TEntity>();
+            return new MultiEntityRootFolder<TEntity>(name, directory, new UndoRedoManager(),
+                new TreesFilesSyncManager<TEntity> { RootDirectory = directory });
         }
 
         private static Popup GetPopup(T profile)

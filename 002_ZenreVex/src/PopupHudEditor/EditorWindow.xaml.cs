@@ -5,6 +5,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Media;
 
 namespace ZenreVex.PopupHudEditor
 {
@@ -29,6 +30,46 @@ namespace ZenreVex.PopupHudEditor
 
 		private void PreviewButton_Click(object sender, RoutedEventArgs e)
 		{
+		}
+
+		/// <summary>
+		/// A press in the working area selects the cell or page item under the mouse through the
+		/// root page's selection (Ctrl or Shift add to it); a press on a page's free space clears
+		/// the selection.
+		/// </summary>
+		private void WorkingArea_PreviewMouseDown( object sender, MouseButtonEventArgs e )
+		{
+			for ( var element = e.OriginalSource as DependencyObject; element != null;
+			      element = element is Visual ? VisualTreeHelper.GetParent( element ) : LogicalTreeHelper.GetParent( element ) )
+			{
+				var context = ( element as FrameworkElement )?.DataContext;
+				if ( context is StatsTableCellViewModel || context is StatPageItemViewModel )
+				{
+					ViewModelTreeHelper.FindRootParent<StatPageViewModel>( context )?.OnSelectionInitiated( new SelectionInitiatedArgs
+					{
+						Source = ( ISelectable ) context,
+						IsControlPressed = Keyboard.Modifiers.HasFlag( ModifierKeys.Control ),
+						IsShiftPressed = Keyboard.Modifiers.HasFlag( ModifierKeys.Shift ),
+						IsRightButtonPressed = e.ChangedButton == MouseButton.Right
+					} );
+					return;
+				}
+
+				if ( context is StatPageViewModel page )
+				{
+					page.OnEmptySpaceClick();
+					return;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Items added in the centre of a page go to the middle of its area.
+		/// </summary>
+		private void StatPage_SizeChanged( object sender, SizeChangedEventArgs e )
+		{
+			if ( ( ( FrameworkElement ) sender ).DataContext is StatPageViewModel page )
+				page.VisibleAreaCenter = new Point( e.NewSize.Width / 2, e.NewSize.Height / 2 );
 		}
 
 		private void newTableButton_Click( object sender, RoutedEventArgs e )

@@ -1,3 +1,5 @@
+using System.Windows.Input;
+using Common;
 using ZenreVex.Common;
 using ZenreVex.Model;
 
@@ -18,5 +20,12 @@ namespace ZenreVex.PopupHudEditor
             get { return EntityId; }
             set { EntityId = value; }
         }
+
+        /// <summary>
+        /// Puts a hands counter of the same filter into the cell instead, as an undoable step of
+        /// the cell.
+        /// </summary>
+        public ICommand ShowAsHandsCounterCommand => new RelayCommand(() => ((StatsTableCellViewModel)Parent).SetContent(
+            new HandsCounterCellContentViewModel(new HandsCounterCellContent { FilterId = FilterId }, UndoRedoManager, Parent)));
     }
 }
