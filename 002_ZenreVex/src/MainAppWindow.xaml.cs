@@ -80,6 +80,11 @@ namespace ZenreVex
             ShowOwned(new EditorWindow { DataContext = new PopupEditorViewModel(profile) });
         }
 
+        private void HudEditorClick(object sender, RoutedEventArgs e)
+        {
+            ShowOwned(new EditorWindow { DataContext = new HudEditorViewModel(Workflow.Get<Repository<HudProfile>>().ListObjects.FirstOrDefault()) });
+        }
+
         private void RangeResearchClick(object sender, RoutedEventArgs e)
         {
             ShowOwned(new RangeResearchWindow());
@@ -97,7 +102,7 @@ namespace ZenreVex
         private void LicenceClick(object sender, RoutedEventArgs e)
         {
             object content = SerialKeyProvider.SerialKey.HasValue
-                ? new SubscriptionView { DataContext = new SubscriptionValues(LicenseProvider.LicenseInfoAnswer?.SubscriptionInfo(LicenseProvider.Decryptor)) }
+                ? new SubscriptionView { DataContext = new SubscriptionValues(LicenseProvider.LicenseInfoAnswer, LicenseProvider.Decryptor) }
                 : (object)NewRegistrationView();
             ShowOwned(new MaterialWindow { Title = "Licence", SizeToContent = SizeToContent.WidthAndHeight, Content = content });
         }
