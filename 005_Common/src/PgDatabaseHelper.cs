@@ -42,15 +42,16 @@ namespace Common
         }
 
         /// <summary>
-        /// Drops the database if it exists. Pooled connections to it are closed and other sessions
-        /// on it are ended first, as PostgreSQL refuses to drop a database in use.
+        /// Drops the database if it exists. Pooled connections to it are closed and this role's other
+        /// sessions on it are ended first, as PostgreSQL refuses to drop a database in use (it ends
+        /// autovacuum workers itself, which a role without superuser rights may not end).
         /// </summary>
         public static void DropDatabase(ServerConnection sc, string databaseName)
         {
             NpgsqlConnection.ClearAllPools();
             using (NpgsqlConnection conn = sc.Open())
             {
-                conn.ExecuteNonQuery("SELECT pg_terminate_backend(pid) FROM pg_stat_activity WHERE datname = @name AND pid <> pg_backend_pid()",
+                conn.ExecuteNonQuery("SELECT pg_terminate_backend(pid) FROM pg_stat_activity WHERE datname = @name AND usename = current_user AND pid <> pg_backend_pid()",
                     new NpgsqlParameter("name", databaseName));
                 conn.ExecuteNonQuery("DROP DATABASE IF EXISTS " + QuoteIdentifier(databaseName));
             }
