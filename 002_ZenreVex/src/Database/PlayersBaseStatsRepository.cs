@@ -99,7 +99,8 @@ namespace ZenreVex.Database
                 insert.Execute();
                 update.Execute();
             }
-            changed.ForEach(x => (Workflow.Get<IRegHelper>() as RegHelper)?.RemoveFromCache(x.Player.NicknameRoom));
+            var regHelper = Workflow.Get<IRegHelper>() as RegHelper;
+            changed.ForEach(x => regHelper?.RemoveFromCache(x.Player.NicknameRoom));
         }
 
         /// <summary>

@@ -20,8 +20,9 @@ namespace ZenreVex.Hud
 
 			// A closed table's manager and fast-fold mark are let go: its window handle may be
 			// reused by another table.
-			Workflow.Get<HudBaseController>().WindowClosed += hudManager.OnTableClosed;
-			Workflow.Get<HudBaseController>().WindowClosed += zoomTablesProvider.OnTableClosed;
+			var hudBaseController = Workflow.Get<HudBaseController>();
+			hudBaseController.WindowClosed += hudManager.OnTableClosed;
+			hudBaseController.WindowClosed += zoomTablesProvider.OnTableClosed;
 
 			Workflow.RegisterInstance(new DynamicMessagesReceiver(hudManager.OnDynamicMessagesReceived, hudManager.OnPartyPokerDynamicHandReceived)).Start();
 		}
