@@ -29,6 +29,7 @@ namespace MaterialDalronexDesign
             base.OnInitialized(e);
 
             Child.RenderTransform = _translator;
+            Opened += OnSlideCompleted;
         }
 
         /// <summary>

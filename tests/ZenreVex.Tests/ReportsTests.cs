@@ -378,8 +378,8 @@ namespace ZenreVex.Tests
         }
 
         /// <summary>
-        /// A player without statistics shows no rows on the report pages, not the rows of the
-        /// player chosen before.
+        /// A player without statistics shows no rows (nor graph) on the report pages, not those of
+        /// the player chosen before.
         /// </summary>
         [Fact]
         public void ReportPages_OfAPlayerWithoutStatistics_ShowNoRows()
@@ -390,9 +390,10 @@ namespace ZenreVex.Tests
                 ConfigReports.I.LastSelectedPlayer = null;
                 ConfigReports.I.LastSelectedAliasId = 0;
                 ReportsWindowViewModel window = MadeWithUnpumpedUiThread(() => new ReportsWindowViewModel());
-                List<ReportViewModel> pages = window.TournamentReports.Where(x => !(x is GraphReportViewModel)).Append(window.CashReports[0]).ToList();
+                List<ReportViewModel> pages = window.TournamentReports.Append(window.CashReports[0]).ToList();
                 int[] Rows() => pages.Select(x => x is WinningsReportViewModel winnings ? winnings.Rows.Count
-                    : x is TournamentsReportViewModel tournaments ? tournaments.Rows.Count : ((LastTournamentsReportViewModel)x).Rows.Count).ToArray();
+                    : x is TournamentsReportViewModel tournaments ? tournaments.Rows.Count
+                    : x is GraphReportViewModel graph ? graph.WinGraph?.Points.Count ?? 0 : ((LastTournamentsReportViewModel)x).Rows.Count).ToArray();
 
                 foreach (NicknameRoom player in new[] { Hero, new NicknameRoom { Nickname = "Nobody", Room = Rooms.PokerStars } })
                 {

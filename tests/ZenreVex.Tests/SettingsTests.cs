@@ -289,28 +289,40 @@ namespace ZenreVex.Tests
         }
 
         /// <summary>
-        /// A report created in the reports tree (its factory) has an empty expression and opens
-        /// in its view model.
+        /// The range research window's New button: the report its tree's create command makes is
+        /// shown and selected there (and opens in its view model with an empty expression), shown
+        /// in every other open tree of reports, and not in the tree of a window closed before.
         /// </summary>
         [Fact]
-        public void NewRangeReport_OpensInItsViewModel()
+        public void NewRangeReport_IsShownAndSelectedInTheOpenTreesAndOpensInItsViewModel()
         {
             new RangeResearchModule().Init();
-            var directory = Path.Combine(Path.GetTempPath(), databaseName);
+            string previousRoot = Directories.Root;
+            Directories.Root = Path.Combine(Path.GetTempPath(), databaseName);
             var profiles = Workflow.Get<Repository<PopupProfile>>();
-            Workflow.RegisterInstance(new Repository<PopupProfile>(new SaveLoadObjectProto(), directory, ".pop", directory));
             try
             {
-                var report = new Factory<RangeReport>(new Repository<RangeReport>(new SaveLoadObjectProto(), directory, ".rrp", directory)).CreateObject("Range report");
+                new ModelModule().Initialize();
+                var window = new RangeResearchWindowViewModel();
+                var other = new RangeResearchWindowViewModel();
+                var closed = new RangeResearchWindowViewModel();
+                closed.ReportsTree.OnParentWindowClosing();
 
-                var vm = new RangeReportViewModel(report);
-                Assert.Equal(("Range report", string.Empty, false), (vm.Name, vm.GetModel().Expression.Value, vm.HasReportResult));
-                Assert.True(report.IsDefault());
+                window.ReportsTree.CreateEntityCommand.Execute(window.ReportsTree);
+
+                var item = Assert.IsType<MultiEntityTreeItem<RangeReport>>(Assert.Single(window.ReportsTree.Children));
+                Assert.Same(item, window.ReportsTree.SelectedItem);
+                RangeReportViewModel vm = window.EntitiesPool.SelectedItem;
+                Assert.Equal((item.Entity.Name, string.Empty, false), (vm.Name, vm.GetModel().Expression.Value, vm.HasReportResult));
+                Assert.Same(item.Entity, Assert.IsType<MultiEntityTreeItem<RangeReport>>(Assert.Single(other.ReportsTree.Children)).Entity);
+                Assert.Empty(closed.ReportsTree.Children);
             }
             finally
             {
                 Workflow.RegisterInstance(profiles);
-                Directory.Delete(directory, true);
+                Directories.Root = previousRoot;
+                foreach (string dir in Directory.GetDirectories(Path.GetTempPath(), databaseName + "*"))
+                    Directory.Delete(dir, true);
             }
         }
     }

@@ -195,8 +195,9 @@ namespace ZenreVex.Common
 
 		public virtual string GetFullPath()
 		{
-			// A root folder gives "\" plus its name, because the null parent path joins as an
-			// empty string; for example, root "A" with child "B" gives "\A\B".
+			// A folder without parent gives "\" plus its name, because the null parent path joins
+			// as an empty string; a RootFolder gives its directory, so root "C:\A" with child "B"
+			// gives "C:\A\B".
 			return ParentFolder?.GetFullPath() + "\\" + FolderName;
 		}
 

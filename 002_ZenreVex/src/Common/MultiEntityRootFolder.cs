@@ -31,6 +31,7 @@ namespace ZenreVex.Common
             SelectedItemChanged += OnSelectedItemChanged;
             Workflow.EventAggregator.GetEvent<MultiEntitySaved<T>>().Subscribe(UpdateTreeItemName, true);
             Load();
+            Workflow.Get<TreesSyncManager<T>>()?.Add(this);
         }
 
         private void Load()

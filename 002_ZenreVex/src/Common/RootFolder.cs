@@ -28,6 +28,14 @@ namespace ZenreVex.Common
         /// </summary>
         public string RootDirectory { get; set; }
 
+        /// <summary>
+        /// The root's path is its directory, so the paths of its folders are theirs on disk.
+        /// </summary>
+        public override string GetFullPath()
+        {
+            return RootDirectory ?? base.GetFullPath();
+        }
+
         public ICommand DeleteSelectionCommand { get; set; }
 
         [CompareIgnore]

@@ -27,13 +27,14 @@ namespace ZenreVex.DataView
         }
 
         /// <summary>
-        /// Async void, so callers cannot await it or observe its exceptions. Returns without
-        /// touching the update flags when there is no report data.
+        /// Async void, so callers cannot await it or observe its exceptions. With no report data
+        /// it shows no graph and returns without touching the update flags.
         /// </summary>
         public async override void Update()
         {
             if (Psd == null || Psd.ReportData == null)
             {
+                WinGraph = null;
                 return;
             }
 

@@ -14,10 +14,10 @@ namespace ZenreVex.FilterEditor
         private static ConfigFilterEditorWindow _i;
 
         /// <summary>
-        /// NaN (not stored yet) lets the panel size itself.
+        /// The panel's width until a drag stores another.
         /// </summary>
         [ProtoMember(1, IsRequired = true)]
-        public double ActionDetailsPanelWidth = double.NaN;
+        public double ActionDetailsPanelWidth = 250;
 
         public static ConfigFilterEditorWindow I
         {

@@ -74,6 +74,7 @@ namespace ZenreVex.Model
         {
             var repository = Workflow.RegisterInstance(new Repository<T>());
             Workflow.RegisterInstance(new Factory<T>(repository));
+            Workflow.RegisterInstance(new TreesSyncManager<T>());
         }
     }
 }

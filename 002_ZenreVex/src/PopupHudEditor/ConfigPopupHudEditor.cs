@@ -22,11 +22,14 @@ namespace ZenreVex.PopupHudEditor
             get { return _i ?? (_i = new ConfigPopupHudEditor().Load()); }
         }
 
+        /// <summary>
+        /// The side panels start at the editor window's narrowest panel width (EditorWindow.MIN_WIDTH).
+        /// </summary>
         [ProtoMember(1)]
-        public double PropertiesPanelWidth = double.NaN;
+        public double PropertiesPanelWidth = 325;
 
         [ProtoMember(2)]
-        public double FiltersTreeWidth = double.NaN;
+        public double FiltersTreeWidth = 325;
 
         [ProtoMember(3)]
         public bool IsPropertiesPanelCollapsed;

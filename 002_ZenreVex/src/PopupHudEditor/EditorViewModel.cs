@@ -608,7 +608,7 @@ namespace ZenreVex.PopupHudEditor {
         /// <summary>
         /// Save settings before the parent window closing
         /// </summary>
-        public void OnParentWindowClosing() {
+        public virtual void OnParentWindowClosing() {
             // The config is written only when a panel state differs from the stored value, so
             // closing the window without a change does no save.
             if (ConfigPopupHudEditor.I.IsPropertiesPanelCollapsed != this.IsPropertiesPanelCollapsed || ConfigPopupHudEditor.I.IsFiltersPanelCollapsed != this.IsFiltersPanelCollapsed) {

@@ -128,6 +128,17 @@ namespace ZenreVex.PopupHudEditor
                 new TreesFilesSyncManager<TEntity> { RootDirectory = directory });
         }
 
+        /// <summary>
+        /// The closing window's trees stop following the entities.
+        /// </summary>
+        public override void OnParentWindowClosing()
+        {
+            base.OnParentWindowClosing();
+            FiltersTree.OnParentWindowClosing();
+            ExpressionStatsTree.OnParentWindowClosing();
+            BadgesTree.OnParentWindowClosing();
+        }
+
         private static Popup GetPopup(T profile)
         {
             return (profile as PopupProfile)?.Popup ?? (profile as HudProfile)?.Popup;

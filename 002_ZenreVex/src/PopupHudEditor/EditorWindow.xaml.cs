@@ -164,8 +164,6 @@ namespace ZenreVex.PopupHudEditor
 		/// </summary>
 		private void PropertiesView_DragCompleted( object sender, System.Windows.Controls.Primitives.DragCompletedEventArgs e )
 		{
-			// This stores Width as it stands, which is NaN when the panel was never given an
-			// explicit width.
 			ConfigPopupHudEditor.I.PropertiesPanelWidth = PropertiesView.Width;
 			ConfigPopupHudEditor.I.Save();
 		}

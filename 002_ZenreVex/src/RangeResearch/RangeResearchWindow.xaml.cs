@@ -14,7 +14,9 @@ namespace ZenreVex.RangeResearch
         public RangeResearchWindow()
         {
             InitializeComponent();
-            DataContext = new RangeResearchWindowViewModel();
+            var viewModel = new RangeResearchWindowViewModel();
+            DataContext = viewModel;
+            Closed += (s, e) => viewModel.ReportsTree.OnParentWindowClosing();
         }
 
         /// <summary>

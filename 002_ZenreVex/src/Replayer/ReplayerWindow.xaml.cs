@@ -85,6 +85,9 @@ namespace ZenreVex.Replayer
         /// </summary>
         protected override void OnRenderSizeChanged(SizeChangedInfo sizeInfo)
         {
+            // The first layout comes before Loaded has measured the sizes kept to.
+            if (!IsLoaded)
+                return;
             // When width changed, width is recomputed from height, so a pure width drag is
             // overridden; otherwise height follows width.
             if (sizeInfo.WidthChanged)
