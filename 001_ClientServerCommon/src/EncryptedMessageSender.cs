@@ -219,7 +219,7 @@ namespace ClientServerCommon
                 session.LogObject(Level.Verbose, "R." + packet.GetType(), packet);
                 var requestPacket = EncryptedPacket.Encrypt(packet, sessionId, assymetricEncryptor, symmetricCryptKey).Sign(assymetricDecryptor);
                 var encryptedAnswer = ((EncryptedPacket)client.Request(requestPacket));
-                if (encryptedAnswer.Verify(assymetricEncryptor))
+                if (encryptedAnswer != null && encryptedAnswer.Verify(assymetricEncryptor))
                 {
                     var answer = (TAnswer)encryptedAnswer?.DecryptData(assymetricDecryptor, symmetricCryptKey);
 
