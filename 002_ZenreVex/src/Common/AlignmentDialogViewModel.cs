@@ -108,15 +108,19 @@ namespace ZenreVex.Common
                 this.previewAlignmentChanged?.Invoke(null, EventArgs.Empty);
 
                 // Each setter reached here raises its own preview and change events and calls
-                // UpdateFlags again, so one flag change can raise several events.
-                if (this.SelectedVerticalAlignment != this.GetVerticalAlignment())
+                // UpdateFlags again, so one flag change can raise several events. Both values are
+                // read before either setter runs, as the vertical setter rebuilds the flags with
+                // the old horizontal value.
+                var vertical = this.GetVerticalAlignment();
+                var horizontal = this.GetHorizontalAlignment();
+                if (this.SelectedVerticalAlignment != vertical)
                 {
-                    this.SelectedVerticalAlignment = this.GetVerticalAlignment();
+                    this.SelectedVerticalAlignment = vertical;
                 }
 
-                if (this.SelectedHorizontalAlignment != this.GetHorizontalAlignment())
+                if (this.SelectedHorizontalAlignment != horizontal)
                 {
-                    this.SelectedHorizontalAlignment = this.GetHorizontalAlignment();
+                    this.SelectedHorizontalAlignment = horizontal;
                 }
 
                 this.alignmentChanged?.Invoke(null, EventArgs.Empty);
