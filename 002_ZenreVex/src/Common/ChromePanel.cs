@@ -54,7 +54,7 @@ namespace ZenreVex.Common
 
         private void StartDrag(object sender, RoutedEventArgs e)
         {
-            if (isSlotDragging)
+            if (isSlotDragging || isAnimating)
                 return;
 
             var pt = Mouse.GetPosition(this);
