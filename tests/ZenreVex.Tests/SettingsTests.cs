@@ -158,6 +158,24 @@ namespace ZenreVex.Tests
             Assert.Equal(Bytes(expected), Bytes(Load(typeof(ConfigLogging))));
         }
 
+        /// <summary>
+        /// The aliases tab: an alias added there is stored when the window saves, before it has
+        /// players.
+        /// </summary>
+        [Fact]
+        public void Aliases_AnAliasAddedOnTheTabIsStoredWhenSaved()
+        {
+            string previousRoot = Directories.Root;
+            Directories.Root = directory;
+            restore.Add(() => Directories.Root = previousRoot);
+            var page = new ConfigPlayerAliasesViewModel();
+
+            page.AddAliasCommand.Execute(null);
+            page.Save();
+
+            Assert.Equal(page.Aliases.Single().Model.Id, new Repository<PlayerAlias>().ListObjects.Single().Id);
+        }
+
         [Fact]
         public void BoardGroups_MoveBetweenTheAvailableGroupsAndEachStreet()
         {

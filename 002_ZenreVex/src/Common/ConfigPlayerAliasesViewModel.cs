@@ -108,7 +108,7 @@ namespace ZenreVex.Common
                     }
                 }
                 (from alias in _playerAliasRepository.ListObjects
-                 where (from a in Aliases where a.Model.Id == alias.Id && a.Players.Count > 0 select a).Count() ==0 
+                 where (from a in Aliases where a.Model.Id == alias.Id select a).Count() ==0 
                  select alias).ToList().ForEach((a) => _playerAliasRepository.RemoveAndDeleteObject(a));
             }
             else
