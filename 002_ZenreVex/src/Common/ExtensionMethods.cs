@@ -72,9 +72,9 @@ namespace ZenreVex.Common
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static DateTime ToDateTime ( this ushort date )
         {
-            // The DateTime(long) constructor treats its argument as ticks, so 2010 plus the offset
-            // is read as ticks, not as a year.
-            return new DateTime(2010 + (date >> 3)) + new TimeSpan(BitHelper.GetBits(date, 3, 0), 0, 0, 0);
+            // The year offset is added to 2010 and the low bits give the days added to 1 January
+            // of that year.
+            return new DateTime(2010 + (date >> 3), 1, 1) + new TimeSpan(BitHelper.GetBits(date, 3, 0), 0, 0, 0);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
