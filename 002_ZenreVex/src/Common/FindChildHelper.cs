@@ -47,6 +47,11 @@ namespace ZenreVex.Common
                         foundChild = (T)child;
                         break;
                     }
+
+                    // recursively drill down the tree
+                    foundChild = FindChild<T>(child, childName);
+                    if (foundChild != null)
+                        break;
                 }
                 else
                 {
