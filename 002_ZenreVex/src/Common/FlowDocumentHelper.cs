@@ -43,10 +43,12 @@ namespace ZenreVex.Common
         {
             var flowDocument = sender as FlowDocument;
             
-            // Clearing first keeps the document at exactly one block; a Paragraph already owned by
+            // Clearing first keeps the document at no more than one block; a Paragraph already owned by
             // another document cannot be added here.
             flowDocument.Blocks.Clear();
-            flowDocument.Blocks.Add(GetParagraph(sender));
+            var paragraph = GetParagraph(sender);
+            if (paragraph != null)
+                flowDocument.Blocks.Add(paragraph);
         }
 
         #endregion
