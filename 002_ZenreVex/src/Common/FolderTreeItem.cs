@@ -142,10 +142,11 @@ namespace ZenreVex.Common
 			// Items can only be pasted within the same tree; pasting from another root is refused.
 			if (TreeHelper.GetRootFolder(this) != TreeHelper.GetRootFolder(treeItemsToPaste.First())) return false;
 			// Refuses pasting into the current parent, into itself, or a folder whose name already
-			// exists here in any case; a folder pasted into its own descendant is not caught here.
+			// exists here in any case, or a folder pasted into its own descendant.
 			if (treeItemsToPaste.Any(
 				ti => ti.ParentFolder == this ||
 				      ti == this ||
+				      (ti is FolderTreeItem && ((FolderTreeItem)ti).Contains(this)) ||
 				      (ti is FolderTreeItem &&
 				       GetChildFolders().Any(x => string.Equals(x.FolderName, ((FolderTreeItem)ti).FolderName, StringComparison.OrdinalIgnoreCase))))) return false;
 
