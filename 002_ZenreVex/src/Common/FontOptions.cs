@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -40,6 +41,9 @@ namespace ZenreVex.Common
         public static readonly DependencyProperty ValueProperty = DependencyProperty.RegisterAttached("Value",
             typeof(FontOptionsViewModel), typeof(FontOptions), new PropertyMetadata(null, OnChanged));
 
+        private static readonly DependencyProperty HandlerProperty = DependencyProperty.RegisterAttached("Handler",
+            typeof(EventHandler<PropertyChangedEventArgs>), typeof(FontOptions), new PropertyMetadata(null));
+
         #endregion Dependency properties
 
         #region Getters/Setters
@@ -64,22 +68,30 @@ namespace ZenreVex.Common
             TextBox textBox;
             var fontOptions = e.NewValue as FontOptionsViewModel;
 
+            var oldHandler = (EventHandler<PropertyChangedEventArgs>)d.GetValue(HandlerProperty);
+            var oldOptions = e.OldValue as INotifyPropertyChanged;
+            if (oldHandler != null && oldOptions != null)
+                PropertyChangedEventManager.RemoveHandler(oldOptions, oldHandler, string.Empty);
+            d.ClearValue(HandlerProperty);
+
             // A null or cleared value leaves the element's current font unchanged.
             if (fontOptions == null) return;
 
             if ((textBlock = d as TextBlock) != null)
             {
                 addPropertiesTo(fontOptions, textBlock);
-                // The lambda keeps the element reachable from the view model and is never removed,
-                // so reassigning the value adds another subscription.
-                fontOptions.PropertyChanged +=
-                    (s, e1) => addPropertiesTo(fontOptions, textBlock);
+                // The handler is held by the element and subscribed weakly, so the view model does
+                // not keep the element reachable; reassigning the value replaces the subscription.
+                EventHandler<PropertyChangedEventArgs> handler = (s, e1) => addPropertiesTo(fontOptions, textBlock);
+                d.SetValue(HandlerProperty, handler);
+                PropertyChangedEventManager.AddHandler(fontOptions, handler, string.Empty);
             }
             if ((textBox = d as TextBox) != null)
             {
                 textBox.SetFontOptions(fontOptions);
-                fontOptions.PropertyChanged +=
-                    (s, e1) => textBox.SetFontOptions(fontOptions);
+                EventHandler<PropertyChangedEventArgs> handler = (s, e1) => textBox.SetFontOptions(fontOptions);
+                d.SetValue(HandlerProperty, handler);
+                PropertyChangedEventManager.AddHandler(fontOptions, handler, string.Empty);
             }
         }
 
