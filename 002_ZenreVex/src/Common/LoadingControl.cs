@@ -50,7 +50,14 @@ namespace ZenreVex.Common
             {
                 Child = ProgressRing;
                 // Reload runs on a pool thread so the spinner keeps animating meanwhile.
-                await Task.Factory.StartNew(() => IRequireLoad.Reload());
+                // As with Load, the content is shown again even when Reload throws.
+                try
+                {
+                    await Task.Factory.StartNew(() => IRequireLoad.Reload());
+                }
+                catch
+                {
+                }
                 Child = Content.AnimateOpacity(200, 0, 1);
             };
 
