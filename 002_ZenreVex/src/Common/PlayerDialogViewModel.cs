@@ -167,7 +167,7 @@ namespace ZenreVex.Common
 
 		public IEnumerable<NicknameRoom> GetSelectedPlayers()
 		{
-			return (SelectedObject as IPlayersProvider)?.GetPlayers();
+			return SelectedPlayersProvider?.GetPlayers();
 		}
 
 		/// <summary>
