@@ -135,6 +135,8 @@ namespace ZenreVex.Common
 
         private void ApplyColumns()
         {
+            if (ColumnInfo == null) return;
+
             // Cleared first so sort descriptions from a previous layout do not add to the restored
             // ones.
             Items.SortDescriptions.Clear();
