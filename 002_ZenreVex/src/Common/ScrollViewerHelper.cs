@@ -104,14 +104,21 @@ namespace ZenreVex.Common
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static void UserHorizontalScrollingChanged(DependencyObject obj, DependencyPropertyChangedEventArgs eventArgs)
         {
-            // Any FrameworkElement works, though the public setter only accepts ItemsControl. Each
-            // true or false assignment adds another wheel handler.
+            // Any FrameworkElement works, though the public setter only accepts ItemsControl. Setting
+            // true adds one wheel handler; setting false removes it.
             var el = obj as FrameworkElement;
             if (el == null)
                 throw new ArgumentException("Element is not an FrameworkElement");
 
-            el.PreviewMouseWheel += (sender, args) =>
-            {
+            el.PreviewMouseWheel -= HorizontalScrollingPreviewMouseWheel;
+            if ((bool)eventArgs.NewValue)
+                el.PreviewMouseWheel += HorizontalScrollingPreviewMouseWheel;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void HorizontalScrollingPreviewMouseWheel(object sender, MouseWheelEventArgs args)
+        {
+                var el = (FrameworkElement)sender;
                 // The viewer is looked up on every wheel event, so templates applied later are
                 // still found.
                 var scrollViewer = el.FindChild<ScrollViewer>();
@@ -137,7 +144,6 @@ namespace ZenreVex.Common
                     // Mark event as handled
                     args.Handled = true;
                 }
-            };
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
