@@ -1,5 +1,7 @@
 using System;
 using System.Diagnostics;
+using System.Linq;
+using System.Text.RegularExpressions;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using Common;
@@ -127,12 +129,12 @@ namespace ZenreVex.Common
 		public override void SetModel(StatisticalExpression model)
 		{
 			Value = model.Value;
-			// Each id's digits are swapped for the filter's name, or kept as the id when no filter
+			// Each whole number equal to an id is swapped for the filter's name, or kept as the id when no filter
 			// is found. With id 12 named X, "12 > 0.5" becomes "X > 0.5".
-			foreach (int id in model.FiltersIds)
-			{
-				Value = Value.Replace(id.ToString(), MultyEntityExtensions.GetFilter(id)?.Name ?? id.ToString());
-			}
+			Value = Value == null ? null : Regex.Replace(Value, @"(?<![\w.])\d+(?![\w.])", match =>
+				model.FiltersIds.Any(id => id.ToString() == match.Value)
+					? (MultyEntityExtensions.GetFilter(int.Parse(match.Value))?.Name ?? match.Value)
+					: match.Value);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
