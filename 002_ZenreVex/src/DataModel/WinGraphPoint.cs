@@ -57,6 +57,10 @@ namespace ZenreVex.DataModel
 				AmountWonAtSD = vector.AmountWonAtSD,
 				AmountWonWithoutSD = vector.AmountWonWithoutSD,
 				AllinEV = vector.AllinEV,
+				AmountWonInBB = vector.AmountWonInBB,
+				AmountWonAtSDInBB = vector.AmountWonAtSDInBB,
+				AmountWonWithoutSDInBB = vector.AmountWonWithoutSDInBB,
+				AllinEVInBB = vector.AllinEVInBB,
 				TimePlayed = vector.TimePlayed
 			};
 		}
@@ -98,6 +102,10 @@ namespace ZenreVex.DataModel
 			AmountWonAtSD += vector.AmountWonAtSD;
 			AmountWonWithoutSD += vector.AmountWonWithoutSD;
 			AllinEV += vector.AllinEV;
+			AmountWonInBB += vector.AmountWonInBB;
+			AmountWonAtSDInBB += vector.AmountWonAtSDInBB;
+			AmountWonWithoutSDInBB += vector.AmountWonWithoutSDInBB;
+			AllinEVInBB += vector.AllinEVInBB;
 			TimePlayed += vector.TimePlayed;
 
 			return this;
