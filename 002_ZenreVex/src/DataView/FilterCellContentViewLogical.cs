@@ -118,6 +118,9 @@ namespace ZenreVex.DataView
             if (val == null || _filter == null || (_filter.IsLocked && !context.IsPackPurchased(_filter.PackId)))
             {
                 StatValueString = "--";
+                ShowOpportunities   = false;
+                ShowVsHeroStatValue = false;
+                SubstituteByVsHero  = false;
                 Opacity         = ConfigDataViewGeneral.I.StatOpacityInCaseOfSmallSample;
             }
             else
