@@ -70,17 +70,16 @@ namespace ZenreVex.DataView
 				return;
 
 			int? lastHandId;
-			// Last() throws on an empty hands collection; the null-conditional only guards against
-			// missing data objects.
+			// An empty hands collection, like missing data objects, gives no last hand id.
 			if (!this.filter.IsPreflopFilter())
 			{
 				// Postflop filter: the hands come from the postflop diagram
-				lastHandId = this.statisticsViewData.StatData?.PostflopDiagramData?.HandsIds?.Last().HandId;
+				lastHandId = this.statisticsViewData.StatData?.PostflopDiagramData?.HandsIds?.Select(x => (int?)x.HandId).LastOrDefault();
 			}
 			else
 			{
 				// Preflop filter: the hands come from the preflop cells
-				lastHandId = this.statisticsViewData.StatData?.PreflopDiagramData?.PreflopCellDatas?.Last().HandId;
+				lastHandId = this.statisticsViewData.StatData?.PreflopDiagramData?.PreflopCellDatas?.Select(x => (int?)x.HandId).LastOrDefault();
 			}
 
 			// Nothing is queued and no update is requested when no stat data or hand list is
