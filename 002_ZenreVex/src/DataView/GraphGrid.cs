@@ -119,8 +119,8 @@ namespace ZenreVex.DataView
             var headers = new Size(50, 20);
             var canvasSize = new Size(RenderSize.Width - headers.Width, RenderSize.Height - headers.Height);
 
-            // Only VerticalLines is checked for null; with it set, HorizontalLines is enumerated
-            // directly.
+            // Only VerticalLines is checked for null here; a null HorizontalLines is treated as
+            // empty.
             if (VerticalLines == null)
                 return;
 
@@ -146,7 +146,7 @@ namespace ZenreVex.DataView
                 }
             }
 
-            foreach (var lineData in HorizontalLines)
+            foreach (var lineData in HorizontalLines ?? new List<GraphGridLineData>())
             {
                 var pen = lineData.IsHighlightedAxe ? Pen2 : lineData.IsMainAxe ? Pen3 : Pen1;
                 drawingContext.DrawLine(pen,
