@@ -76,8 +76,8 @@ namespace ZenreVex.DataView
                 }
 
                 // A note that matches only by group name is shown here only when no notes
-                // container in either profile has an id equal to the note's id.
-                if (notesContainers.All(x => x.Id != note.Id))
+                // container in either profile has an id equal to the note's group id.
+                if (notesContainers.All(x => x.Id != note.NoteGroupId))
                 {
                     yield return note;
                 }
