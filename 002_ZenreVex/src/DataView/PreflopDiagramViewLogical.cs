@@ -69,9 +69,9 @@ namespace ZenreVex.DataView
 		{
 			Int32? lastHandId = statisticsViewData.GameTypeStatData?.GetStatData(preflopDiagramOptions.FilterId)?.PreflopDiagramData?.PreflopCellDatas?.LastOrDefault().HandId;
 
-			// Rebuilding happens only when the newest hand id is already in one of the current
-			// cells. A null or 0 id, or an id not yet shown, leaves the cells as they are.
-			if (lastHandId == null || lastHandId == 0 || !Cells.Any(x => x.CallHands.Contains(lastHandId.Value) || x.RaiseHands.Contains(lastHandId.Value)))
+			// Rebuilding happens only when the newest hand id is not yet in any of the current
+			// cells. A null or 0 id, or an id already shown, leaves the cells as they are.
+			if (lastHandId == null || lastHandId == 0 || Cells.Any(x => x.CallHands.Contains(lastHandId.Value) || x.RaiseHands.Contains(lastHandId.Value)))
 				return;
 
 			// The cells are cleared before AddCells, because AddCells only appends.
