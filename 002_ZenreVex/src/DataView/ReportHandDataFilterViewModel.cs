@@ -292,7 +292,7 @@ namespace ZenreVex.DataView
 			set
 			{
 				fishVpip	=	value;
-				RaisePropertyChanged("MaxFishVpip");
+				RaisePropertyChanged("FishVpip");
 			}
 		}
 
