@@ -183,31 +183,37 @@ namespace ZenreVex.DataView
             // summary is assigned inside the background task and read only after the await
             // completes.
             TSummary summary = default(TSummary);
-            ObservableCollection<TViewModel> sessionList = await Task.Factory.StartNew(() =>
+            try
             {
-                // Psd is checked again because it can be cleared while the task is waiting to
-                // start.
-                if (Psd == null)
+                ObservableCollection<TViewModel> sessionList = await Task.Factory.StartNew(() =>
                 {
-                    return null;
-                }
-                return GetSessions(Psd, out summary).ToObservableCollection();
-            });
-            // A null result keeps the previous sessions but still clears the loading flag.
-            if (sessionList != null)
-            {
-                if (sessionList.Count == 0)
+                    // Psd is checked again because it can be cleared while the task is waiting to
+                    // start.
+                    if (Psd == null)
+                    {
+                        return null;
+                    }
+                    return GetSessions(Psd, out summary).ToObservableCollection();
+                });
+                // A null result keeps the previous sessions but still clears the loading flag.
+                if (sessionList != null)
                 {
-                    IsEmpty = true;
-                }
+                    if (sessionList.Count == 0)
+                    {
+                        IsEmpty = true;
+                    }
 
-                Sessions = sessionList;
-                // The view is rebuilt because Sessions is a new collection on every load.
-                SessionsView = new ListCollectionView(Sessions);
-                SelectedSession = Sessions.FirstOrDefault();
-                Summary = summary;
+                    Sessions = sessionList;
+                    // The view is rebuilt because Sessions is a new collection on every load.
+                    SessionsView = new ListCollectionView(Sessions);
+                    SelectedSession = Sessions.FirstOrDefault();
+                    Summary = summary;
+                }
             }
-            IsLoading = false;
+            finally
+            {
+                IsLoading = false;
+            }
             IsLoaded = true;
         }
 
