@@ -9,9 +9,9 @@ namespace ZenreVex.DataView
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
             // Binding order matters: values[0] must be the StatisticsViewData and values[1] the
-            // context, or the casts throw.
-            var statisticsViewData = (StatisticsViewData) values[0];
-            var context = (StatisticsViewContext) values[1];
+            // context, or the converter returns null.
+            var statisticsViewData = values[0] as StatisticsViewData;
+            var context = values[1] as StatisticsViewContext;
             if (statisticsViewData == null || context == null)
                 return null;
 
