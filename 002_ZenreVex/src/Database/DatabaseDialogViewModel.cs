@@ -223,6 +223,7 @@ namespace ZenreVex.Database {
 
         private async void LoadDatabases() {
             IsLoadingDatabases = true;
+            try {
             var sc = ServerConnection.GetModel();
 
             // All database names are fetched off the UI thread, then kept only if they match
@@ -252,6 +253,10 @@ namespace ZenreVex.Database {
                 DatabaseName = defaultDatabaseName;
             } else {
                 DatabaseName = Databases.FirstOrDefault();
+            }
+            } catch (Exception e) {
+                ErrorMessage = e.Message;
+                Databases = new ObservableCollection<string>();
             }
 
             IsLoadingDatabases = false;
