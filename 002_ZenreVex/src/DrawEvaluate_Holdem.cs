@@ -197,7 +197,7 @@ namespace ZenreVex
                 if (max != 14 && min != 1)
                     return 2;
 
-                gutShoutOut = max == 14 ? 14 : 1;
+                gutShoutOut = max == 14 ? 10 : 5;
                 return 1;
             }
 

@@ -51,6 +51,10 @@ namespace ZenreVex.Tests
 
             // Two gutshots with different missing ranks count as a straight draw.
             Assert.True(new DrawEvaluate_Holdem(Cards("9s7d"), Cards("Jc8h5s")).Evaluate().StraightDraw);
+            // Both straights of KQ on AJ9 need the same ten, so it is one gutshot.
+            var broadway = new DrawEvaluate_Holdem(Cards("KsQd"), Cards("AcJh9s")).Evaluate();
+            Assert.False(broadway.StraightDraw);
+            Assert.True(broadway.Gutshot);
 
             var wheel = new DrawEvaluate_Holdem(Cards("As2d"), Cards("3c5hKs")).Evaluate();
             Assert.False(wheel.StraightDraw);
