@@ -47,6 +47,7 @@ namespace ZenreVex.Tests
             Assert.True(viewModel.PreflopTab.IsDefault);
 
             action.BetSizeRange.Right = 4;
+            action.PotBeforeActionRange.Left = 10;
             action.Positions.BTN = true;
             viewModel.ActionTab.FlopOptions.StreetDetails.InitialPlayersCountRange.Right = 3;
             viewModel.PreflopTab.PreflopRange.GetCell(0, 0).IsSelected = false;
@@ -63,7 +64,8 @@ namespace ZenreVex.Tests
             Assert.Equal(new Dictionary<ActionParameters, double>
             {
                 [ActionParameters.AmountInBBLeft] = 2.5,
-                [ActionParameters.AmountInBBRight] = 4
+                [ActionParameters.AmountInBBRight] = 4,
+                [ActionParameters.PotBeforeActionLeft] = 10
             }, saved.Pars);
             Assert.Null(filter.Streets[0].StreetDetails);
             Assert.Equal(new Range(2, 3), filter.Streets[1].StreetDetails.InitialPlayersCountRange);

@@ -204,6 +204,8 @@ namespace ZenreVex.FilterEditor
             AppendParamsFromBoolean(IsNotHero, ActionParameters.IsNotHeroByNickname);
             AppendParamsFromBoolean(IsHeroInHand, ActionParameters.IsHeroLeftInHand);
 
+            AppendParamsFromRange(PotBeforeActionRange, ActionParameters.PotBeforeActionLeft, ActionParameters.PotBeforeActionRight);
+
             return model;
         }
 
@@ -578,7 +580,7 @@ namespace ZenreVex.FilterEditor
             set
             {
                 isEffStacksizeInBB = value;
-                RaisePropertyChanged("IsEffStackOnFirstActionInBB");
+                RaisePropertyChanged("IsEffStacksizeInBB");
             }
         }
         public bool IsEffStacksizeInM
@@ -587,7 +589,7 @@ namespace ZenreVex.FilterEditor
             set
             {
                 isEffStacksizeInM = value;
-                RaisePropertyChanged("IsInitialEffStacksizeInM");
+                RaisePropertyChanged("IsEffStacksizeInM");
             }
         }
         public RangeViewModel EffStacksizeRange
@@ -596,7 +598,7 @@ namespace ZenreVex.FilterEditor
             set
             {
                 effStacksizeRange = value;
-                RaisePropertyChanged("EffStackOnFirstActionRange");
+                RaisePropertyChanged("EffStacksizeRange");
             }
         }
         
@@ -606,7 +608,7 @@ namespace ZenreVex.FilterEditor
             set
             {
                 isEffStacksizeAmongVpipedInBB = value;
-                RaisePropertyChanged("IsEffStackOnFirstActionAmongVpipedInBB");
+                RaisePropertyChanged("IsEffStacksizeAmongVpipedInBB");
             }
         }
         public bool IsEffStacksizeAmongVpipedInM
@@ -615,7 +617,7 @@ namespace ZenreVex.FilterEditor
             set
             {
                 isEffStacksizeAmongVpipedInM = value;
-                RaisePropertyChanged("IsEffStackOnFirstActionAmongVpipedInM");
+                RaisePropertyChanged("IsEffStacksizeAmongVpipedInM");
             }
         }
         public RangeViewModel EffStacksizeAmonthVpipedRange
