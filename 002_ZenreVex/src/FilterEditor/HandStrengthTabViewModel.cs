@@ -100,9 +100,9 @@ namespace ZenreVex.FilterEditor
             set
             {
                 this.expressionPanelPanel = value;
-                // The event carries the name "ExpressionPanel", not the property name, so bindings
-                // to ExpressionPanelPanel get no notice from this setter.
-                this.RaisePropertyChanged("ExpressionPanel");
+                // The event carries the property name, so bindings to ExpressionPanelPanel are
+                // notified by this setter.
+                this.RaisePropertyChanged("ExpressionPanelPanel");
             }
         }
     }
