@@ -29,16 +29,10 @@ namespace ZenreVex
 			}
 			if (expression.Length > 25)
 			{
-				// The first lookup runs without the lock, so a reader can overlap a writer on the
-				// same Dictionary.
-				if (LongCache.TryGetValue(expression, out result))
-				{
-					return result;
-				}
+				// The lookup takes the lock, so a reader never overlaps a writer on the same
+				// Dictionary and two threads never both Add the same key, which would throw.
 				lock (LongCache)
 				{
-					// Checked again under the lock so two threads never both Add the same key,
-					// which would throw.
 					if (!LongCache.TryGetValue(expression, out result))
 					{
 						// The expression is lowercased for evaluation but cached under its
@@ -48,10 +42,6 @@ namespace ZenreVex
 					}
 					return result;
 				}
-			}
-			if (ShortCache.TryGetValue(expression, out result))
-			{
-				return result;
 			}
 			lock (ShortCache)
 			{
