@@ -78,7 +78,7 @@ namespace ZenreVex.Hud
             lock (_lockObject)
             {
                 if (!state.IsFinalState)
-                    OnHandStateChanged(handViewModel.Hand, state.LastActionInHand, state.Street, null);
+                    OnHandStateChanged(handViewModel.Hand, state.LastActionInHand, state.Street, handViewModel.NicknameOnPrefferedSeat);
             }
         }
 
