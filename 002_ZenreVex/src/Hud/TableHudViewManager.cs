@@ -343,6 +343,12 @@ namespace ZenreVex.Hud
 			// Clearing IsHudCreated first makes any later update call return before it touches the
 			// nulled fields.
 			IsHudCreated = false;
+			if (HudBaseController != null)
+			{
+				HudBaseController.WindowSizeChanged -= HudWindowSizeChanged;
+				HudBaseController.WindowMoved -= OnTableWindowMoved;
+				HudBaseController.WindowClosed -= OnTableWindowClosed;
+			}
 			HwndSource?.Dispose();
 			hudView = null;
 			hudViewLogical = null;
