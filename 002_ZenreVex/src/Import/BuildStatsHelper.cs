@@ -160,33 +160,36 @@ namespace ZenreVex.Import
 							{
 								foreach (string playerNickname in hand.Players.Select(x => x.Nickname).NotEqual(hand.HeroPlayerByConfig.Nickname))
 								{
-									// Opponent entries are updated outside any lock, unlike the
+									// Opponent entries are updated under their own lock, like the
 									// player entry above.
 									psd = PsdCache.GetItem(playerNickname
 										.ToNicknameRoom(hand.Room));
 
-									foreach (KeyValuePair<int, DataModel.CheckFilterData> pair in playerData
-										.FilterDatas.Where(x => x.Value.HitCaseOpp.Opp))
+									lock (psd)
 									{
-										stat = psd.GetHerosFilterStatDataOrCreate(pair.Key, hand.GameTypeOption.Id);
-
-										psd.UpdateFilterStat(stat, pair.Value.Do(x =>
+										foreach (KeyValuePair<int, DataModel.CheckFilterData> pair in playerData
+											.FilterDatas.Where(x => x.Value.HitCaseOpp.Opp))
 										{
-											// The stat counts as against hero when this opponent
-											// made the previous non-fold action or was still in
-											// the hand.
-											x.IsVsHero = x.HitedAction != null
-												&& (x.HitedAction.PreviousNonFoldAction?.Nickname == playerNickname
-													|| x.HitedAction.VillainsLeftInHand.Contains(playerNickname));
-										}));
+											stat = psd.GetHerosFilterStatDataOrCreate(pair.Key, hand.GameTypeOption.Id);
 
-										if (updateCachedDatas)
-										{
-											psd.UpdateCachedHerosFilterStatData(pair.Key, hand.GameTypeOption.Id, pair.Value);
+											psd.UpdateFilterStat(stat, pair.Value.Do(x =>
+											{
+												// The stat counts as against hero when this opponent
+												// made the previous non-fold action or was still in
+												// the hand.
+												x.IsVsHero = x.HitedAction != null
+													&& (x.HitedAction.PreviousNonFoldAction?.Nickname == playerNickname
+														|| x.HitedAction.VillainsLeftInHand.Contains(playerNickname));
+											}));
+
+											if (updateCachedDatas)
+											{
+												psd.UpdateCachedHerosFilterStatData(pair.Key, hand.GameTypeOption.Id, pair.Value);
+											}
 										}
-									}
 
-									psd.GetHerosGameTypeDateOrCreate(hand.GameTypeOption.Id).HandsCount++;
+										psd.GetHerosGameTypeDateOrCreate(hand.GameTypeOption.Id).HandsCount++;
+									}
 								}
 							}
 						}
