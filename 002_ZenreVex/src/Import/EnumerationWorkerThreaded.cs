@@ -41,9 +41,12 @@ namespace ZenreVex.Import
                 Thread.Sleep(100);
                 // Each task removes itself in its continuation; the count reaching zero marks the
                 // end of the whole run.
-                _tasks.Add(Task.Factory
-                    .StartNew(WorkerThread)
-                    .ContinueWith(OnTaskCompleted));
+                Task task = Task.Factory.StartNew(WorkerThread);
+                lock (_tasks)
+                {
+                    _tasks.Add(task);
+                }
+                task.ContinueWith(OnTaskCompleted);
             }
             OnStarted();
         }
@@ -71,12 +74,17 @@ namespace ZenreVex.Import
         }
 
         /// <summary>
-        /// Continuations run on different threads and the list is modified without a lock.
+        /// Continuations run on different threads, so the list is modified under a lock.
         /// </summary>
         public void OnTaskCompleted(Task task)
         {
-            _tasks.Remove(task);
-            if (_tasks.Count == 0)
+            bool last;
+            lock (_tasks)
+            {
+                _tasks.Remove(task);
+                last = _tasks.Count == 0;
+            }
+            if (last)
             {
                 // Whether the run counts as stopped or completed depends on StopRequested when the
                 // last task ends.
