@@ -383,7 +383,7 @@ namespace ZenreVex.Model
             }
             if (options.IsReg)
             {
-                options.IsFish = false;
+                IsFish = false;
             }
             // Normalize opotions
             if (options.IsInPositionToHero)
