@@ -98,6 +98,24 @@ namespace ZenreVex.Tests
         public void Winamax_TournamentHand() => AssertTournamentHand(Process(WinamaxTournament()), 90006, 10);
 
         /// <summary>
+        /// Bob busts, three-handed: Hero, the next button, is the small blind heads-up and Ann the
+        /// big blind; Bob finishes third.
+        /// </summary>
+        [Fact]
+        public void PokerStars_TournamentHandWithABust_SeatsTheTwoLeftHeadsUp()
+        {
+            var hand = Process(PokerStarsTournament()
+                .Replace("Bob: calls 100\r\nHero: checks \r\n*** FLOP *** [2c 7d Js]\r\nBob: checks \r\nHero: bets 300\r\nBob: folds \r\nUncalled bet (300) returned to Hero\r\nHero collected 460 from pot",
+                    "Bob: raises 3780 to 3980 and is all-in\r\nHero: calls 3780\r\n*** FLOP *** [2c 7d Js]\r\n*** TURN *** [2c 7d Js] [3h]\r\n*** RIVER *** [2c 7d Js 3h] [4s]\r\n" +
+                    "*** SHOW DOWN ***\r\nBob: shows [Ah Kd]\r\nHero: shows [Qs Qh]\r\nHero collected 8020 from pot")
+                .Replace("Total pot 460 | Rake 0\r\nBoard [2c 7d Js]", "Total pot 8020 | Rake 0\r\nBoard [2c 7d Js 3h 4s]"));
+
+            Assert.Equal(0, hand.GetPlayer("Bob").StacksizeOnHandsEnd, 6);
+            Assert.Equal((Positions.SB, Positions.BB), (hand.HeroPlayer.EstimatedPositionInNextHand, hand.GetPlayer("Ann").EstimatedPositionInNextHand));
+            Assert.Equal(3, hand.GetPlayer("Bob").TournamentInfo.Place);
+        }
+
+        /// <summary>
         /// The buy-in is 10 + 1 where the room writes it (WPN does not).
         /// </summary>
         private static void AssertTournamentHand(Hand hand, int tournamentId, double buyIn)

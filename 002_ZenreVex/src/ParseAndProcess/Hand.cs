@@ -1130,8 +1130,8 @@ namespace ZenreVex.ParseAndProcess
                         buttonPlayer.EstimatedPositionInNextHand = Positions.BTN;
 
                         // The next BB is two seats after the next button among the surviving
-                        // players, wrapping around.
-                        var bbPlayerIndex = winnersInHand.IndexOf(buttonPlayer) + 2;
+                        // players, wrapping around; heads-up it is the seat after the button.
+                        var bbPlayerIndex = winnersInHand.IndexOf(buttonPlayer) + (winnersInHand.Count > 2 ? 2 : 1);
                         if (bbPlayerIndex >= winnersInHand.Count)
                             bbPlayerIndex -= winnersInHand.Count;
                         for (int j = 0; j < winnersInHand.Count; j++)
@@ -1274,7 +1274,7 @@ namespace ZenreVex.ParseAndProcess
                                 // A player can win at most their own net investment from each
                                 // player, plus dead small blinds posted out of queue. That amount
                                 // is then reduced by a proportional share of rake.
-                                var maxPotToWin = Players.Sum(x => Math.Min(x.InvestmentInHand - x.UncalledBet, allinPlayer.InvestmentInHand - allinPlayer.UncalledBet) + postedBlindsOutOfQueue).RoundDeviation();
+                                var maxPotToWin = (Players.Sum(x => Math.Min(x.InvestmentInHand - x.UncalledBet, allinPlayer.InvestmentInHand - allinPlayer.UncalledBet)) + postedBlindsOutOfQueue).RoundDeviation();
                                 var rakeFromPot = (Rake * maxPotToWin / FinalPotSize).RoundDeviation();
                                 rakeFromPot = rakeFromPot < 0.01 ? 0 : Math.Round(rakeFromPot, 2);
                                 allinPlayer.MaxPotToWin = maxPotToWin - rakeFromPot;
