@@ -770,7 +770,7 @@ namespace ZenreVex.ParseAndProcess.Parsers
             {
                 if (Card.TryParse('T', NextNext, out card))
                 {
-                    Index += 2;
+                    Index += 3;
                     return card;
                 }
 
