@@ -61,17 +61,17 @@ namespace ZenreVex.ParseAndProcess
                 }
                 else
                 {
-                    // A mismatch resets progress to zero but stays out of the initial state, so
-                    // the next character is compared against the string's first character instead
-                    // of FirstChar.
                     _isInInitialState = false;
                     return false;
                 }
             }
             else
             {
+                // A mismatch resets progress to zero and returns to the initial state, so the
+                // mismatching character is re-tested against FirstChar as a match start.
                 StateLength = 0;
-                return false;
+                _isInInitialState = true;
+                return OnReaded(c);
             }
         }
 
