@@ -13,7 +13,7 @@ namespace ZenreVex.ParseAndProcess
         #region FIELDS
 
         private char[] _triggerChars;
-        private bool _waitingForTrigger;
+        private bool _waitingForTrigger = true;
         private StringTrigger _currentTrigger;
         private List<StringTrigger> Triggers;
         private int _minMaxLength;
