@@ -27,7 +27,7 @@ namespace ZenreVex.Poker {
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static double GetRakeApprox(double pot) {
-            return GetRakeApprox(pot, 0);
+            return GetRakeApprox(pot, pot);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
