@@ -634,10 +634,10 @@ namespace ZenreVex.PopupHudEditor {
             }
 
             if (e.Key == Key.Delete) {
-                // Delete acts on the root's stat page, not the selected pop-up's. It returns
+                // Delete acts on the selected pop-up's stat page. It returns
                 // false, so the key is not reported as handled and still goes on to other
                 // handlers.
-                this.RootPopup?.SelectedStatPage?.DeleleSelectedItemsCommand.Execute(null);
+                this.SelectedPopup?.SelectedStatPage?.DeleleSelectedItemsCommand.Execute(null);
                 return false;
             }
 
