@@ -123,11 +123,13 @@ namespace ZenreVex.PopupHudEditor
 				}
 			}
 
-			// Delete runs here even after the focused table has cleared its cells, and it acts on
-			// the root popup's page rather than the selected popup's.
-			if (key == Key.Delete)
+			// Delete removes selected items only when no table is focused and no text cell is
+			// being edited, and it acts on the selected popup's page.
+			else if (key == Key.Delete && !( e.OriginalSource is TextBox ))
 			{
-				model.RootPopup?.SelectedStatPage?.DeleleSelectedItemsCommand.Execute(null);
+				var deleteCommand = model.SelectedPopup?.SelectedStatPage?.DeleleSelectedItemsCommand;
+				if ( deleteCommand != null && deleteCommand.CanExecute( null ) )
+					deleteCommand.Execute(null);
 			}
 		}
 
