@@ -533,7 +533,10 @@ namespace ZenreVex.PopupHudEditor
         [MethodImpl(MethodImplOptions.NoInlining)]
         StatPageViewModel InitializeStatPages(StatPage statPage)
         {
-            return new StatPageViewModel(statPage, new UndoRedoManager(), this);
+            var statPageViewModel = new StatPageViewModel(statPage, new UndoRedoManager(), this);
+            statPageViewModel.Selected += OnStatPageSelected;
+            statPageViewModel.Unselected += OnStatPageUnselected;
+            return statPageViewModel;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
