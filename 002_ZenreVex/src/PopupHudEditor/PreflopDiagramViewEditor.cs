@@ -66,6 +66,8 @@ namespace ZenreVex.PopupHudEditor
 
 			// Marks the grid as a drop target so filters can be dropped onto the diagram.
 			DragDropController.SetIsDropTarget(this, true);
+
+			ReloadData();
 		}
 	}
 }
