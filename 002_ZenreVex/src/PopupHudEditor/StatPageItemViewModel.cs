@@ -84,6 +84,7 @@ namespace ZenreVex.PopupHudEditor
             if (a.DisplayOptions.IsDefault())
                 a.DisplayOptions = null;
             a.Border = Border.GetModel();
+            a.IsDisplayOptionsHidden = IsDisplayOptionsHidden;
             return a;
         }
 
@@ -248,6 +249,7 @@ namespace ZenreVex.PopupHudEditor
             DragObserver.OnDragStarted();
 
             PreviewDragBounds = Bounds.GetModel();
+            IsBoundsNan = false;
             // A NaN width or height means the item sizes itself. The rendered size is copied in
             // for the drag so deltas can be added, and OnDragCompleted sets NaN again.
             if (double.IsNaN(Bounds.Width) || double.IsNaN(Bounds.Height))
