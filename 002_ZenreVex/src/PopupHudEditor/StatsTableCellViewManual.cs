@@ -74,9 +74,10 @@ namespace ZenreVex.PopupHudEditor
             MinWidth = ViewModel.MinWidth;
             MinHeight = ViewModel.MinHeight;
 
-            // These subscriptions are undone only in _unloaded.
+            // These subscriptions are undone in _unloaded and restored in _loaded.
             ViewModel.PropertyChanged += ViewModel_PropertyChanged;
             ViewModel.Background.ValueChanged += Background_ValueChanged;
+            Loaded += _loaded;
             Unloaded += _unloaded;
 
             DragDropController.SetIsDropTarget(this, true);
@@ -144,12 +145,13 @@ namespace ZenreVex.PopupHudEditor
         {
             // Highlighting reuses the selection marker, so a highlighted cell looks the same as a
             // selected one.
-            UpdateIsSelected(ViewModel.IsHighLighted);
+            UpdateIsSelected(ViewModel.IsHighLighted || ViewModel.IsSelected);
         }
 
         private void UpdateMargin()
         {
-            innerText.Margin = ViewModel.Padding;
+            if (innerText != null)
+                innerText.Margin = ViewModel.Padding;
         }
 
         #endregion
@@ -387,6 +389,14 @@ namespace ZenreVex.PopupHudEditor
             }
         }
         #endregion
+
+        private void _loaded(object sender, RoutedEventArgs e)
+        {
+            ViewModel.PropertyChanged -= ViewModel_PropertyChanged;
+            ViewModel.PropertyChanged += ViewModel_PropertyChanged;
+            ViewModel.Background.ValueChanged -= Background_ValueChanged;
+            ViewModel.Background.ValueChanged += Background_ValueChanged;
+        }
 
         /// <summary>
         /// Detaches the handlers that OnInitialized attached to the cached view model.
