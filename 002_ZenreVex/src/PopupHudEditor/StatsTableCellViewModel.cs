@@ -45,6 +45,8 @@ namespace ZenreVex.PopupHudEditor
 
 		public override void SetModel(StatsTableCell model)
 		{
+			// The cached dialog and options below are rebuilt from Model, so it is the new model.
+			base.SetModel(model);
 			Column = model.Column;
 			Row = model.Row;
 			ColumnSpan = model.ColumnSpan;
@@ -59,6 +61,10 @@ namespace ZenreVex.PopupHudEditor
 			// loading.
 			Content = EditorFactory.GetViewModel(model.Content ?? new TextCellContent(), UndoRedoManager, this);
 			IsDisplayOptionsHidden = model.IsDisplayOptionsHidden;
+			// Cached dialog and options view models are dropped so they are rebuilt from the new
+			// model on next read, and GetModel falls back to its alignment and options.
+			AlignmentDialog = null;
+			DisplayOptions = null;
 		}
 
 		public override StatsTableCell GetModel(StatsTableCell model)
