@@ -30,6 +30,7 @@ namespace ZenreVex.PopupHudEditor
         {
             base.OnInitialized(e1);
             this.Unloaded += this.OnUnloaded;
+            this.Loaded += this.OnLoaded;
             this.Background = Brushes.Transparent;
 
             // The view model may already be in edit mode when the cell is created, so the matching
@@ -75,6 +76,13 @@ namespace ZenreVex.PopupHudEditor
                 if (e.NewValue != e.OldValue && e.OldValue is TextCellContentViewModel && e.NewValue is TextCellContentViewModel)
                 {
                     ((TextCellContentViewModel)e.OldValue).PropertyChanged -= this.OnPropertyChanged;
+                    // An open editor belongs to the old view model, so its text goes back there.
+                    if (this.Child is TextBox)
+                    {
+                        ((TextCellContentViewModel)e.OldValue).Text = ((TextBox)this.Child).Text;
+                        ((TextBox)this.Child).LostFocus -= this.BorderOnLostFocus;
+                        this.Child = null;
+                    }
                     // The cached field is replaced directly because the ViewModel getter only
                     // reads DataContext while the field is null.
                     this.viewModel = e.NewValue as TextCellContentViewModel;
@@ -107,6 +115,14 @@ namespace ZenreVex.PopupHudEditor
             // Detaches from the view model so a cell that is no longer shown stops reacting to its
             // changes.
             ViewModel.PropertyChanged -= this.OnPropertyChanged;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            // Attaches again after an unload; removing first keeps a single subscription.
+            ViewModel.PropertyChanged -= this.OnPropertyChanged;
+            ViewModel.PropertyChanged += this.OnPropertyChanged;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
