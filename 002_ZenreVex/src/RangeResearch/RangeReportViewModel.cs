@@ -442,7 +442,7 @@ namespace ZenreVex.RangeResearch
 
 			var reportResult = new RangeReportResult();
 			reportResult.Data = await buildReport.BuildReportAsync(report, ctk.Token);
-			reportResult.Header = new RangeReportResultHeader(report, reportResult.Data.PlayersFound,
+			reportResult.Header = new RangeReportResultHeader(report, reportResult.Data?.PlayersFound ?? 0,
 				buildObserver.PlayersProcessedWhileFinding, buildObserver.LoadedPlayers);
 
 			// The result is saved off the UI thread. The observer is told about saving before and
