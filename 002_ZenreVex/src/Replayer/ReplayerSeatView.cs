@@ -116,10 +116,10 @@ namespace ZenreVex.Replayer
 
                 if (viewModel != null)
                 {
-                    // Abs makes both additions positive whatever sign the deltas carry.
-                    viewModel.BetAmount += deltaBetAmount.Rounded(2).Abs();
+                    // The signed deltas are added, so a negative delta lowers the totals.
+                    viewModel.BetAmount += deltaBetAmount.Rounded(2);
 
-                    viewModel.ChipsAmount += deltaChipsAmount.Abs();
+                    viewModel.ChipsAmount += deltaChipsAmount;
                 }
 
                 if (this.ExtraChips != null)
