@@ -427,7 +427,7 @@ namespace ZenreVex.Replayer
 					// SetBetAmount runs before the event fires and puts the previous bet on
 					// screen, so handlers get the bet delta and animate from the old amount up to
 					// the new one. Example: 2 to 6 gives a chips delta of 4.
-					ExtraChipsAnimated?.Invoke(curState.BetAmount - prevState.BetAmount, SetBetAmount(prevState));
+					ExtraChipsAnimated?.Invoke(curState.BetAmount - prevState.BetAmount, -SetBetAmount(prevState));
 				}
 				else
 				{
@@ -478,8 +478,8 @@ namespace ZenreVex.Replayer
 				}
 			}
 
-			if(prevState.DidActionLast)
-				ActionAnimated?.Invoke(prevState.LastActionType);
+			if(curState.DidActionLast)
+				ActionAnimated?.Invoke(curState.LastActionType);
 
 			if(!curState.IsFolded && prevState.IsFolded)
 				FoldBackAnimated?.Invoke();
