@@ -203,9 +203,8 @@ namespace ZenreVex.Replayer
                     if (hand == null)
                         return;
 
-                    // Clearing the list makes canShowNextHand false, so stepping forward is off
-                    // while a pasted hand is shown; canShowPreviousHand checks only the index and
-                    // does not look at the list.
+                    // Clearing the list makes canShowNextHand and canShowPreviousHand false, so
+                    // stepping in either direction is off while a pasted hand is shown.
                     Hands = null;
                     CurrentHand = new ReplayerHandViewModel(hand, hand.HeroPlayerByConfig?.Nickname);
                     ConfigPopupHudEditor.I.PreviewedHandHistory = previewedHandHistory;
@@ -278,7 +277,7 @@ namespace ZenreVex.Replayer
 
         bool canShowPreviousHand()
         {
-            return CurrentHandIndex > 0;
+            return (Hands != null) && (CurrentHandIndex > 0);
         }
 
         bool canSwitchProfile(ReplayerProfile profile)
