@@ -46,6 +46,9 @@ namespace ZenreVex
                     }
                 }
 
+                if (n < size)
+                    throw new EndOfStreamException("Connection closed before the update was fully received.");
+
                 observer.OnDownloadCompleted();
             }
         }

@@ -4,8 +4,10 @@ using System.IO.Compression;
 using System.IO;
 using System.Collections.Generic;
 using System.Net;
+using System.Net.Sockets;
 using System.Threading.Tasks;
 using ClientServerCommon;
+using Common;
 using VendorServerStub;
 using Xunit;
 using ZenreVex.Common;
@@ -187,6 +189,26 @@ namespace ZenreVex.Tests
                 Assert.Equal(expected, File.ReadAllBytes("update.zip"));
                 Assert.Equal(new[] { "started", "size " + expected.Length, "completed" }, observer.Events);
                 Assert.Equal(expected.Length, observer.BytesReceived);
+
+                // A connection that ends before the announced size is an unfinished download.
+                var listener = new TcpListener(IPAddress.Loopback, 0);
+                listener.Start();
+                ServersProvider.ServerInfo.FileRequestPort = ((IPEndPoint)listener.LocalEndpoint).Port;
+                var serving = Task.Run(() =>
+                {
+                    using (var client = listener.AcceptTcpClient())
+                    using (var stream = client.GetStream())
+                    {
+                        new BinaryReader(stream).ReadBytes(stream.ReadLengthPrefix());
+                        stream.Write(BitConverter.GetBytes(expected.Length));
+                        stream.Write(expected, 0, expected.Length / 2);
+                    }
+                });
+                var cut = new RecordingDownloadObserver();
+                await Assert.ThrowsAsync<EndOfStreamException>(() => UpdateHelper.DownloadUpdateAsync(cut));
+                await serving;
+                listener.Stop();
+                Assert.DoesNotContain("completed", cut.Events);
             }
             finally
             {
