@@ -141,8 +141,8 @@ namespace MaterialDalronexDesign
 
         void Initialize()
         {
-            // The decorator itself takes no hits, so input passes to the elements underneath and
-            // the effect never swallows clicks.
+            // Unless it is its own mouse events source, the decorator takes no hits, so input passes
+            // to the elements underneath and the effect never swallows clicks.
             IsHitTestVisible = false;
 
             content = new Border();
@@ -202,6 +202,7 @@ namespace MaterialDalronexDesign
                 }
                 else
                 {
+                    IsHitTestVisible = true;
                     PreviewMouseLeftButtonDown += this_OnPreviewMouseDown;
                     PreviewMouseLeftButtonUp += this_OnPreviewMouseUp;
                 }
