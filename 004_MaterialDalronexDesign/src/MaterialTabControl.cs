@@ -138,7 +138,11 @@ namespace MaterialDalronexDesign {
                 return;
             }
             // Nothing is selected now, so there is no new page to slide in.
-            if (SelectedIndex == -1) return;
+            if (SelectedIndex == -1) {
+                base.OnSelectionChanged(e);
+                prevSelectedIndex = SelectedIndex;
+                return;
+            }
 
 
             System.Action act = () => {
@@ -196,7 +200,8 @@ namespace MaterialDalronexDesign {
                         // A tab that is not loaded yet is one just added. It grows in first and
                         // the marker moves only after that. While an item is being moved, the grow
                         // step is skipped and the marker just follows.
-                        AnimateTabCreationBounds(selectedTabItem, () => AnimateSelectionMarker());
+                        if (AnimateTabCreationBounds(selectedTabItem, () => AnimateSelectionMarker()) == null)
+                            AnimateSelectionMarker();
                     };
                 } else {
                     selectedTabItem.Loaded += (s1, e1) => {
