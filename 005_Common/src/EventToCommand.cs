@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Input;
+using System.Windows.Media;
 
 namespace Common
 {
@@ -19,7 +20,7 @@ namespace Common
                     {
                         // Subscribing is deferred to Loaded so EventType, set in XAML possibly
                         // after Command, has its final value when the switch runs.
-                        el.Loaded += (s, e) =>
+                        RoutedEventHandler subscribe = (s, e) =>
                         {
                             // Subscribed guards against the Loaded handler attaching the event
                             // again on each reload; if Command was cleared before the first
@@ -42,13 +43,21 @@ namespace Common
                                         break;
                                     case EventToCommandEventTypes.LostFocus:
                                         // LostFocus maps to the tunneling
-                                        // PreviewLostKeyboardFocus, so it fires when keyboard
-                                        // focus leaves the element itself.
-                                        el.PreviewLostKeyboardFocus += (s1, e1) => { ExecuteCommand(GetCommand(s1 as UIElement), GetCommandParameter(s1 as UIElement)); };
+                                        // PreviewLostKeyboardFocus, which also fires when focus
+                                        // moves between the element's children; those moves
+                                        // are skipped.
+                                        el.PreviewLostKeyboardFocus += (s1, e1) =>
+                                        {
+                                            var nf = e1.NewFocus as Visual;
+                                            if (nf == null || !el.IsAncestorOf(nf))
+                                                ExecuteCommand(GetCommand(s1 as UIElement), GetCommandParameter(s1 as UIElement));
+                                        };
                                         break;
                                 }
                             }
                         };
+                        el.Loaded += subscribe;
+                        if (el.IsLoaded) subscribe(el, null);
                     }
                 }
             }));
