@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 
 namespace Common
 {
@@ -10,16 +11,20 @@ namespace Common
 				new PropertyMetadata(null, OnItemFocusedObserverChanged));
 
 		/// <summary>
-		/// A handler is added on every change, including a change back to null, so setting the
-		/// observer twice calls it twice per focus.
+		/// One handler is kept whatever the number of changes, and none while the observer is null.
 		/// </summary>
 		private static void OnItemFocusedObserverChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 			var el = (FrameworkElement)d;
-			el.GotFocus += (s, e1) => {
-				// The observer is read when the event fires, so it must not be null by then.
-				GetItemFocusedObserver(el).OnItemFocused(el.DataContext);
-			};
+			el.GotFocus -= OnItemGotFocus;
+			if (e.NewValue != null)
+				el.GotFocus += OnItemGotFocus;
+		}
+
+		private static void OnItemGotFocus(object sender, RoutedEventArgs e)
+		{
+			var el = (FrameworkElement)sender;
+			GetItemFocusedObserver(el).OnItemFocused(el.DataContext);
 		}
 
 		public static IItemFocusedObserver GetItemFocusedObserver(DependencyObject obj)
@@ -41,10 +46,16 @@ namespace Common
 			var el = (FrameworkElement)d;
 			// The preview event fires before the item or its children handle the press, even if
 			// they mark it handled.
-			el.PreviewMouseLeftButtonDown += (s, e1) => {
-				// The item's DataContext is passed on to the observer.
-				GetMouseClickOnItemObserver(el).OnMouseClickOnItem(el.DataContext);
-			};
+			el.PreviewMouseLeftButtonDown -= OnItemPreviewMouseLeftButtonDown;
+			if (e.NewValue != null)
+				el.PreviewMouseLeftButtonDown += OnItemPreviewMouseLeftButtonDown;
+		}
+
+		private static void OnItemPreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+		{
+			var el = (FrameworkElement)sender;
+			// The item's DataContext is passed on to the observer.
+			GetMouseClickOnItemObserver(el).OnMouseClickOnItem(el.DataContext);
 		}
 
 		public static IMouseClickOnItemObserver GetMouseClickOnItemObserver(DependencyObject obj)
