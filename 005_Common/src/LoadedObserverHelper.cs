@@ -19,11 +19,17 @@ namespace Common
 					GetObserver(el).OnLoaded();
 				else
 				{
-					el.Loaded += (s, e1) => {
-						GetObserver(el).OnLoaded();
-					};
+					el.Loaded -= OnElementLoaded;
+					el.Loaded += OnElementLoaded;
 				}
 			}
+		}
+
+		private static void OnElementLoaded(object sender, RoutedEventArgs e)
+		{
+			var observer = GetObserver((DependencyObject)sender);
+			if (observer != null)
+				observer.OnLoaded();
 		}
 
 		public static ILoadedObserver GetObserver(DependencyObject obj)
