@@ -11,13 +11,15 @@ namespace Common
 		private static void OnMouseLeaveObserverChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
 			// The handler is attached only on a change from null, so swapping one observer for
-			// another does not add a second one. A later null value leaves the handler to fail
-			// when the mouse leaves.
+			// another does not add a second one. A later null value leaves the handler in place,
+			// where it does nothing when the mouse leaves.
 			if (e.OldValue == null && e.NewValue != null)
 			{
 				var el = (UIElement)d;
 				el.MouseLeave += (s, e1) => {
-					GetMouseLeaveObserver(el).OnMouseLeave();
+					var observer = GetMouseLeaveObserver(el);
+					if (observer != null)
+						observer.OnMouseLeave();
 				};
 			}
 		}
