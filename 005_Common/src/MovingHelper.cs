@@ -214,7 +214,7 @@ namespace Common
         /// IsMoving for all of them.
         /// </summary>
         private static Point Start;
-        private static Point TotalashScope;
+        private static Point TotalDelta;
         private static bool  IsMoving;
         private static bool IsMoved;
 
@@ -267,7 +267,7 @@ namespace Common
                     // so a fast drag can leave it behind.
                     if (GetAllowCaptureMouse(el)) el.CaptureMouse();
                     Start = MousePositionProvider.GetMousePositionOnScreen();
-                    TotalashScope = new Point();
+                    TotalDelta = new Point();
                     IsMoving = true;
                 }
             }
@@ -314,7 +314,7 @@ namespace Common
                     }
                     // Summing the per-event deltas gives the whole drag. Moves of 3, -1 and 5 on X
                     // total 7, and that total is what EndMouseCapture reports.
-                    TotalashScope = TotalashScope.Shift(deltaX, deltaY);
+                    TotalDelta = TotalDelta.Shift(deltaX, deltaY);
                     MakeRestrictions(mElement);
 
                     if (GetPublishBoolEventContinuosly(el) )
@@ -348,7 +348,7 @@ namespace Common
                 // raised once here, with the summed delta.
                 if (!GetPublishBoolEventContinuosly(el))
                 {
-                    var moveEvent = new MovedEventArgs { Delta = TotalashScope, RoutedEvent = MovedEvent };
+                    var moveEvent = new MovedEventArgs { Delta = TotalDelta, RoutedEvent = MovedEvent };
                     el.RaiseEvent(moveEvent);
                 }
                 // Marking the release handled only after a real move lets a plain click without
