@@ -307,8 +307,8 @@ namespace Common
                         // Desktop mode casts the element to Window, so it only works when the
                         // helper is attached to a Window.
                         case ContainerTypes.Desktop:
-                            ((Window)(object)mElement).Left = ((Window)(object)mElement).Left + deltaX;
-                            ((Window)(object)mElement).Top = ((Window)(object)mElement).Top + deltaY;
+                            ((Window)mElement).Left = ((Window)mElement).Left + deltaX;
+                            ((Window)mElement).Top = ((Window)mElement).Top + deltaY;
                             break;
 
                     }

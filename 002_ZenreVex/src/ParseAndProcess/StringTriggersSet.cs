@@ -35,7 +35,7 @@ namespace ZenreVex.ParseAndProcess
         public void AddTriggers(List<StringTrigger> triggers)
         {
             Triggers = triggers;
-            Triggers.SortBy(x => (IComparable) x.FirstChar);
+            Triggers.SortBy(x => x.FirstChar);
             MakeTriggers();
         }
         public void AddTrigger(string triggerString, int initialIndex, int? maxLengthToCheck, Action action) // OnTrigged
@@ -48,7 +48,7 @@ namespace ZenreVex.ParseAndProcess
                 OnTrigged = action,
                 TriggerString = triggerString
             });
-            Triggers.SortBy(x => (IComparable) x.FirstChar);
+            Triggers.SortBy(x => x.FirstChar);
             MakeTriggers();
         }
 
