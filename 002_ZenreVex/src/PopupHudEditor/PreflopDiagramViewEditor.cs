@@ -36,15 +36,15 @@ namespace ZenreVex.PopupHudEditor
 			Width = ps.Edge;
 			Height = ps.Edge;
 
-			var fbpda = PreflopDiagramBrushProvider.GetForegroundBrush(SizeId);
+			var foregroundBrush = PreflopDiagramBrushProvider.GetForegroundBrush(SizeId);
 
 			// The foreground layer is optional; when no brush exists for this size only the
 			// background is drawn.
-			if (fbpda != null)
+			if (foregroundBrush != null)
 			{
 				this.Add(new Rectangle
 				{
-					Fill = fbpda
+					Fill = foregroundBrush
 				}, 0, 0, 0d, 14, 14);
 			}
 
