@@ -12,7 +12,7 @@ using ZenreVex.Poker;
 namespace ZenreVex.Tests
 {
     /// <summary>
-    /// The filter editor's view models (G3) as FilterEditorSevice opens them: a filter is loaded
+    /// The filter editor's view models as FilterEditorSevice opens them: a filter is loaded
     /// into its tabs, edited and written back with GetModel; undo stays in the selected tab.
     /// </summary>
     public class FilterEditorTests
