@@ -69,6 +69,8 @@ namespace ZenreVex.DataView
                 return;
 
             m_LoadHands = true;
+            // Scrolling to the bottom meanwhile starts no second batch on the same index.
+            m_LoadingHand = true;
 
             // Only fills an empty list; if the collection built in the constructor already holds
             // hands, no first batch is added.
@@ -85,6 +87,8 @@ namespace ZenreVex.DataView
                     { }
                     catch (HandParsingException)
                     { }
+
+            m_LoadingHand = false;
         }
 
         public async Task<HandInTabsData> GetNextHandAsync()
@@ -106,9 +110,7 @@ namespace ZenreVex.DataView
             else
                 try
                 {
-                    Hand hand = HandsFromDatabaseProvider.GetHand(m_HandsIds[LastLoadedHandIndex + 1]);
-
-                    LastLoadedHandIndex++;
+                    Hand hand = HandsFromDatabaseProvider.GetHand(m_HandsIds[++LastLoadedHandIndex]);
 
                     if (hand == null)
                         return null;
@@ -134,8 +136,8 @@ namespace ZenreVex.DataView
 
         public async void OnVerticalScroll(Double extentheight, Double verticalOffset, Double viewportHeight)
         {
-            // Fires within 10 units of the bottom. m_LoadingHand keeps repeated scroll events from
-            // starting overlapping batches that would share LastLoadedHandIndex.
+            // Fires within 10 units of the bottom. m_LoadingHand keeps repeated scroll events, and
+            // the first batch, from overlapping batches that would share LastLoadedHandIndex.
             if (viewportHeight + verticalOffset >= extentheight - 10 && !m_LoadingHand)
             {
                 m_LoadingHand = true;
