@@ -107,6 +107,9 @@ namespace ZenreVex.Tests
             };
             Assert.True(specific.Hits(new DateTime(2024, 5, 5, 23, 0, 0)));
             Assert.False(specific.Hits(new DateTime(2024, 4, 30, 23, 0, 0)));
+            // A span from before to after the dates overlaps them; one wholly before does not.
+            Assert.True(specific.Intersects(new DateTime(2024, 4, 1), new DateTime(2024, 6, 1)));
+            Assert.False(specific.Intersects(new DateTime(2024, 4, 1), new DateTime(2024, 4, 30)));
 
             Assert.True(new ReportDateRange { AllTime = true }.Hits(new DateTime(2001, 1, 1)));
         }

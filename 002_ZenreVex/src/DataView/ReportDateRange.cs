@@ -285,9 +285,8 @@ namespace ZenreVex.DataView
 		public bool Intersects(DateTime dateStart, DateTime dateEnd)
 		{
 			DateRange dateRange = this.GetDateRange();
-			// True only when an end point falls inside; a span wholly covering the range counts as
-			// no overlap.
-			return dateRange == null || dateRange.Contains(dateStart) || dateRange.Contains(dateEnd);
+			// True when an end point falls inside, or the span wholly covers the range.
+			return dateRange == null || dateRange.Contains(dateStart) || dateRange.Contains(dateEnd) || (dateStart < dateRange.Start && dateEnd > dateRange.End);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
