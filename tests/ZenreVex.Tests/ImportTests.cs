@@ -287,6 +287,33 @@ namespace ZenreVex.Tests
         }
 
         /// <summary>
+        /// A save that fails (here no database is set) still ends, so the timer's and the memory
+        /// monitor's later saves are not skipped.
+        /// </summary>
+        [Fact]
+        public void SavePlayersManager_AFailedSaveStillEnds()
+        {
+            using (var database = new TestDatabase())
+            {
+                var helpers = new ThreadLocal<BuildStatsHelper>(() => new BuildStatsHelper(null), true);
+                using (var manager = new SavePlayersManager(helpers))
+                {
+                    helpers.Value.PsdCache.GetPsd("Ann".ToNicknameRoom(Rooms.PokerStars));
+                    ConnectionProvider.IConnectionProvider = null;
+                    try
+                    {
+                        Assert.ThrowsAny<Exception>(() => manager.SavePlayers());
+                    }
+                    finally
+                    {
+                        ConnectionProvider.IConnectionProvider = database;
+                    }
+                    Assert.False(manager.IsSavingPlayers);
+                }
+            }
+        }
+
+        /// <summary>
         /// The build adds each player's play to his base stats, kept in the program's repository
         /// and written to the players table: Ann opens, Bob and Cid fold, Hero calls in the big
         /// blind; then a tournament hand where Ann folds on the button, Bob completes the small

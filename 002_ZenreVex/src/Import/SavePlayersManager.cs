@@ -61,26 +61,38 @@ namespace ZenreVex.Import
                 this.IsSavingPlayers = true;
                 var stopWatch = Stopwatch.StartNew();
 
-                // When every thread's cache is empty nothing is flushed and the monitor is left
-                // running.
-                if (buildStatsHelper.Values.All(x => x.PsdCache.IsEmpty))
+                try
                 {
-                    LogSessions.Import.LogWarning("Skipping SavePlayers because PsdCaches are empty");
+                    // When every thread's cache is empty nothing is flushed and the monitor is left
+                    // running.
+                    if (buildStatsHelper.Values.All(x => x.PsdCache.IsEmpty))
+                    {
+                        LogSessions.Import.LogWarning("Skipping SavePlayers because PsdCaches are empty");
+                    }
+                    else
+                    {
+                        // The monitor is paused so the flush does not trigger itself again;
+                        // OnSavingPlayersFinished restarts it, even when the flush fails.
+                        this.memoryMonitor.Stop();
+                        try
+                        {
+                            buildStatsHelper.Values.ForEach(x => x.PsdCache.FlushAllItems());
+                            buildStatsHelper.Values.ForEach(x => x.SaveProgress());
+                        }
+                        finally
+                        {
+                            // Waits 1.5 s, collects garbage, then restarts the monitor, blocking until
+                            // all three steps end so the lock covers them.
+                            Task.Delay(1500).ContinueWith(t => GCHelper.CollectAndLog()).ContinueWith(this.OnSavingPlayersFinished).Wait();
+                        }
+                    }
                 }
-                else
+                finally
                 {
-                    // The monitor is paused so the flush does not trigger itself again;
-                    // OnSavingPlayersFinished restarts it.
-                    this.memoryMonitor.Stop();
-                    buildStatsHelper.Values.ForEach(x => x.PsdCache.FlushAllItems());
-                    buildStatsHelper.Values.ForEach(x => x.SaveProgress());
-                    // Waits 1.5 s, collects garbage, then restarts the monitor, blocking until all
-                    // three steps end so the lock covers them.
-                    Task.Delay(1500).ContinueWith(t => GCHelper.CollectAndLog()).ContinueWith(this.OnSavingPlayersFinished).Wait();
+                    // A failed save clears the flag too, so later timer and memory saves still run.
+                    stopWatch.Stop();
+                    this.IsSavingPlayers = false;
                 }
-
-                stopWatch.Stop();
-                this.IsSavingPlayers = false;
                 LogSessions.Import.LeaveMethod($"SavePlayersManager.SavePlayers, {stopWatch.ElapsedMilliseconds}ms");
             }
         }
