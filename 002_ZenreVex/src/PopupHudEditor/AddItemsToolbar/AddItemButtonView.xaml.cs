@@ -197,7 +197,7 @@ namespace ZenreVex.PopupHudEditor.AddItemsToolbar
         {
             // Returns a copy of the stored postflop diagram info so edits to the dropped item do
             // not touch the saved template.
-            return global::Common.ObjectExtentions.CloneByProto(new ConfigPopupHudEditor().LastPostflopDiagramInfo);
+            return global::Common.ObjectExtentions.CloneByProto(ConfigPopupHudEditor.I.LastPostflopDiagramInfo);
         }
     }
 }
