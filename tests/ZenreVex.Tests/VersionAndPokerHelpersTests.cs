@@ -1,3 +1,4 @@
+using System;
 using ZenreVex.Common;
 using ZenreVex.Poker;
 using Xunit;
@@ -31,6 +32,17 @@ namespace ZenreVex.Tests
         {
             Assert.Equal("2020/01/02 10:00:00 +08:00", TimeZoneHelper.ReplaceTimeZoneAbbr("2020/01/02 10:00:00 AWST"));
             Assert.Equal("2020/01/02 10:00:00 -05:00", TimeZoneHelper.ReplaceTimeZoneAbbr("2020/01/02 10:00:00 ET"));
+        }
+
+        /// <summary>
+        /// A date's hash moved on by some days (a period's end) reads back as the later date, also
+        /// across the year's end.
+        /// </summary>
+        [Fact]
+        public void DateHash_MovedOnByDays_ReadsBackAsTheLaterDate()
+        {
+            Assert.Equal(new DateTime(2024, 3, 6), new DateTime(2024, 3, 1).ToDateHash().IncrementDays(5).ToDateTime());
+            Assert.Equal(new DateTime(2024, 1, 4), new DateTime(2023, 12, 30).ToDateHash().IncrementDays(5).ToDateTime());
         }
     }
 }

@@ -55,10 +55,9 @@ namespace ZenreVex.Common
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static ushort IncrementDays ( this ushort date, ushort daysToincrement )
         {
-            // The high bits hold the year offset and the low 3 bits hold the day, a different
-            // layout from ToDateHash.
-            int year = date >> 3;
-            int day = BitHelper.GetBits(date, 3, 0);
+            // Reads the layout of ToDateHash: the year offset in thousands, the day of year below.
+            int year = date / 1000;
+            int day = date % 1000;
             day += daysToincrement;
             // A single wrap only subtracts 365 once, and leap years are not considered.
             if(day > 365)
@@ -66,15 +65,14 @@ namespace ZenreVex.Common
                 day -= 365;
                 year++;
             }
-            return (ushort)BitHelper.PushBits(year, day, 3);
+            return (ushort)(year * 1000 + day);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static DateTime ToDateTime ( this ushort date )
         {
-            // The year offset is added to 2010 and the low bits give the days added to 1 January
-            // of that year.
-            return new DateTime(2010 + (date >> 3), 1, 1) + new TimeSpan(BitHelper.GetBits(date, 3, 0), 0, 0, 0);
+            // The year offset is added to 2010 and the day of year counts from 1 January, day 1.
+            return new DateTime(2010 + date / 1000, 1, 1) + new TimeSpan(date % 1000 - 1, 0, 0, 0);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
