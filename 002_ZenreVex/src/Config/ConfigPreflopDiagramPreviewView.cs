@@ -162,8 +162,7 @@ namespace ZenreVex.Config
 	        int callCellCount = 0;
 	        double raiseWeightSum = 0;
 	        double callWeightSum = 0;
-	        // Note the index order: counts are read as [y][x] but the weight index is 13 * x + y,
-	        // the transpose of the cell id row * 13 + column used below.
+	        // Counts are read as [y][x], and the weight of the cell id row * 13 + column used below.
 	        for (int y = 0; y < 13; y++)
 	        {
 		        for (int x = 0; x < 13; x++)
@@ -174,13 +173,13 @@ namespace ZenreVex.Config
 			        {
 				        // Each hit cell contributes its count divided by its combination weight,
 				        // so cells with more combinations count less toward the average.
-				        callWeightSum += ((double) callCount / PreflopDiagramHelper.GetCellWeight(13 * x + y));
+				        callWeightSum += ((double) callCount / PreflopDiagramHelper.GetCellWeight(13 * y + x));
 				        callCellCount++;
 			        }
 
 			        if (raiseCount > 0)
 			        {
-				        raiseWeightSum += ((double) raiseCount / PreflopDiagramHelper.GetCellWeight(13 * x + y));
+				        raiseWeightSum += ((double) raiseCount / PreflopDiagramHelper.GetCellWeight(13 * y + x));
 				        raiseCellCount++;
 			        }
 		        }
