@@ -40,6 +40,7 @@ namespace ZenreVex.DataView
         private ReportViewModel m_selectedReport;
 
         private bool m_isLoading;
+        private int m_playersChangeCount;
         private PlayerReportData m_playerReportData;
 
         private ICommand m_refreshCommand;
@@ -295,11 +296,16 @@ namespace ZenreVex.DataView
         public async void OnSelectedPlayersChanged(IEnumerable<NicknameRoom> players)
         {
             IsLoading = true;
+            int playersChange = ++m_playersChangeCount;
             //wait while current tournament info repository is loading
             if (m_tournamentsRepository.IsLoading)
                 await m_tournamentsRepository.WaitUntilLoadedAsync();
 
             PlayersStatisticsData psd = await AliasHelper.GetPlayersPsdAsync(players.ToList());
+
+            // A later choice of players, still loading or done, keeps its own data.
+            if (playersChange != m_playersChangeCount)
+                return;
 
             // Every report gets the new data and is marked stale, but only the selected one is
             // updated now; the rest update when selected.
