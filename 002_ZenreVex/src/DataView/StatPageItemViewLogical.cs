@@ -120,9 +120,11 @@ namespace ZenreVex.DataView
 			if (args.StatPageItemViewLogical == this)
 				return;
 
-			// Only panels with equal delta params follow. Replayer and live panels stay apart
-			// unless sync with the real game is on.
-			if (!args.StatPageItemViewLogical.HudDeltaParams.Equals(HudDeltaParams))
+			// Only panels with equal delta params, the replayer flag aside, follow. Replayer and
+			// live panels stay apart unless sync with the real game is on.
+			HudDeltaParams movedParams = args.StatPageItemViewLogical.HudDeltaParams;
+			movedParams.IsReplayer = HudDeltaParams.IsReplayer;
+			if (!movedParams.Equals(HudDeltaParams))
 				return;
 
 			if (!ConfigReplayer.I.SynscronizeHUDWithRealGame &&

@@ -85,6 +85,8 @@ namespace ZenreVex.Hud
             }
 
             HudDeltaParams hudDeltaParams = args.HudMenuLogical.HudDeltaParams;
+            // The replayer flag was settled above; the copy compares the other parameters only.
+            hudDeltaParams.IsReplayer = HudDeltaParams.IsReplayer;
             // Only menus with equal delta parameters follow the move; the sender is skipped
             // because it already moved itself.
             if (hudDeltaParams.Equals(this.HudDeltaParams) && !ReferenceEquals(args.HudMenuLogical, this))
