@@ -534,7 +534,7 @@ namespace ZenreVex.PopupHudEditor
 			var minColumn = cells.Min(cell => cell.Column);
 			var minRow = cells.Min(cell => cell.Row);
 
-			var models = cells.Select(cell => cell.GetModel()).ToList();
+			var models = cells.Select(cell => cell.GetModel().CloneByProto()).ToList();
 
 			// hack: create normalized copy in range 
 			// from (first_row, first_column) to (first_row + cells_row_count, first_column + cells_column_count)
@@ -660,19 +660,11 @@ namespace ZenreVex.PopupHudEditor
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void DeleteColumns(List<int> indexes)
 		{
-			var indexesCount = indexes.Count;
-			var maxColumn = indexes.Max();
 			using (new UndoTransaction(UndoRedoManager, "Delete Columns"))
 			{
-				SetColumnsCount(ColumnsCount - indexesCount);
-				Cells.Where(c => c.ColumnSpan > 0 && c.Column > maxColumn).ToList().ForEach(c => c.Column -= indexesCount);
-				indexes.SortBy(index => index);
-				var wideCells = GetWideCells();
-				foreach (var index in indexes)
-				{
-					wideCells.Where(c => c.InRangeHorizontal(index)).ForEach(c => c.DecrementColumnSpan(1));
-				}
-
+				// DeleteColumn counts, shrinks spans and shifts for each column; the last column goes
+				// first, so the indexes left still name their columns.
+				indexes.SortBy(index => -index);
 				indexes.ForEach(DeleteColumn);
 			}
 		}
@@ -727,19 +719,11 @@ namespace ZenreVex.PopupHudEditor
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void DeleteRows(List<int> indexes)
 		{
-			var indexesCount = indexes.Count;
-			var maxRow = indexes.Max();
 			using (new UndoTransaction(UndoRedoManager, "Delete Rows"))
 			{
-				SetRowsCount(RowsCount - indexesCount);
-				Cells.Where(c => c.RowSpan > 0 && c.Row > maxRow).ToList().ForEach(c => c.Row -= indexesCount);
-				indexes.SortBy(index => index);
-				var wideCells = GetWideCells();
-				foreach (var index in indexes)
-				{
-					wideCells.Where(c => c.InRangeVertical(index)).ForEach(c => c.DecrementRowSpan(1));
-				}
-
+				// DeleteRow counts, shrinks spans and shifts for each row; the last row goes first,
+				// so the indexes left still name their rows.
+				indexes.SortBy(index => -index);
 				indexes.ForEach(DeleteRow);
 			}
 		}
