@@ -481,8 +481,7 @@ namespace Common
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string RemoveStrokeEndings(this string str)
         {
-            // Strings shorter than two characters are returned unchanged, so a lone "\r" stays.
-            if (str.Length < 2)
+            if (str.Length == 0)
                 return str;
 
             var ch = str[str.Length - 1];
@@ -493,7 +492,7 @@ namespace Common
             if (ch != '\n')
                 return str;
 
-            if (str[str.Length - 2] == '\r')
+            if (str.Length > 1 && str[str.Length - 2] == '\r')
                 return str.Substring(0, str.Length - 2);
 
             return str.Substring(0, str.Length - 1);

@@ -41,6 +41,8 @@ namespace ZenreVex.Tests
         {
             var strokes = new StringBuilder("first\r\nsecond\nthird").GetStrokes();
             Assert.Equal(new[] { "first", "second", "third" }, strokes);
+            // An empty line between Windows line endings stays empty.
+            Assert.Equal(new[] { "first", "", "second" }, "first\r\n\r\nsecond".GetStrokes());
         }
 
         [Fact]
