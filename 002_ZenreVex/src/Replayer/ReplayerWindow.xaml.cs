@@ -88,9 +88,8 @@ namespace ZenreVex.Replayer
             // The first layout comes before Loaded has measured the sizes kept to.
             if (!IsLoaded)
                 return;
-            // When width changed, width is recomputed from height, so a pure width drag is
-            // overridden; otherwise height follows width.
-            if (sizeInfo.WidthChanged)
+            // When height changed, width follows it; a width drag alone sets the height.
+            if (sizeInfo.HeightChanged)
                 Width = (sizeInfo.NewSize.Height - _windowNonViewHeight) * _viewRootAspect + 2 * _windowNonViewMargin;
             else
                 Height = _windowNonViewHeight + (sizeInfo.NewSize.Width - 2 * _windowNonViewMargin) / _viewRootAspect;
