@@ -1,7 +1,7 @@
 namespace ZenreVex.Common
 {
     /// <summary>
-    /// Reads and writes fields of bits packed into an int or a long. A field is given by its width
+    /// Reads and writes fields of bits packed into a long. A field is given by its width
     /// (count) and the index of its lowest bit (start), bit 0 being the least significant.
     /// </summary>
     public static class BitHelper
@@ -9,11 +9,6 @@ namespace ZenreVex.Common
         /// <summary>
         /// The count bits from start, e.g. GetBits(0b1101_0000, 4, 4) gives 0b1101.
         /// </summary>
-        public static int GetBits(int value, int count, int start)
-        {
-            return (int)GetBits((long)(uint)value, count, start);
-        }
-
         public static long GetBits(long value, int count, int start)
         {
             return (long)(((ulong)value >> start) & Mask(count));
@@ -37,14 +32,6 @@ namespace ZenreVex.Common
         public static long SetBool(long value, int index, bool flag)
         {
             return SetBits(value, flag ? 1 : 0, 1, index);
-        }
-
-        /// <summary>
-        /// high shifted up by lowCount bits with the low lowCount bits of low below it.
-        /// </summary>
-        public static int PushBits(int high, int low, int lowCount)
-        {
-            return (int)SetBits((long)high << lowCount, low, lowCount, 0);
         }
 
         /// <summary>
