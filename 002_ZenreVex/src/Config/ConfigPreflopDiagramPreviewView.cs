@@ -162,7 +162,7 @@ namespace ZenreVex.Config
 	        int callCellCount = 0;
 	        double raiseWeightSum = 0;
 	        double callWeightSum = 0;
-	        // Counts are read as [y][x], and the weight of the cell id row * 13 + column used below.
+	        // Counts are read as [y][x]; each weight is that of the cell id y * 13 + x, as in the loop below.
 	        for (int y = 0; y < 13; y++)
 	        {
 		        for (int x = 0; x < 13; x++)
